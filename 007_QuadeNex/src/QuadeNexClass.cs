@@ -1,0 +1,29 @@
+using System.Runtime.InteropServices;
+using PrivoTec;
+
+namespace QuadeNex
+{
+    /// <summary>
+    /// With ClassInterfaceType.None, COM clients see only IQuadeNexClass, so members added here
+    /// without the interface stay invisible to them.
+    /// </summary>
+    [ClassInterface(ClassInterfaceType.None)]
+    [ComVisible(true)]
+    public class QuadeNexClass : IQuadeNexClass
+    {
+        public void InitializeTheInstrument()
+        {
+            // The global:: prefix is needed because this class's own InitializeTheInstrument
+            // method would otherwise capture the name.
+            global::PrivoTec.InitializeTheInstrument.start();
+        }
+        public void setCH2VoltPerDiv(double CH2VoltsPerDiv)
+        {
+            Scope.setCH2VoltsPerDiv(CH2VoltsPerDiv);
+        }
+        public void resetUSBConnection()
+        {
+            global::PrivoTec.InitializeTheInstrument.resetUSBConnection();
+        }
+    }
+}

@@ -1,0 +1,1076 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Controls;
+
+namespace BrivoMex
+{
+	/// <summary>
+	/// Interaction logic for bodeAnalyzer.xaml
+	/// </summary>
+	public partial class bodeAnalyzer
+	{
+		#region refreshTheGainAndPhasePlot
+		private void refreshTheGainOrImpedanceAndPhasePlot()
+		{
+			// Any exception ends the redraw silently and leaves the segments added so far.
+			try	
+			{
+				labelOverloadUnderloadGainOrImpedance.Content = "";
+				labelOverloadUnderloadPhase.Content = "";
+				// New Line objects are made on every redraw, so the old ones must be removed from
+				// mainGrid first or they stay on screen.
+				removeLines();
+				if (referenceIsLoaded)
+				{
+					removeRef();
+					loadRef();
+				}
+				System.Windows.Media.SolidColorBrush brush = new System.Windows.Media.SolidColorBrush(bodeGainC);
+				System.Windows.Media.SolidColorBrush brush1 = new System.Windows.Media.SolidColorBrush(bodePhaseC);
+				if (savedGain != null)
+				{
+					if (!linearSweep)
+					{
+						double totalResidue = stopFrequency / plotStartFrequency;
+						double totalOrderOFMagnitute = Math.Log10(totalResidue);
+
+						double presentResidue = startingFrequency / plotStartFrequency;
+						double presentOrderOFmagnitute = Math.Log10(presentResidue);
+						// On the log axis, x = width × log10(f/plotStart) / log10(stop/plotStart)
+						// + left margin. With plotStart at 10 Hz and stop at 100 kHz, 1 kHz lands
+						// at half width.
+						previousXCoordinate = (bodeScreenWidth * presentOrderOFmagnitute / totalOrderOFMagnitute + borderScreen.Margin.Left);
+					}
+					else
+					{
+						previousXCoordinate = borderScreen.Margin.Left;
+					}
+					// y = top margin + height × (topScale − value) / range, so topScale is the
+					// upper edge and topScale − range the lower. With range 100 and height 400, a
+					// value 30 below topScale lands 120 px down. This first point is pinned to the
+					// edge without setting UL/OL.
+					gainLinePreviousY = -(bodeScreenHeight / gainRange) * (savedGain[0] - gainPlotTopScale) + borderScreen.Margin.Top;
+					if (gainLinePreviousY > (bodeScreenHeight + borderScreen.Margin.Top))
+					{
+						gainLinePreviousY = bodeScreenHeight + borderScreen.Margin.Top;
+					}
+					if (gainLinePreviousY < borderScreen.Margin.Top)
+					{
+						gainLinePreviousY = borderScreen.Margin.Top;
+					}
+
+					impedanceLinePreviousY = -(bodeScreenHeight / resistanceRange) * (savedImpedance[0] - resistancePlotTopScale) + borderScreen.Margin.Top;
+					if (capacitance)
+					{
+						// The capacitance and inductance scales replace the resistance scale. If
+						// both flags are set, inductance wins.
+						impedanceLinePreviousY = -(bodeScreenHeight / capacitanceRange) * (savedImpedance[0] - capacitancePlotTopScale) + borderScreen.Margin.Top;
+					}
+					if (inductance)
+					{
+						impedanceLinePreviousY = -(bodeScreenHeight / inductanceRange) * (savedImpedance[0] - inductancePlotTopScale) + borderScreen.Margin.Top;
+					}
+					if (impedanceLinePreviousY > (bodeScreenHeight + borderScreen.Margin.Top))
+					{
+						impedanceLinePreviousY = bodeScreenHeight + borderScreen.Margin.Top;
+					}
+					if (impedanceLinePreviousY < borderScreen.Margin.Top)
+					{
+						impedanceLinePreviousY = borderScreen.Margin.Top;
+					}
+
+					phaseLinePreviousY = -(bodeScreenHeight / phaseRange) * (savedPhase[0] - phasePlotTopScale) + borderScreen.Margin.Top;
+					if (phaseLinePreviousY > (bodeScreenHeight + borderScreen.Margin.Top))
+					{
+						phaseLinePreviousY = bodeScreenHeight + borderScreen.Margin.Top;
+					}
+					if (phaseLinePreviousY < borderScreen.Margin.Top)
+					{
+						phaseLinePreviousY = borderScreen.Margin.Top;
+					}
+
+					// Segment i−2 joins point i−2 to point i−1, so endPoint − 2 segments are
+					// drawn. The limit is step while sweeping, or numberOfLines + 1 when complete,
+					// capped by the saved data.
+					int endPoint = step;
+					if (graphIscomplete)
+					{
+						endPoint = numberOfLines + 1;
+						if (savedGain.Length < endPoint)
+						{
+							endPoint = savedGain.Length;
+						}
+					}
+					for (int i = 2; i < endPoint; i++)
+					{
+						lineNumber = i-2;
+						gainLine[lineNumber] = new System.Windows.Shapes.Line();
+						gainLine[lineNumber].Stroke = brush;
+						gainLine[lineNumber].StrokeThickness = 2;
+						gainLine[lineNumber].X1 = previousXCoordinate;
+						gainLine[lineNumber].Y1 = gainLinePreviousY;
+
+						ImpedanceLine[lineNumber] = new System.Windows.Shapes.Line();
+						ImpedanceLine[lineNumber].Stroke = brush;
+						ImpedanceLine[lineNumber].StrokeThickness = 2;
+						ImpedanceLine[lineNumber].X1 = previousXCoordinate;
+						ImpedanceLine[lineNumber].Y1 = impedanceLinePreviousY;
+
+						phaseLine[lineNumber] = new System.Windows.Shapes.Line();
+						phaseLine[lineNumber].Stroke = brush1;
+						phaseLine[lineNumber].StrokeThickness = 2;
+						phaseLine[lineNumber].X1 = previousXCoordinate;
+						phaseLine[lineNumber].Y1 = phaseLinePreviousY;
+						double screenXCoordinate = 0;
+						if (!linearSweep)
+						{
+							double totalResidue = stopFrequency / plotStartFrequency;
+							double totalOrderOFMagnitute = Math.Log10(totalResidue);
+
+							double presentResidue = savedFrequency[i-1] / plotStartFrequency;
+							double presentOrderOFmagnitute = Math.Log10(presentResidue);
+							screenXCoordinate = (bodeScreenWidth * presentOrderOFmagnitute / totalOrderOFMagnitute + borderScreen.Margin.Left);
+						}
+						else
+						{
+							screenXCoordinate = (bodeScreenWidth * (savedFrequency[i-1] - plotStartFrequency) / frequencySpan + borderScreen.Margin.Left);
+						}
+						gainLine[lineNumber].X2 = screenXCoordinate;
+						gainLine[lineNumber].Y2 = -(bodeScreenHeight / gainRange) * (savedGain[i-1] - gainPlotTopScale) + borderScreen.Margin.Top;
+
+						if (gainLine[lineNumber].Y2 > (bodeScreenHeight + borderScreen.Margin.Top))
+						{
+							gainLine[lineNumber].Y2 = bodeScreenHeight + borderScreen.Margin.Top;
+							// The last clipped point decides the label, and a later OL overwrites
+							// UL. Both labels were cleared at the start.
+							labelOverloadUnderloadGainOrImpedance.Content = "UL";
+						}
+						if (gainLine[lineNumber].Y2 < borderScreen.Margin.Top)
+						{
+							gainLine[lineNumber].Y2 = borderScreen.Margin.Top;
+							labelOverloadUnderloadGainOrImpedance.Content = "OL";
+						}
+						gainLinePreviousY = gainLine[lineNumber].Y2;
+
+						ImpedanceLine[lineNumber].X2 = screenXCoordinate;
+						ImpedanceLine[lineNumber].Y2 = -(bodeScreenHeight / resistanceRange) * (savedImpedance[i-1] - resistancePlotTopScale) + borderScreen.Margin.Top;
+						if (capacitance)
+						{
+							ImpedanceLine[lineNumber].Y2 = -(bodeScreenHeight / capacitanceRange) * (savedImpedance[i-1] - capacitancePlotTopScale) + borderScreen.Margin.Top;
+						}
+						if (inductance)
+						{
+							ImpedanceLine[lineNumber].Y2 = -(bodeScreenHeight / inductanceRange) * (savedImpedance[i-1] - inductancePlotTopScale) + borderScreen.Margin.Top;
+						}
+						if (ImpedanceLine[lineNumber].Y2 > (bodeScreenHeight + borderScreen.Margin.Top))
+						{
+							ImpedanceLine[lineNumber].Y2 = bodeScreenHeight + borderScreen.Margin.Top;
+							labelOverloadUnderloadGainOrImpedance.Content = "UL";
+						}
+						if (ImpedanceLine[lineNumber].Y2 < borderScreen.Margin.Top)
+						{
+							ImpedanceLine[lineNumber].Y2 = borderScreen.Margin.Top;
+							labelOverloadUnderloadGainOrImpedance.Content = "OL";
+						}
+						impedanceLinePreviousY = ImpedanceLine[lineNumber].Y2;
+
+						phaseLine[lineNumber].X2 = screenXCoordinate;
+						phaseLine[lineNumber].Y2 = -(bodeScreenHeight / phaseRange) * (savedPhase[i-1] - phasePlotTopScale) + borderScreen.Margin.Top;
+						if (phaseLine[lineNumber].Y2 > (bodeScreenHeight + borderScreen.Margin.Top))
+						{
+							phaseLine[lineNumber].Y2 = bodeScreenHeight + borderScreen.Margin.Top;
+							labelOverloadUnderloadPhase.Content = "UL";
+						}
+						if (phaseLine[lineNumber].Y2 < borderScreen.Margin.Top)
+						{
+							phaseLine[lineNumber].Y2 = borderScreen.Margin.Top;
+							labelOverloadUnderloadPhase.Content = "OL";
+						}
+						phaseLinePreviousY = phaseLine[lineNumber].Y2;
+
+						previousXCoordinate = screenXCoordinate;
+						// Grid children added later draw on top, so this flag decides whether
+						// phase or gain/impedance is in front.
+						if (bodeCh1Order)
+						{
+							if (!removePhaseFromThePlot)
+							{
+								if (!removeNoisePhaseFromThePlot)
+								{
+									mainGrid.Children.Add(phaseLine[lineNumber]);
+								}
+								else
+								{
+									// With noise filtering on, a phase segment is drawn only where
+									// the gain at its end point is above −50. This holds even
+									// while impedance is measured.
+									if (savedGain[i - 1] > -50)
+									{
+										mainGrid.Children.Add(phaseLine[lineNumber]);
+									}
+								}
+							}
+							if (!ImpedanceIsBeingMeasured)
+							{
+								if (!removeGainFromThePlot)
+								{
+									mainGrid.Children.Add(gainLine[lineNumber]);
+								}
+							}
+							else
+							{
+								if (!removeImpedanceFromThePlot)
+								{
+									mainGrid.Children.Add(ImpedanceLine[lineNumber]);
+								}
+							}
+						}
+						else
+						{
+							if (!ImpedanceIsBeingMeasured)
+							{
+								if (!removeGainFromThePlot)
+								{
+									mainGrid.Children.Add(gainLine[lineNumber]);
+								}
+							}
+							else
+							{
+								if (!removeImpedanceFromThePlot)
+								{
+									mainGrid.Children.Add(ImpedanceLine[lineNumber]);
+								}
+							}
+							if (!removePhaseFromThePlot)
+							{
+								if (!removeNoisePhaseFromThePlot)
+								{
+									mainGrid.Children.Add(phaseLine[lineNumber]);
+								}
+								else
+								{
+									if (savedGain[i - 1] > -50)
+									{
+										mainGrid.Children.Add(phaseLine[lineNumber]);
+									}
+								}
+							}
+						}
+						screenRefreshIsTakingPlace = false;
+					}
+				}
+			}
+			catch
+			{
+			}
+		}
+		#endregion
+
+		#region calculateThers
+		/// <summary>
+		/// Finds the stimulus bin in the reference channel and sets maxAmplitude, phase and
+		/// maxIndexBin.
+		/// </summary>
+		private void calculateAmplitudeAndPhaseForTheReferenceSignal(double[] signal)
+		{
+			// now find out about the singnal properties
+			double freq = ArbitraryGenerator.signalFrequency / nyquist;
+			nyquistNumberOfFolds = (int)freq;
+			freq = freq - nyquistNumberOfFolds;
+			int binOfInterest;
+			// The stimulus is folded into the first Nyquist zone. binOfInterest indexes the
+			// interleaved re/im array, where Nyquist sits at index signal.Length. With 4096
+			// samples and a signal at 1.25 × nyquist there is 1 fold and a fraction of 0.25. An
+			// odd fold mirrors the signal, giving index 3072, which is 0.75 × nyquist.
+			if ((nyquistNumberOfFolds % 2) == 0)
+			{
+				binOfInterest = (int)(freq * signal.Length);
+			}
+			else
+			{
+				binOfInterest = signal.Length - (int)(freq * signal.Length);
+			}
+			int spanInPoints = (int)(signal.Length * maxFrequencyError);
+			int startingMaxAmplitudeBin = binOfInterest - spanInPoints;
+			// Even indices hold real parts, so the search start is forced even. The loop then
+			// steps by 2, so every candidate is a real/imaginary pair.
+			if ((startingMaxAmplitudeBin % 2) == 1)
+			{
+				startingMaxAmplitudeBin--;
+			}
+			// Indices 0-3 hold DC and the first bin, so the search starts above them unless the
+			// signal is under 2 Hz.
+			if (startingMaxAmplitudeBin < 4)
+			{
+				startingMaxAmplitudeBin = 4;
+			}
+			if (ArbitraryGenerator.signalFrequency < 2)
+			{
+				startingMaxAmplitudeBin = 2;
+			}
+			int endingMaxAmplitudeBin = binOfInterest + spanInPoints;
+			// Index signal.Length is the Nyquist frequency, so the search never goes past it.
+			if (endingMaxAmplitudeBin > signal.Length)
+			{
+				endingMaxAmplitudeBin = signal.Length;
+			}
+			double[] mag = new double[signal.Length];
+			// compute the fft
+			double[] fft = new double[2 * signal.Length];
+			for (int i = 0; i < (2 * signal.Length); i += 2)
+			{
+				fft[i] = signal[i / 2];
+				fft[i + 1] = 0;
+			}
+			fourierTransform.FFT(fft, true);
+
+			// thos two containe the  maximum amplitude of the transform and the binNumber where
+			// that amplitude occurs. we are only loking in a range of bins around where the nyquist freq is,
+			// to find out the actualfrequency.
+			int maxIdx = startingMaxAmplitudeBin;
+			// Below the threshold, adjustSamplingrate sets the rate so the record holds exactly
+			// one period. The fundamental is then always bin 1, at interleaved index 2.
+			if (ArbitraryGenerator.signalFrequency < hardbasedTimingFrequencyThresold)
+			{
+				maxIdx = 2;
+				maxAmplitude = Math.Sqrt(fft[maxIdx] * fft[maxIdx] + (fft[maxIdx + 1] * fft[maxIdx + 1]));
+			}
+			else
+			{
+				maxAmplitude = Math.Sqrt(fft[maxIdx] * fft[maxIdx] + (fft[maxIdx + 1] * fft[maxIdx + 1]));
+				for (int i = startingMaxAmplitudeBin; i < endingMaxAmplitudeBin; i += 2)
+				{
+					int index = i / 2;
+					int indexPlus1 = i + 1;
+					mag[index] = Math.Sqrt((fft[i] * fft[i]) + (fft[indexPlus1] * fft[indexPlus1]));
+					if (mag[index] > maxAmplitude)
+					{
+						maxAmplitude = mag[index];
+						maxIdx = i;
+					}
+				}
+			}
+
+			// generate the phase angle in radians. only the real and the imaginary
+			// parts of the maximum amplitude are needed.
+			phase = Math.Atan2(fft[maxIdx + 1], fft[maxIdx]);
+			// The comparing signal reads this same bin, so on each step this method must run
+			// first, on a record of the same length.
+			maxIndexBin = maxIdx;
+		}
+
+		/// <summary>
+		/// Reads amplitude and phase at maxIndexBin.
+		/// </summary>
+		private void calculateAmplitudeAndPhaseForTheComparingSignal(double[] signal)
+		{
+			// compute the fft
+			double[] fft = new double[2 * signal.Length];
+			for (int i = 0; i < (2 * signal.Length); i += 2)
+			{
+				fft[i] = signal[i / 2];
+				fft[i + 1] = 0;
+			}
+			fourierTransform.FFT(fft, true);
+
+			// retrieve the amplitude and the phase of the ampliture form the binIWant posiiton
+			maxAmplitude = Math.Sqrt(fft[maxIndexBin] * fft[maxIndexBin] + (fft[maxIndexBin + 1] * fft[maxIndexBin + 1]));
+			phase = Math.Atan2(fft[maxIndexBin + 1], fft[maxIndexBin]);
+		}
+		#endregion
+
+		#region adjustAmplidutes
+		private void adjustRangeForLowFrequency()
+		{
+			// A code at either rail, or a span over 240 codes, counts as clipping and raises the
+			// range one step.
+			if ((maxampCh1 == 0) || (minampCh1 == 0) || (maxampCh1 == byte.MaxValue) || (minampCh1 == byte.MaxValue) || ((maxampCh1 - minampCh1) > 240))
+			{
+				if (Oscilloscope.ch1VDivIndex < (voltVals.Length - 1))
+				{
+					Oscilloscope.ch1VDivIndex++;
+				}
+			}
+
+			// These checks cascade. A span under 5 codes lowers the range up to five steps in one
+			// call, but never below index 2.
+			if (((maxampCh1 - minampCh1) < 80) && (Oscilloscope.ch1VDivIndex > 2))
+			{
+				Oscilloscope.ch1VDivIndex--;
+			}
+			if (((maxampCh1 - minampCh1) < 40) && (Oscilloscope.ch1VDivIndex > 2))
+			{
+				Oscilloscope.ch1VDivIndex--;
+			}
+			if (((maxampCh1 - minampCh1) < 20) && (Oscilloscope.ch1VDivIndex > 2))
+			{
+				Oscilloscope.ch1VDivIndex--;
+			}
+			if (((maxampCh1 - minampCh1) < 10) && (Oscilloscope.ch1VDivIndex > 2))
+			{
+				Oscilloscope.ch1VDivIndex--;
+			}
+			if (((maxampCh1 - minampCh1) < 5) && (Oscilloscope.ch1VDivIndex > 2))
+			{
+				Oscilloscope.ch1VDivIndex--;
+			}
+
+			if ((maxampCh2 == 0) || (minampCh2 == 0) || (maxampCh2 == byte.MaxValue) || (minampCh2 == byte.MaxValue) || ((maxampCh2 - minampCh2) > 240))
+			{
+				if (Oscilloscope.ch2VDivIndex < (voltVals.Length - 1))
+				{
+					Oscilloscope.ch2VDivIndex++;
+				}
+			}
+
+			if (((maxampCh2 - minampCh2) < 80) && (Oscilloscope.ch2VDivIndex > 2))
+			{
+				Oscilloscope.ch2VDivIndex--;
+			}
+			if (((maxampCh2 - minampCh2) < 40) && (Oscilloscope.ch2VDivIndex > 2))
+			{
+				Oscilloscope.ch2VDivIndex--;
+			}
+			if (((maxampCh2 - minampCh2) < 20) && (Oscilloscope.ch2VDivIndex > 2))
+			{
+				Oscilloscope.ch2VDivIndex--;
+			}
+			if (((maxampCh2 - minampCh2) < 10) && (Oscilloscope.ch2VDivIndex > 2))
+			{
+				Oscilloscope.ch2VDivIndex--;
+			}
+			if (((maxampCh2 - minampCh2) < 5) && (Oscilloscope.ch2VDivIndex > 2))
+			{
+				Oscilloscope.ch2VDivIndex--;
+			}
+
+			// Step 0 has its own ranging. Later steps reprogram the hardware only when an index
+			// changed.
+			if (step == 0)
+			{
+				adjustRangepriorToStart();
+			}
+			else if ((Oscilloscope.ch1VDivIndex != Oscilloscope.previousch1VDivIndex) ||
+					(Oscilloscope.ch2VDivIndex != Oscilloscope.previousch2VDivIndex))
+			{
+				Oscilloscope.getCh1USBdataForTheGainSettings();
+				Oscilloscope.getCh2USBdataForTheGainSettings();
+				Oscilloscope.changeGainsAndCalibrate();
+			}
+
+			Oscilloscope.previousch1VDivIndex = Oscilloscope.ch1VDivIndex;
+			Oscilloscope.previousch2VDivIndex = Oscilloscope.ch2VDivIndex;
+
+			// These sentinels lie outside the byte range, so the next min/max accumulation starts
+			// fresh.
+			minampCh1 = 1000;
+			maxampCh1 = -1000;
+			minampCh2 = 1000;
+			maxampCh2 = -1000;
+
+			// get rid of the old packets with old range settings.
+			for (int i = 0; i < 100; i++)
+			{
+				USBDevice.receive();
+			}
+		}
+
+		/// <summary>
+		/// Steps each channel's range until it neither clips nor falls under 90 codes peak-to-peak.
+		/// </summary>
+		private void adjustRange()
+		{
+			int ADCvalues = SignalGenerator.memorySize;
+
+			bool ch1done = false;
+
+			bool ch2done = false;
+
+			int ch1PeakPeakValue = 0;
+
+			int ch2PeakPeakValue = 0;
+
+			int max = 0;
+
+			int min = 1000;
+
+			int max1 = 0;
+
+			int min1 = 1000;
+
+			bool done = false;
+
+			bool ch1RangeWasReduced = false;
+
+			bool ch2RangeWasReduced = false;
+
+			while (!done)
+			{
+				if (ch1done == false)
+				{
+					// check if the signal is overunder ranged and adjust the range
+					max = 0;
+					min = 1000;
+
+					for (int kkkk = 0; kkkk < SignalGenerator.memorySize; kkkk++)
+					{
+						int z = SignalGenerator.data1[kkkk];
+
+						if (z > max)
+						{
+							max = z;
+						}
+						if (z < min)
+						{
+							min = z;
+						}
+					}
+					ch1PeakPeakValue = max - min;
+
+					bool ch1RangeWasIncreased = false;
+					if ((max == 0) || (min == 0) || (max == byte.MaxValue) || (min == byte.MaxValue))
+					{
+						if (Oscilloscope.ch1VDivIndex < (voltVals.Length - 1))
+						{
+							Oscilloscope.ch1VDivIndex++;
+							ch1RangeWasIncreased = true;
+							// A channel lowered earlier in this call that now clips is raised once
+							// and finished, so it cannot bounce between two ranges. Each pass
+							// either moves an index or ends the channel, so the loop terminates.
+							if (ch1RangeWasReduced == true)
+							{
+								ch1done = true;
+							}
+						}
+					}
+					if (!ch1RangeWasIncreased)
+					{
+						int limit = 5;
+						// A peak-to-peak under 90 codes steps the range down. It never goes below
+						// index 5, or below 8 for the reference channel above 100 MHz.
+						if ((ch1IsReference == true) && (ArbitraryGenerator.signalFrequency > 100000000))
+						{
+							limit = 8;
+						}
+						if ((ch1PeakPeakValue < 90) && (Oscilloscope.ch1VDivIndex > limit))
+						{
+							Oscilloscope.ch1VDivIndex--;
+							ch1RangeWasReduced = true;
+						}
+						else
+						{
+							ch1done = true;
+						}
+					}
+				}
+				if (ch2done == false)
+				{
+					// check if the signal is overunder ranged and adjust the range
+					max1 = 0;
+					min1 = 1000;
+
+					for (int kkkk = 0; kkkk < ADCvalues; kkkk++)
+					{
+						int z1 = SignalGenerator.data2[kkkk];
+
+						if (z1 > max1)
+						{
+							max1 = z1;
+						}
+						if (z1 < min1)
+						{
+							min1 = z1;
+						}
+					}
+					ch2PeakPeakValue = max1 - min1;
+
+					bool ch2RangeWasIncreased = false;
+					if ((max1 == 0) || (min1 == 0) || (max1 == byte.MaxValue) || (min1 == byte.MaxValue))
+					{
+						if (Oscilloscope.ch2VDivIndex < (voltVals.Length - 1))
+						{
+							Oscilloscope.ch2VDivIndex++;
+							ch2RangeWasIncreased = true;
+							if (ch2RangeWasReduced == true)
+							{
+								ch2done = true;
+							}
+						}
+					}
+					if (!ch2RangeWasIncreased)
+					{
+						int limit = 5;
+						if ((ch2IsReference == true) && (ArbitraryGenerator.signalFrequency > 100000000))
+						{
+							limit = 8;
+						}
+						if ((ch2PeakPeakValue < 90) && (Oscilloscope.ch2VDivIndex > limit))
+						{
+							Oscilloscope.ch2VDivIndex--;
+							ch2RangeWasReduced = true;
+						}
+						else
+						{
+							ch2done = true;
+						}
+					}
+				}
+
+				// After any change, reprogram both channels and drop one stale packet. Then
+				// acquire again before the next pass reads data1/data2.
+				if ((Oscilloscope.ch1VDivIndex != Oscilloscope.previousch1VDivIndex) || (Oscilloscope.ch2VDivIndex != Oscilloscope.previousch2VDivIndex))
+				{
+					Oscilloscope.getCh1USBdataForTheGainSettings();
+					Oscilloscope.getCh2USBdataForTheGainSettings();
+					Oscilloscope.changeGainsAndCalibrate();
+
+					Oscilloscope.previousch1VDivIndex = Oscilloscope.ch1VDivIndex;
+					Oscilloscope.previousch2VDivIndex = Oscilloscope.ch2VDivIndex;
+
+					USBDevice.receive();
+
+					getHardwareBasedTiminData();
+				}
+
+				done = ((ch1done) && (ch2done));
+			}
+		}
+
+		/// <summary>
+		/// Picks software or hardware timing by frequency, programs the sample clock and sets
+		/// nyquist.
+		/// </summary>
+		private void adjustSamplingrate()
+		{
+			bool sendEightSampleClocksBetweenFourDivbool = false;
+			int divFourCount = 16;
+			double freq = 0.0;
+			if (ArbitraryGenerator.signalFrequency < hardbasedTimingFrequencyThresold)
+			{
+				sendEightSampleClocksBetweenFourDivbool = false;
+				divFourCount = 18;
+				freq = 30000000;
+				// The previous* fields cache what the hardware already holds, and each setting is
+				// sent only when it differs. They are updated at the end, so clearing them forces
+				// a resend.
+				if (freq != previousDDSFreq)
+				{
+					sendSampleRate(freq);
+				}
+				USBDevice.getFirstWordByteLSB(2, sendEightSampleClocksBetweenFourDivbool);
+				if (sendEightSampleClocksBetweenFourDivbool != previousDivEight)
+				{
+					USBDevice.setScope();
+				}
+				USBDevice.dataOut[1] = (byte)01;
+				USBDevice.dataOut[0] = (byte)06;
+				USBDevice.dataOut[3] = (byte)divFourCount;
+				if (divFourCount != previousDivFour)
+				{
+					USBDevice.send();
+				}
+				SignalGenerator.hardwareBasedTiming = false;
+				lowFreqFFtLength = SignalGenerator.memorySize;
+				conversionRate = ArbitraryGenerator.signalFrequency * lowFreqFFtLength;
+				// Halve the record until the rate is at most 4096 samples/s, keeping rate = f ×
+				// length so the record stays one period. With memorySize 4096 and 3 Hz the length
+				// goes 4096 → 2048 → 1024, giving 3072 samples/s and a 325 µs timer.
+				while (conversionRate > 4096)
+				{
+					lowFreqFFtLength /= 2;
+					conversionRate = ArbitraryGenerator.signalFrequency * lowFreqFFtLength;
+				}
+				conversionRate = ArbitraryGenerator.signalFrequency * lowFreqFFtLength;
+				double period = (1000000.0 / conversionRate);
+				microTimerInterval = (int)period;
+				sampleClock.Interval = microTimerInterval;
+				signal1 = new double[lowFreqFFtLength];
+				signal2 = new double[lowFreqFFtLength];
+			}
+			else
+			{
+				SignalGenerator.hardwareBasedTiming = true;
+				if (ArbitraryGenerator.signalFrequency < 100)
+				{
+					// Below 100 Hz the conversion rate is memorySize × f / 2^floor(log2 f), so
+					// memorySize samples span 2^floor(log2 f) whole periods. At 10 Hz that is 8
+					// periods. The DDS runs at 32 times this rate.
+					double scalingFrequency = (SignalGenerator.memorySize * ArbitraryGenerator.signalFrequency);
+					int count = (int)Math.Log(ArbitraryGenerator.signalFrequency, 2);
+					scalingFrequency = scalingFrequency / Math.Pow(2, count);
+					sendEightSampleClocksBetweenFourDivbool = true;
+					divFourCount = 18;
+					freq = 32 * scalingFrequency;
+					conversionRate = scalingFrequency;
+				}
+				else
+				{
+					freq = 13107200;
+					double rem1 = ArbitraryGenerator.signalFrequency % nyquist;
+					double rem = Math.Abs(nyquist - rem1);
+					double limit = 0.005 * ArbitraryGenerator.signalFrequency;
+					// Raise the rate by 10 % until the signal is more than 0.5 % of its own
+					// frequency away from any multiple of nyquist, so its alias lands neither near
+					// DC nor near Nyquist. For 1 MHz the margin is 5 kHz. The first check uses
+					// nyquist as left by the previous call.
+					while ((rem1 < limit) || (rem < limit))
+					{
+						freq = 1.1 * freq;
+						nyquist = freq / 2;
+						rem1 = ArbitraryGenerator.signalFrequency % nyquist;
+						rem = Math.Abs(nyquist - rem1);
+					}
+					conversionRate = freq;
+				}
+				USBDevice.getFirstWordByteLSB(2, sendEightSampleClocksBetweenFourDivbool);
+				if (sendEightSampleClocksBetweenFourDivbool != previousDivEight)
+				{
+					USBDevice.setScope();
+				}
+				USBDevice.dataOut[1] = (byte)01;
+				USBDevice.dataOut[0] = (byte)06;
+				USBDevice.dataOut[3] = (byte)divFourCount;
+				if (divFourCount != previousDivFour)
+				{
+					USBDevice.send();
+					USBDevice.receive();
+					getHardwareBasedTiminData();
+				}
+				if (freq != previousDDSFreq)
+				{
+					sendSampleRate(freq);
+					USBDevice.receive();
+					USBDevice.receive();
+					USBDevice.receive();
+					USBDevice.receive();
+					getHardwareBasedTiminData();
+				}
+				// taking care of the commicartions the afer the resive commmands
+				USBDevice.setEndpoints(2, 0x86);
+			}
+			previousDivEight = sendEightSampleClocksBetweenFourDivbool;
+			previousDivFour = divFourCount;
+			previousDDSFreq = freq;
+			// The bin search derives bins from nyquist, so the rate must be set before a record is
+			// analysed.
+			nyquist = conversionRate / 2;
+		}
+
+
+		/// <summary>
+		/// Works like adjustSamplingrate, but uses a 10 MHz DDS and a 4096-point record in software
+		/// timing, and get_sampling_rate above 100 Hz.
+		/// </summary>
+		private void adjustSamplingrate1()
+		{
+			bool sendEightSampleClocksBetweenFourDivbool = false;
+			int divFourCount = 16;
+			double freq = 0.0;
+			if (ArbitraryGenerator.signalFrequency < hardbasedTimingFrequencyThresold)
+			{
+				sendEightSampleClocksBetweenFourDivbool = false;
+				divFourCount = 16;
+				freq = 10000000;
+				if (freq != previousDDSFreq)
+				{
+					sendSampleRate(freq);
+				}
+				USBDevice.getFirstWordByteLSB(2, sendEightSampleClocksBetweenFourDivbool);
+				if (sendEightSampleClocksBetweenFourDivbool != previousDivEight)
+				{
+					USBDevice.setScope();
+				}
+				USBDevice.dataOut[1] = (byte)01;
+				USBDevice.dataOut[0] = (byte)06;
+				USBDevice.dataOut[3] = (byte)divFourCount;
+				if (divFourCount != previousDivFour)
+				{
+					USBDevice.send();
+				}
+				SignalGenerator.hardwareBasedTiming = false;
+				lowFreqFFtLength = SignalGenerator.memorySize;
+				conversionRate = ArbitraryGenerator.signalFrequency * lowFreqFFtLength;
+				while (conversionRate > 4096)
+				{
+					lowFreqFFtLength /= 2;
+					conversionRate = ArbitraryGenerator.signalFrequency * lowFreqFFtLength;
+				}
+				lowFreqFFtLength = 4096;
+				conversionRate = ArbitraryGenerator.signalFrequency * lowFreqFFtLength;
+				double period = (1000000.0 / conversionRate);
+				microTimerInterval = (int)period;
+				sampleClock.Interval = microTimerInterval;
+				signal1 = new double[lowFreqFFtLength];
+				signal2 = new double[lowFreqFFtLength];
+			}
+			else
+			{
+				SignalGenerator.hardwareBasedTiming = true;
+				if (ArbitraryGenerator.signalFrequency < 100)
+				{
+					double scalingFrequency = (SignalGenerator.memorySize * ArbitraryGenerator.signalFrequency);
+					int count = (int)Math.Log(ArbitraryGenerator.signalFrequency, 2);
+					scalingFrequency = scalingFrequency / Math.Pow(2, count);
+					sendEightSampleClocksBetweenFourDivbool = true;
+					divFourCount = 18;
+					freq = 32 * scalingFrequency;
+					conversionRate = scalingFrequency;
+				}
+				else
+				{
+					freq = get_sampling_rate(ArbitraryGenerator.signalFrequency, fftLength);
+					conversionRate = freq;
+				}
+				USBDevice.getFirstWordByteLSB(2, sendEightSampleClocksBetweenFourDivbool);
+				if (sendEightSampleClocksBetweenFourDivbool != previousDivEight)
+				{
+					USBDevice.setScope();
+				}
+				USBDevice.dataOut[1] = (byte)01;
+				USBDevice.dataOut[0] = (byte)06;
+				USBDevice.dataOut[3] = (byte)divFourCount;
+				if (divFourCount != previousDivFour)
+				{
+					USBDevice.send();
+					USBDevice.receive();
+					getHardwareBasedTiminData();
+				}
+				if (freq != previousDDSFreq)
+				{
+					sendSampleRate(freq);
+					USBDevice.receive();
+					getHardwareBasedTiminData();
+				}
+				// taking care of the commicartions the afer the resive commmands
+				USBDevice.setEndpoints(2, 0x86);
+			}
+			previousDivEight = sendEightSampleClocksBetweenFourDivbool;
+			previousDivFour = divFourCount;
+			previousDDSFreq = freq;
+			nyquist = conversionRate / 2;
+		}
+
+		#endregion
+
+		#region Button events
+		private void buttonStopSweep_Click(object sender, System.Windows.RoutedEventArgs e)
+		{
+			stopPlotting = true;
+			buttonStopSweep.Background = paint.getOnBrush();
+			buttonStopSweep.Content = "Paused";
+		}
+
+		private void buttonClear_Click(object sender, System.Windows.RoutedEventArgs e)
+		{
+			clearScreen();
+		}
+		#endregion
+
+		#region remove lines
+		private void removeLines()
+		{
+			// give it a start x- cordinate of the screen
+			if (!linearSweep)
+			{
+				double totalResidue = stopFrequency / plotStartFrequency;
+				double totalOrderOFMagnitute = Math.Log10(totalResidue);
+
+				double presentResidue = startingFrequency / plotStartFrequency;
+				double presentOrderOFmagnitute = Math.Log10(presentResidue);
+				previousXCoordinate = (bodeScreenWidth * presentOrderOFmagnitute / totalOrderOFMagnitute + borderScreen.Margin.Left);
+			}
+			else
+			{
+				previousXCoordinate = borderScreen.Margin.Left;
+			}
+			if (gainLine != null)
+			{
+				for (int i = 0; i < gainLine.Length; i++)
+				{
+					if (gainLine[i] != null)
+					{
+						mainGrid.Children.Remove(gainLine[i]);
+
+					}
+					if (phaseLine[i] != null)
+					{
+						mainGrid.Children.Remove(phaseLine[i]);
+					}
+
+					if (ImpedanceLine[i] != null)
+					{
+						mainGrid.Children.Remove(ImpedanceLine[i]);
+					}
+				}
+			}
+		}
+		#endregion
+
+		#region clear screen and remice the lines
+		private void clearScreen()
+		{
+			stopPlotting = true;
+			try
+			{
+				if (defineAmplitude || defineSignal)
+				{
+					peakToPeakAmplitude = (2000);
+					defaultAmplitude = peakToPeakAmplitude / 1000;
+					TextBoxSweepAmplitude.Text = Convert.ToString(peakToPeakAmplitude / 1000);
+					Oscilloscope.ch1VDivIndex = 10;
+					Oscilloscope.ch2VDivIndex = 10;
+					Oscilloscope.getCh1USBdataForTheGainSettings();
+					Oscilloscope.getCh2USBdataForTheGainSettings();
+					Oscilloscope.changeGainsAndCalibrate();
+				}
+				USBDevice.doMemorySizeTransfer();
+				arbGen = true;
+				USBDevice.getSecondWordByteMSB(7, !arbGen);
+				USBDevice.getSecondWordByteMSB(6, !arbGen);
+				USBDevice.getSecondWordByteMSB(5, !arbGen);
+				USBDevice.getSecondWordByteMSB(4, !arbGen);
+				USBDevice.setScope();
+				dataHasBeenCollected = false;
+				labelProgressBar.Content = "";
+				labelSignalFrequencyTitle.Content = "";
+				numberOfLines = 0;
+				removeLines();
+				previousPhaseDifference = 0;
+				Oscilloscope.ch1VDivIndex = 10;
+				Oscilloscope.ch2VDivIndex = 10;
+				Oscilloscope.getCh1USBdataForTheGainSettings();
+				Oscilloscope.getCh2USBdataForTheGainSettings();
+				Oscilloscope.changeGainsAndCalibrate();
+				myDispatcherTimer.Stop();
+				// Delegates compare by target and method, so this new handler removes the
+				// subscribed one. Clearing eackTickTimerIsBuilt lets the next sweep subscribe
+				// once.
+				myDispatcherTimer.Tick -= new EventHandler(Each_Tick);
+				eackTickTimerIsBuilt = false;
+				graphIscomplete = true;
+				stopPlotting = false;
+				screenRefreshIsTakingPlace = false;
+
+				// With savedGain null, a refresh draws nothing.
+				savedGain = null;
+				setTheOutputOfTheGeneratorTo0();
+				labelOverloadUnderloadGainOrImpedance.Content = "";
+				labelOverloadUnderloadPhase.Content = "";
+				enableControls();
+				waitFortheSignalToSettle = true;
+				buttonStopSweep.Background = paint.getBrush();
+				buttonStopSweep.Content = "Pause";
+
+				// getSine fills one period over this many points.
+				ArbitraryGenerator.hardwareMemorySize = arbSignalPlot.arbDataSize - 1;
+				// get thr sine and pont the generator towards the sine buffer
+				getSine();
+				updateArbpoints();
+				GC.Collect();
+			}
+			catch
+			{
+			}
+		}
+
+		/// <summary>
+		/// Uploads stimulatingSignal to the generator.
+		/// </summary>
+		private void updateArbpoints()
+		{
+			// The upload needs memory-size transfer. One-packet mode is restored after the send.
+			if (USBDevice.onePacketTransfer == true)
+			{
+				USBDevice.doMemorySizeTransfer();
+				USBDevice.resetToOnePacketdataTransfer = true;
+			}
+			bool arbEndPoint = false;
+			USBDevice.getFirstWordByteLSB(7, arbEndPoint);
+			USBDevice.setScope();
+
+			// SendData to arb.
+			signalsForDemo.arbMemorySize = ArbitraryGenerator.hardwareMemorySize;
+
+			for (int i = 0; i < arbSignalPlot.arbDataSize; i++)
+			{
+				// Each sample goes out as two bytes. Bits 6-13 go in the high byte, bits 2-5 in
+				// the top nibble of the low byte, and bits 0-1 are dropped. For example, 16383
+				// becomes 0xFF, 0xF0.
+				USBDevice.dataOut[(2 * i) + 3] = (byte)(stimulatingSignal[i] >> 6);
+				USBDevice.dataOut[(2 * i) + 2] = (byte)(((stimulatingSignal[i] / 4) % 64) << 4);
+			}
+			for (int i = 0; i < arbSignalPlot.arbDataSize; i++)
+			{
+				// The low nibble of each low byte is always zero after packing, so adding 0x4
+				// marks the poll point without touching sample bits.
+				if (i == ArbitraryGenerator.hardwareMemorySize - 2)
+				{
+					USBDevice.dataOut[(2 * i) + 2] = (byte)(USBDevice.dataOut[(2 * i) + 2] + 0x4);//pollpoint
+				}
+			}
+			// Sample data starts at byte 2 and bytes 0-1 are the header, so the command byte is
+			// written after the loop.
+			USBDevice.dataOut[1] = 6;//arb
+			USBDevice.send();
+			if (USBDevice.resetToOnePacketdataTransfer)
+			{
+				USBDevice.doOnePacketTransfer();
+				USBDevice.resetToOnePacketdataTransfer = false;
+			}
+		}
+
+		private void sendfreq(double value)
+		{
+			bool reDacCkPolarityOnebool = false;
+
+			bool recylePointClockPolaritybool = false;
+
+			if (value > ArbitraryGenerator.samplingFrequencyUpperThresholdForHavingEnoughASetUpTime)
+			{
+				reDacCkPolarityOnebool = true;
+			}
+			if (value < ArbitraryGenerator.samplingFrequencyLowerThresholdForHavingEnoughASetUpTime)
+			{
+				recylePointClockPolaritybool = true;
+			}
+			updateTheDDSFrequency(value);
+			USBDevice.getFirstWordByteLSB(1, reDacCkPolarityOnebool);
+			USBDevice.getFirstWordByteLSB(0, recylePointClockPolaritybool);
+			// Scope settings are rewritten only when a polarity bit changed.
+			if ((previousrecylePointClockPolarity != recylePointClockPolaritybool) || (previousreDacCkPolarity != reDacCkPolarityOnebool))
+			{
+				USBDevice.setScope();
+			}
+			previousrecylePointClockPolarity = recylePointClockPolaritybool;
+			previousreDacCkPolarity = reDacCkPolarityOnebool;
+		}
+
+		private void updateTheDDSFrequency(double value)
+		{
+			double frequencyTuningWord = 1;
+			// This is a 32-bit tuning word for a 480 MHz reference: word = 2^32 × f / 480 MHz. For
+			// example, 30 MHz gives 268435456. Rates of 240 MHz or more give a word above
+			// int.MaxValue.
+			frequencyTuningWord = ((Math.Pow(2, 32)) * value) / 480000000;
+			USBDevice.dataOut[1] = 3;//dds
+			USBDevice.dataOut[0] = 4;//frequency
+			USBDevice.babaislazy((int)frequencyTuningWord);
+			USBDevice.send();
+		}
+		#endregion
+
+		#region Those are the new hardware methods
+		private void getSine()
+		{
+			// SendData to arb. very infrequent
+			double seta = (2 * Math.PI) / ArbitraryGenerator.hardwareMemorySize;
+			for (int i = 0; i < ArbitraryGenerator.hardwareMemorySize; i++)
+			{
+				// One period spans hardwareMemorySize points, centred on digitalHalfScale. The
+				// step is 2π/N, so point N would repeat point 0.
+				stimulatingSignal[i] = (int)((ArbitraryGenerator.digitalPeak * Math.Sin(seta * i)) + ArbitraryGenerator.digitalHalfScale);
+			}
+		}
+		#endregion
+	}
+}
