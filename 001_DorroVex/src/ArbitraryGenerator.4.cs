@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using SeletecTimerAA002;
 
 namespace DorroVex
 {

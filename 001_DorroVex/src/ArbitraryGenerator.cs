@@ -6,7 +6,7 @@ using System.Windows.Input;
 using System.Windows.Media;
     
 namespace DorroVex {
-    public partial class ArbitraryGenerator : System.Windows.Window, System.Windows.Markup.IComponentConnector {
+    public partial class ArbitraryGenerator : System.Windows.Window {
 
         /// <summary>
         /// Selects the hand-edited waveform. The register writes run only when arbgen was false on

@@ -10,7 +10,7 @@ using System.Windows.Media;
 using System.Windows.Threading;
 namespace DorroVex
 {
-    public partial class LogicAnalyzer : Window, IComponentConnector, IStyleConnector
+    public partial class LogicAnalyzer : Window
     {
         /// <summary>
         /// Returns every channel and group setting to its default and empties the display lists.

@@ -14,7 +14,7 @@ namespace DorroVex
     /// <summary>
     /// Interaction logic for MSO.xaml
     /// </summary>
-    public partial class MSO : Window, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector
+    public partial class MSO : Window
     {
         #region colorIsDone
 

@@ -7,7 +7,6 @@ using System.Media;
 using System.Runtime.InteropServices;
 using System.Printing;
 using Microsoft.Win32;
-using PriveLiaHelpers;
 
 namespace DorroVex
 {

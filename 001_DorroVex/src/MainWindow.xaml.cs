@@ -2,7 +2,7 @@ namespace DorroVex {
     /// <summary>
     /// Oscilloscope
     /// </summary>
-    public partial class Oscilloscope : System.Windows.Window, System.Windows.Markup.IComponentConnector {
+    public partial class Oscilloscope : System.Windows.Window {
 
         /*==========================================================*/
         /*Get setup*/

@@ -16,7 +16,7 @@ using Microsoft.Win32;
 
 namespace DorroVex
 {
-    public partial class mixedSignal : Window, IComponentConnector, IStyleConnector
+    public partial class mixedSignal : Window
     {
         #region renameMethod
         /// <summary>

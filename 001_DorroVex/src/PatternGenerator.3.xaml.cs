@@ -12,7 +12,6 @@ namespace DorroVex
     /// </summary>
     public partial class PatternGenerator : Window
     {
-        static double startingRefPositionNormalized;
         public static int memoryLocationOfRefLine;
        
        #region Add markers and a reference line to the plotter window

@@ -13,7 +13,7 @@ namespace DorroVex
 	/// <summary>
 	/// PatternGenerator
 	/// </summary>
-	public partial class PatternGenerator : System.Windows.Window, IComponentConnector, IStyleConnector
+	public partial class PatternGenerator : System.Windows.Window
 	{
 	#region private members
 
@@ -156,78 +156,6 @@ namespace DorroVex
 		
 		#region I hate these methods
 
-		/// <summary>
-		/// Attaches the same bring-into-view handler to each listed style; connection ids not
-		/// listed are ignored. The ids must match the ones assigned to the styles in the window
-		/// markup.
-		/// </summary>
-		void IStyleConnector.Connect(int connectionId, object target) 
-		{
-			switch (connectionId)
-			{ 
-				case 36:
-					EventSetter setter36 = new EventSetter();
-					setter36.Event = ListBoxItem.RequestBringIntoViewEvent;
-					setter36.Handler = new RequestBringIntoViewEventHandler(ListBoxItem_RequestBringIntoView);
-					((Style)(target)).Setters.Add(setter36);
-					return; 
-				case 48:
-					EventSetter setter48 = new EventSetter();
-					setter48.Event = ListBoxItem.RequestBringIntoViewEvent;
-					setter48.Handler = new RequestBringIntoViewEventHandler(ListBoxItem_RequestBringIntoView);
-					((Style)(target)).Setters.Add(setter48);
-					return;
-				case 50:
-					EventSetter setter50 = new EventSetter();
-					setter50.Event = ListBoxItem.RequestBringIntoViewEvent;
-					setter50.Handler = new RequestBringIntoViewEventHandler(ListBoxItem_RequestBringIntoView);
-					((Style)(target)).Setters.Add(setter50);
-					return;
-				case 52:
-					EventSetter setter52 = new EventSetter();
-					setter52.Event = ListBoxItem.RequestBringIntoViewEvent;
-					setter52.Handler = new RequestBringIntoViewEventHandler(ListBoxItem_RequestBringIntoView);
-					((Style)(target)).Setters.Add(setter52);
-					return;
-				case 54:
-					EventSetter setter54 = new EventSetter();
-					setter54.Event = ListBoxItem.RequestBringIntoViewEvent;
-					setter54.Handler = new RequestBringIntoViewEventHandler(ListBoxItem_RequestBringIntoView);
-					((Style)(target)).Setters.Add(setter54);
-					return; 
-				case 56:
-					EventSetter setter56 = new EventSetter();
-					setter56.Event = ListBoxItem.RequestBringIntoViewEvent;
-					setter56.Handler = new RequestBringIntoViewEventHandler(ListBoxItem_RequestBringIntoView);
-					((Style)(target)).Setters.Add(setter56);
-					return;
-				case 58:
-					EventSetter setter58 = new EventSetter();
-					setter58.Event = ListBoxItem.RequestBringIntoViewEvent;
-					setter58.Handler = new RequestBringIntoViewEventHandler(ListBoxItem_RequestBringIntoView);
-					((Style)(target)).Setters.Add(setter58);
-					return;
-				case 60:
-					EventSetter setter60 = new EventSetter();
-					setter60.Event = ListBoxItem.RequestBringIntoViewEvent;
-					setter60.Handler = new RequestBringIntoViewEventHandler(ListBoxItem_RequestBringIntoView);
-					((Style)(target)).Setters.Add(setter60);
-					return;
-				case 62:
-					EventSetter setter62 = new EventSetter();
-					setter62.Event = ListBoxItem.RequestBringIntoViewEvent;
-					setter62.Handler = new RequestBringIntoViewEventHandler(ListBoxItem_RequestBringIntoView);
-					((Style)(target)).Setters.Add(setter62);
-					// Ends the switch just as return would, since nothing follows it.
-					break;
-				case 64:
-					EventSetter setter64 = new EventSetter();
-					setter64.Event = ListBoxItem.RequestBringIntoViewEvent;
-					setter64.Handler = new RequestBringIntoViewEventHandler(ListBoxItem_RequestBringIntoView);
-					((Style)(target)).Setters.Add(setter64);
-					break;
-			}
-		}
 		
 		/// <summary>
 		/// Unsubscribes update from timer.refresh when the hosting window closes, so the timer no

@@ -9,7 +9,6 @@ using System.Printing;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Effects;
 using System.Windows.Threading;
-using PriveLiaFileManager;
 
 namespace  DorroVex
 {

@@ -16,7 +16,6 @@ using System.Windows.Threading;
 using System.Linq;
 using System.Timers;
 using System.Diagnostics.Eventing.Reader;
-using PriveLia;
 
 using System.Windows.Media.Animation;
 using System.Windows.Media.Media3D;

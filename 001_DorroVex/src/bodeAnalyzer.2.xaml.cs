@@ -12,7 +12,7 @@ using System.Diagnostics;
 
 namespace DorroVex
 {
-    public partial class bodeAnalyzer : Window, IComponentConnector
+    public partial class bodeAnalyzer : Window
     {
         /// <summary>
         /// Refreshes every button colour, label and text box from the current fields. Call it after

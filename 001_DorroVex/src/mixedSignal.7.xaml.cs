@@ -1,4 +1,3 @@
-using DorroVex.GlobalVariables;
 using Microsoft.Win32;
 using System;
 using System.Windows;

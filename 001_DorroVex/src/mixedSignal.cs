@@ -12,7 +12,7 @@ using System.Collections.Generic;
 using System.Linq.Expressions;
 namespace DorroVex
 {
-    public partial class mixedSignal : Window, IComponentConnector, IStyleConnector
+    public partial class mixedSignal : Window
     {
 
         /// <summary>

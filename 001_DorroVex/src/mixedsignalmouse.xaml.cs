@@ -7,7 +7,7 @@ using System.Windows.Shapes;
 using System.Windows.Markup;
 
 namespace DorroVex {
-    public partial class mixedSignalMouse : UserControl, IComponentConnector {
+    public partial class mixedSignalMouse : UserControl {
         Line vertical1;
         Line vertical2;
         Line MarkerA;

@@ -1,7 +1,7 @@
 using System.Windows.Media;
 using System.Windows;
 
-namespace DorviVan
+namespace DorroVex
 {
     /// <summary>
     /// Every method builds and returns a new, unfrozen brush on each call, so a caller may change
