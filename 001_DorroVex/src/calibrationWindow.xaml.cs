@@ -165,6 +165,7 @@ namespace DorroVex
             // calibration state and the failure count.
             if (!usbTestIsDone && USBDevice.connect( )   )
             {
+                connection = true;
                 calibrate.reset();
                 numberOfFailures = 0;
 

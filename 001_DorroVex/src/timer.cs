@@ -5,8 +5,9 @@ namespace DorroVex
 {
     /// <summary>
     /// The program's refresh clock. Constructing one starts a dispatcher timer on the thread that
-    /// created it; each tick acquires a new block (PerformOperation) and then raises refresh, to
-    /// which every open window subscribes its update.
+    /// created it; each tick raises refresh, to which every open window subscribes its update
+    /// (the windows acquire their data there). PerformOperation acquires one block on demand,
+    /// for the program's API (Scope) and the cable analyzer.
     /// </summary>
     class timer
     {
