@@ -79,14 +79,14 @@ namespace DorroVex
         {
             USBDeviceList devices = new USBDeviceList();
             numberOfConnectedDevices = devices.Count;
-            USBConnection = false;
-            if (numberOfConnectedDevices == 0)
+            thisDevice = numberOfConnectedDevices > 0 ? devices[0] : null;
+            outEndPoint = null;
+            inEndPoint = null;
+            if (thisDevice != null)
             {
-                return false;
+                thisUSBAddress = thisDevice.USBAddress;
+                setEndpoints(OUT_ENDPOINT, IN_ENDPOINT);
             }
-            thisDevice = devices[0];
-            thisUSBAddress = thisDevice.USBAddress;
-            setEndpoints(OUT_ENDPOINT, IN_ENDPOINT);
             USBConnection = outEndPoint != null && inEndPoint != null;
             return USBConnection;
         }
