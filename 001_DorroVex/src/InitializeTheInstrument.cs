@@ -19,6 +19,15 @@ namespace DorroVex
         public static bool calibrationInProgress = false;
         public static bool dll = false;
         /// <summary>
+        /// The name other programs use for dll: set, the program runs inside another one, and
+        /// closing the menu does not shut the application down.
+        /// </summary>
+        public static bool overRideUSBConnection
+        {
+            get { return dll; }
+            set { dll = value; }
+        }
+        /// <summary>
         /// Set by loadCalValues and loadDefaultCalValues before start(), and cleared at the end of
         /// connectAndCalibrate. It stays true if start() returns without connecting because a
         /// connection already exists.

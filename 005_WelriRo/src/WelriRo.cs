@@ -2,7 +2,7 @@ namespace WelriRo
 {
     using System;
     using System.Runtime.InteropServices;
-    using BrivoMex;
+    using DorroVex;
 
     /// <summary>
     /// ClassInterfaceType.None exposes no generated class interface, so COM clients reach only the
@@ -14,11 +14,11 @@ namespace WelriRo
     {
         public void InitializeTheInstrument()
         {
-            BrivoMex.InitializeTheInstrument.start();
+            DorroVex.InitializeTheInstrument.start();
         }
         public void setCH2VoltPerDiv(Double CH2VoltsPerDiv)
         {
-            Scope.setCH1VoltsPerDiv(CH2VoltsPerDiv);
+            Scope.setCH2VoltsPerDiv(CH2VoltsPerDiv);
         }
         public void setTimePerDiv(Double timePerDiv)
         {
@@ -29,7 +29,7 @@ namespace WelriRo
         /// </summary>
         public void resetUSBConnection()
         {
-            BrivoMex.InitializeTheInstrument.resetUSBConnection();
+            DorroVex.InitializeTheInstrument.resetUSBConnection();
         }
     }
     /// <summary>
@@ -42,5 +42,6 @@ namespace WelriRo
         void InitializeTheInstrument();
         void setTimePerDiv(Double timePerDiv);
         void resetUSBConnection();
+        void setCH2VoltPerDiv(Double CH2VoltsPerDiv);
     }
 }

@@ -1,5 +1,5 @@
 using System.Runtime.InteropServices;
-using PrivoTec;
+using DorroVex;
 
 namespace QuadeNex
 {
@@ -15,7 +15,7 @@ namespace QuadeNex
         {
             // The global:: prefix is needed because this class's own InitializeTheInstrument
             // method would otherwise capture the name.
-            global::PrivoTec.InitializeTheInstrument.start();
+            global::DorroVex.InitializeTheInstrument.start();
         }
         public void setCH2VoltPerDiv(double CH2VoltsPerDiv)
         {
@@ -23,7 +23,7 @@ namespace QuadeNex
         }
         public void resetUSBConnection()
         {
-            global::PrivoTec.InitializeTheInstrument.resetUSBConnection();
+            global::DorroVex.InitializeTheInstrument.resetUSBConnection();
         }
     }
 }
