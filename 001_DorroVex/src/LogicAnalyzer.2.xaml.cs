@@ -192,7 +192,7 @@ namespace DorroVex
             v2ColumnIsAdded = false;
             markerRefColumnIsAdded = false;
 
-            mainGrid.Children.Remove(c);
+            mainGrid.Children.Remove(colorPallet);
           
             // Names and colors are reset before getSetUp, which lays the screen out from them.
             resetSignalsAndgroupsNames();

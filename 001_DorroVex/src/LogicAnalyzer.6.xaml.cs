@@ -49,7 +49,7 @@ namespace DorroVex
             // before GC.Collect runs.
             plotterGrid.Children.Remove(m);
             plotterGrid.Children.Remove(lp);
-            mainGrid.Children.Remove(c);
+            mainGrid.Children.Remove(colorPallet);
             mainGrid.Children.Remove(lsl);
 
             // The USB timeout is set to 2000 for use after this window is gone.

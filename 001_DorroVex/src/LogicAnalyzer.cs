@@ -28,76 +28,76 @@ namespace DorroVex
             {
                 // Display names are numbered from 1, so channel 0 is Data1/CH1. X in the trigger
                 // pattern means the channel is not checked.
-                this.modifiedChannelNames[i] = "Data" + Convert.ToString((int)(i + 1));
-                this.channelNames[i] = "CH" + Convert.ToString((int)(i + 1));
-                this.addSignal[i] = false;
-                this.removeSignal[i] = false;
-                this.triggerPatternA[i] = "X";
-                this.triggerPatternEdgeA[i] = "";
+                modifiedChannelNames[i] = "Data" + Convert.ToString((int)(i + 1));
+                channelNames[i] = "CH" + Convert.ToString((int)(i + 1));
+                addSignal[i] = false;
+                removeSignal[i] = false;
+                triggerPatternA[i] = "X";
+                triggerPatternEdgeA[i] = "";
             }
             for (int j = 0; j < maxNumberOfGroups; j++)
             {
-                this.removeGroup[j] = false;
-                this.addGroup[j] = false;
-                this.isTheGroupDisPlayed[j] = false;
-                this.protocolCode[j] = 0;
+                removeGroup[j] = false;
+                addGroup[j] = false;
+                isTheGroupDisPlayed[j] = false;
+                protocolCode[j] = 0;
                 // Protocol defaults for each group: binary display, MSB first, 9600 baud. The
                 // decoded bit width starts at 4.
-                this.numberOfBitsToDecode[j] = 4;
-                this.SPIStartAtClockEdgeToDecode[j] = 0;
-                this.SPIClockCyclesBetweenWords[j] = 0;
-                this.isTheGroupAProtocol[j] = false;
-                this.isSPIChipSelectActiveHigh[j] = false;
-                this.isMSBTranferedFirst[j] = true;
-                this.isSPIModeRisingClock[j] = true;
-                this.isProtocolSynchedWithEnable[j] = true;
-                this.isProtocolCAN2A[j] = true;
-                this.I2CdecodeCommandBytes[j] = true;
-                this.SIMConventionIsDirect[j] = true;
-                this.SIMReportParityErrors[j] = true;
-                this.SIMGuardTimeIsOneBit[j] = true;
-                this.IsRS232LogicPolarityIsPositive[j] = false;
-                this.isRS232NumberOfStopBitsIs1[j] = false;
-                this.isRS232GlitchFiltered[j] = true;
-                this.RS232ParityIndex[j] = 0;
-                this.RS232ChIndexInProtocol[j] = 0;
-                this.baudRate[j] = 9600;
-                this.oneWireDataTransferRateIsStandard[j] = true;
-                this.isTheGroupBuilt[j] = false;
-                this.isGroupDisplayedInAnalogFormat[j] = false;
-                this.isGroupDisplayedInHexFormat[j] = false;
-                this.isGroupDisplayedInDecimalFormat[j] = false;
-                this.isGroupDisplayedIn2sComplementFormat[j] = false;
-                this.isGroupDisplayedInASCIIFormat[j] = false;
-                this.isGroupDisplayedInOctalFormat[j] = false;
-                this.isGroupDisplayedInHTMLFormat[j] = false;
-                this.isGroupDisplayedInBinaryFormat[j] = true;
-                this.isMsbMsb[j] = true;
+                numberOfBitsToDecode[j] = 4;
+                SPIStartAtClockEdgeToDecode[j] = 0;
+                SPIClockCyclesBetweenWords[j] = 0;
+                isTheGroupAProtocol[j] = false;
+                isSPIChipSelectActiveHigh[j] = false;
+                isMSBTranferedFirst[j] = true;
+                isSPIModeRisingClock[j] = true;
+                isProtocolSynchedWithEnable[j] = true;
+                isProtocolCAN2A[j] = true;
+                I2CdecodeCommandBytes[j] = true;
+                SIMConventionIsDirect[j] = true;
+                SIMReportParityErrors[j] = true;
+                SIMGuardTimeIsOneBit[j] = true;
+                IsRS232LogicPolarityIsPositive[j] = false;
+                isRS232NumberOfStopBitsIs1[j] = false;
+                isRS232GlitchFiltered[j] = true;
+                RS232ParityIndex[j] = 0;
+                RS232ChIndexInProtocol[j] = 0;
+                baudRate[j] = 9600;
+                oneWireDataTransferRateIsStandard[j] = true;
+                isTheGroupBuilt[j] = false;
+                isGroupDisplayedInAnalogFormat[j] = false;
+                isGroupDisplayedInHexFormat[j] = false;
+                isGroupDisplayedInDecimalFormat[j] = false;
+                isGroupDisplayedIn2sComplementFormat[j] = false;
+                isGroupDisplayedInASCIIFormat[j] = false;
+                isGroupDisplayedInOctalFormat[j] = false;
+                isGroupDisplayedInHTMLFormat[j] = false;
+                isGroupDisplayedInBinaryFormat[j] = true;
+                isMsbMsb[j] = true;
             }
             for (int i = 0; i < maxNumberOfItemsInTheListBox; i++)
             {
                 // Identity order: row i shows code i. numberOfItemsInTheListBox is set to 0 below,
                 // so none of these rows are shown yet.
-                this.inThisPositionIs[i] = i;
+                inThisPositionIs[i] = i;
                 this.itemSize[i] = this.defaultListBoxHeight;
-                this.dimColorChange[i] = false;
+                dimColorChange[i] = false;
             }
             for (int i = 0; i < maxNumberOfGroups; i++)
             {
-                this.defaultGroupNames[i] = "Group" + Convert.ToString((int)(i + 1));
-                this.groupNames[i] = "";
-                this.numberOfelementsInTheGroup[i] = 0;
-                this.groupIsAddedToThePlotterWindow[i] = false;
+                defaultGroupNames[i] = "Group" + Convert.ToString((int)(i + 1));
+                groupNames[i] = "";
+                numberOfelementsInTheGroup[i] = 0;
+                groupIsAddedToThePlotterWindow[i] = false;
                 for (int j = 0; j < maxNumberOfChannels; j++)
                 {
-                    this.protocol[i, j] = "";
-                    this.groups[i, j] = 0;
+                    protocol[i, j] = "";
+                    groups[i, j] = 0;
                 }
             }
             // -1 means no channel move is pending.
             this.indexOfChannelToBeMoved = -1;
             this.indexOfDestinationOfChannelToBeMoved = -1;
-            this.numberOfItemsInTheListBox = 0;
+            numberOfItemsInTheListBox = 0;
             this.removeListBoxItems();
             resetForThechangeInTheNumberOfChannels();
             resetListBoxesOffset();
@@ -354,18 +354,18 @@ namespace DorroVex
         {
             // The last 5 slots of the list are kept unused. If the limit is hit, only a message
             // appears, yet the flags below still mark the channel as displayed.
-            if (this.numberOfItemsInTheListBox + 1 > this.maxNumberOfItemsInTheListBox - 5)
+            if (numberOfItemsInTheListBox + 1 > maxNumberOfItemsInTheListBox - 5)
             {
                 MessageBox.Show("You have exceeded the allowable number of signals in the display.", Title);
             }
             else
             {
-                this.inThisPositionIs[this.numberOfItemsInTheListBox] = chIndex;
-                this.numberOfItemsInTheListBox++;
+                inThisPositionIs[numberOfItemsInTheListBox] = chIndex;
+                numberOfItemsInTheListBox++;
                 fillListBoxes = true;
             }
-            this.addSignal[chIndex] = false;
-            this.isTheChannelDisplayed[chIndex] = true;
+            addSignal[chIndex] = false;
+            isTheChannelDisplayed[chIndex] = true;
         }
 
         private void removeSignalsFromTheListBoxes(int chIndex)
@@ -409,7 +409,7 @@ namespace DorroVex
             // The header row and all the group's members must fit together, and the last 5 slots
             // of the list are always kept free. If they don't fit, nothing is added, but the group
             // is still marked displayed and its add request is cleared.
-            if ((this.numberOfItemsInTheListBox + 1 + this.numberOfelementsInTheGroup[groupIndex]) > (this.maxNumberOfItemsInTheListBox - 5))
+            if ((numberOfItemsInTheListBox + 1 + numberOfelementsInTheGroup[groupIndex]) > (maxNumberOfItemsInTheListBox - 5))
             {
                 MessageBox.Show("You have exceeded the allowable number of signals in the display.", Title);
             }
@@ -419,8 +419,8 @@ namespace DorroVex
                 // groupIndex. Each member is stored as header + 1 + channel, so the channel can be
                 // recovered as the remainder modulo maxNumberOfChannels + 1.
                 int offsetValue = maxNumberOfChannels + (maxNumberOfChannels + 1) * groupIndex;
-                this.inThisPositionIs[numberOfItemsInTheListBox] = offsetValue;
-                this.numberOfItemsInTheListBox++;
+                inThisPositionIs[numberOfItemsInTheListBox] = offsetValue;
+                numberOfItemsInTheListBox++;
                 // The loop starts at the slot right after the header. k runs from 0 to the member
                 // count minus 1 over groups[groupIndex, k].
                 for (int i = (numberOfItemsInTheListBox + numberOfelementsInTheGroup[groupIndex]), j = numberOfItemsInTheListBox; j < i; j++)
@@ -429,11 +429,11 @@ namespace DorroVex
                     int signalChannel = groups[groupIndex, k];
                     inThisPositionIs[j] = 1 + offsetValue + signalChannel;
                 }
-                this.numberOfItemsInTheListBox += this.numberOfelementsInTheGroup[groupIndex];
+                numberOfItemsInTheListBox += numberOfelementsInTheGroup[groupIndex];
                 fillListBoxes = true;
             }
-            this.addGroup[groupIndex] = false;
-            this.isTheGroupDisPlayed[groupIndex] = true;
+            addGroup[groupIndex] = false;
+            isTheGroupDisPlayed[groupIndex] = true;
         }
 
         /// <summary>
@@ -572,7 +572,7 @@ namespace DorroVex
                         // the nearest header above set. This is why a group's members must always
                         // directly follow its header row.
                         isAProtocol = true;
-                        isThisGroupAProtocol = this.isTheGroupAProtocol[fixedGroupPosition];
+                        isThisGroupAProtocol = isTheGroupAProtocol[fixedGroupPosition];
 
                     }
                 }
@@ -650,7 +650,7 @@ namespace DorroVex
                 }
                 else if ((isAchannel) && (isThisGroupAProtocol))
                 {
-                    stringToDisplay = this.protocol[this.protocoloIndex, chPosition];
+                    stringToDisplay = protocol[this.protocoloIndex, chPosition];
                 }
                 else
                 {

@@ -22,6 +22,107 @@ namespace DorroVex
     /// </summary>
     public partial class LogicAnalyzer : Window
     {
+        #region Used by Entire Project
+        public static int maxNumberOfPixelsCharactersInThedataFormat = 21;
+        /// <summary>
+        /// One slot for each channel-in-group row, plus one for each channel and one for each
+        /// group: 16 * 16 + 16 + 16 = 288. The constructor enlarges it on 32-channel units.
+        /// </summary>
+        public static int maxNumberOfItemsInTheListBox = 18 * 16;
+        public static int minLabelWidth = 45;
+        public static int numberOfItemsInTheListBox = 0;
+        public static int actualPlotterWidth = 850;
+        public static int plotterGridLeftHorizontalAlignmentMargin = 270;
+        public static int logicAnalyzerScreenWidth = 1175;
+        public static int logicAnalyzerScreenHeight = 720;
+        public static bool externalTriggerIsAvailable = false;
+        #endregion
+
+        #region Signal and Group and Protocol Generation
+        public static int maxNumberOfGroups = 16;
+        public static int maxNumberOfChannels = 16;
+        public static int groupIndexToBeAdded = 0;
+        public static int groupIndexToBeRemoved = 0;
+        public static int signalIndexToBeAdded = 0;
+        public static int signalIndexToBeRemoved = 0;
+        public static int numberOfBuiltGroups = 0;
+
+        public static bool aGroupIsRemoved = false;
+        public static bool aSignalIsRemoved = false;
+        public static bool resetAndCloseGroupWindow = false;
+        public static bool resetAndCloseSignalWindow = false;
+        public static bool resetAndCloseProtocolWindow = false;
+        public static bool groupIsTakenOutOfTheListBoxes = false;
+        public static bool closeGroupWindow = false;
+        public static bool closeSignalWindow = false;
+        public static bool closeProtocolWindow = false;
+        public static bool groupWindowIsAdded = false;
+        public static bool protocolWindowIsAdded = false;
+        public static bool bringGroupWindowToFront = false;
+        public static bool bringProtocolWindowToFront = false;
+        public static bool bringSignalWindowToFront = false;
+        public static bool signalWindowIsAdded = false;
+        public static bool rs232BusMessageHasBeenConveyed = false;
+        public static bool canBusMessageHasBeenConveyed = false;
+        // Prevents showing Time when the group has been changed
+        public static bool showTime = true;
+        #endregion
+
+        #region Run Setup
+        /// <summary>
+        /// Sampling clock in Hz and its period in nanoseconds; the two change together.
+        /// </summary>
+        public static double clockRate = 100000000;
+        public static double clockPeriod = 10;
+        public static bool auto = true;
+        public static bool single = false;
+        public static bool showStateList = false;
+        public static bool fillListBoxes = false;
+        public static bool logicStop = false;
+        public static bool initialVerticalLinesAdded = false;
+        public static bool logicReset = false;
+        public static bool historyLogic = false;
+        public static bool samplingClockActive = false;
+        public static bool synchronizedSampling = false;
+        public static bool clockRateIsNotKnown = false;
+        public static bool invertClock = false;
+        public static bool externalCk = false;
+        public static bool clockColorChange = false;
+        public static bool updatemarkersInfo = false;
+        public static bool resetData = false;
+        public static bool updategroupAndSignalWindowsForAChange = false;
+        public static bool thelogicWindowHasJustBeenClosed = false;
+        public static bool startSavingLogicAnalyzerData = false;
+        public static bool autoSavingLogicAnalyzerInProgress = false;
+        public static bool dataLogicAnalyzerSavingCanBeDoneNow = false;
+        #endregion
+
+        #region Markers
+        public static bool addMarkers = false;
+        public static bool addRefMarker = false;
+        public static int longestNameInPixels = 60;
+        #endregion
+
+        #region Scroll Bar
+        /// <summary>
+        /// A quarter of the generator memory; memory, zoomEnd and memorySpan start from it.
+        /// </summary>
+        public static int adjustedMemorySizeForTriggering = SignalGenerator.memorySize / 4;
+        public static int memory = adjustedMemorySizeForTriggering;
+        public static double bufferLabelMouseMovementdelta = 0;
+        public static double scrollerOffset = 0;
+        public static double zoomOrigion = 0;
+        public static double zoomEnd = adjustedMemorySizeForTriggering;
+        public static double memoryOffset = 0;
+        public static double memorySpan = adjustedMemorySizeForTriggering;
+        /// <summary>
+        /// Fractions (0 to 1) of the memory span.
+        /// </summary>
+        public static double triggerPositionInTheMemoryNormalized = 0.25;
+        public static double refPositionInTheMemoryNormalized = 0.50;
+        public static bool refLinePositionMustChangeBeauseOfMini = true;
+        public static bool refLineUpdateIsRequired = false;
+        #endregion
 
 
         private Window logicSpectrumAnalyzer;
@@ -163,7 +264,7 @@ namespace DorroVex
         public static string[] defaultGroupNames;
         public static bool[] groupIsAddedToThePlotterWindow;
         public static string[] channelsIntheAddChannelsListBox;
-        ColorPicker c = new ColorPicker();
+        ColorPicker colorPallet = new ColorPicker();
 
         public static int[,] groups;
         public static string[,] protocol;
