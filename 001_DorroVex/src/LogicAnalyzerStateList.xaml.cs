@@ -1378,7 +1378,7 @@ namespace DorroVex
                                     // Bytes are stacked most significant first as data3, data4,
                                     // data1, data2. For example, data3 0x12, data4 0x34, data1
                                     // 0x56 and data2 0x78 give 0x12345678.
-                                    logicPlotter.valueOfTheDataAtTheTrigger = (MSB24BitsValue* (256 * SignalGenerator.data3[triggerIndex] + SignalGenerator.data4[triggerIndex])) + 256 * SignalGenerator.data1[triggerIndex] + SignalGenerator.data2[triggerIndex];
+                                    logicPlotter.valueOfTheDataAtTheTrigger = (uint)((MSB24BitsValue* (256 * SignalGenerator.data3[triggerIndex] + SignalGenerator.data4[triggerIndex])) + 256 * SignalGenerator.data1[triggerIndex] + SignalGenerator.data2[triggerIndex]);
                                     j = SignalGenerator.memorySize;
 
                                 }
@@ -1436,7 +1436,7 @@ namespace DorroVex
                                     logicPlotter.triggerIsFound = true;
                                     // data1 is the high byte here, so data1 0x12 and data2 0x34
                                     // give 0x1234.
-                                    logicPlotter.valueOfTheDataAtTheTrigger = 256 * SignalGenerator.data1[triggerIndex] + SignalGenerator.data2[triggerIndex];
+                                    logicPlotter.valueOfTheDataAtTheTrigger = (uint)(256 * SignalGenerator.data1[triggerIndex] + SignalGenerator.data2[triggerIndex]);
                                     j = SignalGenerator.memorySize;
 
                                 }

@@ -40,7 +40,7 @@ namespace DorroVex
             // The array has one slot per channel, sized to maxNumberOfChannels.
             signalIndexInTheAddedSignalsWindow = new int [LogicAnalyzer.maxNumberOfChannels];
 
-            buttonCancel.Background = (SolidColorBrush)paint.getOnBrush();
+            buttonCancel.Background = paint.getOnBrush();
 
             buttonClear.Background = paint.getUtilityBrush();
             buttonAddSignals.Background = paint.getUtilityBrush();
