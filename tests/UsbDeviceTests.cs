@@ -42,7 +42,7 @@ namespace DorroVex.Tests
     {
         public readonly RecordingEndPoint output = new RecordingEndPoint(USBDevice.OUT_ENDPOINT);
         public readonly RecordingEndPoint input = new RecordingEndPoint(USBDevice.IN_ENDPOINT);
-        private readonly CyUSBDevice device;
+        public readonly CyUSBDevice device;
 
         public AttachedInstrument()
         {
