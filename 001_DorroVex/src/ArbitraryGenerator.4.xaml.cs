@@ -1070,7 +1070,7 @@ namespace DorroVex
             {
                 value = 2 * value;
             }
-            ArbitraryGenerator.signalsForDemo.sigAmplitude = value;
+            signalsForDemo.sigAmplitude = value;
             double vDesired = 0.0;
             // The DAC value falls as amplitude rises: full amplitudeMaxLimit gives 0, zero
             // amplitude gives refValue.
@@ -1148,7 +1148,7 @@ namespace DorroVex
             {
                 vDesired = DCbase;
             }
-            ArbitraryGenerator.signalsForDemo.sigOffset = vDesired;
+            signalsForDemo.sigOffset = vDesired;
             // The offset code is inverted (higher vDesired gives a lower code), shifted by the
             // calibration offset and then clamped to 0..4095.
             double value1 = (-1.0 * (vDesired * calibrationDacResolution) / calDacRange);
@@ -1200,7 +1200,7 @@ namespace DorroVex
         }
         private void getIndexAdjustedTextBoxAmplitudeContent()
         {
-            if (ArbitraryGenerator.amplitudeUnitIndex == 0)
+            if (amplitudeUnitIndex == 0)
             {
                 textBoxAmplitude.Text = string.Format("{0:0}", ArbitraryGenerator.peakToPeakAmplitude);
                 buttonAmplitudeUnit.Content = "mV";

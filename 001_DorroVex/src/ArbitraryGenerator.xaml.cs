@@ -174,6 +174,46 @@ namespace DorroVex
         /// </summary>
         public static int signalIndex = 113;
 
+        // Signal indices, as Generator.getGeneratedSignal names them.
+        private const int sineIndex = 0;
+        private const int squareIndex = 1;
+        private const int noiseIndex = 5;
+        private const int triangleIndex = 20;
+        private const int rampFallingIndex = 21;
+        private const int rampRisingIndex = 22;
+        private const int ampModulationIndex = 30;
+        private const int digitalModulationIndex = 301; // AA001 AM: fixed 7000 amplitude, AA001 sweep
+        private const int freqModulationIndex = 31;
+        private const int sweepIndex = 33;
+        private const int burstIndex = 34;
+        private const int sincIndex = 40;
+        private const int expFallingIndex = 41;
+        private const int expRisingIndex = 42;
+        private const int cardiacIndex = 43;
+        private const int pulseIndex = 44;
+        private const int bpskIndex = 330;
+        private const int fskIndex = 331;
+        private const int askIndex = 332;
+        private const int dcIndex = 10000;
+
+        // Message (modulating) signal indices, as Generator.getGeneratedSignal names the bursts.
+        public const int messageSignalIndexSine = 0;
+        public const int messageSignalIndexSquare = 1;
+        public const int messageSignalIndexPulse = 2;
+        public const int messageSignalIndexTriangle = 3;
+        public const int messageSignalIndexRampRising = 4;
+        public const int messageSignalIndexRampFalling = 5;
+        public const int messageSignalIndexSinc = 6;
+        public const int messageSignalIndexCardiac = 7;
+        public const int messageSignalIndexExponentRising = 8;
+        public const int messageSignalIndexExponentFalling = 9;
+        public const int messageSignalIndexNoise = 10;
+        public const int messageSignalIndexArbitrary = 11;
+
+        // update's tick counter and the switch of its alternating-frequency display.
+        private static int mClock = 0;
+        private static bool displayPathOfMobilesPeakToPeakAmplitudes = false;
+
         private static int stackPanelIndex = 9;
 
 
