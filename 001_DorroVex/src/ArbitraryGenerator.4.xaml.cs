@@ -938,7 +938,7 @@ namespace DorroVex
         /// DDS tuning word = 2^32 * f / 480 MHz. For example, 48 MHz gives 2^32/10 = 429496729.6,
         /// truncated to 429496729. The cast to int limits f to below 240 MHz.
         /// </summary>
-        private static void updateTheDDSFrequency(double value)
+        internal static void updateTheDDSFrequency(double value)
         {
             double phaseIncrementMultiplier = 1;// in order to get phase_increment global variable in units of unity
             phaseIncrementMultiplier = Math.Pow(2.0,32.0) * value / 480000000.0;
@@ -1020,7 +1020,7 @@ namespace DorroVex
         /// the offset. The offset is computed from the amplitude, so any path that changes the
         /// amplitude also refreshes the offset.
         /// </summary>
-        private static void sendAmplitude(double value)
+        internal static void sendAmplitude(double value)
         {
             double refValue = masterRefrence;
             // Index 301 forces a fixed amplitude of 7000 and rebuilds the high-frequency AM table

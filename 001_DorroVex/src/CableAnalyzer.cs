@@ -70,7 +70,7 @@ namespace DorroVex
 
                 Oscilloscope.timeDivIndex = j;
 
-                TDRWindow.getDllSetUp();
+                TDRWindow.getTimingDll();
             }
         }
 
@@ -137,8 +137,8 @@ namespace DorroVex
             // The arbitrary DAC output is zeroed before the amplitude and the 500000 DDS frequency
             // are programmed for the TDR step.
             TDRWindow.zeroTheOutputOfTheArbDac();
-            TDRWindow.sendAmplitude(3600);
-            TDRWindow.updateTheDDSFrequency(500000);
+            ArbitraryGenerator.sendAmplitude(3600);
+            ArbitraryGenerator.updateTheDDSFrequency(500000);
             TDRWindow.numberOfPassesThroughTDRAnalysis = 0;
 
             Oscilloscope.ch1On = false;
@@ -521,7 +521,7 @@ namespace DorroVex
             }
             // This runs on every tick, even while calibration is in progress and no new data was
             // captured.
-            TDRWindow.getInfo();
+            TDRWindow.getTDRInfoDll();
         }
 
         /// <summary>

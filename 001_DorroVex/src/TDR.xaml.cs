@@ -12,7 +12,7 @@ namespace DorroVex
         /// Runs once per acquired frame. The first seven passes only track absolute extremes and
         /// reposition the timebase; the measurement proper starts from the eighth pass.
         /// </summary>
-        private static void getTDRInfoDll()
+        internal static void getTDRInfoDll()
         {
             // The trigger shift picked by getTimingDll for the current timebase is applied before
             // this frame is analysed.
@@ -590,7 +590,7 @@ namespace DorroVex
             // every frame.
             if (PreviousTDRArbSamplingFrequency != TDRArbSamplingFrequency)
             {
-                sendfreq(TDRArbSamplingFrequency);
+                bodeAnalyzer.sendfreq(TDRArbSamplingFrequency);
                 PreviousTDRArbSamplingFrequency = TDRArbSamplingFrequency;
             }
 

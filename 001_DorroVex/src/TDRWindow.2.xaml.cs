@@ -557,7 +557,7 @@ namespace DorroVex
                         if (signalForLossNumber == 4) { f = 12e6; }
                         if (signalForLossNumber == 5) { f = 24e6; }
                         if (signalForLossNumber == 6) { f = 50e6; }
-                        updateTheDDSFrequency(f); 
+                        ArbitraryGenerator.updateTheDDSFrequency(f); 
                         previousSignalForLossNumber = signalForLossNumber; 
                         signalFrequency = f;
                     }

@@ -474,7 +474,7 @@ namespace DorroVex
             }
             // The frequency is sent to the device only when it changes, which avoids a USB
             // transfer on every pass.
-            if (PreviousTDRArbSamplingFrequency != TDRArbSamplingFrequency) { sendfreq(TDRArbSamplingFrequency); PreviousTDRArbSamplingFrequency = TDRArbSamplingFrequency; }
+            if (PreviousTDRArbSamplingFrequency != TDRArbSamplingFrequency) { bodeAnalyzer.sendfreq(TDRArbSamplingFrequency); PreviousTDRArbSamplingFrequency = TDRArbSamplingFrequency; }
             getSetUp();
         }
         /// <summary>
@@ -497,7 +497,7 @@ namespace DorroVex
             int halfIterations = iterations / 2;
             bool normOrInverted = true;
             peakToPeakAmplitude = 3600;
-            sendAmplitude(peakToPeakAmplitude);
+            ArbitraryGenerator.sendAmplitude(peakToPeakAmplitude);
             USBDevice.getFirstWordByteLSB(7, normOrInverted);
             USBDevice.setScope();
             int i;
@@ -562,7 +562,7 @@ namespace DorroVex
             USBDevice.getSecondWordByteMSB(4, !dsoMode);
             USBDevice.setScope();
             int[] A_Data = new int[arbSignalPlot.arbDataSize];
-            sendfreq(TDRArbSamplingFrequency);
+            bodeAnalyzer.sendfreq(TDRArbSamplingFrequency);
             ArbitraryGenerator.hardwareMemorySize = 8;
              int halfIterations = ArbitraryGenerator.hardwareMemorySize / 2;
 
@@ -583,7 +583,7 @@ namespace DorroVex
             }
             bool normOrInverted = true;
             peakToPeakAmplitude = 3600;
-            sendAmplitude(peakToPeakAmplitude);
+            ArbitraryGenerator.sendAmplitude(peakToPeakAmplitude);
             if (normOrInverted)
             {
                 // Inverts the samples against a 14-bit full scale of 16384.

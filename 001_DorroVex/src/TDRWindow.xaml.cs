@@ -326,8 +326,8 @@ namespace DorroVex
             // set up the TDR ARBDAC
             zeroTheOutputOfTheArbDac();
 
-            sendAmplitude(3600);
-            updateTheDDSFrequency(500000);
+            ArbitraryGenerator.sendAmplitude(3600);
+            ArbitraryGenerator.updateTheDDSFrequency(500000);
 
             // resetIsDone is set only after all settings have been sent.
             Oscilloscope.resetIsDone = true;
