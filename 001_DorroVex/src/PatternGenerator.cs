@@ -22,20 +22,15 @@ namespace DorroVex
 
 
         //some private variables 
-        private static int maxClockRate;
         private TextBox textBoxRename = new TextBox();
         private ListBoxItem itemForTheRenameTextBox = new ListBoxItem();
         private ScrollViewer _listboxScrollViewer;
 
 
         //Varaiables which the class above uses
-        public static int maxNumberOfItemsInTheListBox; //which is indeed max_number_of_channels*max_number_of groups + max_number_of_channels + max_number of groups
-        public static int maxNumberOfGroups;
-        public static int maxNumberOfChannels;
         private string contractSign = "-";
         private string expandSign = "+";
         private string chTitle;
-        public static int[] numberOfCyclesForThegroup;
         private string selectedName;
         private string previousTime = "";
         byte rC=0, gC=255, bC=0;
@@ -113,7 +108,6 @@ namespace DorroVex
         public static string unit;
         private bool alternate;
         private bool positionIsTakingPlace;
-        public static int memoryLocationOfRefLine;
         public static int[] inThisPositionIs;
         public static int[] itemHeight;
         public static int unitFactor;
@@ -141,14 +135,6 @@ namespace DorroVex
         public static bool[] customProtocolStopBit;
         public static bool[] customProtocolDataIsClock;
 
-        public static string[,] protocolAddress;
-        public static string[,] protocolAddressQ2;
-        public static string[,] protocolAddressQ3;
-        public static string[,] protocolAddressQ4;
-        public static string[,] protocolData;
-        public static string[,] protocolDataQ2;
-        public static string[,] protocolDataQ3;
-        public static string[,] protocolDataQ4;
 
         public static double timeOriginAtTheClickOfTheMouseLeftButton;
         //Now, let us declare some some data that are going to be read from the part of the 

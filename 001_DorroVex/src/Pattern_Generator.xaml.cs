@@ -857,9 +857,6 @@ namespace DorroVex
             }
         }
 
-        int previousListBoxSelectionIndex;
-        bool alternate = false;
-
         private void listBoxChannelNames_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             // A second click on the same row turns the highlight off and a third turns it on
