@@ -18,11 +18,11 @@ namespace DorroVex
             Double radius = 588;
             // Width of the buffer marker is the visible fraction of memory scaled to the 588-pixel
             // strip; e.g. a span of a quarter of memory gives 147 pixels.
-            Double width = (this.memorySpan / SignalGenerator.memorySize) * radius;
+            Double width = (memorySpan / SignalGenerator.memorySize) * radius;
             Double start = 391;
             // Left edge of the marker is the strip start plus the offset fraction scaled to the
             // strip; an offset of half the memory puts it at 391 + 294 = 685.
-            Double bufferForSpan = start + (this.memoryOffset / SignalGenerator.memorySize) * radius;
+            Double bufferForSpan = start + (memoryOffset / SignalGenerator.memorySize) * radius;
             // Below 10 pixels the marker would be too narrow to see or grab, so it never shrinks
             // past that.
             if (width < 10)
@@ -57,21 +57,21 @@ namespace DorroVex
         {
             // Moving the start back by half the old span keeps the old centre in the middle of the
             // doubled span.
-            this.memoryOffset = this.memoryOffset - this.memorySpan / 2;
-            if (this.memoryOffset < 0)
+            memoryOffset = memoryOffset - memorySpan / 2;
+            if (memoryOffset < 0)
             {
-                this.memoryOffset = 0;
+                memoryOffset = 0;
             }
-            this.memorySpan = this.memorySpan * 2;
+            memorySpan = memorySpan * 2;
             // If the doubled span runs past the end of memory, the whole memory is shown from the
             // start instead of sliding the window back.
-            if (this.memorySpan + this.memoryOffset > SignalGenerator.memorySize)
+            if (memorySpan + memoryOffset > SignalGenerator.memorySize)
             {
-                this.memorySpan = SignalGenerator.memorySize;
-                this.memoryOffset = 0;
+                memorySpan = SignalGenerator.memorySize;
+                memoryOffset = 0;
             }
             // The zoom factor is the shown fraction of memory, so it is 1 when fully zoomed out.
-            logicZoomFactor = (double)this.memorySpan / SignalGenerator.memorySize;
+            logicZoomFactor = (double)memorySpan / SignalGenerator.memorySize;
             getLabels();
         }
         /// <summary>
@@ -549,19 +549,19 @@ namespace DorroVex
         {
             // The drag change is a fraction of the plot width, so multiplying by the span gives
             // memory samples; e.g. 0.25 of a 400-sample span moves 100 samples.
-            Double tempHorizontalDrag = patternGeneratorrMouse.deltaXPosition * this.memorySpan;
-            Double tempMaxMemoryOffet = SignalGenerator.memorySize - this.memorySpan;
+            Double tempHorizontalDrag = patternGeneratorrMouse.deltaXPosition * memorySpan;
+            Double tempMaxMemoryOffet = SignalGenerator.memorySize - memorySpan;
             // The offset is measured from where it was when the button was pressed, not added up
             // each tick, so rounding errors do not build up.
-            this.memoryOffset = timeOriginAtTheClickOfTheMouseLeftButton - tempHorizontalDrag;
+            memoryOffset = timeOriginAtTheClickOfTheMouseLeftButton - tempHorizontalDrag;
             // The offset is kept between 0 and memorySize − span, so the view never leaves memory.
-            if (this.memoryOffset > tempMaxMemoryOffet)
+            if (memoryOffset > tempMaxMemoryOffet)
             {
-                this.memoryOffset = tempMaxMemoryOffet;
+                memoryOffset = tempMaxMemoryOffet;
             }
-            if (this.memoryOffset < 0)
+            if (memoryOffset < 0)
             {
-                this.memoryOffset = 0;
+                memoryOffset = 0;
 
             }
             // The change is used up so the next tick does not apply it again.
@@ -576,15 +576,15 @@ namespace DorroVex
             // Mini-buffer movement is a fraction of the whole memory, not of the visible span, so
             // it scrolls much faster than dragging the plot.
             Double tempHorizontalDrag = bufferLabelMouseMovementdelta * SignalGenerator.memorySize;
-            Double tempMaxMemoryOffet = SignalGenerator.memorySize - this.memorySpan;
-            this.memoryOffset = timeOriginAtTheClickOfTheMouseLeftButton - tempHorizontalDrag;
-            if (this.memoryOffset > tempMaxMemoryOffet)
+            Double tempMaxMemoryOffet = SignalGenerator.memorySize - memorySpan;
+            memoryOffset = timeOriginAtTheClickOfTheMouseLeftButton - tempHorizontalDrag;
+            if (memoryOffset > tempMaxMemoryOffet)
             {
-                this.memoryOffset = tempMaxMemoryOffet;
+                memoryOffset = tempMaxMemoryOffet;
             }
-            if (this.memoryOffset < 0)
+            if (memoryOffset < 0)
             {
-                this.memoryOffset = 0;
+                memoryOffset = 0;
             }
             bufferLabelMouseMovementdelta = 0;
             getLabels();
@@ -718,7 +718,7 @@ namespace DorroVex
         /// </summary>
         private void getNewZoom()
         {
-            logicZoomFactor = (double)this.memorySpan / SignalGenerator.memorySize;
+            logicZoomFactor = (double)memorySpan / SignalGenerator.memorySize;
             getLabels();
         }
         /// <summary>
