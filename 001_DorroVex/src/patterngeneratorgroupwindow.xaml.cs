@@ -860,7 +860,7 @@ namespace DorroVex
     private void buttonTransferAll_Click(object sender, RoutedEventArgs e)
     {
       clear();
-      for(int i = 0; i<LogicAnalyzer.maxNumberOfChannels; i++)
+      for(int i = 0; i<PatternGenerator.maxNumberOfChannels; i++)
       {
         // Selecting row 0 also selects the matching name through the linked handlers, which the
         // Insert calls below need.
