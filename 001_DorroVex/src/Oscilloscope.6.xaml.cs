@@ -6,6 +6,12 @@ namespace DorroVex
     public partial class Oscilloscope : Window
     {
         /// <summary>
+        /// Values of trigIndex, as the trigger source buttons set them. GTLT is the alternate
+        /// trigger, where each channel keeps its own trigger index.
+        /// </summary>
+        public enum TriggerType { External = 0, Ch1 = 1, Ch2 = 2, GTLT = 3 }
+
+        /// <summary>
         /// Runs when the view is loaded. The handlers are removed only when the host window closes,
         /// because the timer and refresh source are static and outlive this window.
         /// </summary>

@@ -6,7 +6,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
 
-namespace DorviVan
+namespace DorroVex
 {
     public partial class dataRecorderMouse : UserControl
     {
