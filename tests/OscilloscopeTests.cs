@@ -1,0 +1,44 @@
+using System;
+using Xunit;
+
+namespace DorroVex.Tests
+{
+    // The oscilloscope's trigger search (findTriggerIndex, getNormalTriggerIndex), interpolation
+    // and arrangeScopeData read Oscilloscope's statics, a Window: they run only under WPF. These
+    // tests cover the measurements that take the signal as their input.
+    public class OscilloscopeTests
+    {
+        [Fact]
+        public void FrequencyOfABuiltSineIsMeasured()
+        {
+            SignalGenerator.samplingRate = 1e6;
+            int n = 4096;
+            double f = 12345;
+            double[] signal = new double[n];
+            for (int i = 0; i < n; i++)
+                signal[i] = 100 * Math.Sin(2 * Math.PI * f * i / SignalGenerator.samplingRate);
+
+            double measured = measureFrequency.getFrequency(signal);
+
+            Assert.InRange(measured, 0.99 * f, 1.01 * f);
+        }
+
+        [Fact]
+        public void SignalToNoiseRatioTakesThePeakBandAsSignalAndTheRestAsNoise()
+        {
+            SignalGenerator.Nyquist = 512;
+            double[] spectrum = new double[1024];
+            for (int i = 0; i < spectrum.Length; i++) spectrum[i] = 1;
+            spectrum[100] = 100;
+            spectrum[3] = 1000;   // below bin 10: not taken as the peak
+
+            double snr = signalToNoiseRatio.getSNR(spectrum, 0, SignalGenerator.Nyquist);
+
+            Assert.Equal(100, signalToNoiseRatio.peakIndex);
+            Assert.Equal(100, signalToNoiseRatio.peakAmplitude);
+            // signal: bins 96..104 (delta = 1024 / 256 = 4) = 100^2 + 8;
+            // noise: bins 10..95 and 104..501, a quarter of 1^2 each = (86 + 398) / 4
+            Assert.Equal(10 * Math.Log10(10008.0 / 121.0), snr, 9);
+        }
+    }
+}
