@@ -5,12 +5,11 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using CyUSB;
-using EPPlusforfigures;
 using MessageBox = System.Windows.MessageBox;
 using FontFamily = System.Windows.Media.FontFamily;
 using Paths = System.IO.Path;
 
-namespace DorviVan
+namespace DorroVex
 {
     public partial class SpectrumAnalyzer : Window
     {

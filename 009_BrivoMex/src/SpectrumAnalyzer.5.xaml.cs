@@ -5,7 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Shapes;
 using System.Printing;
 
-namespace BrivoMex
+namespace DorroVex
 {
     /// <summary>
     /// Interaction logic for SpectrumAnalyzer.xaml
