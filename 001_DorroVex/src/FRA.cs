@@ -630,7 +630,7 @@ namespace DorroVex
             // scale before they are compared. It is taken before the fits, and the fits may leave
             // the indices unchanged.
             double tempGain = bodeAnalyzer.voltVals[Oscilloscope.ch2VDivIndex] / bodeAnalyzer.voltVals[Oscilloscope.ch1VDivIndex];
-            bodeAnalyzer.calculateAmplitudeAndPhaseForTheReferenceSignal(fNum1, fNum2); // also gets values for the comparing channel                            
+            bodeAnalyzer.calculateAmplitudeAndPhaseForTheReferenceSignal(fNum1); // also gets values for the comparing channel                            
             // maxAmplitude and phase are shared outputs that the next call overwrites, so CH1's
             // values must be copied here before the comparing-signal fit runs.
             ch1Amplitude = bodeAnalyzer.maxAmplitude;

@@ -148,7 +148,7 @@ namespace DorroVex
                 // The ratio of stop to start sets how many decades the log axis spans. 10 Hz to
                 // 100 kHz gives a ratio of 10000, which is 4 decades. On a 1000 pixel screen each
                 // decade is then 250 pixels wide.
-                Double orderOfMagnitude = bodeAnalyzer.stopFrequency / bodeAnalyzer.startFrequency;
+                Double orderOfMagnitude = bodeAnalyzer.stopFrequency / bodeAnalyzer.startingFrequency;
                 Double decades = Math.Log10(orderOfMagnitude);
                 Double decadeWidthInPixels = bodeAnalyzer.bodeScreenWidth / decades;
                 temp = 100;
@@ -448,13 +448,13 @@ namespace DorroVex
 
             // The boxes show the frequency in the chosen unit. A start of 0.5 Hz with a multiplier
             // of 0.001 is shown as 500.
-            TextBoxStartFreq.Text = Convert.ToString(bodeAnalyzer.startFrequency / startFrequencyMultiplier);
+            TextBoxStartFreq.Text = Convert.ToString(bodeAnalyzer.startingFrequency / startFrequencyMultiplier);
             TextBoxStopFreq.Text = Convert.ToString(bodeAnalyzer.stopFrequency / stopFrequencyMultiplier);
             TextBoxSenseResistor.Text = Convert.ToString(senseResistor);
 
             labelSignalFrequency.Content = String.Format("{0:0.000}", ArbitraryGenerator.signalFrequency);
 
-            frequencySpan = bodeAnalyzer.stopFrequency - bodeAnalyzer.startFrequency;
+            frequencySpan = bodeAnalyzer.stopFrequency - bodeAnalyzer.startingFrequency;
 
             TextBoxSweepResolution.Text = Convert.ToString(sweepResolution);
             // Amplitude and offset are held 1000 times larger than the value shown, so 2000 is
@@ -631,8 +631,8 @@ namespace DorroVex
         /// </summary>
         private void resetColors()
         {
-            bodeAnalyzer.bodeCh1C = Colors.Yellow;
-            bodeAnalyzer.bodeCh2C = Colors.SkyBlue;
+            bodeAnalyzer.bodeGainC = Colors.Yellow;
+            bodeAnalyzer.bodePhaseC = Colors.SkyBlue;
             screenBrush= new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.Black);
             borderScreen.Background = screenBrush;
             GColor = Colors.Silver;
@@ -689,15 +689,15 @@ namespace DorroVex
                         lines[15] = Convert.ToString(startFrequencyMultiplier);
                         lines[16] = Convert.ToString(stopFrequencyMultiplier);
 
-                        lines[17] = Convert.ToString(bodeAnalyzer.startFrequency);
+                        lines[17] = Convert.ToString(bodeAnalyzer.startingFrequency);
                         lines[18] = Convert.ToString(bodeAnalyzer.stopFrequency);
 
                         lines[19] = Convert.ToString(sweepResolution);
                         lines[20] = Convert.ToString(peakToPeakAmplitude);
                         lines[21] = Convert.ToString(offset);
 
-                        lines[22] = Convert.ToString(bodeAnalyzer.bodeCh1C);
-                        lines[23] = Convert.ToString(bodeAnalyzer.bodeCh2C);
+                        lines[22] = Convert.ToString(bodeAnalyzer.bodeGainC);
+                        lines[23] = Convert.ToString(bodeAnalyzer.bodePhaseC);
 
                         // A brush's string form is its colour in #AARRGGBB form, which
                         // BrushConverter parses on recall.
@@ -724,8 +724,8 @@ namespace DorroVex
                         lines[39] = Convert.ToString(bodeAnalyzer.inductancePlotTopScale);
                         lines[40] = Convert.ToString(inductancePlotBottomScale);
 
-                        lines[41] = Convert.ToString(bodeAnalyzer.ch1GainRange);
-                        lines[42] = Convert.ToString(bodeAnalyzer.ch2PhaseRange);
+                        lines[41] = Convert.ToString(bodeAnalyzer.gainRange);
+                        lines[42] = Convert.ToString(bodeAnalyzer.phaseRange);
                         lines[43] = Convert.ToString(bodeAnalyzer.resistanceRange);
                         lines[44] = Convert.ToString(bodeAnalyzer.capacitanceRange);
                         lines[45] = Convert.ToString(bodeAnalyzer.inductanceRange);
@@ -809,15 +809,15 @@ namespace DorroVex
                         startFrequencyMultiplier = Convert.ToDouble(lines[15]);
                         stopFrequencyMultiplier = Convert.ToDouble(lines[16]);
 
-                        bodeAnalyzer.startFrequency = Convert.ToDouble(lines[17]);
+                        bodeAnalyzer.startingFrequency = Convert.ToDouble(lines[17]);
                         bodeAnalyzer.stopFrequency = Convert.ToDouble(lines[18]);
 
                         sweepResolution = Convert.ToDouble(lines[19]);
                         peakToPeakAmplitude = Convert.ToDouble(lines[20]);
                         offset = Convert.ToDouble(lines[21]);
 
-                        bodeAnalyzer.bodeCh1C = ColorConverter.getColor(lines[22]);
-                        bodeAnalyzer.bodeCh2C = ColorConverter.getColor(lines[23]);
+                        bodeAnalyzer.bodeGainC = ColorConverter.getColor(lines[22]);
+                        bodeAnalyzer.bodePhaseC = ColorConverter.getColor(lines[23]);
 
                         // This cast requires the string to parse to a solid colour brush.
                         screenBrush = (System.Windows.Media.SolidColorBrush)new System.Windows.Media.BrushConverter().ConvertFromString(lines[24]);
@@ -844,8 +844,8 @@ namespace DorroVex
                         bodeAnalyzer.inductancePlotTopScale = Convert.ToDouble(lines[39]);
                         inductancePlotBottomScale = Convert.ToDouble(lines[40]);
                        
-                        bodeAnalyzer.ch1GainRange = Convert.ToDouble(lines[41]);
-                        bodeAnalyzer.ch2PhaseRange = Convert.ToDouble(lines[42]);
+                        bodeAnalyzer.gainRange = Convert.ToDouble(lines[41]);
+                        bodeAnalyzer.phaseRange = Convert.ToDouble(lines[42]);
                         bodeAnalyzer.resistanceRange = Convert.ToDouble(lines[43]);
                         bodeAnalyzer.capacitanceRange = Convert.ToDouble(lines[44]);
                         bodeAnalyzer.inductanceRange = Convert.ToDouble(lines[45]);

@@ -9,7 +9,7 @@ namespace DorroVex
     {
       // Switching to linear scale restores the default linear range with a top of 2, then redraws
       // the screen and re-reads the start, stop and grid settings.
-      bodeAnalyzer.ch1GainRange = defaultGainRangeLinear;
+      bodeAnalyzer.gainRange = defaultGainRangeLinear;
       gainPlotBottom = gainPlotBottomScaleLinear;
       bodeAnalyzer.gainPlotTopScale = 2;
       bodeAnalyzer.linearVerticalScale = true;
@@ -38,19 +38,19 @@ namespace DorroVex
         {
           // In linear mode this doubles the range with the bottom held at zero, capped at 512 and
           // with the top capped at maxlinearGainRange.
-          bodeAnalyzer.ch1GainRange *= 2;
-          if (bodeAnalyzer.ch1GainRange > 512) bodeAnalyzer.ch1GainRange = 512;
+          bodeAnalyzer.gainRange *= 2;
+          if (bodeAnalyzer.gainRange > 512) bodeAnalyzer.gainRange = 512;
           gainPlotBottom = 0;
-          bodeAnalyzer.gainPlotTopScale = gainPlotBottom + bodeAnalyzer.ch1GainRange;
+          bodeAnalyzer.gainPlotTopScale = gainPlotBottom + bodeAnalyzer.gainRange;
           if (bodeAnalyzer.gainPlotTopScale > maxlinearGainRange) bodeAnalyzer.gainPlotTopScale = maxlinearGainRange;
         }
         else
         {
           // In log mode the window moves down by a tenth of its range and keeps its size. Example:
           // range 100 moves it by 10.
-          gainPlotBottom -= (bodeAnalyzer.ch1GainRange / 10);
+          gainPlotBottom -= (bodeAnalyzer.gainRange / 10);
           if (gainPlotBottom < gainPlotBottomLimit) gainPlotBottom = gainPlotBottomLimit;
-          bodeAnalyzer.gainPlotTopScale = gainPlotBottom + bodeAnalyzer.ch1GainRange;
+          bodeAnalyzer.gainPlotTopScale = gainPlotBottom + bodeAnalyzer.gainRange;
         }
       }
       else
@@ -88,18 +88,18 @@ namespace DorroVex
         if (bodeAnalyzer.linearVerticalScale)
         {
           // Halves the linear range, never below minlinearGainRange, with the bottom held at zero.
-          bodeAnalyzer.ch1GainRange /= 2;
-          if (bodeAnalyzer.ch1GainRange < minlinearGainRange) bodeAnalyzer.ch1GainRange = minlinearGainRange;
+          bodeAnalyzer.gainRange /= 2;
+          if (bodeAnalyzer.gainRange < minlinearGainRange) bodeAnalyzer.gainRange = minlinearGainRange;
           gainPlotBottom = 0;
-          bodeAnalyzer.gainPlotTopScale = gainPlotBottom + bodeAnalyzer.ch1GainRange;
+          bodeAnalyzer.gainPlotTopScale = gainPlotBottom + bodeAnalyzer.gainRange;
         }
         else
         {
           // Moves the log window up by a tenth of its range; the bottom is capped at
           // gainPlotTopLimit.
-          gainPlotBottom += (bodeAnalyzer.ch1GainRange / 10);
+          gainPlotBottom += (bodeAnalyzer.gainRange / 10);
           if (gainPlotBottom > gainPlotTopLimit) gainPlotBottom = gainPlotTopLimit;
-          bodeAnalyzer.gainPlotTopScale = gainPlotBottom + bodeAnalyzer.ch1GainRange;
+          bodeAnalyzer.gainPlotTopScale = gainPlotBottom + bodeAnalyzer.gainRange;
         }
       }
       else
@@ -130,15 +130,15 @@ namespace DorroVex
 
     private void increasePhaseOffset_Click(object sender, RoutedEventArgs e)
     {
-      phasePlotBottomScale -= (bodeAnalyzer.ch2PhaseRange / 10);
+      phasePlotBottomScale -= (bodeAnalyzer.phaseRange / 10);
       // Reaching the bottom limit also restores the default phase range, so the window resets
       // rather than shrinking.
       if (phasePlotBottomScale < phasePlotBottomLimit)
       {
         phasePlotBottomScale = phasePlotBottomLimit;
-        bodeAnalyzer.ch2PhaseRange = defaultPhaseRange;
+        bodeAnalyzer.phaseRange = defaultPhaseRange;
       }
-      bodeAnalyzer.phasePlotTopScale = phasePlotBottomScale + bodeAnalyzer.ch2PhaseRange;
+      bodeAnalyzer.phasePlotTopScale = phasePlotBottomScale + bodeAnalyzer.phaseRange;
       screenRefreshIsTakingPlace = true;
       getGridLines();
       if (graphIscomplete) refreshTheGainOrImpedanceAndPhasePlot();
@@ -146,13 +146,13 @@ namespace DorroVex
 
     private void reducePhaseOffset_Click(object sender, RoutedEventArgs e)
     {
-      phasePlotBottomScale += (bodeAnalyzer.ch2PhaseRange / 10);
+      phasePlotBottomScale += (bodeAnalyzer.phaseRange / 10);
       if (bodeAnalyzer.phasePlotTopScale > phasePlotTopLimit)
       {
         phasePlotBottomScale = phasePlotBottomLimit;
-        bodeAnalyzer.ch2PhaseRange = defaultPhaseRange;
+        bodeAnalyzer.phaseRange = defaultPhaseRange;
       }
-      bodeAnalyzer.phasePlotTopScale = phasePlotBottomScale+ bodeAnalyzer.ch2PhaseRange;
+      bodeAnalyzer.phasePlotTopScale = phasePlotBottomScale+ bodeAnalyzer.phaseRange;
       screenRefreshIsTakingPlace = true;
       getGridLines();
       if (graphIscomplete) refreshTheGainOrImpedanceAndPhasePlot();
@@ -273,17 +273,17 @@ namespace DorroVex
         if (bodeAnalyzer.linearVerticalScale == true) lowestZoomIn = minlinearGainRange;
         // Zooming in stops once the range is at or below 1 dB-style units in log mode, or
         // minlinearGainRange in linear mode, so the range never shrinks toward zero.
-        if (bodeAnalyzer.ch1GainRange > lowestZoomIn)
+        if (bodeAnalyzer.gainRange > lowestZoomIn)
         {
           // Screen rows count down from the top, so a row maps to bottom + range * (height - row)
           // / height. The new top is computed before gainPlotBottom moves, and the range is
           // replaced last, because all three lines need the old bottom and old range. Example:
           // height 400, range 60, bottom -90, rows 100 and 300 give top -45, bottom -75, range 30.
-          bodeAnalyzer.gainPlotTopScale = gainPlotBottom + bodeAnalyzer.ch1GainRange *
+          bodeAnalyzer.gainPlotTopScale = gainPlotBottom + bodeAnalyzer.gainRange *
             ((double)bodeAnalyzer.bodeScreenHeight - top) / (double)bodeAnalyzer.bodeScreenHeight;
-          gainPlotBottom += bodeAnalyzer.ch1GainRange *
+          gainPlotBottom += bodeAnalyzer.gainRange *
             ((double)bodeAnalyzer.bodeScreenHeight - bottom) / (double)bodeAnalyzer.bodeScreenHeight;
-          bodeAnalyzer.ch1GainRange = range / (double)bodeAnalyzer.bodeScreenHeight * bodeAnalyzer.ch1GainRange;
+          bodeAnalyzer.gainRange = range / (double)bodeAnalyzer.bodeScreenHeight * bodeAnalyzer.gainRange;
         }
       }
       else
@@ -328,13 +328,13 @@ namespace DorroVex
       {
         if (bodeAnalyzer.linearVerticalScale)
         {
-          if (bodeAnalyzer.ch1GainRange < maxlinearGainRange)
+          if (bodeAnalyzer.gainRange < maxlinearGainRange)
           {
             // Linear zoom-out widens by half the range, a quarter on each side. Example: range 4
             // gives step 2, bottom -1 and top +1, range 6. Above half the maximum the step is the
             // whole range so the view reaches the maximum quickly.
-            double step = bodeAnalyzer.ch1GainRange / 2;
-            if (bodeAnalyzer.ch1GainRange > maxlinearGainRange / 2) step = bodeAnalyzer.ch1GainRange;
+            double step = bodeAnalyzer.gainRange / 2;
+            if (bodeAnalyzer.gainRange > maxlinearGainRange / 2) step = bodeAnalyzer.gainRange;
             gainPlotBottom -= (step / 2);
             // The linear gain plot never goes below zero.
             if (gainPlotBottom < 0) gainPlotBottom = 0;
@@ -342,31 +342,31 @@ namespace DorroVex
             if (bodeAnalyzer.gainPlotTopScale >= maxlinearGainRange) bodeAnalyzer.gainPlotTopScale = maxlinearGainRange;
             // The range is recomputed from the clamped edges so it always matches the visible
             // window.
-            bodeAnalyzer.ch1GainRange = bodeAnalyzer.gainPlotTopScale - gainPlotBottom;
+            bodeAnalyzer.gainRange = bodeAnalyzer.gainPlotTopScale - gainPlotBottom;
           }
         }
         else
         {
-          if (bodeAnalyzer.ch1GainRange < defaultGainRangeLog)
+          if (bodeAnalyzer.gainRange < defaultGainRangeLog)
           {
-            double step = bodeAnalyzer.ch1GainRange / 2;
+            double step = bodeAnalyzer.gainRange / 2;
             // With the bottom pinned at a limit it cannot move, so the full step is taken and the
             // widening shows up on the other side.
-            if ((gainPlotBottom == gainPlotTopLimit) || (gainPlotBottom == gainPlotBottomLimit)) step = bodeAnalyzer.ch1GainRange;
+            if ((gainPlotBottom == gainPlotTopLimit) || (gainPlotBottom == gainPlotBottomLimit)) step = bodeAnalyzer.gainRange;
             gainPlotBottom -= (step / 2);
             if (gainPlotBottom < gainPlotBottomLimit) gainPlotBottom = gainPlotBottomLimit;
             if (gainPlotBottom > gainPlotTopLimit) gainPlotBottom = gainPlotTopLimit;
             // Log zoom-out doubles the range around the shifted bottom. Example: range 20, bottom
             // -50 gives step 10, bottom -55, range 40, top -15.
-            bodeAnalyzer.ch1GainRange *= 2;
-            if (bodeAnalyzer.ch1GainRange > defaultGainRangeLog) bodeAnalyzer.ch1GainRange = defaultGainRangeLog;
-            bodeAnalyzer.gainPlotTopScale = gainPlotBottom + bodeAnalyzer.ch1GainRange;
-            bodeAnalyzer.ch1GainRange = bodeAnalyzer.gainPlotTopScale - gainPlotBottom;
+            bodeAnalyzer.gainRange *= 2;
+            if (bodeAnalyzer.gainRange > defaultGainRangeLog) bodeAnalyzer.gainRange = defaultGainRangeLog;
+            bodeAnalyzer.gainPlotTopScale = gainPlotBottom + bodeAnalyzer.gainRange;
+            bodeAnalyzer.gainRange = bodeAnalyzer.gainPlotTopScale - gainPlotBottom;
             // Once the range is within 5 of the default it snaps to the full default window, so
             // repeated clicks end on the standard view instead of an awkward near-default one.
-            if ((defaultGainRangeLog - bodeAnalyzer.ch1GainRange) < 5)
+            if ((defaultGainRangeLog - bodeAnalyzer.gainRange) < 5)
             {
-              bodeAnalyzer.ch1GainRange = defaultGainRangeLog;
+              bodeAnalyzer.gainRange = defaultGainRangeLog;
               gainPlotBottom = -90;
               bodeAnalyzer.gainPlotTopScale = defaultGainRangeLog - 90;
             }
@@ -435,7 +435,7 @@ namespace DorroVex
     private void zoomInPhase()
     {
       // Phase zoom-in is ignored once the range is 1 or less.
-      if (bodeAnalyzer.ch2PhaseRange > 1)
+      if (bodeAnalyzer.phaseRange > 1)
       {
         double top = bodeMouse.phaseY1;
         double bottom = bodeMouse.phaseY2;
@@ -449,11 +449,11 @@ namespace DorroVex
         double range = bottom - top;
         // Same row-to-value mapping as the gain zoom: top uses the old bottom, and the range is
         // replaced last.
-        bodeAnalyzer.phasePlotTopScale = phasePlotBottomScale + bodeAnalyzer.ch2PhaseRange *
+        bodeAnalyzer.phasePlotTopScale = phasePlotBottomScale + bodeAnalyzer.phaseRange *
           ((double)bodeAnalyzer.bodeScreenHeight - top) / (double) bodeAnalyzer.bodeScreenHeight;
-        phasePlotBottomScale += bodeAnalyzer.ch2PhaseRange *
+        phasePlotBottomScale += bodeAnalyzer.phaseRange *
           ((double)bodeAnalyzer.bodeScreenHeight - bottom) / (double)bodeAnalyzer.bodeScreenHeight;
-        bodeAnalyzer.ch2PhaseRange = range / (double)bodeAnalyzer.bodeScreenHeight * bodeAnalyzer.ch2PhaseRange;
+        bodeAnalyzer.phaseRange = range / (double)bodeAnalyzer.bodeScreenHeight * bodeAnalyzer.phaseRange;
         bodeAnalyzer.ch2MeausrePhase = false;
         getSetUp();
         refreshTheGainOrImpedanceAndPhasePlot();
@@ -462,17 +462,17 @@ namespace DorroVex
 
     private void zoomOutPhase()
     {
-      if (bodeAnalyzer.ch2PhaseRange < defaultPhaseRange)
+      if (bodeAnalyzer.phaseRange < defaultPhaseRange)
       {
-        double step = bodeAnalyzer.ch2PhaseRange / 2;
+        double step = bodeAnalyzer.phaseRange / 2;
         // A pinned phase edge takes the full step so the other edge widens; both edges are then
         // clamped and the range recomputed from them.
-        if ((bodeAnalyzer.phasePlotTopScale == phasePlotTopLimit) || (phasePlotBottomScale == phasePlotBottomLimit)) step = bodeAnalyzer.ch2PhaseRange;
+        if ((bodeAnalyzer.phasePlotTopScale == phasePlotTopLimit) || (phasePlotBottomScale == phasePlotBottomLimit)) step = bodeAnalyzer.phaseRange;
         bodeAnalyzer.phasePlotTopScale += (step / 2);
         if (bodeAnalyzer.phasePlotTopScale > phasePlotTopLimit) bodeAnalyzer.phasePlotTopScale = phasePlotTopLimit;
         phasePlotBottomScale -= (step / 2);
         if (phasePlotBottomScale < phasePlotBottomLimit) phasePlotBottomScale = phasePlotBottomLimit;
-        bodeAnalyzer.ch2PhaseRange = bodeAnalyzer.phasePlotTopScale - phasePlotBottomScale;
+        bodeAnalyzer.phaseRange = bodeAnalyzer.phasePlotTopScale - phasePlotBottomScale;
         bodeAnalyzer.ch2MeausrePhase = false;
         getSetUp();
         refreshTheGainOrImpedanceAndPhasePlot();

@@ -519,8 +519,8 @@ namespace DorroVex
             //the default values
             senseResistor = 50;
 
-            bodeAnalyzer.ch1GainRange = defaultGainRangeLog;
-            bodeAnalyzer.ch2PhaseRange = defaultPhaseRange;
+            bodeAnalyzer.gainRange = defaultGainRangeLog;
+            bodeAnalyzer.phaseRange = defaultPhaseRange;
             bodeAnalyzer.resistanceRange = defaultResitanceRange;
             bodeAnalyzer.capacitanceRange = defaultCapacitanceRange;
             bodeAnalyzer.inductanceRange = defaultInductanceRange;
@@ -549,17 +549,17 @@ namespace DorroVex
             previousStartFrequencyMultiplier = 1;
             previousStopFrequencyMultiplier = 1;
 
-            bodeAnalyzer.startFrequency = 1.0;
+            bodeAnalyzer.startingFrequency = 1.0;
             // The text box shows the frequency divided by its unit multiplier; with both
             // multipliers at 1, the boxes read 1 and 10 (Hz).
-            TextBoxStartFreq.Text = Convert.ToString(bodeAnalyzer.startFrequency / startFrequencyMultiplier);
+            TextBoxStartFreq.Text = Convert.ToString(bodeAnalyzer.startingFrequency / startFrequencyMultiplier);
             labelSignalFrequency.Content = String.Format("{0:0.000}", ArbitraryGenerator.signalFrequency);
             bodeAnalyzer.stopFrequency = 10.0;
             TextBoxStopFreq.Text = Convert.ToString(bodeAnalyzer.stopFrequency / stopFrequencyMultiplier);
 
             sweepResolution = 1;
             // The span has to be recomputed whenever start or stop changes; here it is 10 - 1 = 9.
-            frequencySpan = bodeAnalyzer.stopFrequency - bodeAnalyzer.startFrequency;
+            frequencySpan = bodeAnalyzer.stopFrequency - bodeAnalyzer.startingFrequency;
             TextBoxSweepResolution.Text = Convert.ToString(sweepResolution);
 
             // The amplitude is held in millivolts peak to peak: 2000 mV gives a default of 2 V,

@@ -52,7 +52,7 @@ namespace DorroVex
 
             // The reference pass must run first. maxAmplitude and phase are shared fields, so each
             // result is copied out before the next calculation overwrites it.
-            calculateAmplitudeAndPhaseForTheReferenceSignal(ch1Data, ch2Data);
+            calculateAmplitudeAndPhaseForTheReferenceSignal(ch1Data);
 
             ch1Amplitude = maxAmplitude;
             ch1Phase = phase;
@@ -118,7 +118,7 @@ namespace DorroVex
                 for (int i = 0; i < len; i++) ch2Data[i] = SignalGenerator.data2[i] - SignalGenerator.bias;
 
 
-                calculateAmplitudeAndPhaseForTheReferenceSignal(ch1Data, ch2Data);
+                calculateAmplitudeAndPhaseForTheReferenceSignal(ch1Data);
 
                 ch1Amplitude = maxAmplitude;
                 ch1Phase = phase;

@@ -7,10 +7,17 @@ using System.Windows.Shapes;
 using CyUSB;
 using System.Printing;
 
-namespace DorviVan
+namespace DorroVex
 {
-    public partial class bodeAnalyzer : Window, System.Windows.Markup.IComponentConnector
+    public partial class bodeAnalyzer : Window
     {
+        Line[] prirevexLine;
+        double impedanceLinePreviousX;
+        double gainLinePreviousX;
+        double phaseLinePreviousX;
+        double prirevexLinePreviousX;
+        bool theConnectionsAreProper;
+
         /// <summary>
         /// Checks, once per sweep, that the reference channel actually sees the generator signal.
         /// It also checks that the measured level fits the 50 Ohm input setting. On failure it
@@ -38,7 +45,7 @@ namespace DorviVan
             int min, max, data;
             if(ch1IsReference)
             {
-                total_impedance = ch1ProbeSetting;
+                total_impedance = Oscilloscope.ch1ProbeSetting;
                 max = 0;
                 // 1000 works as a start above any sample value. Raw samples appear to span 256
                 // counts per 8 divisions, going by the scaling below.
@@ -61,7 +68,7 @@ namespace DorviVan
             }
             else
             {
-                total_impedance = ch2ProbeSetting;
+                total_impedance = Oscilloscope.ch2ProbeSetting;
                 int max2, min2, data2;
                 max2 = 0;
                 min2 = 1000;
@@ -124,7 +131,7 @@ namespace DorviVan
             int length = fftLength;
             // Below 10 Hz a longer FFT is used so the record spans enough cycles.
             if (ArbitraryGenerator.signalFrequency < 10)
-                length = lowFrequencyFFTLength;
+                length = lowFreqFFtLength;
 
             // This is the combined shunt admittance-to-impedance of the input network: 1/(G1 +
             // jωC1) paired with 1/(G2 + jωC2) and a further 3 pF, all treated as magnitudes only.
@@ -168,8 +175,8 @@ namespace DorviVan
                    ch2Amplitude /= 2.0;  
                 }
 
-                ch1Amplitude *= ch1ProbeSetting;
-                ch2Amplitude *= ch2ProbeSetting;
+                ch1Amplitude *= Oscilloscope.ch1ProbeSetting;
+                ch2Amplitude *= Oscilloscope.ch2ProbeSetting;
 
                 ch2Phase = phase;
 
@@ -205,8 +212,8 @@ namespace DorviVan
                     ch2Amplitude /= 2.0;
                 }
 
-                ch1Amplitude *= ch1ProbeSetting;
-                ch2Amplitude *= ch2ProbeSetting;
+                ch1Amplitude *= Oscilloscope.ch1ProbeSetting;
+                ch2Amplitude *= Oscilloscope.ch2ProbeSetting;
 
                 ch1Phase = phase;
 
@@ -294,7 +301,7 @@ namespace DorviVan
 
             //Gain
             gainLinePreviousX = borderScreen.Margin.Left;
-            gainLinePreviousY = -(bodeScreenHeight / ch1GainRange) * (gain - gainPlotTopScale) + borderScreen.Margin.Top;
+            gainLinePreviousY = -(bodeScreenHeight / gainRange) * (gain - gainPlotTopScale) + borderScreen.Margin.Top;
 
             if (gainLinePreviousY > bodeScreenHeight + borderScreen.Margin.Top)
                 gainLinePreviousY = bodeScreenHeight + borderScreen.Margin.Top;
@@ -313,15 +320,14 @@ namespace DorviVan
                 phase_difference_2 -= 360;
             // This counts the half-sample-rate folds of the signal frequency. An odd fold count
             // means an aliased tone whose measured phase is mirrored, so the sign is flipped back.
-            // It uses previousSignalFrequency rather than signalFrequency.
-            int temp2 = (int)(2.0 * previousSignalFrequency / SignalGenerator.samplingRate);
+            int temp2 = (int)(2.0 * ArbitraryGenerator.signalFrequency / SignalGenerator.samplingRate);
             if (temp2 % 2 == 1)
                 phase_difference_2 = -phase_difference_2;
 
             savedPhase[0] = phase_difference_2;
 
             phaseLinePreviousX = borderScreen.Margin.Left;
-            phaseLinePreviousY = -(bodeScreenHeight / ch2PhaseRange) *
+            phaseLinePreviousY = -(bodeScreenHeight / phaseRange) *
                 (phase_difference_2 - phasePlotTopScale) + borderScreen.Margin.Top;
 
             if (phaseLinePreviousY > bodeScreenHeight + borderScreen.Margin.Top)
@@ -342,7 +348,7 @@ namespace DorviVan
                 phase_difference_1 = -phase_difference_1;
 
             prirevexLinePreviousX = borderScreen.Margin.Left;
-            prirevexLinePreviousY = -(bodeScreenHeight / ch2PhaseRange) *
+            prirevexLinePreviousY = -(bodeScreenHeight / phaseRange) *
                 (phase_difference_1 - phasePlotTopScale) + borderScreen.Margin.Top;
 
             // This clamp uses twice the top margin and an unoffset bottom, so this start point is
@@ -385,7 +391,7 @@ namespace DorviVan
 
             savedGain[step - 1] = gain;
 
-            int temp2 = (int)(2.0 * previousSignalFrequency / SignalGenerator.samplingRate);
+            int temp2 = (int)(2.0 * ArbitraryGenerator.signalFrequency / SignalGenerator.samplingRate);
 
             double phase_difference = ch1Phase - ch2Phase;
 
@@ -453,7 +459,7 @@ namespace DorviVan
         {
             savedImpedance[step - 1] = unknownImpedance;
 
-            SolidColorBrush bodeBrush = new SolidColorBrush(bodeCh1C);
+            SolidColorBrush bodeBrush = new SolidColorBrush(bodeGainC);
             // Segment k joins point k to point k+1. Step 2 draws the first segment, into slot 0,
             // from the point seeded at step 1.
             int the_step = step - 2;
@@ -469,7 +475,7 @@ namespace DorviVan
 
             // X advances one increment per step. In percent mode, sweepResolution percent of the
             // width is used per step. Otherwise the width is split into sweepResolution parts.
-            if (frequencyIncrementisInPercent)
+            if (!linearSweep)
                 temp = (the_step + 1) * bodeScreenWidth * sweepResolution / 100 + borderScreen.Margin.Left;
             else
                 temp = (the_step + 1) * bodeScreenWidth / sweepResolution + borderScreen.Margin.Left;
@@ -530,7 +536,7 @@ namespace DorviVan
 
             savedGain[step - 1] = gain;
 
-            SolidColorBrush bodeBrush = new SolidColorBrush(bodeCh1C);
+            SolidColorBrush bodeBrush = new SolidColorBrush(bodeGainC);
             int the_step = step - 2;
             gainLine[the_step] = new Line();
 
@@ -544,13 +550,13 @@ namespace DorviVan
 
             double temp = 0;
 
-            if (frequencyIncrementisInPercent)
+            if (!linearSweep)
                 temp = (the_step + 1) * bodeScreenWidth * sweepResolution / 100 + borderScreen.Margin.Left;
             else
                 temp = (the_step + 1) * bodeScreenWidth / sweepResolution + borderScreen.Margin.Left;
 
             gainLine[the_step].X2 = temp;
-            gainLine[the_step].Y2 = -(bodeScreenHeight / ch1GainRange) * (gain - gainPlotTopScale) + borderScreen.Margin.Top;
+            gainLine[the_step].Y2 = -(bodeScreenHeight / gainRange) * (gain - gainPlotTopScale) + borderScreen.Margin.Top;
             if (gainLine[the_step].Y2 > bodeScreenHeight + borderScreen.Margin.Top)
             {
                 gainLine[the_step].Y2 = bodeScreenHeight + borderScreen.Margin.Top;
@@ -571,7 +577,7 @@ namespace DorviVan
 
         private void plotPhase()
         {
-            int multiplierCountsTheNumberOfHalfCycles = (int)(2.0 * previousSignalFrequency / SignalGenerator.samplingRate);
+            int multiplierCountsTheNumberOfHalfCycles = (int)(2.0 * ArbitraryGenerator.signalFrequency / SignalGenerator.samplingRate);
 
             double phase_difference = ch1Phase - ch2Phase;
 
@@ -599,7 +605,7 @@ namespace DorviVan
             previousPhaseDifference = temp;
 
 
-            SolidColorBrush phaseBrush = new SolidColorBrush(bodeCh2C);
+            SolidColorBrush phaseBrush = new SolidColorBrush(bodePhaseC);
             int the_step = step - 2;
             phaseLine[the_step] = new Line();
 
@@ -611,13 +617,13 @@ namespace DorviVan
             phaseLine[the_step].Y1 = phaseLinePreviousY;
 
             double temp2 = 0;
-            if (frequencyIncrementisInPercent)
+            if (!linearSweep)
                 temp2 = (the_step + 1) * bodeScreenWidth * sweepResolution / 100 + borderScreen.Margin.Left;
             else
                 temp2 = (the_step + 1) * bodeScreenWidth / sweepResolution + borderScreen.Margin.Left;
 
             phaseLine[the_step].X2 = temp2;
-            phaseLine[the_step].Y2 = -(bodeScreenHeight / ch2PhaseRange) *
+            phaseLine[the_step].Y2 = -(bodeScreenHeight / phaseRange) *
                 (phase_difference - phasePlotTopScale) + borderScreen.Margin.Top;
             if (phaseLine[the_step].Y2 > bodeScreenHeight + borderScreen.Margin.Top)
             {
@@ -652,13 +658,13 @@ namespace DorviVan
             prirevexLine[the_step].X1 = prirevexLinePreviousX;
             prirevexLine[the_step].Y1 = prirevexLinePreviousY;
 
-            if (frequencyIncrementisInPercent)
+            if (!linearSweep)
                 temp2 = (the_step + 1) * bodeScreenWidth * sweepResolution / 100 + borderScreen.Margin.Left;
             else
                 temp2 = (the_step + 1) * bodeScreenWidth / sweepResolution + borderScreen.Margin.Left;
 
             prirevexLine[the_step].X2 = temp2;
-            prirevexLine[the_step].Y2 = -(bodeScreenHeight / ch2PhaseRange) *
+            prirevexLine[the_step].Y2 = -(bodeScreenHeight / phaseRange) *
                 (temp - phasePlotTopScale) + borderScreen.Margin.Top;
             if (prirevexLine[the_step].Y2 > bodeScreenHeight + borderScreen.Margin.Top)
                 prirevexLine[the_step].Y2 = bodeScreenHeight + borderScreen.Margin.Top;
@@ -670,224 +676,6 @@ namespace DorviVan
             
         }
 
-        /// <summary>
-        /// Clears and redraws every line from the saved arrays. This is used after scale or
-        /// visibility changes. During a sweep only the points up to the current step exist. Once
-        /// the graph is complete, the whole array is drawn.
-        /// </summary>
-        private void refreshTheGainOrImpedanceAndPhasePlot()
-        {
-            labelOverloadUnderloadGainOrImpedance.Content = "";
-            labelOverloadUnderloadPhase.Content = "";
-
-            // The old lines are removed before rebuilding, since each new Line would otherwise be
-            // added to the grid a second time.
-            removeLines();
-            if (referenceIsLoaded)
-            {
-                removeRef();
-                loadRef();
-            }
-
-            SolidColorBrush gainOrImpedanceBrush = new SolidColorBrush(bodeCh1C);
-            SolidColorBrush phaseBrush = new SolidColorBrush(bodeCh2C);
-
-            if (savedGain != null)
-            {
-                //Gain
-                gainLinePreviousX = borderScreen.Margin.Left;
-                gainLinePreviousY = -(bodeScreenHeight / ch1GainRange) * (savedGain[0] - gainPlotTopScale) + borderScreen.Margin.Top;
-                if (gainLinePreviousY > bodeScreenHeight + borderScreen.Margin.Top)
-                    gainLinePreviousY = bodeScreenHeight + borderScreen.Margin.Top;
-                if (gainLinePreviousY < borderScreen.Margin.Top)
-                    gainLinePreviousY = borderScreen.Margin.Top;
-
-                //Impedance
-                impedanceLinePreviousX = borderScreen.Margin.Left;
-                impedanceLinePreviousY = -(bodeScreenHeight / resistanceRange) *
-                    (savedImpedance[0] - resistancePlotTopScale) + borderScreen.Margin.Top;
-
-                if (capacitance)
-                    impedanceLinePreviousY = -(bodeScreenHeight / capacitanceRange) *
-                    (savedImpedance[0] - capacitancePlotTopScale) + borderScreen.Margin.Top;
-
-                if (inductance)
-                    impedanceLinePreviousY = -(bodeScreenHeight / inductanceRange) *
-                    (savedImpedance[0] - inductancePlotTopScale) + borderScreen.Margin.Top;
-
-                if (impedanceLinePreviousY > bodeScreenHeight + borderScreen.Margin.Top)
-                    impedanceLinePreviousY = bodeScreenHeight + borderScreen.Margin.Top;
-                if (impedanceLinePreviousY < borderScreen.Margin.Top)
-                    impedanceLinePreviousY = borderScreen.Margin.Top;
-
-                //Phase
-                phaseLinePreviousX = borderScreen.Margin.Left;
-                phaseLinePreviousY = -(bodeScreenHeight / ch2PhaseRange) *
-                    (savedPhase[0] - phasePlotTopScale) + borderScreen.Margin.Top;
-
-                if (phaseLinePreviousY > bodeScreenHeight + borderScreen.Margin.Top)
-                    phaseLinePreviousY = bodeScreenHeight + borderScreen.Margin.Top;
-                if (phaseLinePreviousY < borderScreen.Margin.Top)
-                    phaseLinePreviousY = borderScreen.Margin.Top;
-
-                int numOfData = this.step;
-                if (graphIscomplete)
-                    numOfData = (int)savedGain.Length;
-
-                // Point i-1 is the end of segment i-2. Starting at i = 2 skips the seeded point 0.
-                for (int i = 2; i < numOfData; i++)
-                {
-                    int the_step = i - 2;
-                    gainLine[the_step] = new Line();
-
-                    //Gain
-                    gainLine[the_step].Stroke = gainOrImpedanceBrush;
-                    gainLine[the_step].StrokeThickness = 2;
-
-                    //Gain
-                    gainLine[the_step].X1 = gainLinePreviousX;
-                    gainLine[the_step].Y1 = gainLinePreviousY;
-
-                    //calculating the next pixel
-                    double temp = 0;
-                    if (frequencyIncrementisInPercent)
-                        temp = (the_step + 1) * bodeScreenWidth * sweepResolution / 100 + borderScreen.Margin.Left;
-                    else
-                        temp = (the_step + 1) * bodeScreenWidth / sweepResolution + borderScreen.Margin.Left;
-
-                    gainLine[the_step].X2 = temp;
-                    gainLine[the_step].Y2 = -(bodeScreenHeight / ch1GainRange) * (savedGain[i - 1] - gainPlotTopScale) + borderScreen.Margin.Top;
-                    if (gainLine[the_step].Y2 > bodeScreenHeight + borderScreen.Margin.Top)
-                    {
-                        gainLine[the_step].Y2 = bodeScreenHeight + borderScreen.Margin.Top;
-                        labelOverloadUnderloadGainOrImpedance.Content = "UL";
-                    }
-                    if (gainLine[the_step].Y2 < borderScreen.Margin.Top)
-                    {
-                        gainLine[the_step].Y2 = borderScreen.Margin.Top;
-                        labelOverloadUnderloadGainOrImpedance.Content = "OL";
-                    }
-
-                    gainLinePreviousX = gainLine[the_step].X2;
-                    gainLinePreviousY = gainLine[the_step].Y2;
-
-                    // Impedance
-                    ImpedanceLine[the_step] = new Line();
-
-                    ImpedanceLine[the_step].Stroke = gainOrImpedanceBrush;
-                    ImpedanceLine[the_step].StrokeThickness = 2;
-
-                    ImpedanceLine[the_step].X1 = impedanceLinePreviousX;
-                    ImpedanceLine[the_step].Y1 = impedanceLinePreviousY;
-                    if (frequencyIncrementisInPercent)
-                        temp = (the_step + 1) * bodeScreenWidth * sweepResolution / 100 + borderScreen.Margin.Left;
-                    else
-                        temp = (the_step + 1) * bodeScreenWidth / sweepResolution + borderScreen.Margin.Left;
-
-                    ImpedanceLine[the_step].X2 = temp;
-                    ImpedanceLine[the_step].Y2 = -(bodeScreenHeight / resistanceRange) *
-                        (savedImpedance[i - 1] - resistancePlotTopScale) + borderScreen.Margin.Top;
-
-                    if (capacitance)
-                        ImpedanceLine[the_step].Y2 = -(bodeScreenHeight / capacitanceRange) *
-                        (savedImpedance[i - 1] - capacitancePlotTopScale) + borderScreen.Margin.Top;
-
-                    if (inductance)
-                        ImpedanceLine[the_step].Y2 = -(bodeScreenHeight / inductanceRange) *
-                        (savedImpedance[i - 1] - inductancePlotTopScale) + borderScreen.Margin.Top;
-
-                    if (ImpedanceLine[the_step].Y2 > bodeScreenHeight + borderScreen.Margin.Top)
-                    {
-                        ImpedanceLine[the_step].Y2 = bodeScreenHeight + borderScreen.Margin.Top;
-                        labelOverloadUnderloadGainOrImpedance.Content = "UL";
-                    }
-                    if (ImpedanceLine[the_step].Y2 < borderScreen.Margin.Top)
-                    {
-                        ImpedanceLine[the_step].Y2 = borderScreen.Margin.Top;
-                        labelOverloadUnderloadGainOrImpedance.Content = "OL";
-                    }
-
-                    impedanceLinePreviousX = ImpedanceLine[the_step].X2;
-                    impedanceLinePreviousY = ImpedanceLine[the_step].Y2;
-
-                    //Phase Line
-                    phaseLine[the_step] = new Line();
-
-                    phaseLine[the_step].Stroke = phaseBrush;
-                    phaseLine[the_step].StrokeThickness = 2;
-
-                    phaseLine[the_step].X1 = phaseLinePreviousX;
-                    phaseLine[the_step].Y1 = phaseLinePreviousY;
-                    if (frequencyIncrementisInPercent)
-                        temp = (the_step + 1) * bodeScreenWidth * sweepResolution / 100 + borderScreen.Margin.Left;
-                    else
-                        temp = (the_step + 1) * bodeScreenWidth / sweepResolution + borderScreen.Margin.Left;
-
-                    phaseLine[the_step].X2 = temp;
-                    phaseLine[the_step].Y2 = -(bodeScreenHeight / ch2PhaseRange) *
-                        (savedPhase[i - 1] - phasePlotTopScale) + borderScreen.Margin.Top;
-                    if (phaseLine[the_step].Y2 > bodeScreenHeight + borderScreen.Margin.Top)
-                    {
-                        phaseLine[the_step].Y2 = bodeScreenHeight + borderScreen.Margin.Top;
-                        labelOverloadUnderloadPhase.Content = "UL";
-                    }
-                    if (phaseLine[the_step].Y2 < borderScreen.Margin.Top)
-                    {
-                        phaseLine[the_step].Y2 = borderScreen.Margin.Top;
-                        labelOverloadUnderloadPhase.Content = "OL";
-                    }
-
-                    phaseLinePreviousX = phaseLine[the_step].X2;
-                    phaseLinePreviousY = phaseLine[the_step].Y2;
-
-                    
-                    if (bodeCh1Order)
-                    {
-                        if (!removePhaseFromThePlot)
-                        {
-                            if (!removeNoisePhaseFromThePlot)
-                                this.mainGrid.Children.Add(phaseLine[the_step]);
-                            else if (savedGain[i - 1] > -50)
-                                this.mainGrid.Children.Add(phaseLine[the_step]);
-                        }
-                        if (!ImpedanceIsBeingMeasured)
-                        {
-                            if (!removeGainFromThePlot)
-                                this.mainGrid.Children.Add(gainLine[the_step]);
-                        }
-                        else
-                        {
-                            if (!removeImpedanceFromThePlot)
-                                this.mainGrid.Children.Add(ImpedanceLine[the_step]);
-                        }
-                    }
-                    else
-                    {
-                        if (!ImpedanceIsBeingMeasured)
-                        {
-                            if (!removeGainFromThePlot)
-                                this.mainGrid.Children.Add(gainLine[the_step]);
-                        }
-                        else
-                        {
-                            if (!removeImpedanceFromThePlot)
-                                this.mainGrid.Children.Add(ImpedanceLine[the_step]);
-                        }
-                        if (!removePhaseFromThePlot)
-                        {
-                            if (!removeNoisePhaseFromThePlot)
-                                this.mainGrid.Children.Add(phaseLine[the_step]);
-                            else if (savedGain[i - 1] > -50)
-                                this.mainGrid.Children.Add(phaseLine[the_step]);
-                        }
-                    }
-                    // This flag is cleared inside the loop, so it is only cleared when at least
-                    // one segment is drawn.
-                    screenRefreshIsTakingPlace = false;
-
-                }//end for
-            }//end if (savedGain != null)
-        }
 
         /// <summary>
         /// Finds the strongest FFT bin within maxFrequencyError of the expected signal bin and
@@ -895,7 +683,7 @@ namespace DorviVan
         /// maxIndexBin. The comparing channel reuses maxIndexBin, so this must run first on each
         /// step.
         /// </summary>
-        private void calculateAmplitudeAndPhaseForTheReferenceSignal(double[] signal)
+        public static void calculateAmplitudeAndPhaseForTheReferenceSignal(double[] signal)
         {
             double halfSampleRate = SignalGenerator.samplingRate / 2.0;
             double ratio = ArbitraryGenerator.signalFrequency / halfSampleRate;
@@ -973,7 +761,7 @@ namespace DorviVan
         /// phases from one frequency, so their difference is meaningful. It depends on maxIndexBin
         /// set by the previous reference call.
         /// </summary>
-        private void calculateAmplitudeAndPhaseForTheComparingSignal(double[] signal)
+        public static void calculateAmplitudeAndPhaseForTheComparingSignal(double[] signal)
         {
             
             double[] FFTData = new double[2 * fftLength];

@@ -3,178 +3,20 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Shapes;
 using System.Windows.Threading;
-using dctrl;
 using CyUSB;
 
 
-namespace DorviVan
+namespace DorroVex
 {
     public partial class bodeAnalyzer : Window
     {
 
 
 
-        /// <summary>
-        /// Locks every setting during a sweep so the parameters cannot change while steps are being
-        /// measured.
-        /// </summary>
-        void disableControls()
-        {
-            TextBoxIntegrationTime.IsEnabled = false;
-            TextBoxMeasuremntResolution.IsEnabled = false;
-            TextBoxStartFreq.IsEnabled = false;
-            TextBoxStopFreq.IsEnabled = false;
-            TextBoxSenseResistor.IsEnabled = false;
-            TextBoxSweepAmplitude.IsEnabled = false;
-            TextBoxSweepOffset.IsEnabled = false;
-            TextBoxSweepResolution.IsEnabled = false;
-            buttonStartFrequencyUnit.IsEnabled = false;
-            buttonStopFrequencyUnit.IsEnabled = false;
-            buttonAC.IsEnabled = false;
-            buttonDC.IsEnabled = false;
-            buttonLinearSweep.IsEnabled = false;
-            buttonLinearScale.IsEnabled = false;
-            buttonVerticalLogScale.IsEnabled = false;
-            buttonSweepPercent.IsEnabled = false;
-            buttonSweepSteps.IsEnabled = false;
-            buttonLogSweep.IsEnabled = false;
-            buttonCh1IsRef.IsEnabled = false;
-            buttonCh2IsRef.IsEnabled = false;
-            files.IsEnabled = false;
-            buttonFreq.IsEnabled = false;
-            buttonGain.IsEnabled = false;
-            buttonPhase.IsEnabled = false;
-            buttonGainZoomIn.IsEnabled = false;
-            buttonGainZoomOut.IsEnabled = false;
-            buttonPhaseZoomIn.IsEnabled = false;
-            buttonPhaseZoomOut.IsEnabled = false;
-            displayResizedWindow.IsEnabled = false;
-            buttonDoGain.IsEnabled = false;
-            buttonDoImpedance.IsEnabled = false;
-            button50OhmImpedance.IsEnabled = false;
-            buttonCh1Probe.IsEnabled = false;
-            buttonCh2Probe.IsEnabled = false;
-        }
-
-        /// <summary>
-        /// Called when a sweep ends. Setting previousGainRegister to the opposite of gainRegister
-        /// makes the next comparison see a change, so the gain register is sent again on the next
-        /// sweep.
-        /// </summary>
-        void enableControls()
-        {
-            previousGainRegister = !gainRegister;
-            gainRegisterFirstSetting = true;
-
-            settingTheOffsetForTheFirstTime = true;
-            settingTheAndAmplitudeForTheFirstTime = true;
-
-            TextBoxIntegrationTime.IsEnabled = true;
-            TextBoxMeasuremntResolution.IsEnabled = true;
-            TextBoxStartFreq.IsEnabled = true;
-            TextBoxStopFreq.IsEnabled = true;
-            TextBoxSenseResistor.IsEnabled = true;
-            TextBoxSweepAmplitude.IsEnabled = true;
-            TextBoxSweepOffset.IsEnabled = true;
-            TextBoxSweepResolution.IsEnabled = true;
-            buttonStartFrequencyUnit.IsEnabled = true;
-            buttonStopFrequencyUnit.IsEnabled = true;
-            buttonAC.IsEnabled = true;
-            buttonDC.IsEnabled = true;
-            buttonLinearSweep.IsEnabled = true;
-            buttonLogSweep.IsEnabled = true;
-            buttonLinearScale.IsEnabled = true;
-            buttonVerticalLogScale.IsEnabled = true;
-            buttonSweepPercent.IsEnabled = true;
-            buttonSweepSteps.IsEnabled = true;
-            buttonCh1IsRef.IsEnabled = true;
-            buttonCh2IsRef.IsEnabled = true;
-            files.IsEnabled = true;
-            buttonFreq.IsEnabled = true;
-            buttonGain.IsEnabled = true;
-            buttonPhase.IsEnabled = true;
-            buttonGainZoomIn.IsEnabled = true;
-            buttonGainZoomOut.IsEnabled = true;
-            buttonPhaseZoomIn.IsEnabled = true;
-            buttonPhaseZoomOut.IsEnabled = true;
-            displayResizedWindow.IsEnabled = true;
-            buttonDoGain.IsEnabled = true;
-            buttonDoImpedance.IsEnabled = true;
-            button50OhmImpedance.IsEnabled = true;
-            buttonCh1Probe.IsEnabled = true;
-            buttonCh2Probe.IsEnabled = true;
-            
-            processIsCompleted = true;
-
-        }
-
-        /// <summary>
-        /// Each reader sets fault on bad input, and each later reader runs only while fault is
-        /// still clear. The first error stops the rest.
-        /// </summary>
-        void getTextBoxes()
-        {
-            if (!Menu.TDR)
-            {
-                getAmplitude();
-                if (!fault)
-                {
-                    getOffset();
-                }
-
-            }
-            if (!fault)
-            {
-                getResolution();
-            }
-
-            if (!fault)
-            {
-                getStartFrequency();
-            }
-
-            if (!fault)
-            {
-                getStopFrequency();
-            }
-
-            if (!fault)
-            {
-                getDwelltime();
-            }
-
-            if (!fault)
-            {
-                getSenseResistor();
-
-            }
-
-            if (!fault)
-            {
-                getFFTResolution();
-
-                // A finer measurement resolution selects a longer FFT; each halving of resolution
-                // doubles the length. Example: 15 gives 262144.
-                if (measurementResolution < 10d) { fftLength = 524288; }
-                else if (measurementResolution < 20d) { fftLength = 262144; }
-                else if (measurementResolution < 40d) { fftLength = 131072; }
-                else if (measurementResolution < 80d) { fftLength = 65536; }
-                else if (measurementResolution < 160d) { fftLength = 32768; }
-                else if (measurementResolution < 320d) { fftLength = 16384; }
-                else if (measurementResolution < 640d) { fftLength = 8192; }
-                else if (measurementResolution < 1300d) { fftLength = 4096; }
-                else { fftLength = 2048; }
-
-            }
-
-        }
 
 
-        private void buttonStartSweep_Click(object sender, RoutedEventArgs e)
-        {
-            start();
-            
-        }
+
+
 
         void start()
         {
@@ -201,7 +43,7 @@ namespace DorviVan
 
                         graphIscomplete = false;
                         
-                        frequencySpan = stopFrequency - startFrequency;
+                        frequencySpan = stopFrequency - startingFrequency;
 
                         // In percent mode the step is a percentage of the span. Example: 1% of a
                         // 9900 Hz span gives 99 Hz steps.
@@ -215,7 +57,7 @@ namespace DorviVan
 
                         // In steps mode sweepResolution is the number of steps, and the step size
                         // is derived from it. Example: 100 steps over 9900 Hz gives 99 Hz.
-                        if (!frequencyIncrementisInPercent)
+                        if (linearSweep)
                         {
                             theNumberOfStepsRequiredInt = (int)sweepResolution;
                             resolution = frequencySpan / theNumberOfStepsRequiredInt;
@@ -246,8 +88,9 @@ namespace DorviVan
                         
                         //timer
                         myDispatcherTimer.Interval = new TimeSpan(0, 0, 0, 0, (int)dwellTime);
-                        // Each start adds another Tick handler to the same timer.
+                        // clearScreen above unhooked Each_Tick; the flag keeps getSignal from hooking it twice.
                         myDispatcherTimer.Tick += new EventHandler(Each_Tick);
+                        eackTickTimerIsBuilt = true;
                         myDispatcherTimer.Start();
 
                         
@@ -328,11 +171,11 @@ namespace DorviVan
 
                 if (linearSweep)
                 {
-                    theFrequency = startFrequency + step * resolution;
+                    theFrequency = startingFrequency + step * resolution;
                 }
                 else
                 {
-                    double divisionRatio = stopFrequency / startFrequency;
+                    double divisionRatio = stopFrequency / startingFrequency;
                     double fracDecrease = Math.Log10(divisionRatio);
                     // In log mode sweepResolution is a percentage of the total decades per step.
                     // Example: 4 decades at 10% gives 0.4 decades per step.
@@ -340,12 +183,12 @@ namespace DorviVan
                     double pow = Math.Pow(10d, stepFracDecrease);
                     if (pow == 0d)
                     {
-                        theFrequency = startFrequency;
+                        theFrequency = startingFrequency;
 
                     }
                     else
                     {
-                        theFrequency = startFrequency * pow;
+                        theFrequency = startingFrequency * pow;
                     }
 
                     

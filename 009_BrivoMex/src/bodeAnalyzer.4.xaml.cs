@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
 
-namespace BrivoMex
+namespace DorroVex
 {
 	/// <summary>
 	/// Interaction logic for bodeAnalyzer.xaml
@@ -264,119 +264,7 @@ namespace BrivoMex
 			{
 			}
 		}
-		#endregion
 
-		#region calculateThers
-		/// <summary>
-		/// Finds the stimulus bin in the reference channel and sets maxAmplitude, phase and
-		/// maxIndexBin.
-		/// </summary>
-		private void calculateAmplitudeAndPhaseForTheReferenceSignal(double[] signal)
-		{
-			// now find out about the singnal properties
-			double freq = ArbitraryGenerator.signalFrequency / nyquist;
-			nyquistNumberOfFolds = (int)freq;
-			freq = freq - nyquistNumberOfFolds;
-			int binOfInterest;
-			// The stimulus is folded into the first Nyquist zone. binOfInterest indexes the
-			// interleaved re/im array, where Nyquist sits at index signal.Length. With 4096
-			// samples and a signal at 1.25 × nyquist there is 1 fold and a fraction of 0.25. An
-			// odd fold mirrors the signal, giving index 3072, which is 0.75 × nyquist.
-			if ((nyquistNumberOfFolds % 2) == 0)
-			{
-				binOfInterest = (int)(freq * signal.Length);
-			}
-			else
-			{
-				binOfInterest = signal.Length - (int)(freq * signal.Length);
-			}
-			int spanInPoints = (int)(signal.Length * maxFrequencyError);
-			int startingMaxAmplitudeBin = binOfInterest - spanInPoints;
-			// Even indices hold real parts, so the search start is forced even. The loop then
-			// steps by 2, so every candidate is a real/imaginary pair.
-			if ((startingMaxAmplitudeBin % 2) == 1)
-			{
-				startingMaxAmplitudeBin--;
-			}
-			// Indices 0-3 hold DC and the first bin, so the search starts above them unless the
-			// signal is under 2 Hz.
-			if (startingMaxAmplitudeBin < 4)
-			{
-				startingMaxAmplitudeBin = 4;
-			}
-			if (ArbitraryGenerator.signalFrequency < 2)
-			{
-				startingMaxAmplitudeBin = 2;
-			}
-			int endingMaxAmplitudeBin = binOfInterest + spanInPoints;
-			// Index signal.Length is the Nyquist frequency, so the search never goes past it.
-			if (endingMaxAmplitudeBin > signal.Length)
-			{
-				endingMaxAmplitudeBin = signal.Length;
-			}
-			double[] mag = new double[signal.Length];
-			// compute the fft
-			double[] fft = new double[2 * signal.Length];
-			for (int i = 0; i < (2 * signal.Length); i += 2)
-			{
-				fft[i] = signal[i / 2];
-				fft[i + 1] = 0;
-			}
-			fourierTransform.FFT(fft, true);
-
-			// thos two containe the  maximum amplitude of the transform and the binNumber where
-			// that amplitude occurs. we are only loking in a range of bins around where the nyquist freq is,
-			// to find out the actualfrequency.
-			int maxIdx = startingMaxAmplitudeBin;
-			// Below the threshold, adjustSamplingrate sets the rate so the record holds exactly
-			// one period. The fundamental is then always bin 1, at interleaved index 2.
-			if (ArbitraryGenerator.signalFrequency < hardbasedTimingFrequencyThresold)
-			{
-				maxIdx = 2;
-				maxAmplitude = Math.Sqrt(fft[maxIdx] * fft[maxIdx] + (fft[maxIdx + 1] * fft[maxIdx + 1]));
-			}
-			else
-			{
-				maxAmplitude = Math.Sqrt(fft[maxIdx] * fft[maxIdx] + (fft[maxIdx + 1] * fft[maxIdx + 1]));
-				for (int i = startingMaxAmplitudeBin; i < endingMaxAmplitudeBin; i += 2)
-				{
-					int index = i / 2;
-					int indexPlus1 = i + 1;
-					mag[index] = Math.Sqrt((fft[i] * fft[i]) + (fft[indexPlus1] * fft[indexPlus1]));
-					if (mag[index] > maxAmplitude)
-					{
-						maxAmplitude = mag[index];
-						maxIdx = i;
-					}
-				}
-			}
-
-			// generate the phase angle in radians. only the real and the imaginary
-			// parts of the maximum amplitude are needed.
-			phase = Math.Atan2(fft[maxIdx + 1], fft[maxIdx]);
-			// The comparing signal reads this same bin, so on each step this method must run
-			// first, on a record of the same length.
-			maxIndexBin = maxIdx;
-		}
-
-		/// <summary>
-		/// Reads amplitude and phase at maxIndexBin.
-		/// </summary>
-		private void calculateAmplitudeAndPhaseForTheComparingSignal(double[] signal)
-		{
-			// compute the fft
-			double[] fft = new double[2 * signal.Length];
-			for (int i = 0; i < (2 * signal.Length); i += 2)
-			{
-				fft[i] = signal[i / 2];
-				fft[i + 1] = 0;
-			}
-			fourierTransform.FFT(fft, true);
-
-			// retrieve the amplitude and the phase of the ampliture form the binIWant posiiton
-			maxAmplitude = Math.Sqrt(fft[maxIndexBin] * fft[maxIndexBin] + (fft[maxIndexBin + 1] * fft[maxIndexBin + 1]));
-			phase = Math.Atan2(fft[maxIndexBin + 1], fft[maxIndexBin]);
-		}
 		#endregion
 
 		#region adjustAmplidutes
@@ -478,7 +366,7 @@ namespace BrivoMex
 		/// <summary>
 		/// Steps each channel's range until it neither clips nor falls under 90 codes peak-to-peak.
 		/// </summary>
-		private void adjustRange()
+		public static void adjustRange()
 		{
 			int ADCvalues = SignalGenerator.memorySize;
 
@@ -629,7 +517,7 @@ namespace BrivoMex
 
 					USBDevice.receive();
 
-					getHardwareBasedTiminData();
+					getHardwareBasedTimingData();
 				}
 
 				done = ((ch1done) && (ch2done));
@@ -640,7 +528,7 @@ namespace BrivoMex
 		/// Picks software or hardware timing by frequency, programs the sample clock and sets
 		/// nyquist.
 		/// </summary>
-		private void adjustSamplingrate()
+		public static void adjustSamplingrate()
 		{
 			bool sendEightSampleClocksBetweenFourDivbool = false;
 			int divFourCount = 16;
@@ -734,7 +622,7 @@ namespace BrivoMex
 				{
 					USBDevice.send();
 					USBDevice.receive();
-					getHardwareBasedTiminData();
+					getHardwareBasedTimingData();
 				}
 				if (freq != previousDDSFreq)
 				{
@@ -743,7 +631,7 @@ namespace BrivoMex
 					USBDevice.receive();
 					USBDevice.receive();
 					USBDevice.receive();
-					getHardwareBasedTiminData();
+					getHardwareBasedTimingData();
 				}
 				// taking care of the commicartions the afer the resive commmands
 				USBDevice.setEndpoints(2, 0x86);
@@ -833,13 +721,13 @@ namespace BrivoMex
 				{
 					USBDevice.send();
 					USBDevice.receive();
-					getHardwareBasedTiminData();
+					getHardwareBasedTimingData();
 				}
 				if (freq != previousDDSFreq)
 				{
 					sendSampleRate(freq);
 					USBDevice.receive();
-					getHardwareBasedTiminData();
+					getHardwareBasedTimingData();
 				}
 				// taking care of the commicartions the afer the resive commmands
 				USBDevice.setEndpoints(2, 0x86);
@@ -904,173 +792,9 @@ namespace BrivoMex
 				}
 			}
 		}
-		#endregion
 
-		#region clear screen and remice the lines
-		private void clearScreen()
-		{
-			stopPlotting = true;
-			try
-			{
-				if (defineAmplitude || defineSignal)
-				{
-					peakToPeakAmplitude = (2000);
-					defaultAmplitude = peakToPeakAmplitude / 1000;
-					TextBoxSweepAmplitude.Text = Convert.ToString(peakToPeakAmplitude / 1000);
-					Oscilloscope.ch1VDivIndex = 10;
-					Oscilloscope.ch2VDivIndex = 10;
-					Oscilloscope.getCh1USBdataForTheGainSettings();
-					Oscilloscope.getCh2USBdataForTheGainSettings();
-					Oscilloscope.changeGainsAndCalibrate();
-				}
-				USBDevice.doMemorySizeTransfer();
-				arbGen = true;
-				USBDevice.getSecondWordByteMSB(7, !arbGen);
-				USBDevice.getSecondWordByteMSB(6, !arbGen);
-				USBDevice.getSecondWordByteMSB(5, !arbGen);
-				USBDevice.getSecondWordByteMSB(4, !arbGen);
-				USBDevice.setScope();
-				dataHasBeenCollected = false;
-				labelProgressBar.Content = "";
-				labelSignalFrequencyTitle.Content = "";
-				numberOfLines = 0;
-				removeLines();
-				previousPhaseDifference = 0;
-				Oscilloscope.ch1VDivIndex = 10;
-				Oscilloscope.ch2VDivIndex = 10;
-				Oscilloscope.getCh1USBdataForTheGainSettings();
-				Oscilloscope.getCh2USBdataForTheGainSettings();
-				Oscilloscope.changeGainsAndCalibrate();
-				myDispatcherTimer.Stop();
-				// Delegates compare by target and method, so this new handler removes the
-				// subscribed one. Clearing eackTickTimerIsBuilt lets the next sweep subscribe
-				// once.
-				myDispatcherTimer.Tick -= new EventHandler(Each_Tick);
-				eackTickTimerIsBuilt = false;
-				graphIscomplete = true;
-				stopPlotting = false;
-				screenRefreshIsTakingPlace = false;
 
-				// With savedGain null, a refresh draws nothing.
-				savedGain = null;
-				setTheOutputOfTheGeneratorTo0();
-				labelOverloadUnderloadGainOrImpedance.Content = "";
-				labelOverloadUnderloadPhase.Content = "";
-				enableControls();
-				waitFortheSignalToSettle = true;
-				buttonStopSweep.Background = paint.getBrush();
-				buttonStopSweep.Content = "Pause";
 
-				// getSine fills one period over this many points.
-				ArbitraryGenerator.hardwareMemorySize = arbSignalPlot.arbDataSize - 1;
-				// get thr sine and pont the generator towards the sine buffer
-				getSine();
-				updateArbpoints();
-				GC.Collect();
-			}
-			catch
-			{
-			}
-		}
-
-		/// <summary>
-		/// Uploads stimulatingSignal to the generator.
-		/// </summary>
-		private void updateArbpoints()
-		{
-			// The upload needs memory-size transfer. One-packet mode is restored after the send.
-			if (USBDevice.onePacketTransfer == true)
-			{
-				USBDevice.doMemorySizeTransfer();
-				USBDevice.resetToOnePacketdataTransfer = true;
-			}
-			bool arbEndPoint = false;
-			USBDevice.getFirstWordByteLSB(7, arbEndPoint);
-			USBDevice.setScope();
-
-			// SendData to arb.
-			signalsForDemo.arbMemorySize = ArbitraryGenerator.hardwareMemorySize;
-
-			for (int i = 0; i < arbSignalPlot.arbDataSize; i++)
-			{
-				// Each sample goes out as two bytes. Bits 6-13 go in the high byte, bits 2-5 in
-				// the top nibble of the low byte, and bits 0-1 are dropped. For example, 16383
-				// becomes 0xFF, 0xF0.
-				USBDevice.dataOut[(2 * i) + 3] = (byte)(stimulatingSignal[i] >> 6);
-				USBDevice.dataOut[(2 * i) + 2] = (byte)(((stimulatingSignal[i] / 4) % 64) << 4);
-			}
-			for (int i = 0; i < arbSignalPlot.arbDataSize; i++)
-			{
-				// The low nibble of each low byte is always zero after packing, so adding 0x4
-				// marks the poll point without touching sample bits.
-				if (i == ArbitraryGenerator.hardwareMemorySize - 2)
-				{
-					USBDevice.dataOut[(2 * i) + 2] = (byte)(USBDevice.dataOut[(2 * i) + 2] + 0x4);//pollpoint
-				}
-			}
-			// Sample data starts at byte 2 and bytes 0-1 are the header, so the command byte is
-			// written after the loop.
-			USBDevice.dataOut[1] = 6;//arb
-			USBDevice.send();
-			if (USBDevice.resetToOnePacketdataTransfer)
-			{
-				USBDevice.doOnePacketTransfer();
-				USBDevice.resetToOnePacketdataTransfer = false;
-			}
-		}
-
-		private void sendfreq(double value)
-		{
-			bool reDacCkPolarityOnebool = false;
-
-			bool recylePointClockPolaritybool = false;
-
-			if (value > ArbitraryGenerator.samplingFrequencyUpperThresholdForHavingEnoughASetUpTime)
-			{
-				reDacCkPolarityOnebool = true;
-			}
-			if (value < ArbitraryGenerator.samplingFrequencyLowerThresholdForHavingEnoughASetUpTime)
-			{
-				recylePointClockPolaritybool = true;
-			}
-			updateTheDDSFrequency(value);
-			USBDevice.getFirstWordByteLSB(1, reDacCkPolarityOnebool);
-			USBDevice.getFirstWordByteLSB(0, recylePointClockPolaritybool);
-			// Scope settings are rewritten only when a polarity bit changed.
-			if ((previousrecylePointClockPolarity != recylePointClockPolaritybool) || (previousreDacCkPolarity != reDacCkPolarityOnebool))
-			{
-				USBDevice.setScope();
-			}
-			previousrecylePointClockPolarity = recylePointClockPolaritybool;
-			previousreDacCkPolarity = reDacCkPolarityOnebool;
-		}
-
-		private void updateTheDDSFrequency(double value)
-		{
-			double frequencyTuningWord = 1;
-			// This is a 32-bit tuning word for a 480 MHz reference: word = 2^32 × f / 480 MHz. For
-			// example, 30 MHz gives 268435456. Rates of 240 MHz or more give a word above
-			// int.MaxValue.
-			frequencyTuningWord = ((Math.Pow(2, 32)) * value) / 480000000;
-			USBDevice.dataOut[1] = 3;//dds
-			USBDevice.dataOut[0] = 4;//frequency
-			USBDevice.babaislazy((int)frequencyTuningWord);
-			USBDevice.send();
-		}
-		#endregion
-
-		#region Those are the new hardware methods
-		private void getSine()
-		{
-			// SendData to arb. very infrequent
-			double seta = (2 * Math.PI) / ArbitraryGenerator.hardwareMemorySize;
-			for (int i = 0; i < ArbitraryGenerator.hardwareMemorySize; i++)
-			{
-				// One period spans hardwareMemorySize points, centred on digitalHalfScale. The
-				// step is 2π/N, so point N would repeat point 0.
-				stimulatingSignal[i] = (int)((ArbitraryGenerator.digitalPeak * Math.Sin(seta * i)) + ArbitraryGenerator.digitalHalfScale);
-			}
-		}
 		#endregion
 	}
 }
