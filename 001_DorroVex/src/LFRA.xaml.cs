@@ -176,7 +176,6 @@ namespace DorroVex
         Color GColor = Colors.Silver;
 
         ColorPicker c = new ColorPicker();
-        public static bool graphIscomplete = false;
 
         internal LFRA LFRAWindow;
         internal Grid mainGrid;

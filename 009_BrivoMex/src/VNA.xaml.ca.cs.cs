@@ -6,7 +6,7 @@ using System.Windows.Shapes;
 using System.Windows.Threading;
 using Microsoft.Win32;
 
-namespace BrivoMex
+namespace DorroVex
 {
     public partial class VNA : Window
     {
@@ -136,7 +136,7 @@ namespace BrivoMex
         private void Each_Tick(object o, System.EventArgs sender)
         {            
             USBDevice.receive();
-            getHardwareBasedTiminData();                        
+            getHardwareBasedTimingData();                        
                 if (!graphIscomplete && !stopPlotting)
                     if(processIsCompleted)
                     performProcess();
@@ -620,56 +620,6 @@ namespace BrivoMex
             }
             gainLinePreviousY = gainLine[lineNumber].Y2;
             mainGrid.Children.Add(gainLine[lineNumber]); 
-        }
-        void plotPhase()
-        {
-            double phs = ch2Phase - ch1Phase;
-            phs = 180 * phs / 3.141592653589793;
-            while (phs < -180)
-                phs = phs + 360;
-            while (phs > 180)
-                phs = phs - 360;
-            if (nyquistNumberOfFolds % 2 == 1)
-                phs = -phs;
-            savedPhase[step - 1] = phs;
-            double temp = phs;
-            // This unwraps the phase against the previous value. Only previousPhaseDifference
-            // receives the unwrapped value, and the plotted Y uses the wrapped phs.
-            while (previousPhaseDifference - temp < -180)
-                temp = temp - 360;
-            while (previousPhaseDifference - temp > 180)
-                temp = temp + 360;
-            previousPhaseDifference = temp;
-            SolidColorBrush brush2 = new SolidColorBrush(phaseCS11);
-            if (ES12 == true)
-                brush2 = new SolidColorBrush(phaseCS12);
-            if (ES22 == true)
-                brush2 = new SolidColorBrush(phaseCS22);
-            if (ES21 == true)
-                brush2 = new SolidColorBrush(phaseCS21);
-            phaseLine[lineNumber] = new Line();
-            phaseLine[lineNumber].Stroke = brush2;
-            phaseLine[lineNumber].StrokeThickness = 2;
-            phaseLine[lineNumber].X1 = previousXCoordinate;
-            phaseLine[lineNumber].Y1 = phaseLinePreviousY;
-            phaseLine[lineNumber].X2 = lineHorizontalCoordinate;
-            phaseLine[lineNumber].Y2 = -(screenHeight / phaseRange) * (phs - phasePlotTopScale) + this.borderScreen.Margin.Top;
-            if (phaseLine[lineNumber].Y2 > screenHeight + this.borderScreen.Margin.Top)
-            {
-                phaseLine[lineNumber].Y2 = screenHeight + this.borderScreen.Margin.Top;
-                labelOverloadUnderloadPhase.Content = "UL";
-            }
-            if (phaseLine[lineNumber].Y2 < this.borderScreen.Margin.Top)
-            {
-                phaseLine[lineNumber].Y2 = this.borderScreen.Margin.Top;
-                labelOverloadUnderloadPhase.Content = "OL";
-            }
-            phaseLinePreviousY = phaseLine[lineNumber].Y2;
-            // When noise filtering is on, phase is drawn only where the gain is above -50 dB.
-            if (removeNoisePhaseFromThePlot == false)
-                mainGrid.Children.Add(phaseLine[lineNumber]);
-            else if(savedGain[step-1] > -50)
-            mainGrid.Children.Add(phaseLine[lineNumber]);
         }
         void refreshTheGainAndPhasePlotX()
         {

@@ -1,4 +1,3 @@
-using Ab_fourier;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -6,12 +5,11 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Windows.Threading;
 using System.IO.Ports;
-using System.Runtime.Remoting.Messaging;
 using System.Windows.Controls.Primitives;
 using System.Collections.Generic;
 using System.Runtime.InteropServices.ComTypes;
 
-namespace BrivoMex
+namespace DorroVex
 {
     /// <summary>
     /// Interaction logic for VNA.xaml
