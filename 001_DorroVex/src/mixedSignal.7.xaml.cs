@@ -10,19 +10,6 @@ namespace DorroVex
 {
     public partial class mixedSignal : Window
     {
-        private void mixedSignal_Loaded(object sender, RoutedEventArgs e)
-        {
-            // The owning window is looked up instead of using this directly, and the hook is
-            // skipped when no window is found.
-            Window window = Window.GetWindow(this);
-            if (window != null)
-            {
-                // The handler is unsubscribed on close so the static refresh timer stops calling
-                // update on a closed window and no longer keeps it alive.
-                window.Closed += (closedSender, closedArgs) => timer.refresh -= update;
-            }
-        }
-
         #region Used by Entire Project
         public static int maxNumberOfPixelsCharactersInThedataFormat = 21;
         /// <summary>
