@@ -906,7 +906,7 @@ namespace DorroVex
             chTitle = contractSign;
             for (int i = 0; i < maxNumberOfItemsInTheListBox; i++)
             {
-                this.plotterList[i] = 0;
+                plotterList[i] = 0;
             }
             for (int i = 0; i < maxNumberOfChannels; i++)
             {
