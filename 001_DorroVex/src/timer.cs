@@ -5,9 +5,10 @@ namespace DorroVex
 {
     /// <summary>
     /// The program's refresh clock. Constructing one starts a dispatcher timer on the thread that
-    /// created it; each tick raises refresh, to which every open window subscribes its update
-    /// (the windows acquire their data there). PerformOperation acquires one block on demand,
-    /// for the program's API (Scope) and the cable analyzer.
+    /// created it; each tick acquires a block on the hardware-timed steps (the software-timed
+    /// steps are paced by the micro timers) and then raises refresh, to which every open window
+    /// subscribes its update. PerformOperation acquires one block, also on demand for the
+    /// program's API (Scope, Spectrum) and the cable analyzer.
     /// </summary>
     class timer
     {
@@ -36,6 +37,8 @@ namespace DorroVex
 
         private void Each_Tick(object o, EventArgs sender)
         {
+            if (SignalGenerator.hardwareBasedTiming && !InitializeTheInstrument.calibrationInProgress)
+                PerformOperation();
             if (refresh != null)
                 refresh(this, new EventArgs());
         }
