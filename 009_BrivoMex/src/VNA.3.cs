@@ -134,40 +134,6 @@ namespace DorroVex
 
 
 
-        private void buttonSmithChart_Click_1(object sender, RoutedEventArgs e)
-        {
-            smithChart = !smithChart;
-
-            if (smithChart == true)
-            {
-                // The frequency-response labels are removed before the chart is drawn, so they
-                // don't overlap it.
-                removeFRALabels();
-
-                if (ZsmithChart)
-                {
-                    getSmithChartZ();
-                }
-                else
-                {
-                    getSmithChartY();
-                }
-            }
-            else
-            {
-
-
-                // Both label sets are removed before the frequency-response labels are added
-                // again, so repeated toggles never stack duplicate labels.
-                removeSmithLabels();
-                removeFRALabels();
-                addFRALabels();
-                getGridLines();
-            }
-
-            getSetUp();
-
-        }
 
 
 
@@ -181,19 +147,6 @@ namespace DorroVex
 
 
 
-        private void Window_Loaded(object sender, RoutedEventArgs e)
-        {
-            // Detaches update from timer.refresh when the window closes, so the timer stops
-            // calling into a closed window.
-            Window parentWindow = Window.GetWindow(this);
-            if (parentWindow != null)
-            {
-                parentWindow.Closed += (closedSender, closedArgs) =>
-                {
-                    timer.refresh -= update;
-                };
-            }
-        }
 
 
     }

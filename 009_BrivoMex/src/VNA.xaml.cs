@@ -30,6 +30,15 @@ namespace DorroVex
         private Line[] gainLineS12, phaseLineS12;
         private Line[] gainLineS21, phaseLineS21;
         private Line[] gainLineS22, phaseLineS22;
+        private Line[] ZLine, ZLineRef, ZLineS11, ZLineS12, ZLineS21, ZLineS22;
+        private double[] ZR11, ZR12, ZR21, ZR22, ZI11, ZI12, ZI21, ZI22;
+        private double[] savedImpedanceRealPart, savedImpedanceImgPart;
+        // The Smith chart is drawn centred on the plot with its outer circle filling the plot width.
+        private double SmithChartbiggestRealRadius = screenWidth / 2;
+        private Ellipse smithChartFirstPoint = new Ellipse { Width = 10, Height = 10 };
+        private Label labelStart, labelStop;
+        private double gainCalValue = 1, phaseCalValue;
+        private bool calibrationInProgress, test;
         private double lineHorizontalCoordinate, maxAmplitude, phase, ch1Amplitude, ch1Phase, ch2Amplitude, ch2Phase;
         public static double[] savedFrequency, savedImpedance;
         public static double[] savedGain;
