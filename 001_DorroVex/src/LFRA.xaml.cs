@@ -30,6 +30,14 @@ namespace DorroVex
         double peakToPeakAmplitude;
 
         double previousSignalFrequency;
+        double previousXCoordinate; // used for connecting plot points together.
+        int lineNumber;
+        int numberOfLines = 0;
+        int lowFrequencyCounter;
+        bool eackTickTimerIsBuilt = false;
+        bool theConnectionsAreProper;
+        bool theInputImpedanceHasBeenChecked;
+        bool notifyFaults;
 
         int numberOfDataTobeAveraged = 1;
         int numberOfDataThatAreAveraged;
