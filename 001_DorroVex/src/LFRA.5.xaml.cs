@@ -48,53 +48,7 @@ namespace DorroVex
                 }
                 if (fault == false)
                 {
-                    getDwelltime();
-                }
-                if (fault == false)
-                {
                     getSenseResistor();
-                }
-                if (fault == false)
-                {
-                    getFFTResolution();
-                    // FFT length halves each time the resolution band doubles. Example: 50 gives
-                    // 65536, 5 gives 524288, and 1300 or more gives 2048.
-                    if (measurementResolution < 10)
-                    {
-                        fftLength = 524288;
-                    }
-                    else if (measurementResolution < 20)
-                    {
-                        fftLength = 262144;
-                    }
-                    else if (measurementResolution < 40)
-                    {
-                        fftLength = 131072;
-                    }
-                    else if (measurementResolution < 80)
-                    {
-                        fftLength = 65536;
-                    }
-                    else if (measurementResolution < 160)
-                    {
-                        fftLength = 32768;
-                    }
-                    else if (measurementResolution < 320)
-                    {
-                        fftLength = 16384;
-                    }
-                    else if (measurementResolution < 640)
-                    {
-                        fftLength = 8192;
-                    }
-                    else if (measurementResolution < 1300)
-                    {
-                        fftLength = 4096;
-                    }
-                    else
-                    {
-                        fftLength = 2048;
-                    }
                 }
             }
             else
@@ -838,12 +792,10 @@ namespace DorroVex
             // Below the threshold the sample clock is re-enabled each tick. Collected data is
             // processed only once bodeAnalyzer.savedGain exists. The flag is cleared first so that the same
             // batch is never processed twice.
-            if(ArbitraryGenerator.signalFrequency < hardbasedTimingFrequencyThresold)
+            if(ArbitraryGenerator.signalFrequency < bodeAnalyzer.hardbasedTimingFrequencyThresold)
             {
                 // Progress is the share of the FFT length already sampled. For example, dataPoint
                 // 256 of 1024 shows "Progress 25.0000%".
-                double progress = 100.0 *(double)dataPoint / (double)fftLength;
-                labelProgressBar.Content = "Progress " + string.Format("{0:0.0000}", progress) +"%";
                 sampleClock.Enabled = true;
                 if (dataHasBeenCollected && bodeAnalyzer.savedGain != null)
                 {
@@ -1050,7 +1002,7 @@ namespace DorroVex
             {
                 //if impedance is being measured set the amplitude back to its default value
 
-                if (defineAmplitude || defineSignal)
+                if (defineSignal)
                 {
                     // Default 2000 mV peak to peak. bodeAnalyzer.defaultAmplitude holds the same value in
                     // volts, 2.0.
@@ -1085,7 +1037,6 @@ namespace DorroVex
                 dataHasBeenCollected = false;
 
                 //resets progress bar
-                labelProgressBar.Content = "";
                 labelSignalFrequencyTitle.Content = "";
 
                 //resets the number of lines to zero
@@ -1475,98 +1426,45 @@ namespace DorroVex
                         // impedance values, then the settings. For example, with length 100, lines
                         // 0-99 hold gain, 100-199 phase, 200-299 impedance, and the settings start
                         // at line 300.
-                        if (numberOfPlots == 1)
-                        {                            
-                            int j = 3 * length;
-                            string[] outputString = new string[j + k];
-                            string file = saveFile.FileName;
+                        
+                        int j = 3 * length;
+                        string[] outputString = new string[j + k];
+                        string file = saveFile.FileName;
 
 
-                            for (int i = 0; i < length; ++i)
-                            {
-                                outputString[i] = Convert.ToString(bodeAnalyzer.savedGain[i]);
-                                outputString[i + length] = Convert.ToString(bodeAnalyzer.savedPhase[i]);
-                                outputString[i + (2 * length)] = Convert.ToString(bodeAnalyzer.savedImpedance[i]);
-                            }
-
-                            outputString[j] = Convert.ToString(internalIsRefrence);
-                            outputString[1 + j] = Convert.ToString(ch2IsReference);
-                            outputString[2 + j] = Convert.ToString(ch1IsReference);
-                            outputString[3 + j] = Convert.ToString(bodeAnalyzer.linearSweep);
-                            outputString[4 + j] = Convert.ToString(DCCoupled);
-                            outputString[5 + j] = Convert.ToString(bodeAnalyzer.dwellTime);
-                            outputString[6 + j] = Convert.ToString(measurementResolution);
-                                                        outputString[7 + j] = Convert.ToString(bodeAnalyzer.startingFrequency);
-                                                        outputString[8 + j] = Convert.ToString(bodeAnalyzer.stopFrequency);
-                                                        outputString[9 + j] = Convert.ToString(sweepResolution);
-                                                        // Amplitude and offset are stored in thousandths of
-                                                        // the text box value. The loader divides by 1000
-                                                        // before comparing, so both sides must keep the same
-                                                        // factor.
-                                                        double d = (1000 * Convert.ToDouble(TextBoxSweepAmplitude.Text));
-                                                        outputString[10 + j] = Convert.ToString(d);
-                                                        double d1 = (1000 * Convert.ToDouble(TextBoxSweepOffset.Text));
-                                                        outputString[11 + j] = Convert.ToString(d1);
-                                                        outputString[12 + j] = Convert.ToString(bodeAnalyzer.ImpedanceIsBeingMeasured);
-                                                        outputString[13 + j] = Convert.ToString(bodeAnalyzer.resistance);
-                                                        outputString[14 + j] = Convert.ToString(bodeAnalyzer.capacitance);
-                                                        outputString[15 + j] = Convert.ToString(bodeAnalyzer.inductance);
-                                                        outputString[16 + j] = Convert.ToString(bodeAnalyzer.linearVerticalScale);
-
-                            File.WriteAllLines(file, outputString);
-                        }
-                        else
+                        for (int i = 0; i < length; ++i)
                         {
-                            // Multiplot layout: a marker line, the plot count, then one gain block
-                            // and one phase block per plot, with no impedance. For example, with 3
-                            // plots of 100 points, z = 2 + 600 = 602 and the settings start at
-                            // line 602.
-                            int z = 2 + (2 * numberOfPlots * length);
-
-                            string[] outputString = new string[z + k];
-                            string file = saveFile.FileName;
-
-                            // This first line cannot be parsed as a double. The loader relies on
-                            // that to tell a multiplot file apart from a single plot file.
-                            outputString[0] = Convert.ToString(true);   // just to make this file different from others
-                            outputString[1] = Convert.ToString(numberOfPlots);
-
-                            for (int i = 0; i < numberOfPlots; ++i)
-                            {
-                                // Plot i starts at 2 + 2*i*length. Its phase block follows its
-                                // gain block at an offset of length. For example, with length 100,
-                                // plot 1 has gain on lines 202-301 and phase on lines 302-401.
-                                int s = 2 + (2 * i * length);
-                                for (int j = 0; j < length; ++j)
-                                {
-                                    int ind = j + s;
-                                    outputString[ind] = Convert.ToString(multiplotGain[i, j]);
-                                    outputString[ind + length] = Convert.ToString(multiplotPhase[i, j]);
-                                }
-                            }
-
-                            outputString[z] = Convert.ToString(internalIsRefrence); 
-                            outputString[1 + z] = Convert.ToString(ch2IsReference);
-                            outputString[2 + z] = Convert.ToString(ch1IsReference); 
-                            outputString[3 + z] = Convert.ToString(bodeAnalyzer.linearSweep); 
-                            outputString[4 + z] = Convert.ToString(DCCoupled); 
-                            outputString[5 + z] = Convert.ToString(bodeAnalyzer.dwellTime); 
-                            outputString[6 + z] = Convert.ToString(measurementResolution);
-                                        outputString[7 + z] = Convert.ToString(bodeAnalyzer.startingFrequency);
-                                        outputString[8 + z] = Convert.ToString(bodeAnalyzer.stopFrequency);
-                                        outputString[9 + z] = Convert.ToString(sweepResolution);
-                                                        double d = (1000 * Convert.ToDouble(TextBoxSweepAmplitude.Text));
-                                                        outputString[10 + z] = Convert.ToString(d);
-                                                        double d1 = (1000 * Convert.ToDouble(TextBoxSweepOffset.Text));
-                                                        outputString[11 + z] = Convert.ToString(d1);
-                                                        outputString[12 + z] = Convert.ToString(bodeAnalyzer.ImpedanceIsBeingMeasured);
-                                                        outputString[13 + z] = Convert.ToString(bodeAnalyzer.resistance);
-                                                        outputString[14 + z] = Convert.ToString(bodeAnalyzer.capacitance);
-                                                        outputString[15 + z] = Convert.ToString(bodeAnalyzer.inductance);
-                                                        outputString[16 + z] = Convert.ToString(bodeAnalyzer.linearVerticalScale);
-
-                            File.WriteAllLines(file, outputString);
+                            outputString[i] = Convert.ToString(bodeAnalyzer.savedGain[i]);
+                            outputString[i + length] = Convert.ToString(bodeAnalyzer.savedPhase[i]);
+                            outputString[i + (2 * length)] = Convert.ToString(bodeAnalyzer.savedImpedance[i]);
                         }
+
+                        outputString[j] = Convert.ToString(internalIsRefrence);
+                        outputString[1 + j] = Convert.ToString(ch2IsReference);
+                        outputString[2 + j] = Convert.ToString(ch1IsReference);
+                        outputString[3 + j] = Convert.ToString(bodeAnalyzer.linearSweep);
+                        outputString[4 + j] = Convert.ToString(DCCoupled);
+                        outputString[5 + j] = Convert.ToString(bodeAnalyzer.dwellTime);
+                                                    outputString[7 + j] = Convert.ToString(bodeAnalyzer.startingFrequency);
+                                                    outputString[8 + j] = Convert.ToString(bodeAnalyzer.stopFrequency);
+                                                    outputString[9 + j] = Convert.ToString(sweepResolution);
+                                                    // Amplitude and offset are stored in thousandths of
+                                                    // the text box value. The loader divides by 1000
+                                                    // before comparing, so both sides must keep the same
+                                                    // factor.
+                                                    double d = (1000 * Convert.ToDouble(TextBoxSweepAmplitude.Text));
+                                                    outputString[10 + j] = Convert.ToString(d);
+                                                    double d1 = (1000 * Convert.ToDouble(TextBoxSweepOffset.Text));
+                                                    outputString[11 + j] = Convert.ToString(d1);
+                                                    outputString[12 + j] = Convert.ToString(bodeAnalyzer.ImpedanceIsBeingMeasured);
+                                                    outputString[13 + j] = Convert.ToString(bodeAnalyzer.resistance);
+                                                    outputString[14 + j] = Convert.ToString(bodeAnalyzer.capacitance);
+                                                    outputString[15 + j] = Convert.ToString(bodeAnalyzer.inductance);
+                                                    outputString[16 + j] = Convert.ToString(bodeAnalyzer.linearVerticalScale);
+
+                        File.WriteAllLines(file, outputString);
+                    
+
 
                     }
                 }
@@ -1727,12 +1625,6 @@ namespace DorroVex
                                                 // These comparisons are made as text, so a value
                                                 // with the same number but different formatting from
                                                 // the text box still raises a warning.
-                                                if (strArray[5] != TextBoxIntegrationTime.Text)
-                                                { MessageBox.Show(" The reference plot integration time was " + strArray[5]
-                                                    + "ms.", this.Title); }
-                                                if (strArray[6] != TextBoxMeasuremntResolution.Text)
-                                                { MessageBox.Show(" The reference plot measurement resolution was " + strArray[6]
-                                                    + "ppm.", this.Title); }
 
                                                 double d1 = Convert.ToDouble(strArray[7]);
                                                 // The saved frequency is divided by the current unit
@@ -1952,7 +1844,7 @@ namespace DorroVex
         private void buttonMaximize_Click(object sender, RoutedEventArgs e)
         {
             // Resizing is allowed only after a complete single plot graph with no loop running.
-            if (graphIscomplete && !loop && numberOfPlots == 1)
+            if (graphIscomplete)
             {
                 bodeWindowIsMaximized = !bodeWindowIsMaximized;
                 if (bodeWindowIsMaximized)
@@ -2020,7 +1912,7 @@ namespace DorroVex
         }
 
         /// <summary>
-        /// Instance method of bodeAnalyzer Class.
+        /// Instance method of LFRA Class.
         /// This method will show the Files Utility Menu.
         /// </summary>
         private void files_Click(object sender, RoutedEventArgs e)
@@ -2032,7 +1924,7 @@ namespace DorroVex
         }
 
         /// <summary>
-        /// Instance method of bodeAnalyzer Class.
+        /// Instance method of LFRA Class.
         /// This method will show the display options menu.
         /// </summary>
         private void buttonResizedWindowOptions_Click(object sender, RoutedEventArgs e)
@@ -2049,7 +1941,7 @@ namespace DorroVex
         }
 
         /// <summary>
-        /// Instance method of bodeAnalyzer Class.
+        /// Instance method of LFRA Class.
         /// This method will perform the setup tasks required before exiting the virtual instrument.
         /// </summary>
         private void LFRAWindow_Closed(object sender, EventArgs e)
@@ -2058,21 +1950,16 @@ namespace DorroVex
         }
 
         /// <summary>
-        /// Instance method of bodeAnalyzer Class.
+        /// Instance method of LFRA Class.
         /// </summary>
         private void LFRAWindow_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             hideMenus();
-            // Resizing is skipped while looping or while more than one plot is shown. The menus
-            // are still closed on every size change.
-            if ((loop == false) && (numberOfPlots == 1))
-            {
-                resize();
-            }
+            resize();
         }
 
         /// <summary>
-        /// Instance method of bodeAnalyzer Class.
+        /// Instance method of LFRA Class.
         /// </summary>
         private void LFRAWindowWindowMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
@@ -2080,7 +1967,7 @@ namespace DorroVex
         }
 
         /// <summary>
-        /// Instance method of bodeAnalyzer Class.
+        /// Instance method of LFRA Class.
         /// </summary>
         private void exit_Click(object sender, RoutedEventArgs e)
         {
@@ -2113,30 +2000,6 @@ namespace DorroVex
                 // halves what reaches the load.
                 peakToPeakAmplitude = maximumImpedance * 1000 * bodeAnalyzer.breakAmplitude[step];
                 TextBoxSweepAmplitude.Text = string.Format("{0:0.00}", bodeAnalyzer.breakAmplitude[step]);
-            }
-            //Finding the matching signal in the break table
-            else if (defineAmplitude)
-            {
-                int signalIndex = 0;
-
-                int maximumImpedance = 1;
-                if (inputImpedanceIs50) maximumImpedance = 2;
-
-                // Takes the first break frequency at or above the signal frequency. If none
-                // qualifies, signalIndex stays 0, so frequencies above the table get the first
-                // amplitude.
-                for (int i = 0; i < bodeAnalyzer.breakFrequency.Length; i++)
-                {
-                    if (bodeAnalyzer.breakFrequency[i] >= ArbitraryGenerator.signalFrequency)
-                    {
-                        signalIndex = i;
-                        break;
-                    }
-                }
-
-                //applying the break amplitude 
-                peakToPeakAmplitude = maximumImpedance * 1000 * bodeAnalyzer.breakAmplitude[signalIndex];
-                TextBoxSweepAmplitude.Text = string.Format("{0:0.00}", bodeAnalyzer.breakAmplitude[signalIndex]);
             }
 
             // Above arbFrequencyLimit the arbitrary sample buffer is zeroed and uploaded before
@@ -2187,7 +2050,7 @@ namespace DorroVex
                 }
 
                 //This is the limit for hardware based trigger timing in the signal generator.
-                if (ArbitraryGenerator.signalFrequency < hardbasedTimingFrequencyThresold)
+                if (ArbitraryGenerator.signalFrequency < bodeAnalyzer.hardbasedTimingFrequencyThresold)
                 {
                     // Below this threshold the sample clock drives the timing and findSamplingRate
                     // picks the hardware-timed path with the full buffer.
@@ -2620,7 +2483,6 @@ namespace DorroVex
             {
                 clearScreen();
                 disableControls();
-                labelProgressBar.Content = "Calibrating...";
                 string str = " Please connect CH1 and CH2 to the output of the generator."
                     + " Note that this process calibrates evrything in the signal path."
                     + " The process takes about 4 minutes to complete.";
@@ -3416,7 +3278,7 @@ namespace DorroVex
         }
 
         /// <summary>
-        /// Instance method of bodeAnalyzer Class.
+        /// Instance method of LFRA Class.
         /// This method will perform the setup tasks required before exiting the virtual instrument.
         /// </summary>
         private void getClosingSetUP()
@@ -3455,8 +3317,6 @@ namespace DorroVex
         {
             // This list must mirror enableControls. A control left out of one of the two would
             // stay locked, or stay usable during a run.
-            TextBoxIntegrationTime.IsEnabled = false;
-            TextBoxMeasuremntResolution.IsEnabled = false;
             TextBoxStartFreq.IsEnabled = false;
             TextBoxStopFreq.IsEnabled = false;
             TextBoxSenseResistor.IsEnabled = false;
@@ -3465,8 +3325,6 @@ namespace DorroVex
             TextBoxSweepResolution.IsEnabled = false;
             buttonStartFrequencyUnit.IsEnabled = false;
             buttonStopFrequencyUnit.IsEnabled = false;
-            buttonAC.IsEnabled = false;
-            buttonDC.IsEnabled = false;
             buttonLinearSweep.IsEnabled = false;
             buttonLinearScale.IsEnabled = false;
             buttonVerticalLogScale.IsEnabled = false;
@@ -3508,8 +3366,6 @@ namespace DorroVex
             settingTheOffsetForTheFirstTime = true;
             settingTheAndAmplitudeForTheFirstTime = true;
 
-            TextBoxIntegrationTime.IsEnabled = true;
-            TextBoxMeasuremntResolution.IsEnabled = true;
             TextBoxStartFreq.IsEnabled = true;
             TextBoxStopFreq.IsEnabled = true;
             TextBoxSenseResistor.IsEnabled = true;
@@ -3518,8 +3374,6 @@ namespace DorroVex
             TextBoxSweepResolution.IsEnabled = true;
             buttonStartFrequencyUnit.IsEnabled = true;
             buttonStopFrequencyUnit.IsEnabled = true;
-            buttonAC.IsEnabled = true;
-            buttonDC.IsEnabled = true;
             buttonLinearSweep.IsEnabled = true;
             buttonLogSweep.IsEnabled = true;
             buttonLinearScale.IsEnabled = true;
@@ -4464,7 +4318,7 @@ namespace DorroVex
 
                     USBDevice.receive();
 
-                    getHardwareBasedTimingData();
+                    bodeAnalyzer.getHardwareBasedTimingData();
                 }
 
                 done = ((ch1done) && (ch2done));
@@ -4480,7 +4334,7 @@ namespace DorroVex
             bool sendEightSampleClocksBetweenFourDivbool = false;
             int divFourCount = 16;
             double freq = 0.0;
-            if (ArbitraryGenerator.signalFrequency < hardbasedTimingFrequencyThresold)
+            if (ArbitraryGenerator.signalFrequency < bodeAnalyzer.hardbasedTimingFrequencyThresold)
             {
                 sendEightSampleClocksBetweenFourDivbool = false;
                 divFourCount = 18;
@@ -4569,7 +4423,7 @@ namespace DorroVex
                 {
                     USBDevice.send();
                     USBDevice.receive();
-                    getHardwareBasedTimingData();
+                    bodeAnalyzer.getHardwareBasedTimingData();
                 }
                 if (freq != previousDDSFreq)
                 {
@@ -4578,7 +4432,7 @@ namespace DorroVex
                     USBDevice.receive();
                     USBDevice.receive();
                     USBDevice.receive();
-                    getHardwareBasedTimingData();
+                    bodeAnalyzer.getHardwareBasedTimingData();
                 }
                 // taking care of the commicartions the afer the resive commmands
                 USBDevice.setEndpoints(2, 0x86);
@@ -4593,7 +4447,7 @@ namespace DorroVex
 
         private void findSamplingRate()
         {
-            if (ArbitraryGenerator.signalFrequency < hardbasedTimingFrequencyThresold)
+            if (ArbitraryGenerator.signalFrequency < bodeAnalyzer.hardbasedTimingFrequencyThresold)
             {
                 USBDevice.getSecondWordByteMSB(7, false);
                 USBDevice.getSecondWordByteMSB(6, true);
@@ -4657,7 +4511,6 @@ namespace DorroVex
             getCalValues();
             enableControls();
             Oscilloscope.scopeIsbeingcalibrated = false;
-            labelProgressBar.Content = "";
             getAmplitudeAndOffsetOfTheSignal(peakToPeakAmplitude, offset);
         }
     }

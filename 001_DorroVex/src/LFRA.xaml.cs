@@ -38,6 +38,14 @@ namespace DorroVex
         bool theConnectionsAreProper;
         bool theInputImpedanceHasBeenChecked;
         bool notifyFaults;
+        int numberOfRefPlots;
+        double positionShiftOfTheFreqStackPanel;
+        double virtualStartFrequency = 1e6;
+        static double previousDDSFreq = 0;
+        static bool previousDivEight = false;
+        static int previousDivFour = 0;
+        static bool previousrecylePointClockPolarity = false;
+        static bool previousreDacCkPolarity = false;
 
         int numberOfDataTobeAveraged = 1;
         int numberOfDataThatAreAveraged;

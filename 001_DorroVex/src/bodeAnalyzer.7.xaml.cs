@@ -46,7 +46,7 @@ namespace DorroVex
         public static double[] breakFrequency = new double[1000];
         public static double[] breakAmplitude = new double[1000];
         public static double dwellTime = 10;
-        static double hardbasedTimingFrequencyThresold = 1;
+        public static double hardbasedTimingFrequencyThresold = 1;
         static int previousDivFour = 0;
         static int previousOffsetq = 0;
         static int previousAmplitudeq=0;
