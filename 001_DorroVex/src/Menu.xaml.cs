@@ -14,6 +14,7 @@ namespace DorroVex
         public static SolidColorBrush screenColorBrush = new SolidColorBrush(Colors.Black);
         public static bool menuIsLoaded = false;
         public static bool lockIn = false;
+        public static bool Lam = false;
         public static bool mixed = false;
         public static bool scope = false;
         public static bool bode = false;

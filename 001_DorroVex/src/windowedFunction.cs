@@ -25,13 +25,13 @@ namespace DorroVex
 
                     for (int i = 0; i < nHalf0; i++)
                     {
-                        input[i] = (int)((0.5 - 0.5 * Math.Cos(2.0 * Data.Pi * i / (2.0 * nHalf0 - 1))) * input[i]);
+                        input[i] = (int)((0.5 - 0.5 * Math.Cos(2.0 * Math.PI * i / (2.0 * nHalf0 - 1))) * input[i]);
                     }
 
                     for (int i = n90; i < n; i++)
                     {
                         // The phase uses the absolute index i, not the distance from the end.
-                        input[i] = (int)((0.5 - 0.5 * Math.Cos(2.0 * Data.Pi * i / (2.0 * nHalf0 - 1))) * input[i]);
+                        input[i] = (int)((0.5 - 0.5 * Math.Cos(2.0 * Math.PI * i / (2.0 * nHalf0 - 1))) * input[i]);
                     }
                     break;
                 case 1:
@@ -48,19 +48,19 @@ namespace DorroVex
                 case 2:
                     for (int i = 0; i < n; i++)
                     {
-                        input[i] = (int)((0.42 - 0.5 * Math.Cos(2.0 * Data.Pi * i / (nHalf)) + 0.08 * Math.Cos(4.0 * Data.Pi * i / (double)(nHalf))) * input[i]);
+                        input[i] = (int)((0.42 - 0.5 * Math.Cos(2.0 * Math.PI * i / (nHalf)) + 0.08 * Math.Cos(4.0 * Math.PI * i / (double)(nHalf))) * input[i]);
                     }
                     break;
                 case 3:
                     for (int i = 0; i < n; i++)
                     {
-                        input[i] = (int)((0.35875 - 0.48829 * Math.Cos(2.0 * Data.Pi * i / (double)nHalf) + 0.14128 * Math.Cos(4.0 * Data.Pi * i / (double)nHalf) - 0.01168 * Math.Cos(6.0 * Data.Pi * i / (double)nHalf)) * input[i]);
+                        input[i] = (int)((0.35875 - 0.48829 * Math.Cos(2.0 * Math.PI * i / (double)nHalf) + 0.14128 * Math.Cos(4.0 * Math.PI * i / (double)nHalf) - 0.01168 * Math.Cos(6.0 * Math.PI * i / (double)nHalf)) * input[i]);
                     }
                     break;
                 case 4:
                     for (int i = 0; i < n; i++)
                     {
-                        input[i] = (int)((1.0 - 1.93 * Math.Cos(2.0 * Data.Pi * i / (double)nHalf) + 1.29 * Math.Cos(4.0 * Data.Pi * i / (double)nHalf) - 0.388 * Math.Cos(6.0 * Data.Pi * i / (double)nHalf) + 0.032 * Math.Cos(8.0 * Data.Pi * i / (double)nHalf)) * input[i]);
+                        input[i] = (int)((1.0 - 1.93 * Math.Cos(2.0 * Math.PI * i / (double)nHalf) + 1.29 * Math.Cos(4.0 * Math.PI * i / (double)nHalf) - 0.388 * Math.Cos(6.0 * Math.PI * i / (double)nHalf) + 0.032 * Math.Cos(8.0 * Math.PI * i / (double)nHalf)) * input[i]);
                         // Integer path divides by 4.64 here, while the double version applies no
                         // extra scale.
                         input[i] = (int)(input[i] / 4.64);
@@ -92,20 +92,20 @@ namespace DorroVex
                 case 8:
                     for (int i = 0; i < n; i++)
                     {
-                        input[i] = (int)((0.54 - 0.46f * Math.Cos(2.0 * Data.Pi * i / (double)nHalf)) * input[i]);
+                        input[i] = (int)((0.54 - 0.46f * Math.Cos(2.0 * Math.PI * i / (double)nHalf)) * input[i]);
                     }
                     break;
                 case 9:
                     for (int i = 0; i < n; i++)
                     {
-                        input[i] = (int)((0.5 - 0.5 * Math.Cos(2.0 * Data.Pi * i / (double)nHalf)) * input[i]);
+                        input[i] = (int)((0.5 - 0.5 * Math.Cos(2.0 * Math.PI * i / (double)nHalf)) * input[i]);
                     }
                     break;
                 case 10:
                     for (int i = 0; i < n; i++)
                     {
                         // Divides by n, not n - 1, unlike the other cosine windows.
-                        input[i] = (int)((0.402 - 0.498 * Math.Cos(2.0 * Data.Pi * i / (double)n) + 0.098 * Math.Cos(4.0 * Data.Pi * i / (double)n) + 0.001 * Math.Cos(6.0 * Data.Pi * i / (double)n)) * input[i]);
+                        input[i] = (int)((0.402 - 0.498 * Math.Cos(2.0 * Math.PI * i / (double)n) + 0.098 * Math.Cos(4.0 * Math.PI * i / (double)n) + 0.001 * Math.Cos(6.0 * Math.PI * i / (double)n)) * input[i]);
                     }
                     break;
                 case 11:
@@ -162,7 +162,7 @@ namespace DorroVex
                 case 2: // Blackman
                     for (int i = 0; i < n; i++)
                     {
-                        input[i] *= (double)(0.42 - 0.5 * Math.Cos(2.0 * Data.Pi * i / nHalf) + 0.08 * Math.Cos(4.0 * Data.Pi * i / nHalf));
+                        input[i] *= (double)(0.42 - 0.5 * Math.Cos(2.0 * Math.PI * i / nHalf) + 0.08 * Math.Cos(4.0 * Math.PI * i / nHalf));
                         // Gain 1/0.42, the window's mean weight.
                         input[i] *= 2.380952380952381;       // 10 / 4.2
                     }
@@ -171,7 +171,7 @@ namespace DorroVex
                 case 3: // Blackman
                     for (int i = 0; i < n; i++)
                     {
-                        input[i] *= (double)(0.35875 - 0.48829 * Math.Cos(2.0 * Data.Pi * i / (double)nHalf) + 0.14128 * Math.Cos(4.0 * Data.Pi * i / (double)nHalf) - 0.01168 * Math.Cos(6.0 * Data.Pi * i / (double)nHalf));
+                        input[i] *= (double)(0.35875 - 0.48829 * Math.Cos(2.0 * Math.PI * i / (double)nHalf) + 0.14128 * Math.Cos(4.0 * Math.PI * i / (double)nHalf) - 0.01168 * Math.Cos(6.0 * Math.PI * i / (double)nHalf));
                         // Gain 1/0.35875.
                         input[i] *= 2.787456445993031;
                     }
@@ -180,7 +180,7 @@ namespace DorroVex
                 case 4: // Flat top
                     for (int i = 0; i < n; i++)
                     {
-                        input[i] *= (double)(1.0 - 1.93 * Math.Cos(2.0 * Data.Pi * i / (double)nHalf) + 1.29 * Math.Cos(4.0 * Data.Pi * i / (double)nHalf) - 0.388 * Math.Cos(6.0 * Data.Pi * i / (double)nHalf) + 0.032 * Math.Cos(8.0 * Data.Pi * i / (double)nHalf));
+                        input[i] *= (double)(1.0 - 1.93 * Math.Cos(2.0 * Math.PI * i / (double)nHalf) + 1.29 * Math.Cos(4.0 * Math.PI * i / (double)nHalf) - 0.388 * Math.Cos(6.0 * Math.PI * i / (double)nHalf) + 0.032 * Math.Cos(8.0 * Math.PI * i / (double)nHalf));
                         input[i] *= 1;
                     }
                     break;
@@ -213,7 +213,7 @@ namespace DorroVex
                 case 8: // Hamming
                     for (int i = 0; i < n; i++)
                     {
-                        input[i] *= (double)(0.54 - 0.46f * Math.Cos(2.0 * Data.Pi * i / (double)nHalf));
+                        input[i] *= (double)(0.54 - 0.46f * Math.Cos(2.0 * Math.PI * i / (double)nHalf));
                         // Gain 1/0.54.
                         input[i] *= 1.8518518518518516;
                     }
@@ -221,7 +221,7 @@ namespace DorroVex
                 case 9: // Hanning
                     for (int i = 0; i < n; i++)
                     {
-                        input[i] *= (double)(0.5 - 0.5 * Math.Cos(2.0 * Data.Pi * i / (double)nHalf));
+                        input[i] *= (double)(0.5 - 0.5 * Math.Cos(2.0 * Math.PI * i / (double)nHalf));
                         // Gain 1/0.5.
                         input[i] *= 2;
                     }
@@ -229,8 +229,8 @@ namespace DorroVex
                 case 10: // Nuttall
                     for (int i = 0; i < n; i++)
                     {
-                        input[i] *= (double)(0.402 - 0.498 * Math.Cos(2.0 * Data.Pi * i / (double)n) + 0.098 * Math.Cos(4.0 * Data.Pi * i / (double)n)
-                            + 0.001 * Math.Cos(6.0 * Data.Pi * i / (double)n));
+                        input[i] *= (double)(0.402 - 0.498 * Math.Cos(2.0 * Math.PI * i / (double)n) + 0.098 * Math.Cos(4.0 * Math.PI * i / (double)n)
+                            + 0.001 * Math.Cos(6.0 * Math.PI * i / (double)n));
                         // Gain 2.5, close to 1/0.402.
                         input[i] *= 2.5;
                     }

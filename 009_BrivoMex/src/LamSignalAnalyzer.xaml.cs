@@ -11,7 +11,7 @@ using System.Printing;
 using System.IO;
 using System.Diagnostics;
 
-namespace BrivoMex {
+namespace DorroVex {
     /// <summary>
     /// Interaction logic for LamSignalAnalyzer.xaml
     /// </summary>

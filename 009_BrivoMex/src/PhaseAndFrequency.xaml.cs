@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-namespace BrivoMex
+namespace DorroVex
 {
     public partial class PhaseAndFrequency : Window
     {

@@ -15,7 +15,7 @@ using System.IO;
 using System.Printing;
 
 
-namespace BrivoMex
+namespace DorroVex
 {
     public partial class lockIn : Window
     {
