@@ -94,17 +94,6 @@ namespace DorroVex
         /// </summary>
         public static double triggerPositionInTheMemoryNormalized = 0.25;
         public static double refPositionInTheMemoryNormalized = 0.5;
-
-        private void bv(object sender, RoutedEventArgs e)
-        {
-            // The host window may be null when this control is not placed in a window, in which
-            // case no close handler is attached.
-            var window = Window.GetWindow(this);
-            // The handler captures this instance's update method, so it is detached when the host
-            // window closes; otherwise the refresh event keeps this window reachable and updating
-            // after it is gone.
-            if (window != null) window.Closed += (sender2, e2) => timer.refresh -= update;
-        }
     }
     
 }
