@@ -10,7 +10,7 @@ using System.Windows.Media.Imaging;
 
 namespace DorroVex
 {
-    public class arbMessageInsert : UserControl, IComponentConnector
+    public partial class arbMessageInsert : UserControl
     {
         private int plotterWidth;
         private int plotterHeight;
@@ -19,10 +19,6 @@ namespace DorroVex
         public static int pwidth;
         public static int pheight;
         public static int[] newMessgae;
-        internal Grid mouseGrid;
-        internal Image img;
-        internal Border border1;
-        private bool _contentLoaded;
 
         public arbMessageInsert()
         {
@@ -207,37 +203,7 @@ namespace DorroVex
             this.img.Source = (ImageSource)writeableBitmap;
         }
 
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        [DebuggerNonUserCode]
-        public void InitializeComponent()
-        {
-            if (this._contentLoaded)
-                return;
-            this._contentLoaded = true;
-            Application.LoadComponent((object)this, new Uri("/DorroVex;component/arbmessageinsert.xaml", UriKind.Relative));
-        }
 
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        [EditorBrowsable(EditorBrowsableState.Never)]
-        [DebuggerNonUserCode]
-        void IComponentConnector.Connect(int connectionId, object target)
-        {
-            switch (connectionId)
-            {
-                case 1:
-                    this.mouseGrid = (Grid)target;
-                    break;
-                case 2:
-                    this.img = (Image)target;
-                    break;
-                case 3:
-                    this.border1 = (Border)target;
-                    break;
-                default:
-                    this._contentLoaded = true;
-                    break;
-            }
-        }
 
         private void ee(object sender, RoutedEventArgs e)
         {
