@@ -1109,7 +1109,7 @@ namespace DorroVex
         /// of these checks is the precedence: non-standard mode beats every index case, and index
         /// 10000 (DC level) beats everything.
         /// </summary>
-        private static void sendOffset(double value)
+        internal static void sendOffset(double value)
         {
             double vDesired = 0;
             if (ArbitraryGenerator.arbgen && highFrequencyAM == false)

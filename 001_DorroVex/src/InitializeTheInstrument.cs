@@ -1061,10 +1061,10 @@ namespace DorroVex
             // DC out
             TDRWindow.zeroTheOutputOfTheArbDac();
 
-            // These values are passed as given. Their units follow TDRWindow.
-            TDRWindow.sendAmplitude(3600);
+            // These values are passed as given. Their units follow ArbitraryGenerator.
+            ArbitraryGenerator.sendAmplitude(3600);
 
-                TDRWindow.updateTheDDSFrequency(500000);
+                ArbitraryGenerator.updateTheDDSFrequency(500000);
         }
 
         ~InitializeTheInstrument()

@@ -6,9 +6,9 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Timers;
 
-namespace BrivoMex
+namespace DorroVex
 {
-    public partial class TDRWindow : Window, IComponentConnector
+    public partial class TDRWindow : Window
     {
 
         private void addWindowStackPanels()
