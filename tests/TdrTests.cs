@@ -5,6 +5,9 @@ namespace DorroVex.Tests
 {
     public class TdrTests
     {
+        // The cable measurement (getTDRInfo/getTDRInfoDll, measureTheCapDll, the unit buttons) keeps
+        // all its state in statics of TDRWindow, a Window, and CableAnalyzer reads them: none of it
+        // loads without WPF, so only the trigger check below runs here.
         // The auto tester's trigger check (findTriggerIndex.verifyTriggerPointForTDRTester) is
         // reached only through TDRtester.tester, a static of a window, so it is called directly.
         private static bool verifyForTester(byte[] data, int triggerPoint)

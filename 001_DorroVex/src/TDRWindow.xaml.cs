@@ -125,6 +125,9 @@ namespace DorroVex
                     window.Closed += delegate
                     {
                         timer.refresh -= new EventHandler(update);
+                        // The menu opens another instrument only once TDR is marked closed.
+                        Menu.TDR = false;
+                        Menu.menuSetUpNeedsToBeChanged = true;
                     };
                 }
             };
