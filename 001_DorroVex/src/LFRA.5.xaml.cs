@@ -4502,6 +4502,133 @@ namespace DorroVex
             }
         }
 
+        /// <summary>
+        /// Measures the straight-through gain at 10 Hz with both channels on V/div index 7.
+        /// getCalValuesForEachFrequecy applies this single ratio, with zero phase, whenever either
+        /// channel's V/div index is 7 or below.
+        /// </summary>
+        void getDCCalValues()
+        {
+            //DC Offset Calibration.
+            ch1IsReference = true;
+            ArbitraryGenerator.signalFrequency = 10;
+            const double signalAmplitude = 1500;
+            const double signalBias = 0;
+            getAmplitudeAndOffsetOfTheSignal(signalAmplitude, signalBias);
+            getSignal();
+            Oscilloscope.ch1VDivIndex = 7;
+            Oscilloscope.ch2VDivIndex = 7;
+            Oscilloscope.getCh1USBdataForTheGainSettings();
+            Oscilloscope.getCh2USBdataForTheGainSettings();
+            Oscilloscope.changeGainsAndCalibrate();
+            // Record the indices just applied as the previous ones, so the current gain setting
+            // counts as already in effect.
+            Oscilloscope.previousch1VDivIndex = Oscilloscope.ch1VDivIndex;
+            Oscilloscope.previousch2VDivIndex = Oscilloscope.ch2VDivIndex;
+            bodeAnalyzer.getHardwareBasedTimingData();
+            adjustSamplingrate();
+            USBDevice.receive();
+            bodeAnalyzer.getHardwareBasedTimingData();
+            int len = SignalGenerator.memorySize;
+
+            double[] ch1Data = new double[len];
+            double[] ch2Data = new double[len];
+
+            // Subtracting the bias centres both traces on zero before amplitude and phase are
+            // computed.
+            for (int i = 0; i < len; i++) ch1Data[i] = SignalGenerator.data1[i] - SignalGenerator.bias;
+            for (int i = 0; i < len; i++) ch2Data[i] = SignalGenerator.data2[i] - SignalGenerator.bias;
+
+            // The reference pass must run first. maxAmplitude and phase are shared fields, so each
+            // result is copied out before the next calculation overwrites it.
+            calculateAmplitudeAndPhaseForTheReferenceSignal(ch1Data);
+
+            ch1Amplitude = maxAmplitude;
+            ch1Phase = phase;
+            calculateAmplitudeAndPhaseForTheComparingSignal(ch2Data);
+            ch2Amplitude = maxAmplitude;
+            ch2Phase = phase;
+            // This is a ratio of channel 2 to channel 1, so 1 means the two paths match.
+            bodeAnalyzer.cal10HzGainStarightThroughPath = ch2Amplitude / ch1Amplitude;
+        }
+        /// <summary>
+        /// Sweeps log-spaced frequencies from 100 Hz, measures the channel 2 to channel 1 gain and
+        /// phase at each one, and saves the table (the frequency analyzer's calibration table, which both windows share).
+        /// </summary>
+        void getCalValues()
+        {
+            double maxTheoriticalSinceWaveFrequenct = 2.5 * 1e6;
+            bodeAnalyzer.calValueFrequency[0] = 100;
+            double ratio = maxTheoriticalSinceWaveFrequenct / bodeAnalyzer.calValueFrequency[0];
+            // Dividing by the full length keeps the last point one step below 2.5 MHz. For
+            // example, log10(25000) ≈ 4.398; with 10 points, change ≈ 0.44, point 1 ≈ 275 Hz and
+            // point 9 ≈ 1.1 MHz.
+            double change = Math.Log10(ratio) / (bodeAnalyzer.gainCalValues.Length);
+
+            for (int i = 1; i < bodeAnalyzer.gainCalValues.Length; i++)
+            {
+                double step = i * change;
+                double multiplier = Math.Pow(10, step);
+                bodeAnalyzer.calValueFrequency[i] = bodeAnalyzer.calValueFrequency[0] * multiplier;
+            }
+
+            const double signalAmplitude = 6000;
+            const double signalBias = 0;
+            getAmplitudeAndOffsetOfTheSignal(signalAmplitude, signalBias);
+
+            // The sweep uses V/div index 9. The interpolated table is applied only when both
+            // indices are above 7.
+            Oscilloscope.ch1VDivIndex = 9;
+            Oscilloscope.ch2VDivIndex = 9;
+            Oscilloscope.getCh1USBdataForTheGainSettings();
+            Oscilloscope.getCh2USBdataForTheGainSettings();
+            Oscilloscope.changeGainsAndCalibrate();
+            Oscilloscope.previousch1VDivIndex = Oscilloscope.ch1VDivIndex;
+            Oscilloscope.previousch2VDivIndex = Oscilloscope.ch2VDivIndex;
+            USBDevice.receive();
+            bodeAnalyzer.getHardwareBasedTimingData();
+
+
+            for (int j = 0; j < bodeAnalyzer.gainCalValues.Length; j++)
+            {
+                // Each frequency needs a fresh generator signal and a new sampling rate before
+                // capture.
+                ArbitraryGenerator.signalFrequency = bodeAnalyzer.calValueFrequency[j];
+                getSignal();
+
+                adjustSamplingrate();
+                USBDevice.receive();
+                bodeAnalyzer.getHardwareBasedTimingData();
+                int len = SignalGenerator.memorySize;
+                double[] ch1Data = new double[len];
+                double[] ch2Data = new double[len];
+
+                for (int i = 0; i < len; i++) ch1Data[i] = SignalGenerator.data1[i] - SignalGenerator.bias;
+                for (int i = 0; i < len; i++) ch2Data[i] = SignalGenerator.data2[i] - SignalGenerator.bias;
+
+
+                calculateAmplitudeAndPhaseForTheReferenceSignal(ch1Data);
+
+                ch1Amplitude = maxAmplitude;
+                ch1Phase = phase;
+                calculateAmplitudeAndPhaseForTheComparingSignal(ch2Data);
+
+                ch2Amplitude = maxAmplitude;
+                ch2Phase = phase;
+
+                bodeAnalyzer.gainCalValues[j] = ch2Amplitude / ch1Amplitude;
+                bodeAnalyzer.phaseCalValues[j] = ch2Phase - ch1Phase;
+                // Adds 2π until the phase difference is no lower than -π.
+                while (bodeAnalyzer.phaseCalValues[j] < -Math.PI)
+                {
+                    bodeAnalyzer.phaseCalValues[j] = (2.0 * Math.PI) + bodeAnalyzer.phaseCalValues[j];
+                }
+            }
+
+            // The table is written to disk only after every point has been measured.
+            bodeAnalyzer.saveCalValues();
+
+        }
         private void calibrateGainAndPhase()
         {
             // The calibration flag brackets the DC and gain calibration. Afterwards the current

@@ -231,7 +231,7 @@ namespace DorroVex
                 phaseCalValues[i] = 0;
             }
         }
-        void saveCalValues()
+        internal static void saveCalValues()
         {
             try
             {

@@ -28,17 +28,17 @@ namespace DorroVex
         /// above these three arrays. If it moved below them, it would still be 0 here and all three
         /// calibration arrays would be created empty.
         /// </summary>
-        static double[] gainCalValues = new double[numberOfCalPoints];
+        internal static double[] gainCalValues = new double[numberOfCalPoints];
         /// <summary>
         /// Has the same length as gainCalValues. Index i in the gain, phase and frequency arrays
         /// describes the same calibration point, so the three arrays must be resized together.
         /// </summary>
-        static double[] phaseCalValues = new double[numberOfCalPoints];
+        internal static double[] phaseCalValues = new double[numberOfCalPoints];
         /// <summary>
         /// Holds the frequency for each calibration point, with one entry per gainCalValues and
         /// phaseCalValues slot.
         /// </summary>
-        static double[] calValueFrequency = new double[numberOfCalPoints];
+        internal static double[] calValueFrequency = new double[numberOfCalPoints];
         /// <summary>
         /// breakFrequency and breakAmplitude are parallel arrays with 1000 entries each. An index
         /// past 999 throws IndexOutOfRangeException.
