@@ -783,6 +783,10 @@ namespace DorroVex
                 fftLength = 262144;
                 labelSignalFrequency.Content = "Calibrating...";
                 get50OhmsCalValues();
+                // The sweep above runs to its end before this returns, so the flags are lowered
+                // here and the controls that wait on them work again.
+                Oscilloscope.scopeIsbeingcalibrated = false;
+                calibrationInProgress = false;
             }
         }
 

@@ -21,11 +21,11 @@ namespace DorroVex
     public partial class VNA : Window
     {
         /// <summary>
-        /// numberOfCalPoints is 1000. calValueFrequency has room for 2000 entries, and the two
-        /// 50-ohm tables have room for 200 each. Any loop bounded by numberOfCalPoints must stay
-        /// inside the array it indexes.
+        /// The calibration sweep measures one point per entry of the two 50-ohm tables (200), and
+        /// the calibration file holds those points, so numberOfCalPoints is 200 too;
+        /// calValueFrequency has room for 2000 entries.
         /// </summary>
-        private static int numberOfCalPoints = 0x3e8;
+        private static int numberOfCalPoints = 200;
         private static double[] fiftyOhmsGainCalValues = new double[200];
         private static double[] fiftyOhmsPhaseCalValues = new double[200];
         /// <summary>

@@ -4,7 +4,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
+using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
+using Microsoft.Win32;
 
 namespace DorroVex
 {
@@ -1162,6 +1164,517 @@ namespace DorroVex
 
             increaseGainOffset.Foreground = new SolidColorBrush(gainC);
             reduceGainOffset.Foreground = new SolidColorBrush(gainC);
+        }
+        #endregion
+        #region "Set-up, grid, Smith chart, labels, plot files"
+        /// <summary>
+        /// Brings every button, menu header and text box in line with the current fields, then
+        /// redraws the screen (the Smith chart or the gain and phase grid). A settings recall sets
+        /// skipTextBoxes so that the values just loaded are not overwritten by the text boxes;
+        /// the flag lasts for one call.
+        /// </summary>
+        public void getSetUp()
+        {
+            if (!skipTextBoxes)
+            {
+                getTextBoxes();
+            }
+            skipTextBoxes = false;
+
+            buttonInfiniteLoop.Background = loop ? paint.getOnBrush() : paint.getOffBrush();
+
+            // Coupling index 0 is DC and 2 is AC, the same on both channels. The gain registers
+            // are written only when the coupling has changed since the last write.
+            if (DCCoupled)
+            {
+                buttonDC.Background = paint.getOnBrush();
+                buttonAC.Background = paint.getOffBrush();
+                Oscilloscope.acDcIndexCh1 = 0;
+                Oscilloscope.acDcIndexCh2 = 0;
+            }
+            else
+            {
+                buttonAC.Background = paint.getOnBrush();
+                buttonDC.Background = paint.getOffBrush();
+                Oscilloscope.acDcIndexCh1 = 2;
+                Oscilloscope.acDcIndexCh2 = 2;
+            }
+            if (previousDCCoupled != DCCoupled)
+            {
+                USBDevice.getDCGainregister(4, !DCCoupled);
+                USBDevice.getDCGainregister(5, !DCCoupled);
+                USBDevice.setDCGains();
+                previousDCCoupled = DCCoupled;
+            }
+
+            // The markers: the zoom buttons of a marker take the plain brush while it is on.
+            buttonFreq.Background = frequencyMarker ? paint.getOnBrush() : paint.getOffBrush();
+            buttonGain.Background = gainMarker ? paint.getOnBrush() : paint.getOffBrush();
+            buttonGainZoomIn.Background = gainMarker ? paint.getBrush() : paint.getOffBrush();
+            buttonGainZoomOut.Background = gainMarker ? paint.getBrush() : paint.getOffBrush();
+            buttonPhase.Background = phaseMarker ? paint.getOnBrush() : paint.getOffBrush();
+            buttonPhaseZoomIn.Background = phaseMarker ? paint.getBrush() : paint.getOffBrush();
+            buttonPhaseZoomOut.Background = phaseMarker ? paint.getBrush() : paint.getOffBrush();
+
+            // The measured S-parameter and the screen (S-parameters or Smith chart, Z or Y).
+            buttonS11.Background = ES11 ? paint.getOnBrush() : paint.getOffBrush();
+            buttonS12.Background = ES12 ? paint.getOnBrush() : paint.getOffBrush();
+            buttonS21.Background = ES21 ? paint.getOnBrush() : paint.getOffBrush();
+            buttonS22.Background = ES22 ? paint.getOnBrush() : paint.getOffBrush();
+            buttonSmithChart.Background = smithChart ? paint.getOnBrush() : paint.getOffBrush();
+            buttonSmithZ.Background = ZsmithChart ? paint.getOnBrush() : paint.getOffBrush();
+            buttonSmithY.Background = ZsmithChart ? paint.getOffBrush() : paint.getOnBrush();
+
+            // A trace that is shown has its button in the trace colour with black text, as
+            // refreshColors paints them; a hidden one takes the off brush with white text.
+            Button[] traceButtons = { buttonS11Gain, buttonS12Gain, buttonS21Gain, buttonS22Gain, buttonS11Phase, buttonS12Phase, buttonS21Phase, buttonS22Phase };
+            bool[] traceIsShown = { s11Gain, s12Gain, s21Gain, s22Gain, s11Phase, s12Phase, s21Phase, s22Phase };
+            Color[] traceColors = { gainCS11, gainCS12, gainCS21, gainCS22, phaseCS11, phaseCS12, phaseCS21, phaseCS22 };
+            for (int i = 0; i < traceButtons.Length; i++)
+            {
+                if (traceIsShown[i])
+                {
+                    traceButtons[i].Background = new SolidColorBrush(traceColors[i]);
+                    traceButtons[i].Foreground = Brushes.Black;
+                }
+                else
+                {
+                    traceButtons[i].Background = paint.getOffBrush();
+                    traceButtons[i].Foreground = Brushes.White;
+                }
+            }
+
+            fineGrid.Header = fineGridIsOn ? "Remove Fine Grid" : "Add Fine Grid";
+            removeGain.Header = removeGainFromThePlot ? "Add Gain" : "Remove Gain";
+            removePhase.Header = removePhaseFromThePlot ? "Add Phase" : "Remove Phase";
+            removeNoisePhase.Header = removeNoisePhaseFromThePlot ? "Add Noise Phase" : "Remove Noise Phase";
+
+            // Each check overrides the one before, so a multiplier of 1000 reads KHz.
+            buttonStartFrequencyUnit.Content = "uHz";
+            if (startFrequencyMultiplier > 0.000001) buttonStartFrequencyUnit.Content = "mHz";
+            if (startFrequencyMultiplier > 0.001) buttonStartFrequencyUnit.Content = "Hz";
+            if (startFrequencyMultiplier > 1) buttonStartFrequencyUnit.Content = "KHz";
+            if (startFrequencyMultiplier > 1000) buttonStartFrequencyUnit.Content = "MHz";
+            buttonStopFrequencyUnit.Content = "uHz";
+            if (stopFrequencyMultiplier > 0.000001) buttonStopFrequencyUnit.Content = "mHz";
+            if (stopFrequencyMultiplier > 0.001) buttonStopFrequencyUnit.Content = "Hz";
+            if (stopFrequencyMultiplier > 1) buttonStopFrequencyUnit.Content = "KHz";
+            if (stopFrequencyMultiplier > 1000) buttonStopFrequencyUnit.Content = "MHz";
+
+            // The text boxes show the frequencies in their units, the amplitude and offset (kept
+            // in mV) in V.
+            TextBoxStartFreq.Text = Convert.ToString(startingFrequency / startFrequencyMultiplier);
+            TextBoxStopFreq.Text = Convert.ToString(stopFrequency / stopFrequencyMultiplier);
+            TextBoxSweepResolution.Text = Convert.ToString(sweepResolution);
+            TextBoxSweepAmplitude.Text = Convert.ToString(peakToPeakAmplitude / 1000);
+            TextBoxSweepOffset.Text = Convert.ToString(offset / 1000);
+            TextBoxIntegrationTime.Text = Convert.ToString(dwellTime);
+            TextBoxMeasuremntResolution.Text = Convert.ToString(measurementResolution);
+            frequencySpan = stopFrequency - plotStartFrequency;
+
+            if (smithChart)
+            {
+                if (ZsmithChart)
+                {
+                    getSmithChartZ();
+                }
+                else
+                {
+                    getSmithChartY();
+                }
+            }
+            else
+            {
+                getGridLines();
+            }
+        }
+
+        /// <summary>
+        /// Draws the gain and phase grid into the plot image: ten horizontal divisions (each split
+        /// in ten when the fine grid is on) and a vertical line at each decade of the log
+        /// frequency axis (with the 2..9 lines inside a decade when the fine grid is on). The axis
+        /// starts at plotStartFrequency and ends at stopFrequency, as the traces do. Major lines
+        /// are written with alpha 200, fine lines with 100.
+        /// </summary>
+        private void getGridLines()
+        {
+            borderScreen.BorderBrush = Brushes.White;
+            imagePlotGrid.Height = screenHeight;
+            imagePlotGrid.Width = screenWidth;
+            borderScreen.Height = screenHeight;
+            borderScreen.Width = screenWidth;
+
+            WriteableBitmap wb = new WriteableBitmap(screenWidth, screenHeight, 96, 96, PixelFormats.Bgra32, null);
+            Int32Rect rect = new Int32Rect(0, 0, screenWidth, screenHeight);
+            RenderOptions.SetBitmapScalingMode(imagePlotGrid, BitmapScalingMode.NearestNeighbor);
+            pixels = new byte[4 * screenWidth * screenHeight];
+
+            // Horizontal lines: k = 0 is the major line of division j.
+            double divHeight = screenHeight / 10.0;
+            for (int j = 0; j < 10; j++)
+            {
+                for (int k = 0; k < 10 && (k == 0 || fineGridIsOn); k++)
+                {
+                    int row = (int)(j * divHeight + k * divHeight / 10);
+                    for (int i = 0; i < screenWidth; i++)
+                    {
+                        setGridPixel(i, row, k == 0 ? (byte)200 : (byte)100);
+                    }
+                }
+            }
+
+            // The decade lines fall on powers of ten: virtualStartFrequency is the power of ten at
+            // or below plotStartFrequency, e.g. 1 MHz for 3.5 MHz.
+            double temp = plotStartFrequency;
+            int lessThanOne = 0, moreThanTen = 0;
+            while (temp < 1)
+            {
+                temp *= 10;
+                lessThanOne++;
+            }
+            while (temp >= 10)
+            {
+                temp /= 10;
+                moreThanTen++;
+            }
+            virtualStartFrequency = (lessThanOne > 0) ? Math.Pow(10, -lessThanOne) : Math.Pow(10, moreThanTen);
+
+            double numberOfDecades = Math.Log10(stopFrequency / plotStartFrequency);
+            if (numberOfDecades > 0)
+            {
+                // The origin (the virtual start) lies at or left of the screen's left edge; the
+                // frequency labels start at the first decade line on the screen.
+                double baseDistance = screenWidth / numberOfDecades;
+                positionOfTheOrigion = -Math.Log10(plotStartFrequency / virtualStartFrequency) * baseDistance;
+                positionShiftOfTheFreqStackPanel = (positionOfTheOrigion == 0) ? 0 : baseDistance + positionOfTheOrigion;
+
+                for (int j = 0; j < numberOfDecades + 1; j++)
+                {
+                    for (int m = 1; m < 10 && (m == 1 || fineGridIsOn); m++)
+                    {
+                        double x = positionOfTheOrigion + (j + Math.Log10(m)) * baseDistance;
+                        if (x >= screenWidth)
+                        {
+                            break;
+                        }
+                        if (x >= 0)
+                        {
+                            for (int i = 0; i < screenHeight; i++)
+                            {
+                                setGridPixel((int)x, i, m == 1 ? (byte)200 : (byte)100);
+                            }
+                        }
+                    }
+                }
+            }
+
+            wb.WritePixels(rect, pixels, 4 * screenWidth, 0);
+            imagePlotGrid.Source = wb;
+
+            // The labels are built after the grid, from the scales and the origin found above.
+            getTheLabels();
+        }
+
+        /// <summary>
+        /// Writes one pixel of the grid colour GColor into pixels (4 bytes, BGRA, per pixel).
+        /// Points off the screen are skipped.
+        /// </summary>
+        private void setGridPixel(int column, int row, byte alpha)
+        {
+            if (column < 0 || column >= screenWidth || row < 0 || row >= screenHeight)
+            {
+                return;
+            }
+            int location = 4 * (column + row * screenWidth);
+            pixels[location] = GColor.B;
+            pixels[location + 1] = GColor.G;
+            pixels[location + 2] = GColor.R;
+            pixels[location + 3] = alpha;
+        }
+
+        private void getSmithChartZ()
+        {
+            drawSmithChart(false);
+        }
+
+        private void getSmithChartY()
+        {
+            drawSmithChart(true);
+        }
+
+        /// <summary>
+        /// Draws the Smith chart into the plot image, centred on the screen: the outer circle
+        /// (r = 0), the real axis, the constant-resistance circles and the constant-reactance arcs
+        /// of 0.2, 0.5, 1, 2 and 5 (and of the values between them, fainter, when the fine grid is
+        /// on), and labels the circles. Its outer radius, SmithChartbiggestRealRadius, is the one
+        /// the traces are mapped with. The admittance (Y) chart is the impedance chart turned by
+        /// 180 degrees (its circles are conductance and susceptance).
+        /// </summary>
+        private void drawSmithChart(bool admittance)
+        {
+            removeSmithLabels();
+
+            borderScreen.BorderBrush = Brushes.White;
+            imagePlotGrid.Height = screenHeight;
+            imagePlotGrid.Width = screenWidth;
+            borderScreen.Height = screenHeight;
+            borderScreen.Width = screenWidth;
+
+            WriteableBitmap wb = new WriteableBitmap(screenWidth, screenHeight, 96, 96, PixelFormats.Bgra32, null);
+            Int32Rect rect = new Int32Rect(0, 0, screenWidth, screenHeight);
+            RenderOptions.SetBitmapScalingMode(imagePlotGrid, BitmapScalingMode.NearestNeighbor);
+            pixels = new byte[4 * screenWidth * screenHeight];
+
+            // The chart fills the smaller side of the screen.
+            SmithChartbiggestRealRadius = Math.Min(screenWidth, screenHeight) / 2 - 1;
+            double radius = SmithChartbiggestRealRadius;
+            int centreX = screenWidth / 2;
+            int centreY = screenHeight / 2;
+            double sign = admittance ? -1 : 1;
+
+            // A circle around (x0, y0), relative to the centre, with y growing downward; only the
+            // part inside the outer circle is drawn, one point per pixel of its length.
+            void drawCircle(double x0, double y0, double r, byte alpha)
+            {
+                int points = (int)(2 * Math.PI * r) + 8;
+                for (int i = 0; i < points; i++)
+                {
+                    double x = x0 + r * Math.Cos(2 * Math.PI * i / points);
+                    double y = y0 + r * Math.Sin(2 * Math.PI * i / points);
+                    if (x * x + y * y <= radius * radius + 1)
+                    {
+                        setGridPixel(centreX + (int)(sign * x), centreY + (int)(sign * y), alpha);
+                    }
+                }
+            }
+
+            // Resistance r: centre (R - R/(1+r), 0), radius R/(1+r). Reactance x: centre (R, -R/x),
+            // radius R/|x|, so positive reactance lies above the axis.
+            void drawValue(double value, byte alpha)
+            {
+                drawCircle(radius - radius / (1 + value), 0, radius / (1 + value), alpha);
+                drawCircle(radius, -radius / value, radius / value, alpha);
+                drawCircle(radius, radius / value, radius / value, alpha);
+            }
+
+            if (fineGridIsOn)
+            {
+                double[] fineValues = { 0.1, 0.3, 0.4, 0.7, 1.5, 3, 4, 10 };
+                foreach (double value in fineValues)
+                {
+                    drawValue(value, 100);
+                }
+            }
+
+            drawCircle(0, 0, radius, 200);
+            for (int i = -(int)radius; i <= radius; i++)
+            {
+                setGridPixel(centreX + i, centreY, 200);
+            }
+
+            double[] values = { 0.2, 0.5, 1, 2, 5 };
+            smithLabels = new Label[3 * values.Length];
+            for (int i = 0; i < values.Length; i++)
+            {
+                drawValue(values[i], 200);
+
+                // The resistance label sits where its circle crosses the axis on the left; the
+                // reactance labels where the arcs meet the outer circle, at the angle pi - 2
+                // atan(x) above and below the axis.
+                double angle = Math.PI - 2 * Math.Atan(values[i]);
+                double[] labelX = { radius - 2 * radius / (1 + values[i]), radius * Math.Cos(angle), radius * Math.Cos(angle) };
+                double[] labelY = { 0, -radius * Math.Sin(angle), radius * Math.Sin(angle) };
+                string[] labelText = { Convert.ToString(values[i]), "+j" + Convert.ToString(values[i]), "-j" + Convert.ToString(values[i]) };
+                for (int k = 0; k < 3; k++)
+                {
+                    Label label = new Label();
+                    label.Content = labelText[k];
+                    label.FontSize = 10;
+                    label.Padding = new Thickness(0);
+                    label.Foreground = new SolidColorBrush(GColor);
+                    label.HorizontalAlignment = HorizontalAlignment.Left;
+                    label.VerticalAlignment = VerticalAlignment.Top;
+                    label.IsHitTestVisible = false;
+                    label.Margin = new Thickness(borderScreen.Margin.Left + centreX + sign * labelX[k] + 2, borderScreen.Margin.Top + centreY + sign * labelY[k] + 2, 0, 0);
+                    smithLabels[3 * i + k] = label;
+                    mainGrid.Children.Add(label);
+                }
+            }
+
+            wb.WritePixels(rect, pixels, 4 * screenWidth, 0);
+            imagePlotGrid.Source = wb;
+        }
+
+        private void removeSmithLabels()
+        {
+            if (smithLabels != null)
+            {
+                foreach (Label label in smithLabels)
+                {
+                    mainGrid.Children.Remove(label);
+                }
+            }
+            smithLabels = null;
+        }
+
+        /// <summary>
+        /// The gain, phase and frequency scales of the S-parameter screen. Each panel is removed
+        /// before it is added, so repeated toggles never give a panel two parents.
+        /// </summary>
+        private void addVNALabels()
+        {
+            removeVNALabels();
+            mainGrid.Children.Add(stackPanelCh1VoltDivLabels);
+            mainGrid.Children.Add(stackPanelCh2VoltDivLabels);
+            mainGrid.Children.Add(stackPanelFreqDivlabels);
+            getTheLabels();
+        }
+
+        private void removeVNALabels()
+        {
+            mainGrid.Children.Remove(stackPanelCh1VoltDivLabels);
+            mainGrid.Children.Remove(stackPanelCh2VoltDivLabels);
+            mainGrid.Children.Remove(stackPanelFreqDivlabels);
+        }
+
+        /// <summary>
+        /// Restores the default trace, screen and grid colours. The screen colour comes from the
+        /// main menu's current brush.
+        /// </summary>
+        private void resetColors()
+        {
+            gainC = ColorConverter.getColor("#ffff00");
+            phaseC = ColorConverter.getColor("#00ffff");
+            gainCS11 = ColorConverter.getColor("#ffff00");
+            phaseCS11 = ColorConverter.getColor("#00ffff");
+            gainCS21 = ColorConverter.getColor("#Fea801");
+            phaseCS21 = ColorConverter.getColor("#44ee24");
+            gainCS22 = ColorConverter.getColor("#ea07fe");
+            phaseCS22 = ColorConverter.getColor("#9baffe");
+            gainCS12 = ColorConverter.getColor("#FFFFD993");
+            phaseCS12 = ColorConverter.getColor("#FFD9A1FF");
+            screenBrush = Menu.screenColorBrush;
+            borderScreen.Background = screenBrush;
+            GColor = Colors.White;
+            getColors();
+        }
+
+        private void resetButton_Click(object sender, RoutedEventArgs e)
+        {
+            if (Oscilloscope.scopeIsbeingcalibrated == false && calibrationInProgress == false)
+            {
+                reset();
+            }
+        }
+
+        /// <summary>
+        /// Prints a bitmap of the whole window, stretched to the printable width and 56/99 of the
+        /// printable height.
+        /// </summary>
+        private void print_Click(object sender, RoutedEventArgs e)
+        {
+            hideMenus();
+            if (Oscilloscope.scopeIsbeingcalibrated == false && calibrationInProgress == false)
+            {
+                try
+                {
+                    PrintDialog printDialog = new PrintDialog();
+                    if (printDialog.ShowDialog() == true)
+                    {
+                        System.Printing.PrintCapabilities printCapabilities = printDialog.PrintQueue.GetPrintCapabilities(printDialog.PrintTicket);
+                        Size size = new Size(printCapabilities.PageImageableArea.ExtentWidth, printCapabilities.PageImageableArea.ExtentHeight * 56.0 / 99.0);
+                        RenderTargetBitmap renderTargetBitmap = new RenderTargetBitmap((int)ActualWidth, (int)ActualHeight, 96, 96, PixelFormats.Pbgra32);
+                        renderTargetBitmap.Render(this);
+                        DrawingVisual drawingVisual = new DrawingVisual();
+                        using (DrawingContext drawingContext = drawingVisual.RenderOpen())
+                        {
+                            drawingContext.DrawImage(renderTargetBitmap, new Rect(size));
+                        }
+                        printDialog.PrintVisual(drawingVisual, "VNAPlot");
+                    }
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(ex.Message, Title);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Saves a picture of the window; the encoder follows the extension chosen (bmp, gif, jpg,
+        /// png). Menus are hidden first so they are not in the picture.
+        /// </summary>
+        private void savePlot_Click(object sender, RoutedEventArgs e)
+        {
+            hideMenus();
+            if (Oscilloscope.scopeIsbeingcalibrated == false && calibrationInProgress == false)
+            {
+                try
+                {
+                    SaveFileDialog saveFile = new SaveFileDialog();
+                    saveFile.InitialDirectory = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "\\" + "PriveLia\\";
+                    saveFile.FileName = "VNAPlot";
+                    saveFile.DefaultExt = ".png";
+                    saveFile.Filter = "(*.png)|*.png|(*.bmp)|*.bmp|(*.gif)|*.gif|(*.jpg)|*.jpg";
+                    if (saveFile.ShowDialog() == true)
+                    {
+                        RenderTargetBitmap renderTargetBitmap = new RenderTargetBitmap((int)ActualWidth, (int)ActualHeight, 96, 96, PixelFormats.Pbgra32);
+                        renderTargetBitmap.Render(this);
+                        string extension = System.IO.Path.GetExtension(saveFile.FileName).ToLower();
+                        BitmapEncoder encoder;
+                        if (extension == ".bmp")
+                        {
+                            encoder = new BmpBitmapEncoder();
+                        }
+                        else if (extension == ".gif")
+                        {
+                            encoder = new GifBitmapEncoder();
+                        }
+                        else if (extension == ".jpg")
+                        {
+                            encoder = new JpegBitmapEncoder();
+                        }
+                        else
+                        {
+                            encoder = new PngBitmapEncoder();
+                        }
+                        encoder.Frames.Add(BitmapFrame.Create(renderTargetBitmap));
+                        using (System.IO.Stream stream = System.IO.File.Create(saveFile.FileName))
+                        {
+                            encoder.Save(stream);
+                        }
+                    }
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(ex.Message, Title);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Opens a saved plot picture with the program the system associates with it.
+        /// </summary>
+        private void openPlot_Click(object sender, RoutedEventArgs e)
+        {
+            hideMenus();
+            if (Oscilloscope.scopeIsbeingcalibrated == false && calibrationInProgress == false)
+            {
+                try
+                {
+                    OpenFileDialog openFile = new OpenFileDialog();
+                    openFile.InitialDirectory = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "\\" + "PriveLia\\";
+                    openFile.Filter = "(*.png;*.bmp;*.gif;*.jpg)|*.png;*.bmp;*.gif;*.jpg";
+                    if (openFile.ShowDialog() == true)
+                    {
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(openFile.FileName) { UseShellExecute = true });
+                    }
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(ex.Message, Title);
+                }
+            }
         }
         #endregion
     }

@@ -266,21 +266,23 @@ namespace DorroVex
             if (ColorPicker.coloringIsDone == false)
             {
                 refreshColors();
+                // The Smith chart is redrawn only on the Smith chart screen; on the S-parameter
+                // screen it would replace the grid just drawn in the new colour.
                 if (smithChart == true)
                 {
                     refreshTheGainAndPhasePlotForSmithChart();
+                    if (ZsmithChart == true)
+                    {
+                        getSmithChartZ();
+                    }
+                    else
+                    {
+                        getSmithChartY();
+                    }
                 }
                 else
                 {
                     refreshTheGainAndPhasePlotForSParameters();
-                }
-                if (ZsmithChart == true)
-                {
-                    getSmithChartZ();
-                }
-                else
-                {
-                    getSmithChartY();
                 }
             }
             else
