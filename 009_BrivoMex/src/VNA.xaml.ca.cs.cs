@@ -77,6 +77,8 @@ namespace DorroVex
                         savedGain = new double[theNumberOfStepsRequired + 1];
                         savedPhase = new double[theNumberOfStepsRequired + 1];
                         savedImpedance = new double[theNumberOfStepsRequired + 1];
+                        savedImpedanceRealPart = new double[theNumberOfStepsRequired + 1];
+                        savedImpedanceImgPart = new double[theNumberOfStepsRequired + 1];
                         GC.Collect();
                         // Below the threshold the scope samples on the software clock and fills
                         // large buffers. At or above it, the firmware clock does the timing and a
@@ -233,7 +235,11 @@ namespace DorroVex
                     stopFrequencyHasBeenReachedBefore = false;
                     graphIscomplete = true;
                     setTheOutputOfTheGeneratorTo0();
-                    refreshTheGainAndPhasePlot();                    
+                    // A sweep on the Smith chart screen is drawn as Smith chart traces.
+                    if (smithChart)
+                        refreshTheGainAndPhasePlotForSmithChart();
+                    else
+                        refreshTheGainAndPhasePlot();                    
                     enableControls();
                     if (loop)
                     {
@@ -556,8 +562,34 @@ namespace DorroVex
             else            
                 regularPlot();
         }
+        /// <summary>
+        /// On the Smith chart screen a step is stored, not drawn: its gain (dB) and phase
+        /// (degrees, wrapped as plotPhase wraps them) and the normalized impedance they give. The
+        /// traces are drawn from these by refreshTheGainAndPhasePlotForSmithChart when the sweep
+        /// ends. The first point (index 0) was stored by getTransferFunctionPrirevexMethod; its
+        /// impedance is found with the second.
+        /// </summary>
         void smithPlot()
         {
+            if (ch1Amplitude == 0)
+                ch1Amplitude = 1;
+            if (ch2Amplitude == 0)
+                ch2Amplitude = 1;
+            savedGain[step - 1] = 20 * Math.Log10(ch1Amplitude / ch2Amplitude);
+            double phs = 180 * (ch2Phase - ch1Phase) / Math.PI;
+            while (phs < -180)
+                phs = phs + 360;
+            while (phs > 180)
+                phs = phs - 360;
+            if (nyquistNumberOfFolds % 2 == 1)
+                phs = -phs;
+            savedPhase[step - 1] = phs;
+            for (int i = (step == 2) ? 0 : step - 1; i < step; i++)
+            {
+                impedance z = getNormalizedImpedance(Math.Pow(10, savedGain[i] / 20), savedPhase[i] * Math.PI / 180);
+                savedImpedanceRealPart[i] = z.realPart;
+                savedImpedanceImgPart[i] = z.imgPart;
+            }
         }
         void regularPlot()
         {
@@ -620,6 +652,56 @@ namespace DorroVex
             }
             gainLinePreviousY = gainLine[lineNumber].Y2;
             mainGrid.Children.Add(gainLine[lineNumber]); 
+        }
+        void plotPhase()
+        {
+            double phs = ch2Phase - ch1Phase;
+            phs = 180 * phs / 3.141592653589793;
+            while (phs < -180)
+                phs = phs + 360;
+            while (phs > 180)
+                phs = phs - 360;
+            if (nyquistNumberOfFolds % 2 == 1)
+                phs = -phs;
+            savedPhase[step - 1] = phs;
+            double temp = phs;
+            // This unwraps the phase against the previous value. Only previousPhaseDifference
+            // receives the unwrapped value, and the plotted Y uses the wrapped phs.
+            while (previousPhaseDifference - temp < -180)
+                temp = temp - 360;
+            while (previousPhaseDifference - temp > 180)
+                temp = temp + 360;
+            previousPhaseDifference = temp;
+            SolidColorBrush brush2 = new SolidColorBrush(phaseCS11);
+            if (ES12 == true)
+                brush2 = new SolidColorBrush(phaseCS12);
+            if (ES22 == true)
+                brush2 = new SolidColorBrush(phaseCS22);
+            if (ES21 == true)
+                brush2 = new SolidColorBrush(phaseCS21);
+            phaseLine[lineNumber] = new Line();
+            phaseLine[lineNumber].Stroke = brush2;
+            phaseLine[lineNumber].StrokeThickness = 2;
+            phaseLine[lineNumber].X1 = previousXCoordinate;
+            phaseLine[lineNumber].Y1 = phaseLinePreviousY;
+            phaseLine[lineNumber].X2 = lineHorizontalCoordinate;
+            phaseLine[lineNumber].Y2 = -(screenHeight / phaseRange) * (phs - phasePlotTopScale) + this.borderScreen.Margin.Top;
+            if (phaseLine[lineNumber].Y2 > screenHeight + this.borderScreen.Margin.Top)
+            {
+                phaseLine[lineNumber].Y2 = screenHeight + this.borderScreen.Margin.Top;
+                labelOverloadUnderloadPhase.Content = "UL";
+            }
+            if (phaseLine[lineNumber].Y2 < this.borderScreen.Margin.Top)
+            {
+                phaseLine[lineNumber].Y2 = this.borderScreen.Margin.Top;
+                labelOverloadUnderloadPhase.Content = "OL";
+            }
+            phaseLinePreviousY = phaseLine[lineNumber].Y2;
+            // When noise filtering is on, phase is drawn only where the gain is above -50 dB.
+            if (removeNoisePhaseFromThePlot == false)
+                mainGrid.Children.Add(phaseLine[lineNumber]);
+            else if(savedGain[step-1] > -50)
+            mainGrid.Children.Add(phaseLine[lineNumber]);
         }
         void refreshTheGainAndPhasePlotX()
         {
