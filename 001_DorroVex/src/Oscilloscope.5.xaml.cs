@@ -687,6 +687,8 @@ namespace DorroVex
             SignalGenerator.hardwareBasedTiming = false;
 
             dataRecorder.microTimerIsEnabled = true;
+            // The micro timer acquires only once the timing is set up (OnTimedEvent).
+            dataRecorder.timerIsReady = true;
 
             // The screen spans 10 divisions and 512 points. Taking timeDiv as 1e8, this gives
             // 10*1e8/1000/512, about 1953 us per tick.
