@@ -1,11 +1,13 @@
 using System;
+using System.Reflection;
 using Xunit;
 
 namespace DorroVex.Tests
 {
-    // The oscilloscope's trigger search (findTriggerIndex, getNormalTriggerIndex), interpolation
-    // and arrangeScopeData read Oscilloscope's statics, a Window: they run only under WPF. These
-    // tests cover the measurements that take the signal as their input.
+    // The oscilloscope's trigger search (findTriggerIndex, getNormalTriggerIndex),
+    // getSincInterpolatedPoints and arrangeScopeData read Oscilloscope's statics, a Window: they run
+    // only under WPF. These tests cover the measurements and the sinc interpolation that take the
+    // signal as their input.
     public class OscilloscopeTests
     {
         [Fact]
@@ -39,6 +41,27 @@ namespace DorroVex.Tests
             // signal: bins 96..104 (delta = 1024 / 256 = 4) = 100^2 + 8;
             // noise: bins 10..95 and 104..501, a quarter of 1^2 each = (86 + 398) / 4
             Assert.Equal(10 * Math.Log10(10008.0 / 121.0), snr, 9);
+        }
+
+        [Fact]
+        public void SincInterpolationGivesTheSampleOnItsInstantAndRepeatsTheEndSamplesOutsideTheMemory()
+        {
+            // getSincInterpolatedPoints sets the kernel half-width (20 taps for the memory view)
+            // from Oscilloscope's settings before it interpolates; the test sets it the same way.
+            typeof(signalInterpolation).GetField("width", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 20);
+            SignalGenerator.samplingTime = 1e-9;
+            int last = SignalGenerator.memoryLastIndex;
+            byte[] data = new byte[SignalGenerator.memorySize];
+            for (int i = 0; i < data.Length; i++)
+                data[i] = (byte)(50 + i % 100);
+            data[0] = 7;
+            data[last] = 250;
+            double endT = data.Length * SignalGenerator.samplingTime;
+            Func<int, int, double> at = (k, memIndex) => signalInterpolation.sincInterpolate(data, 0, endT, k * 1e-9, memIndex);
+
+            Assert.Equal(data[1030], at(30, 1000), 6);
+            Assert.Equal(250, at(30, last), 6);
+            Assert.Equal(7, at(30, -1000), 6);
         }
     }
 }
