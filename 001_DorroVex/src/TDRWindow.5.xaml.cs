@@ -111,12 +111,13 @@ namespace DorroVex
         }
 
         /// <summary>
-        /// A sample value in screen pixels from the top of the main grid: channel 2's DC position is
-        /// the zero line and amplitudeFactorDueToWindowResizing scales counts to pixels.
+        /// A sample value in screen pixels from the top of the main grid, as bitmapPlotter draws it:
+        /// 0 on the middle row, larger counts lower, amplitudeFactorDueToWindowResizing scaling
+        /// counts to pixels.
         /// </summary>
         private double getYCoordinate(int value)
         {
-            return borderScreen.Margin.Top + OscilloscopeMouse.ch2DCPosition - value * Oscilloscope.amplitudeFactorDueToWindowResizing;
+            return borderScreen.Margin.Top + Oscilloscope.scopeScreenHeight / 2 + value * Oscilloscope.amplitudeFactorDueToWindowResizing;
         }
 
         private void placeLine(Line line, double x1, double y1, double x2, double y2, Brush brush)
