@@ -38,6 +38,8 @@ namespace DorroVex
             timer.refresh -= update;
             CableAnalyzer.turnOffTheTDRCAbleAnalyzer();
             tester = false;
+            // As when the TDR window closes: the menu re-enables the other instruments.
+            Menu.menuSetUpNeedsToBeChanged = true;
         }
     }
 }
