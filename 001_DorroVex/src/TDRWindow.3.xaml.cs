@@ -55,6 +55,27 @@ namespace DorroVex
             mainGrid.Children.Remove(menuOptions);
         }
 
+        private void ch2Color_Click(object sender, RoutedEventArgs e)
+        {
+            ColorPicker.coloringIsDone = false;
+            ch2ColorIsDone = false;
+            mainGrid.Children.Remove(c);
+            mainGrid.Children.Add(c);
+            c.Margin = new Thickness(10, 10, 10, 10);
+            mainGrid.Children.Remove(menuOptions);
+        }
+
+        private void chOnTop_Click(object sender, RoutedEventArgs e)
+        {
+            Oscilloscope.ch1Order = !Oscilloscope.ch1Order;
+            if (Oscilloscope.ch1Order)
+                chOnTop.Header = "Ch1 On Front";
+            else
+                chOnTop.Header = "Ch2 On front";
+            getSetUp();
+            mainGrid.Children.Remove(menuOptions);
+        }
+
         private void fineGrid_Click(object sender, RoutedEventArgs e)
         {
             fineGridIsOn = !fineGridIsOn;
