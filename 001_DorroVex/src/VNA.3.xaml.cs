@@ -23,15 +23,13 @@ namespace DorroVex
         /// <summary>
         /// The calibration sweep measures one point per entry of the two 50-ohm tables (200), and
         /// the calibration file holds those points, so numberOfCalPoints is 200 too;
-        /// calValueFrequency has room for 2000 entries.
+        /// calValueFrequency holds one frequency per table entry, since getCalValuesForEachFrequecy
+        /// searches it whole and reads the tables at its last index.
         /// </summary>
         private static int numberOfCalPoints = 200;
         private static double[] fiftyOhmsGainCalValues = new double[200];
         private static double[] fiftyOhmsPhaseCalValues = new double[200];
-        /// <summary>
-        /// 0x7d0 is 2000 entries.
-        /// </summary>
-        private static double[] calValueFrequency = new double[0x7d0];
+        private static double[] calValueFrequency = new double[200];
         /// <summary>
         /// Starts true, so the window begins in the state of having no sweep in progress.
         /// </summary>
