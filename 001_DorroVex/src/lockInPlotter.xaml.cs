@@ -61,6 +61,7 @@ namespace DorroVex
 			fullColor = 255;
 
 			ch1PeakDetectMin = new int[SignalGenerator.numData];
+			Lch1SignalRef = new int[SignalGenerator.numData];
 
 			InitializeComponent();
             // The timer event holds a reference to this control, so the handler is removed when

@@ -1067,7 +1067,7 @@ namespace DorroVex
                         string file = op.FileName;
                         for (int i=0;i<SignalGenerator.numData;++i)
                         {
-                            writeString[i] =Convert.ToString(bitmapSAPlotter.SAch1SignalRef[i]);
+                            writeString[i] =Convert.ToString(lockInPlotter.Lch1SignalRef[i]);
                         }
                         System.IO.File.WriteAllLines(file, writeString);
                     }
@@ -2221,6 +2221,7 @@ namespace DorroVex
             if (!LspectrumMeasureWindowIsAdded)
             {  
                 measure=new spectrumMeasurements();
+                measure.Closed += (s, a) => { LspectrumMeasureWindowIsAdded = false; };
                 measure.Show();
                 LspectrumMeasureWindowIsAdded = true;
             }
