@@ -131,7 +131,7 @@ namespace DorroVex
                 // The new array above is replaced at once by the returned data; the returned
                 // length is what gets used.
                 temp = SignalGenerator.getFFTDataPointsCh1(fftDataPoints);
-                windowFunction.Windows(3, temp);  // Flat top window function
+                windowFunction.Windows(4, temp);  // Flat top window function
                 calculateAmplitudePlot(temp, N);
                 // peakAmplitude is read from signalToNoiseRatio after this call, so this must run
                 // after the spectrum is built.
@@ -163,7 +163,7 @@ namespace DorroVex
             {
                 double[] temp = new double[fftDataPoints];
                 temp = SignalGenerator.getFFTDataPointsCh2(fftDataPoints);
-                windowFunction.Windows(3, temp);  // Flat top window function
+                windowFunction.Windows(4, temp);  // Flat top window function
                 calculateAmplitudePlot(temp, N);
                 signalToNoiseRatio.getSNR(temp, 0, SignalGenerator.Nyquist);
 
