@@ -968,6 +968,7 @@ namespace DorroVex
 					pixels [pixelIndex2 - 1] = (byte)colorBackgroundIntesity;
 						
 				}
+				getPhase();
 			}
 
 			// First load the history pixels 
