@@ -3164,7 +3164,7 @@ namespace DorroVex
             // This is the bit period in seconds, and samplingPeriod converts clockPeriod from nS
             // to seconds. At 9600 baud and a 100 nS clock period, a bit is about 1041 samples; the
             // (int) cast truncates.
-            double Period = 1 / LogicAnalyzer.baudRate[groupIndex];
+            double Period = 1 / (double)LogicAnalyzer.baudRate[groupIndex];
             double samplingPeriod = LogicAnalyzer.clockPeriod / 1000000000;
             int samplesPerPeriod = (int)(Period / samplingPeriod);
             // This is the minimum number of samples between two start edges: 11 bit times, or 12
@@ -3671,7 +3671,7 @@ namespace DorroVex
             int aa = 0;
             int bitCount = 0;
             // Bit period and samples per bit are worked out as in decodeSIM.
-            double periodPerByte = 1 / LogicAnalyzer.baudRate[groupIndex];
+            double periodPerByte = 1 / (double)LogicAnalyzer.baudRate[groupIndex];
             double samplingPeriod = LogicAnalyzer.clockPeriod / 1000000000;
             int samplesPerPeriod = (int)(periodPerByte / samplingPeriod);
             int numberOfStopBits = 2;
@@ -3803,7 +3803,7 @@ namespace DorroVex
                             {
                                 parity = true;
                             }
-                            if (pairedParity || pairedParity)
+                            if (pairedParity || oddParity)
                             {
                                 Boolean tempBool = dataIn[i];
                                 if (!tempBool)
