@@ -592,7 +592,7 @@ namespace DorroVex
                 {
                     string filename = openFileDlg.FileName;
                     // Opens the file in the shell's default program for that file type.
-                    Process.Start(filename);
+                    Process.Start(new ProcessStartInfo(filename) { UseShellExecute = true });
                 }
             }
             catch (Exception ee) { MessageBox.Show(ee.Message, this.Title); }

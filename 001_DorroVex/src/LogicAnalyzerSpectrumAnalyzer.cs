@@ -815,7 +815,7 @@ namespace DorroVex
                 {
                     string filename = dlg.FileName;
                     // The saved image opens in whatever program the shell links to its extension.
-                    System.Diagnostics.Process.Start(filename);
+                    System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(filename) { UseShellExecute = true });
                 }
             }
             catch (Exception ex)
