@@ -308,8 +308,8 @@ namespace DorroVex
 
                 
 
-                // The title comes from Menu so every window shares the same logic title.
-                this.Title = Menu.logicTitle;
+                // The title comes from Menu, which finds this window again by its mixed-signal title.
+                this.Title = Menu.mixedTitle;
                 // Maximizing before reset() lets reset lay out against the maximized size.
                 maximizeTheWindow();
                 reset();                
