@@ -713,7 +713,7 @@ namespace DorroVex
 
                     // The image opens in whatever application the shell associates with its
                     // extension.
-                    System.Diagnostics.Process.Start(fileName);
+                    System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(fileName) { UseShellExecute = true });
                 }
             }
             catch (Exception ex)

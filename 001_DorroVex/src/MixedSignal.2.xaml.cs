@@ -541,7 +541,7 @@ namespace DorroVex
                 if (result == true)
                 {
                     fileName = saveFileDialog.FileName;
-                    System.Diagnostics.Process.Start(fileName);
+                    System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(fileName) { UseShellExecute = true });
 
                 }
             }
