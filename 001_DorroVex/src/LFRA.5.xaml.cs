@@ -346,7 +346,10 @@ namespace DorroVex
                     graphIscomplete = true;
 
                     // At the end the generator output goes to zero, the final plot is drawn, and
-                    // the controls are unlocked.
+                    // the controls are unlocked. The redraw of a complete graph runs to
+                    // numberOfLines, the count of points measured (0 to step-1).
+                    numberOfLines = step;
+
                     setTheOutputOfTheGeneratorTo0();
 
                     refreshTheGainOrImpedanceAndPhasePlot();
