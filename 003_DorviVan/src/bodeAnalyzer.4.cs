@@ -129,9 +129,10 @@ namespace DorroVex
         private void getTransferFunction()
         {
             int length = fftLength;
-            // Below 10 Hz a longer FFT is used so the record spans enough cycles.
+            // Below 10 Hz the whole memory is read, so the record spans enough cycles and is never
+            // shorter than the fftLength samples that the FFT below takes from it.
             if (ArbitraryGenerator.signalFrequency < 10)
-                length = lowFreqFFtLength;
+                length = SignalGenerator.memorySize;
 
             // This is the combined shunt admittance-to-impedance of the input network: 1/(G1 +
             // jωC1) paired with 1/(G2 + jωC2) and a further 3 pF, all treated as magnitudes only.
