@@ -4443,8 +4443,9 @@ namespace DorroVex
             previousDivEight = sendEightSampleClocksBetweenFourDivbool;
             previousDivFour = divFourCount;
             previousDDSFreq = freq;
-            // The bin search derives bins from nyquist, so the rate must be set before a record is
-            // analysed.
+            // The bin search and the alias fold count read the rate as SignalGenerator.samplingRate
+            // (twice nyquist), so it must be set before a record is analysed.
+            SignalGenerator.samplingRate = conversionRate;
             nyquist = conversionRate / 2;
         }
 
