@@ -80,7 +80,7 @@ namespace DorroVex
         /// <summary>
         /// 32768 is 2^15, a power of two.
         /// </summary>
-        static int fftLength = 32768;
+        internal static int fftLength = 32768;
         int multipleAnlysisPlotCounter;
         int timerCounter;
 
