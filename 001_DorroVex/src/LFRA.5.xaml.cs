@@ -346,7 +346,10 @@ namespace DorroVex
                     graphIscomplete = true;
 
                     // At the end the generator output goes to zero, the final plot is drawn, and
-                    // the controls are unlocked.
+                    // the controls are unlocked. The redraw of a complete graph runs to
+                    // numberOfLines, the count of points measured (0 to step-1).
+                    numberOfLines = step;
+
                     setTheOutputOfTheGeneratorTo0();
 
                     refreshTheGainOrImpedanceAndPhasePlot();
@@ -4440,8 +4443,9 @@ namespace DorroVex
             previousDivEight = sendEightSampleClocksBetweenFourDivbool;
             previousDivFour = divFourCount;
             previousDDSFreq = freq;
-            // The bin search derives bins from nyquist, so the rate must be set before a record is
-            // analysed.
+            // The bin search and the alias fold count read the rate as SignalGenerator.samplingRate
+            // (twice nyquist), so it must be set before a record is analysed.
+            SignalGenerator.samplingRate = conversionRate;
             nyquist = conversionRate / 2;
         }
 
