@@ -147,7 +147,7 @@ namespace DorroVex
                 int newMemory = (int)(arbSamplingFreq / higherFreq);
                 if (newMemory > (arbSignalPlot.arbDataSize / 2))
                 {
-                    double scaling = (1.0 * (arbSignalPlot.arbDataSize / 2)) / tempArbDataSize;
+                    double scaling = (1.0 * (arbSignalPlot.arbDataSize / 2)) / newMemory;
                     arbSamplingFreq = arbSamplingFreq * scaling;
                 }
             }
