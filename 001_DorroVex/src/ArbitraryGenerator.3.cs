@@ -93,6 +93,22 @@ namespace DorroVex
 				getSetup();
 			}
 
+			// The edited wave is sent once each time it is chosen, applied or recalled (getSetup
+			// clears dataIsSentToHardware for index 1000): newSignal over the edited memory size at
+			// the edited rate, as Generator.loadWave sends it, and arbPoints keeps what was sent.
+			if (!standard && !arbSignalPlot.dataIsSentToHardware)
+			{
+				for (int i = 0; i < arbSignalPlot.arbDataSize; i++)
+				{
+					arbSignalPlot.arbPoints[i] = signal[i] = arbSignalPlot.newSignal[i];
+				}
+				hardwareMemorySize = arbSignalPlot.signalPlotMemorySize;
+				arbSamplingFreq = arbSignalPlot.editedSignalsamplingrate;
+				updateArbpoints();
+				arbSignalPlot.dataIsSentToHardware = true;
+				getTheSymbolOfTheSignal();
+			}
+
 			if (updateModulatingSignal)
 			{
 				burstMemoryCycleDivider = 1;
