@@ -810,7 +810,7 @@ namespace DorroVex
                         // Open document 
                         string filename = dlg.FileName;
                         // The chosen file is opened with the shell's default program for its type.
-                        Process.Start(filename);
+                        Process.Start(new ProcessStartInfo(filename) { UseShellExecute = true });
 
                     }
                 }

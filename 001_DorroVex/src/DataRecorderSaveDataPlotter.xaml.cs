@@ -1038,7 +1038,7 @@ namespace DorroVex
 
             try
             {
-                Process.Start("http://www.scope-maker.example/PDFs/Oscilloscope%20Manual.pdf");
+                Process.Start(new ProcessStartInfo("http://www.scope-maker.example/PDFs/Oscilloscope%20Manual.pdf") { UseShellExecute = true });
             }
             catch { }
 
@@ -1672,7 +1672,7 @@ namespace DorroVex
                 if (result == true)
                 {
                    string fileName = openGraph.FileName;
-                   Process.Start(fileName);
+                   Process.Start(new ProcessStartInfo(fileName) { UseShellExecute = true });
                 }
             }
             catch (Exception exception)

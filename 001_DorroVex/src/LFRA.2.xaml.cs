@@ -603,7 +603,7 @@ namespace DorroVex
                         string fileName = dlg.FileName;
                         // The image is handed to the shell and opens in the viewer associated with
                         // its type, not in this window.
-                        System.Diagnostics.Process.Start(fileName);
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(fileName) { UseShellExecute = true });
                     }
                 }
                 catch (Exception ex)

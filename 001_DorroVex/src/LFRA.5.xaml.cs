@@ -1768,7 +1768,7 @@ namespace DorroVex
             {
                 try
                 {
-                    System.Diagnostics.Process.Start("http://www.manuals.example/PDFs/Frequency%20Response%20Analyzer%20Manual.pdf");
+                    System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("http://www.manuals.example/PDFs/Frequency%20Response%20Analyzer%20Manual.pdf") { UseShellExecute = true });
                 }
                 catch
                 { }

@@ -149,7 +149,6 @@ namespace DorroVex
                     textBoxNumberOfAverages.IsEnabled = true;
 
                     calibrate.calibrationIndex = 0;
-                    thread1.Abort();
                     SignalGenerator.calibrationIsBeingDone = false;
                     // getSetUp runs first with timeDivIndex 11 and then with 15. The second call
                     // leaves the display at index 15.

@@ -699,7 +699,7 @@ namespace DorroVex
                     if ((bool)result)
                     {
                         string filename = openFileDlg.FileName;
-                        Process.Start(filename);
+                        Process.Start(new ProcessStartInfo(filename) { UseShellExecute = true });
                     }
                 }
                 catch (Exception ex)
@@ -953,7 +953,7 @@ namespace DorroVex
             {
                 try
                 {
-                    System.Diagnostics.Process.Start("http://www.scope-vendor.example/manuals/Oscilloscope%20Manual.pdf");
+                    System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("http://www.scope-vendor.example/manuals/Oscilloscope%20Manual.pdf") { UseShellExecute = true });
                 }
                 catch { }
             }

@@ -263,7 +263,7 @@ namespace DorroVex
                     string fName = openFileDialog.FileName;
                     // The saved image opens in whatever program the shell associates with its
                     // extension. Nothing is loaded into this window.
-                    Process.Start(fName);
+                    Process.Start(new ProcessStartInfo(fName) { UseShellExecute = true });
                 }
             }
             catch (Exception ex) { MessageBox.Show(ex.Message, this.Title); }

@@ -151,7 +151,7 @@ namespace DorroVex
                         string name = dlg.FileName;
                         // The saved image is opened with the program that Windows associates with
                         // its file type, not inside this window.
-                        Process.Start(name);
+                        Process.Start(new ProcessStartInfo(name) { UseShellExecute = true });
                     }
                 }
                 catch (Exception ex)
@@ -674,7 +674,6 @@ namespace DorroVex
                     TextBoxSpanFrequency.IsEnabled = true;
                     textBoxNumberOfAverages.IsEnabled = true;
                     calibrate.calibrationIndex = 0;
-                    doCalibrationThread.Abort();
                     SignalGenerator.calibrationIsBeingDone = false;
                     reset();
                 }

@@ -265,7 +265,7 @@ namespace DorroVex
                     bool? result = dlg.ShowDialog();
                     if (result == true) {
                         string name = dlg.FileName;
-                        Process.Start(name);
+                        Process.Start(new ProcessStartInfo(name) { UseShellExecute = true });
                     }
 
                 }
@@ -301,7 +301,7 @@ namespace DorroVex
         private void Help_Click(object sender, RoutedEventArgs e) {
             if (!Oscilloscope.scopeIsbeingcalibrated && !ArbitraryGenerator.arbgenIsbeingcalibrated) {
                 try {
-                    Process.Start("http://www.instrument-docs.example/PDFs/TDR%20Cable%20Analyzer%20Manual.pdf");
+                    Process.Start(new ProcessStartInfo("http://www.instrument-docs.example/PDFs/TDR%20Cable%20Analyzer%20Manual.pdf") { UseShellExecute = true });
                 } catch { }
             }
         }
@@ -530,9 +530,6 @@ namespace DorroVex
                     Oscilloscope.scopeIsbeingcalibrated = false; 
                     textBoxNumberOfAverages.IsEnabled = true;
                     calibrate.calibrationIndex = 0;
-                    // This Abort targets the Thread object built on this tick, which has never
-                    // been started, not the worker launched while once was false.
-                    childThread.Abort(); 
                     SignalGenerator.calibrationIsBeingDone = false;
                     reset();
                 }

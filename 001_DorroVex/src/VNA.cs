@@ -300,7 +300,7 @@ namespace DorroVex
                 try
                 {
                     // Any failure to open the link, such as no default browser, is ignored.
-                    System.Diagnostics.Process.Start("http://docs.example/PDFs/Frequency%20Response%20Analyzer%20Manual.pdf");
+                    System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("http://docs.example/PDFs/Frequency%20Response%20Analyzer%20Manual.pdf") { UseShellExecute = true });
                 }
                 catch
                 {

@@ -460,7 +460,7 @@ namespace DorroVex
                     if ((bool)openFileDialog.ShowDialog().GetValueOrDefault())
                     {
                         string fileName = openFileDialog.FileName;
-                        Process.Start(fileName);                    
+                        Process.Start(new ProcessStartInfo(fileName) { UseShellExecute = true });                    
                     }
                 }
                 catch (Exception ex)

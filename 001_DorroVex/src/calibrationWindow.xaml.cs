@@ -335,7 +335,8 @@ namespace DorroVex
 
         private   void Window_Closed(object sender, EventArgs e)
         {
-            doCal.Abort();
+            // The calibration worker ends by itself after its last step; .NET cannot abort a
+            // thread (Thread.Abort throws), so closing the window leaves it to finish.
         }
 
 

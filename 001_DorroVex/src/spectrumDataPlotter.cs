@@ -669,7 +669,7 @@ namespace DorroVex
             try
             {
                 // Open the help file
-                Process.Start("http://www.instrument-docs.example/manuals/Oscilloscope%20Manual.pdf");
+                Process.Start(new ProcessStartInfo("http://www.instrument-docs.example/manuals/Oscilloscope%20Manual.pdf") { UseShellExecute = true });
             }
             catch
             {
@@ -1248,7 +1248,7 @@ namespace DorroVex
                     // Display Opened file path and name
                     string filePath = open.FileName;
                     // The chosen image opens in the program the system links to its extension.
-                    Process.Start(filePath);
+                    Process.Start(new ProcessStartInfo(filePath) { UseShellExecute = true });
                 }
             }
             catch (Exception ex)

@@ -251,7 +251,7 @@ namespace DorroVex {
                     if (result == true) {
                         string path = dlg.FileName;
                         // The file is opened in the program the shell assigns to its extension.
-                        Process.Start(path);
+                        Process.Start(new ProcessStartInfo(path) { UseShellExecute = true });
                     }
                 } catch (Exception ex) {
                     MessageBox.Show(ex.Message, Title);
@@ -325,7 +325,6 @@ namespace DorroVex {
                     once = false;
                     Oscilloscope.scopeIsbeingcalibrated = false;
                     calibrate.calibrationIndex = 0;
-                    calibration.Abort();
                     SignalGenerator.calibrationIsBeingDone = false;
                     reset();
                         Oscilloscope.stopTheTimer = true;
@@ -549,7 +548,7 @@ namespace DorroVex {
         private void help_Click(object sender, RoutedEventArgs e) {
             if (!Oscilloscope.scopeIsbeingcalibrated) {
                 try {
-                    Process.Start("http://www.privelia.example/images/PriveLia/PDFs/Frequency%20Response%20Analyzer%20Manual.pdf");
+                    Process.Start(new ProcessStartInfo("http://www.privelia.example/images/PriveLia/PDFs/Frequency%20Response%20Analyzer%20Manual.pdf") { UseShellExecute = true });
                 } catch {}
             }
         }

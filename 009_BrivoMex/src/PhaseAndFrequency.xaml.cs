@@ -223,7 +223,7 @@ namespace DorroVex
                     string filename = dlg.FileName;
 
 
-                    System.Diagnostics.Process.Start(filename);
+                    System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(filename) { UseShellExecute = true });
                 }
             }
             catch (Exception err)
@@ -269,7 +269,7 @@ namespace DorroVex
         {
             try
             {
-                System.Diagnostics.Process.Start("http://www.scopevendor.example/manuals/Frequency%20and%20Phase%20Meter%20Manual.pdf");
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("http://www.scopevendor.example/manuals/Frequency%20and%20Phase%20Meter%20Manual.pdf") { UseShellExecute = true });
             }
             catch
             {

@@ -673,7 +673,7 @@ namespace DorroVex
                     ofd.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\PriveLia\";ofd.FileName = "lockInPlot";
                     ofd.DefaultExt = ".bmp";
                     ofd.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|.jpg|*.png)|*.png";
-                    if (ofd.ShowDialog() == true) { string im1BmpFile = ofd.FileName; System.Diagnostics.Process.Start(im1BmpFile); }
+                    if (ofd.ShowDialog() == true) { string im1BmpFile = ofd.FileName; System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(im1BmpFile) { UseShellExecute = true }); }
                 }
                 catch (Exception exp) { MessageBox.Show(exp.Message, Title); }
             }
@@ -994,7 +994,7 @@ namespace DorroVex
                     Oscilloscope.scopeIsbeingcalibrated = false;
                     textBoxCenterFrequency.IsEnabled = true; TextBoxBandwidthFrequency.IsEnabled = true; textBoxNumberOfAverages.IsEnabled = true;
                     calibrate.calibrationIndex = 0;
-                    startCal.Abort(); SignalGenerator.calibrationIsBeingDone = false;
+                    SignalGenerator.calibrationIsBeingDone = false;
                     reset();
                 }
             }
@@ -1150,7 +1150,7 @@ namespace DorroVex
             {
                 try
                 {
-                    System.Diagnostics.Process.Start("http://www.instrument-docs.example/manuals/Spectrum%20Analyzer%20Manual.pdf");
+                    System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("http://www.instrument-docs.example/manuals/Spectrum%20Analyzer%20Manual.pdf") { UseShellExecute = true });
                 }
                 catch { }
             }
