@@ -113,7 +113,10 @@ namespace DorroVex
         public static bool frequencyMarker, gainMarker, phaseMarker;
         private double defaultGainRangeLog = 100, defaultPhaseRange = 450;
         private int[] stimulatingSignal;
-        private static double[] signal1, signal2;
+        // Allocated here at the first length adjustSamplingrate gives them (lowFreqFFtLength, 4096):
+        // start enables the sample clock, whose worker thread writes these buffers, before the
+        // first step's adjustSamplingrate allocates them.
+        private static double[] signal1 = new double[4096], signal2 = new double[4096];
 
         public VNA()
         {
