@@ -97,8 +97,7 @@ namespace DorroVex
             if (scopeIsbeingcalibrated && calScope)
             {
                 // A new Thread object is built on every tick while calibrating, but it is started
-                // only on the first pass. The later Abort call therefore acts on that tick's
-                // unstarted instance, not on the thread that is running.
+                // only on the first pass.
                 Thread thread1 = new Thread(doCalibration);
                 // once stays true until index 30 is reached, so only one calibration thread is
                 // started per run.

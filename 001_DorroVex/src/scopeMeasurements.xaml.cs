@@ -359,7 +359,7 @@ namespace DorroVex
 					// halfNumData. Raw counts minus this offset, times rangeInVolts / numData,
 					// gives volts. For example, with numData 512, a range of 8 V and (count -
 					// offset) = 64, the result is 1 V.
-					Double offset = -(OscilloscopeMouse.ch1DCPosition  * (SignalGenerator.numData/Oscilloscope.scopeScreenHeight)
+					Double offset = -(OscilloscopeMouse.ch1DCPosition  * (SignalGenerator.numData/(double)Oscilloscope.scopeScreenHeight)
 					  - SignalGenerator.halfNumData);
 
 					minF = (Oscilloscope.ch1Min - offset) * Oscilloscope.ch1RangeInVolts / SignalGenerator.numData;
@@ -517,7 +517,7 @@ namespace DorroVex
 					Double maxF;
 					
 					// Same count-to-volts mapping as CH1, using ch2DCPosition and ch2RangeInVolts.
-					Double offset = -(OscilloscopeMouse.ch2DCPosition  * (SignalGenerator.numData/Oscilloscope.scopeScreenHeight)
+					Double offset = -(OscilloscopeMouse.ch2DCPosition  * (SignalGenerator.numData/(double)Oscilloscope.scopeScreenHeight)
 					  - SignalGenerator.halfNumData);
 
 					minF = (Oscilloscope.ch2Min - offset) * Oscilloscope.ch2RangeInVolts / SignalGenerator.numData;
@@ -1052,7 +1052,7 @@ namespace DorroVex
 
 
 			double offsetCH1 = -(OscilloscopeMouse.ch1DCPosition * 
-				        	(SignalGenerator.numData/Oscilloscope.scopeScreenHeight) - SignalGenerator.halfNumData);
+				        	(SignalGenerator.numData/(double)Oscilloscope.scopeScreenHeight) - SignalGenerator.halfNumData);
 
 			// With the instrument library present, the offset reported by Scope replaces the one
 			// computed from the screen position.
@@ -1696,7 +1696,7 @@ namespace DorroVex
 			indexMin = highTime - 10;
 
 			double offsetCH1 = -(OscilloscopeMouse.ch2DCPosition * 
-				(SignalGenerator.numData/Oscilloscope.scopeScreenHeight) - SignalGenerator.halfNumData);
+				(SignalGenerator.numData/(double)Oscilloscope.scopeScreenHeight) - SignalGenerator.halfNumData);
 
 			if(InitializeTheInstrument.dll)
 			{
