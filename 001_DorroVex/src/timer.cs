@@ -5,8 +5,9 @@ namespace DorroVex
 {
     /// <summary>
     /// The program's refresh clock. Constructing one starts a dispatcher timer on the thread that
-    /// created it; each tick acquires a block on the hardware-timed steps (the software-timed
-    /// steps are paced by the micro timers) and then raises refresh, to which every open window
+    /// created it; each tick acquires a block on the hardware-timed steps, except while a
+    /// calibration worker reads the instrument (the software-timed steps are paced by the micro
+    /// timers), and then raises refresh, to which every open window
     /// subscribes its update. PerformOperation acquires one block, also on demand for the
     /// program's API (Scope, Spectrum) and the cable analyzer.
     /// </summary>
@@ -37,7 +38,7 @@ namespace DorroVex
 
         private void Each_Tick(object o, EventArgs sender)
         {
-            if (SignalGenerator.hardwareBasedTiming && !InitializeTheInstrument.calibrationInProgress)
+            if (SignalGenerator.hardwareBasedTiming && !InitializeTheInstrument.calibrationInProgress && !SignalGenerator.calibrationIsBeingDone)
                 PerformOperation();
             if (refresh != null)
                 refresh(this, new EventArgs());
