@@ -777,8 +777,8 @@ namespace DorroVex
                         chNIndexMin = Convert.ToInt16(readText[4]);
                         Ch1FFtWindows.SelectedIndex = Convert.ToInt16(readText[5]);  Ch1FFtWindowsResizedWindow.SelectedIndex = Convert.ToInt16(readText[5]);
                         Lch1WindowsIndex = Convert.ToInt16(readText[6]);
-                        Lspan = Convert.ToInt32(readText[7]);
-                        centerFrequency = Convert.ToInt32(readText[8]);
+                        Lspan = Convert.ToDouble(readText[7]);
+                        centerFrequency = Convert.ToDouble(readText[8]);
                         Lch1MeausreVolt = Convert.ToBoolean(readText[9]);
                         LmeasureFreq = Convert.ToBoolean(readText[10]);
                         refFrequency = Convert.ToDouble(readText[11]);
