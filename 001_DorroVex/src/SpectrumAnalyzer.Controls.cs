@@ -81,7 +81,6 @@ namespace DorroVex
                 textBoxCenterFrequency.IsEnabled = false;
                 textBoxNumberOfAverages.IsEnabled = false;
                 TextBoxSpanFrequency.IsEnabled = false;
-                doCalibration();
             }
         }
 
