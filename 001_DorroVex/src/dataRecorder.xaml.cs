@@ -295,7 +295,7 @@ namespace DorroVex
             saveFileName = dialog.FileName;
             numberOfDataSetsToSave = sets;
             numberOfDataSetThatIsBeingSaved = 0;
-            internallySavedData = new byte[sets, 2 * SignalGenerator.numData];
+            internallySavedData = new byte[sets, (Oscilloscope.ch1On && Oscilloscope.ch2On ? 2 : 1) * SignalGenerator.numData];
             autoSavingInProgress = sets > 1;
             requestADataSet();
         }
