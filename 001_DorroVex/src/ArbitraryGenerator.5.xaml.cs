@@ -622,7 +622,11 @@ namespace DorroVex
 
                      
                         getIndexAdjustedTextBoxASKZeroAmplitudeContent();
-                        getASK();
+                        // The keyed table is rebuilt only while ASK is the selected signal. The
+                        // reset writes "0" into this box whatever the signal; building the table
+                        // there, before any sampling rate was set, left a memory size of 0 on the
+                        // first window, and the upload then indexed before the start of its buffer.
+                        if (ASK) getASK();
 
 
 
