@@ -49,7 +49,8 @@ namespace DorroVex
 		{
 			// In demo setup, a change of sampling rate is pushed into the frequency box by writing
 			// the text twice with ±0.01. The two texts differ, so the box sees a change even when
-			// signalFrequency itself is unchanged.
+			// signalFrequency itself is unchanged. The text is written in the unit the box shows,
+			// since the box's handler scales what it reads by that unit.
 			if (calibrationWindow.setUpIsForDemo)
 			{
 				if (signalIndex != 1000)
@@ -58,9 +59,9 @@ namespace DorroVex
 
 					if (previousAdcClockRate != SignalGenerator.samplingRate)
 					{
-						textBoxFrequency.Text = Convert.ToString(signalFrequency + 0.01);
+						getIndexAdjustedTextBoxFrequencyContent(signalFrequency + 0.01);
 						previousAdcClockRate = SignalGenerator.samplingRate;
-						textBoxFrequency.Text = Convert.ToString(signalFrequency - 0.01);
+						getIndexAdjustedTextBoxFrequencyContent(signalFrequency - 0.01);
 					}
 				}
 			}
