@@ -270,6 +270,8 @@ namespace DorroVex
             
             // update is subscribed to the shared refresh event; the Closed handler below removes
             // it so a closed window is not kept alive by the event and does not keep redrawing.
+            // The same handler stops the sample clock, whose thread would otherwise keep calling
+            // OnTimedEvent of the closed window, which writes the static signal1/signal2.
             timer.refresh += new EventHandler(update);
 
             this.Loaded += delegate(object sender, RoutedEventArgs e)
@@ -281,6 +283,7 @@ namespace DorroVex
                         // A new delegate for the same instance method compares equal to the one
                         // added, so this line removes the original subscription.
                         timer.refresh -= new EventHandler(update);
+                        sampleClock.Enabled = false;
                     };
             };
         }

@@ -410,8 +410,11 @@ namespace DorroVex
             timer.refresh += update;
 
 
-            // The window unsubscribes from timer.refresh when it closes. Without this, the event
-            // would keep calling update on a closed window and keep it from being collected.
+            // The window unsubscribes from timer.refresh and from the static sampleClock, and stops
+            // that clock, when it closes. Without this, the events would keep calling a closed
+            // window and keep it from being collected; the clock is shared, so a closed window's
+            // OnTimedEvent would go on writing the static signal1/signal2 with its own dataPoint on
+            // the timer thread, past their end once a later window reallocates them shorter.
             this.Loaded += delegate
             {
                 Window window;
@@ -420,6 +423,8 @@ namespace DorroVex
                     window.Closed += (sender, e) =>
                     {
                         timer.refresh -= update;
+                        sampleClock.MicroTimerElapsed -= OnTimedEvent;
+                        sampleClock.Enabled = false;
                     };
             };
 
