@@ -701,6 +701,9 @@ namespace DorroVex
       // The toggle state and amplitudeWindowIsAdded are checked together so at most one definition
       // window is open and Close is only called on one that was opened.
       defineSignal = !defineSignal;
+      // The definition window reads bodeAnalyzer.defineSignal to work on a test signal (the rows
+      // getTextBoxes and getSignal read back) rather than on the amplitude table.
+      bodeAnalyzer.defineSignal = defineSignal;
       if (defineSignal)
       {
         if(!bodeAnalyzer.amplitudeWindowIsAdded)
