@@ -1665,7 +1665,7 @@ namespace DorroVex
 
                 openGraph.FileName = "DataPlot";
                 openGraph.DefaultExt = ".bmp";
-                openGraph.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|.jpg|*.png)|*.png";
+                openGraph.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|*.jpg|*.png)|*.png";
 
                 Nullable<bool> result = openGraph.ShowDialog();
 
@@ -1692,7 +1692,7 @@ namespace DorroVex
 
                 saveFileDialog1.FileName = "dataPlot";
                 saveFileDialog1.DefaultExt = ".bmp";
-                saveFileDialog1.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|.jpg|*.png)|*.png";
+                saveFileDialog1.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|*.jpg|*.png)|*.png";
 
                 Nullable<bool> result = saveFileDialog1.ShowDialog();
 

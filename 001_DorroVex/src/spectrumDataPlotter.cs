@@ -1242,7 +1242,7 @@ namespace DorroVex
                 open.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\PriveLia\\";
                 open.FileName = "DataPlot";
                 open.DefaultExt = ".bmp";
-                open.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|.jpg|*.png)|*.png"; // Filter files by extension
+                open.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|*.jpg|*.png)|*.png"; // Filter files by extension
                 if ((bool)open.ShowDialog())
                 {
                     // Display Opened file path and name
@@ -1269,7 +1269,7 @@ namespace DorroVex
                 save.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\PriveLia\\";
                 save.FileName = "dataPlot";
                 save.DefaultExt = ".bmp";
-                save.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|.jpg|*.png)|*.png"; // Filter files by extension
+                save.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|*.jpg|*.png)|*.png"; // Filter files by extension
 
                 if ((bool)save.ShowDialog())
                 {
