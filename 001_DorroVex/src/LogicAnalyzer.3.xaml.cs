@@ -547,7 +547,7 @@ namespace DorroVex
                 dlg.DefaultExt = ".bmp"; // Default file extension
                 // The filter's extension decides the encoder. Any other extension returns without
                 // saving.
-                dlg.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|.jpg|*.png)|*.png"; // Filter files by extension
+                dlg.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|*.jpg|*.png)|*.png"; // Filter files by extension
                 Nullable<bool> result = dlg.ShowDialog();
                 if ((result == true) && (result != null))
                 {
@@ -586,7 +586,7 @@ namespace DorroVex
                 openFileDlg.InitialDirectory = System.Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\PriveLia\\";
                 openFileDlg.FileName = "LogicAnalyzerPlot";
                 openFileDlg.DefaultExt = ".bmp"; // Default file extension
-                openFileDlg.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|.jpg|*.png)|*.png"; // Filter files by extension
+                openFileDlg.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|*.jpg|*.png)|*.png"; // Filter files by extension
                 Nullable<bool> result = openFileDlg.ShowDialog();
                 if ((result == true) && (result != null))
                 {

@@ -750,7 +750,7 @@ namespace DorroVex
                 dlg.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\PriveLia\\";
                 dlg.FileName = "SpectrumPlot";
                 dlg.DefaultExt = ".bmp";
-                dlg.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|.jpg|*.png)|*.png";
+                dlg.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|*.jpg|*.png)|*.png";
 
                 // Nothing is written unless the user confirms the dialog.
                 Nullable<bool> result = dlg.ShowDialog();
@@ -808,7 +808,7 @@ namespace DorroVex
                 dlg.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\PriveLia\\";
                 dlg.FileName = "SpectrumPlot";
                 dlg.DefaultExt = ".bmp";
-                dlg.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|.jpg|*.png)|*.png";
+                dlg.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|*.jpg|*.png)|*.png";
 
                 Nullable<bool> result = dlg.ShowDialog();
                 if (result == true)

@@ -212,7 +212,7 @@ namespace DorroVex
                 saveFileDialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\PriveLia\\";
                 saveFileDialog.FileName = "PatternGeneratorPlot";
                 saveFileDialog.DefaultExt = ".bmp";
-                saveFileDialog.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|.jpg|*.png)|*.png";
+                saveFileDialog.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|*.jpg|*.png)|*.png";
 
                 bool? result = saveFileDialog.ShowDialog();
                 if (result == true)
@@ -255,7 +255,7 @@ namespace DorroVex
                 openFileDialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\PriveLia\\";
                 openFileDialog.FileName = "PatternGeneratorPlot";
                 openFileDialog.DefaultExt = ".bmp";
-                openFileDialog.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|.jpg|*.png)|*.png";
+                openFileDialog.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|*.jpg|*.png)|*.png";
 
                 bool? result = openFileDialog.ShowDialog();
                 if (result == true)
