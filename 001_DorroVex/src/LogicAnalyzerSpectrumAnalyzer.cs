@@ -955,8 +955,8 @@ namespace DorroVex
                     Ch1FFtWindows.SelectedIndex = Convert.ToInt16(dummy[5]);
                     logicCh1WindowsIndex= Convert.ToInt16(dummy[6]);
 
-                    span = Convert.ToInt32(dummy[7]);
-                    centerFrequency = Convert.ToInt32(dummy[8]);
+                    span = Convert.ToDouble(dummy[7]);
+                    centerFrequency = Convert.ToDouble(dummy[8]);
                     logicCh1MeausreVolt = Convert.ToBoolean(dummy[9]);
                     logicMeasureFreq = Convert.ToBoolean(dummy[10]);
                     numberOfSamples = Convert.ToInt16(dummy[13]);
