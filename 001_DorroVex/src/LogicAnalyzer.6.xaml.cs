@@ -380,7 +380,7 @@ namespace DorroVex
             string fileBaseName = "PriveLia_LogicAnalyzerData";
             // The 125 MHz 16- and 32-channel builds can save only binary, so the filter and
             // default extension are limited to .bin.
-            dlg.Filter = " .txt|*.txt|.bin|*.bin|.m|.m";
+            dlg.Filter = " .txt|*.txt|.bin|*.bin|.m|*.m";
             if (calibrate.applicationSpecific125MHz16ChannelLogicAnalyzer || calibrate.applicationSpecific125MHz32ChannelLogicAnalyzer)
             {
                 dlg.Filter = " .bin|*.bin";

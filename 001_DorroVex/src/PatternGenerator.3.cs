@@ -438,7 +438,7 @@ namespace DorroVex
                 settingsAreRecalled = true;
                 Microsoft.Win32.OpenFileDialog dlg = new Microsoft.Win32.OpenFileDialog();
                 dlg.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\PriveLia\\";
-                dlg.Filter = " .txt|*.txt|.bin|*.bin|.m|.m";
+                dlg.Filter = " .txt|*.txt|.bin|*.bin|.m|*.m";
                 dlg.DefaultExt = ".txt";
 
                 if (dlg.ShowDialog() == true)
@@ -452,9 +452,10 @@ namespace DorroVex
 
                     int startLine = 4;
                     int datalength = SignalGenerator.memorySize;
-                    // The array is sized for a 4-line header. A text file with more than 4 +
-                    // memorySize lines throws here, and the error is shown to the user.
-                    string[] datastring = new string[startLine + datalength];
+                    // The array is sized for a 4-line header plus the two extra lines of a .m
+                    // file ("Data=[" and "];"). A longer file throws here, and the error is shown
+                    // to the user.
+                    string[] datastring = new string[startLine + datalength + 2];
                     int[] data = new int[SignalGenerator.memorySize];
 
                     if (fileType == ".bin")
