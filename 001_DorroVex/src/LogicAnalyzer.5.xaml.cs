@@ -445,7 +445,10 @@ namespace DorroVex
 
                         // Fields are assigned one after another. A parse failure part way through
                         // leaves the earlier ones already restored.
-                        clockRate = Double.Parse(linesOfFile[0]);
+                        // clockRate is left to the clock box handlers below, as when the rate is
+                        // typed: set first, it tripped getClockRate's high-speed guard, so a
+                        // high-speed file kept the normal memory size and hardware mode.
+                        double recalledClockRate = Double.Parse(linesOfFile[0]);
                         clockPeriod = Double.Parse(linesOfFile[1]);
                         synchronizedSampling = System.Convert.ToBoolean(linesOfFile[2]);
                       
@@ -466,15 +469,16 @@ namespace DorroVex
                             }
                             else
                             {
-                                textBoxExternalClockrate.Text = System.Convert.ToString(clockRate);
+                                textBoxExternalClockrate.Text = System.Convert.ToString(recalledClockRate);
                                 
                             }
                         }
                         else
                         {
                             doNotChangeTheSynchStatus = false;
-                            textBoxClockrate.Text = System.Convert.ToString(clockRate);
+                            textBoxClockrate.Text = System.Convert.ToString(recalledClockRate);
                         }
+                        clockRate = recalledClockRate;
 
                         logicPlotter.triggerIsFound = System.Convert.ToBoolean(linesOfFile[4]);
                         memoryOffset = Double.Parse(linesOfFile[5]);
