@@ -750,7 +750,7 @@ namespace DorroVex
                 dlg.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\PriveLia\\";
                 dlg.FileName = "SpectrumPlot";
                 dlg.DefaultExt = ".bmp";
-                dlg.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|.jpg|*.png)|*.png";
+                dlg.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|*.jpg|*.png)|*.png";
 
                 // Nothing is written unless the user confirms the dialog.
                 Nullable<bool> result = dlg.ShowDialog();
@@ -808,7 +808,7 @@ namespace DorroVex
                 dlg.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\PriveLia\\";
                 dlg.FileName = "SpectrumPlot";
                 dlg.DefaultExt = ".bmp";
-                dlg.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|.jpg|*.png)|*.png";
+                dlg.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|*.jpg|*.png)|*.png";
 
                 Nullable<bool> result = dlg.ShowDialog();
                 if (result == true)
@@ -955,8 +955,8 @@ namespace DorroVex
                     Ch1FFtWindows.SelectedIndex = Convert.ToInt16(dummy[5]);
                     logicCh1WindowsIndex= Convert.ToInt16(dummy[6]);
 
-                    span = Convert.ToInt32(dummy[7]);
-                    centerFrequency = Convert.ToInt32(dummy[8]);
+                    span = Convert.ToDouble(dummy[7]);
+                    centerFrequency = Convert.ToDouble(dummy[8]);
                     logicCh1MeausreVolt = Convert.ToBoolean(dummy[9]);
                     logicMeasureFreq = Convert.ToBoolean(dummy[10]);
                     numberOfSamples = Convert.ToInt16(dummy[13]);
