@@ -851,8 +851,8 @@ namespace DorroVex
                         bodeAnalyzer.inductanceRange = Convert.ToDouble(lines[45]);
 
                         inputImpedanceIs50 = Convert.ToBoolean(lines[46]);
-                        ch1ProbeSetting = Convert.ToInt32(lines[47]);
-                        ch2ProbeSetting = Convert.ToInt32(lines[48]);
+                        ch1ProbeSetting = Convert.ToDouble(lines[47]);
+                        ch2ProbeSetting = Convert.ToDouble(lines[48]);
                         bodeAnalyzer.linearVerticalScale = Convert.ToBoolean(lines[50]);
                         frequencyIncrementisInPercent = Convert.ToBoolean(lines[51]);
 
@@ -862,6 +862,7 @@ namespace DorroVex
 
                         getSetUp();
                         getGridLines();
+                        getColors();
 
                         // The old trace is cleared because it no longer matches the loaded
                         // settings.
