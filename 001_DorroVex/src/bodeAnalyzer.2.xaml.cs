@@ -391,7 +391,7 @@ namespace DorroVex
                     saveFileDialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\PriveLia\\";
                     saveFileDialog.FileName = "FrequencyAndPhasePlot";
                     saveFileDialog.DefaultExt = ".bmp";
-                    saveFileDialog.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|.jpg|*.png)|*.png";
+                    saveFileDialog.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|*.jpg|*.png)|*.png";
                     if ((bool)saveFileDialog.ShowDialog().GetValueOrDefault())
                     {
                         int height = (int)ActualHeight;
@@ -456,7 +456,7 @@ namespace DorroVex
                     openFileDialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\PriveLia\\";
                     openFileDialog.FileName = "FrequencyAndPhasePlot";
                     openFileDialog.DefaultExt = ".bmp";
-                    openFileDialog.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|.jpg|*.png)|*.png";
+                    openFileDialog.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|*.jpg|*.png)|*.png";
                     if ((bool)openFileDialog.ShowDialog().GetValueOrDefault())
                     {
                         string fileName = openFileDialog.FileName;
@@ -664,6 +664,7 @@ namespace DorroVex
                         getSetUp();
                         getnumberOfPlotsLabel();
                         getGridLines();
+                        getColors();
                         clearScreen();
                     }
                 }
