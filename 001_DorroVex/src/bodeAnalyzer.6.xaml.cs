@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 
 using System.IO;
+using System.Globalization;
 
 using System.Windows;
 using System.Windows.Controls;
@@ -238,10 +239,10 @@ namespace DorroVex
                 String[] temp = new String[1 + numberOfCalPoints];
                 // Header line format: "0,10,straight-through gain,0". Each following line has the
                 // format "index,frequency,gain,phase".
-                temp[0] = (Convert.ToString(0)) + "," + (Convert.ToString(10)) + "," + (Convert.ToString(cal10HzGainStarightThroughPath)) + "," + (Convert.ToString(0));
+                temp[0] = (Convert.ToString(0)) + "," + (Convert.ToString(10)) + "," + (cal10HzGainStarightThroughPath.ToString(CultureInfo.InvariantCulture)) + "," + (Convert.ToString(0));
                 for (int i = 0; i < numberOfCalPoints; i++)
                 {
-                    temp[i + 1] = (Convert.ToString(i)) + "," + (calValueFrequency[i]) + "," + (gainCalValues[i]) + "," + (phaseCalValues[i]);
+                    temp[i + 1] = (Convert.ToString(i)) + "," + (calValueFrequency[i].ToString(CultureInfo.InvariantCulture)) + "," + (gainCalValues[i].ToString(CultureInfo.InvariantCulture)) + "," + (phaseCalValues[i].ToString(CultureInfo.InvariantCulture));
                 }
                 string documentsPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
                 string directory = documentsPath + @"\PriveLia\";
@@ -285,16 +286,16 @@ namespace DorroVex
                     String number = header.Split(',')[1];
                     String frequency = header.Split(',')[2];
                     String gain = header.Split(',')[3];
-                    cal10HzGainStarightThroughPath = Convert.ToDouble(frequency);
+                    cal10HzGainStarightThroughPath = Convert.ToDouble(frequency, CultureInfo.InvariantCulture);
                     for (int i = 0; i < numberOfCalPoints; i++)
                     {
                         header = sr.ReadLine();
                         number = header.Split(',')[1];
                         frequency = header.Split(',')[2];
                         gain = header.Split(',')[3];
-                        calValueFrequency[i] = Convert.ToDouble(number);
-                        gainCalValues[i] = Convert.ToDouble(frequency);
-                        phaseCalValues[i] = Convert.ToDouble(gain);
+                        calValueFrequency[i] = Convert.ToDouble(number, CultureInfo.InvariantCulture);
+                        gainCalValues[i] = Convert.ToDouble(frequency, CultureInfo.InvariantCulture);
+                        phaseCalValues[i] = Convert.ToDouble(gain, CultureInfo.InvariantCulture);
 
 
                     }
