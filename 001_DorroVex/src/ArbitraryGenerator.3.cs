@@ -849,6 +849,7 @@ namespace DorroVex
 						// loaded and before getSetup runs.
 						getIndexAdjustedTextBoxOffsetContent();
 						getIndexAdjustedTextBoxAmplitudeContent();
+						getIndexAdjustedTextBoxASKZeroAmplitudeContent();
 
 						// previousIndex is set one away from signalIndex so that it no longer
 						// matches signalIndex after a recall.
