@@ -259,7 +259,7 @@ namespace DorroVex
 
                     Microsoft.Win32.OpenFileDialog dlg = new Microsoft.Win32.OpenFileDialog();
                     dlg.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\PriveLia\\";
-                    dlg.FileName = "ScopePlot";
+                    dlg.FileName = "TDRPlot";
                     dlg.DefaultExt = ".bmp";
                     dlg.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|*.jpg|*.png)|*.png";
                     bool? result = dlg.ShowDialog();
@@ -385,7 +385,7 @@ namespace DorroVex
                             for (int i = 0; i < SignalGenerator.numData; i++) {
                                 int j = n + i;
                                 text[j] = Convert.ToString(bitmapPlotter.ch1SignalRef[i]);
-                                text[j + SignalGenerator.numData] = Convert.ToString(SignalGenerator.ch2SignalToBePlotted[i]);
+                                text[j + SignalGenerator.numData] = Convert.ToString(bitmapPlotter.ch2SignalRef[i]);
                             }
                         }
                         else {
@@ -399,8 +399,8 @@ namespace DorroVex
                             if (Oscilloscope.ch2On) {
                                 for (int i = 0; i < SignalGenerator.numData; i++) {
                                     int j = n + i;
-                                    text[j] = Convert.ToString(SignalGenerator.ch2SignalToBePlotted[i]);
-                                    text[j + SignalGenerator.numData] = Convert.ToString(SignalGenerator.ch2SignalToBePlotted[i]);
+                                    text[j] = Convert.ToString(bitmapPlotter.ch2SignalRef[i]);
+                                    text[j + SignalGenerator.numData] = Convert.ToString(bitmapPlotter.ch2SignalRef[i]);
                                 }
                             }
                         }
