@@ -211,7 +211,7 @@ namespace DorroVex {
                     dlg.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\PriveLia\\";
                     dlg.FileName = "SignalAnalyzerPlot";
                     dlg.DefaultExt = ".bmp"; // Default file extension
-                    dlg.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|.jpg|*.png)|*.png";
+                    dlg.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|*.jpg|*.png)|*.png";
                     Nullable<bool> result = dlg.ShowDialog();
                     if (result == true) {
                         int height = (int)this.ActualHeight;
@@ -246,7 +246,7 @@ namespace DorroVex {
                     dlg.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\PriveLia\\";
                     dlg.FileName = "SignalAnalyzerPlot";
                     dlg.DefaultExt = ".bmp"; // Default file extension
-                    dlg.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|.jpg|*.png)|*.png";
+                    dlg.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|*.jpg|*.png)|*.png";
                     Nullable<bool> result = dlg.ShowDialog();
                     if (result == true) {
                         string path = dlg.FileName;
