@@ -647,7 +647,7 @@ namespace DorroVex
                     SaveFileDialog op = new SaveFileDialog();
                     op.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\PriveLia\";op.FileName = "lockInPlot";
                     op.DefaultExt = ".bmp";
-                    op.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|.jpg|*.png)|*.png";
+                    op.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|*.jpg|*.png)|*.png";
                     if (op.ShowDialog() == true) 
                     {
                         int height=(int)this.ActualHeight;int width=(int)this.ActualWidth;
@@ -672,7 +672,7 @@ namespace DorroVex
                     OpenFileDialog ofd = new OpenFileDialog();
                     ofd.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\PriveLia\";ofd.FileName = "lockInPlot";
                     ofd.DefaultExt = ".bmp";
-                    ofd.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|.jpg|*.png)|*.png";
+                    ofd.Filter = "bmp,gif,jpg,png documents (*.bmp)|*.bmp|*.gif)|*.gif|*.jpg)|*.jpg|*.png)|*.png";
                     if (ofd.ShowDialog() == true) { string im1BmpFile = ofd.FileName; System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(im1BmpFile) { UseShellExecute = true }); }
                 }
                 catch (Exception exp) { MessageBox.Show(exp.Message, Title); }
@@ -778,14 +778,14 @@ namespace DorroVex
                         Ch1FFtWindows.SelectedIndex = Convert.ToInt16(readText[5]);  Ch1FFtWindowsResizedWindow.SelectedIndex = Convert.ToInt16(readText[5]);
                         Lch1WindowsIndex = Convert.ToInt16(readText[6]);
                         Lspan = Convert.ToDouble(readText[7]);
-                        centerFrequency = Convert.ToDouble(readText[8]);
+                        centerFrequency = Convert.ToDouble(readText[8]); centFreq = centerFrequency;
                         Lch1MeausreVolt = Convert.ToBoolean(readText[9]);
                         LmeasureFreq = Convert.ToBoolean(readText[10]);
                         refFrequency = Convert.ToDouble(readText[11]);
                         refAmplitude = Convert.ToDouble(readText[12]);
                         numberOfSamples = Convert.ToInt16(readText[13]);
                         Laverage = Convert.ToBoolean(readText[15]);
-                        refFrequencyUnitMultiplier = Convert.ToInt16(readText[16]);
+                        refFrequencyUnitMultiplier = Convert.ToInt32(readText[16]);
                         refAmplitudeUnitMultiplier = Convert.ToInt16(readText[17]);
                         Lsampling = Convert.ToBoolean(readText[18]);
                         fineGridIsOn = Convert.ToBoolean(readText[21]);
