@@ -803,7 +803,7 @@ namespace DorroVex
                         borderScreen.Background = screenBrush; 
                         // The grid is rebuilt before getSetUp, because the recalled grid colour
                         // and fine-grid flag are used when drawing.
-                        getGridLines();getSetUp();
+                        getGridLines();getSetUp();getColors();
                     }
                 }
                 catch (Exception exp) { MessageBox.Show(exp.Message, Title); }
