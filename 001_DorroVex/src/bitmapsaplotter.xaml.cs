@@ -526,10 +526,10 @@ namespace DorroVex
                 catch
                 {
                     // A reference array of the wrong size or one not yet loaded throws while
-                    // pixels are drawn; showing references is then turned off so the message does
-                    // not repeat every tick.
-                    MessageBox.Show("Please Load the proper reference plot.");
+                    // pixels are drawn; showing references is turned off before the message, whose
+                    // modal loop keeps the timer ticking, so the message does not repeat every tick.
                     SpectrumAnalyzer.SAshowRefSignal = false;
+                    MessageBox.Show("Please Load the proper reference plot.");
                 }
             }
             #endregion

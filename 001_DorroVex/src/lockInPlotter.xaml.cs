@@ -264,8 +264,8 @@ namespace DorroVex
                 try { makeThePixels(fullColor, fullColor, fullColor, lockIn.LrefSignal); }
                 catch
                 {
-                    System.Windows.MessageBox.Show("Please Load the proper reference plot.");
                     lockIn.LshowRefSignal = false;
+                    System.Windows.MessageBox.Show("Please Load the proper reference plot.");
                 }
             }
 
