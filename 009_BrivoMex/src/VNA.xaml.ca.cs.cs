@@ -73,6 +73,7 @@ namespace DorroVex
                         // step.
                         gainLine = new Line[theNumberOfStepsRequired + 1];
                         phaseLine = new Line[theNumberOfStepsRequired + 1];
+                        ZLine = new Line[theNumberOfStepsRequired + 1];
                         savedFrequency = new double[theNumberOfStepsRequired + 1];
                         savedGain = new double[theNumberOfStepsRequired + 1];
                         savedPhase = new double[theNumberOfStepsRequired + 1];
