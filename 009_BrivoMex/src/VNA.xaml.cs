@@ -35,7 +35,7 @@ namespace DorroVex
         private double[] savedImpedanceRealPart, savedImpedanceImgPart;
         // The Smith chart is drawn centred on the plot with its outer circle filling the plot width.
         private double SmithChartbiggestRealRadius = screenWidth / 2;
-        private Ellipse smithChartFirstPoint = new Ellipse { Width = 10, Height = 10 };
+        private Ellipse smithChartFirstPoint = new Ellipse { Width = 10, Height = 10, HorizontalAlignment = HorizontalAlignment.Left, VerticalAlignment = VerticalAlignment.Top };
         private Label labelStart, labelStop;
         private double gainCalValue = 1, phaseCalValue;
         private bool calibrationInProgress, test;
