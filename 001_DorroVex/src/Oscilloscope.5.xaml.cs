@@ -45,9 +45,10 @@ namespace DorroVex
         /// </summary>
         private void getClosingSetUP() 
         {
-            if (scopeMeasureWindowIsAdded)
+            if (scopeMeasureWindowIsAdded || RFwindowIsAdded)
             {
                 closeMeasurementWindow = true;
+                measure.Close();
             }
             // Tells the menu to rebuild its setup now that scope mode is ending.
             Menu.menuSetUpNeedsToBeChanged = true;
@@ -60,6 +61,7 @@ namespace DorroVex
              // Clearing this flag lets the timer handler be attached again the next time software
              // timing is entered.
              mciroTimerIsAdded = false;
+             microTimer.Enabled = false;
              Menu.scope = false;
             SignalGenerator.hardwareBasedTiming = true;
             USBDevice.doMemorySizeTransfer();
