@@ -199,8 +199,11 @@ namespace DorroVex
             commentIsAlreadyWritten = new bool[31];
 
             // The handler is attached while the timer is still disabled. Acquisition ticks start
-            // only when dataRecorder.microTimerIsEnabled is later turned on.
-            microTimer.MicroTimerElapsed += new MicroTimer.MicroTimerElapsedEventHandler(OnTimedEvent);
+            // only when dataRecorder.microTimerIsEnabled is later turned on. It is not attached a
+            // second time when getsamplingRate (called by the recorder or the spectrum analyzer
+            // while no oscilloscope was open) has attached it already.
+            if (!mciroTimerIsAdded)
+                microTimer.MicroTimerElapsed += new MicroTimer.MicroTimerElapsedEventHandler(OnTimedEvent);
             microTimer.Interval          =  initialMicroTimerInterval;
             dataRecorder.microTimerIsEnabled = false;
             // The timer's enabled state is taken from dataRecorder.microTimerIsEnabled, which is
