@@ -95,8 +95,18 @@ namespace DorroVex
                 microTimer.MicroTimerElapsed -= new MicroTimer.MicroTimerElapsedEventHandler(OnTimedEvent);
                 timerIsReady = false;
                 microTimerIsEnabled = false;
+                // A save in progress ends with the window (as Cancel does): left on, the next
+                // recorder drew nothing and stored the set into a file it had no name for.
+                startSaving = false;
+                autoSavingInProgress = false;
+                // Back to hardware timing, as the oscilloscope leaves it (the spectrum analyzer
+                // opens only then); 100 makes the next getsamplingRate set the timing up again.
+                if (!SignalGenerator.hardwareBasedTiming) USBDevice.doMemorySizeTransfer();
+                SignalGenerator.hardwareBasedTiming = true;
+                Oscilloscope.previousTimeDivIndex = 100;
                 if (savedDataPlotter != null) savedDataPlotter.Close();
                 Menu.logger = false;
+                Menu.menuSetUpNeedsToBeChanged = true;
             };
         }
 
