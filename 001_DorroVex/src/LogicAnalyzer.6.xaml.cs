@@ -26,12 +26,20 @@ namespace DorroVex
             // Shutdown order: reset and clear the device outputs first, then write the command
             // word and the two third-word bits, and only then push the scope setup with setScope.
             Menu.menuSetUpNeedsToBeChanged = true;
+            // Only an open helper window reads and clears its close flag; asked before reset
+            // clears the ...IsAdded flags, as update asks them.
+            if (groupWindowIsAdded) closeGroupWindow = true;
+            if (signalWindowIsAdded) closeSignalWindow = true;
+            if (protocolWindowIsAdded) closeProtocolWindow = true;
             reset();
             send(0);
             resetArbgenOffset();
-            closeGroupWindow = true;
-            closeSignalWindow = true;
-            closeProtocolWindow = true;
+            // The analysis windows close with the analyzer; the just-closed flags their Closed
+            // raises are cleared here, as update clears them, since no tick of this window reads them.
+            if (logicSpectrumAnalyzerIsOn) logicSpectrumAnalyzer.Close();
+            if (logicHistogramIsOn) histogram.Close();
+            LogicAnalyzerSpectrumAnalyzer.logicSpectrmWindowHasJustClosed = false;
+            logicHistogram.histogramWindowHasJustClosed = false;
 
             // dataOut is filled before send, so the values must be set first.
             USBDevice.dataOut[1] = (1);
@@ -51,6 +59,9 @@ namespace DorroVex
             plotterGrid.Children.Remove(lp);
             mainGrid.Children.Remove(colorPallet);
             mainGrid.Children.Remove(lsl);
+            // The state list unhooks its timer handler on Closed from its Loaded, which it never
+            // gets when reset took it out of the grid before the window loaded.
+            timer.refresh -= new EventHandler(lsl.update);
 
             // The USB timeout is set to 2000 for use after this window is gone.
             USBDevice.timeOutTime = 2000;

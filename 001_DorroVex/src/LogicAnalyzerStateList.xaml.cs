@@ -718,7 +718,7 @@ namespace DorroVex
         /// elsewhere, and refreshes the table. Then it samples new bits and runs the trigger
         /// search.
         /// </summary>
-        private void update(object sender, EventArgs e)
+        internal void update(object sender, EventArgs e)
         {
             // Sizes follow LogicAnalyzer's screen size: width minus 20 and height minus 165. Rows
             // are 18 high, so a screen height of 700 gives a stack panel of 492 and 27 rows. bits
