@@ -757,7 +757,7 @@ namespace DorroVex
         /// Called on every timer refresh. The control follows the main screen size, and the buffers
         /// are reallocated whenever the visible row count changes with the height.
         /// </summary>
-        private void update(object sender, EventArgs e)
+        internal void update(object sender, EventArgs e)
         {
             if (this.Width != MSO.MSOScreenWidth - 20 || this.Height != MSO.MSOScreenHeight - 165)
             {

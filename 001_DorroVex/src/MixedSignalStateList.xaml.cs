@@ -709,7 +709,7 @@ namespace DorroVex
         /// Timer tick. It does nothing when the state list is hidden or the capture is stopped. The
         /// fill, bit fetch and trigger search happen only when updateRate is 0.
         /// </summary>
-        void update(object sender, EventArgs e)
+        internal void update(object sender, EventArgs e)
         {
 
 

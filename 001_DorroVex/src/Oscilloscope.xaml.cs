@@ -785,15 +785,13 @@ namespace DorroVex
         {
             Menu.menuSetUpNeedsToBeChanged = true;
 
-            // reset() runs before the close flags for the group, signal and protocol windows are
-            // raised.
+            // The close flags for the group, signal and protocol windows are raised before reset()
+            // clears the ...IsAdded flags: only an open window reads and clears its flag.
+            if (groupWindowIsAdded) { closeGroupWindow = true; }
+            if (signalWindowIsAdded) { closeSignalWindow = true; }
+            if (protocolWindowIsAdded) { closeProtocolWindow = true; }
+
             reset();
-
-            closeGroupWindow = true;
-
-            closeSignalWindow = true;
-
-            closeProtocolWindow = true;
 
             // The second-word call is repeated with true only when a VNA is present.
             USBDevice.getSecondWordByteLSB(0, false);
@@ -826,6 +824,9 @@ namespace DorroVex
             plotterGrid.Children.Remove(msop);
             mainGrid.Children.Remove(c);
             mainGrid.Children.Remove(lsl);
+            // The state list unhooks its timer handler on Closed from its Loaded, which it never
+            // gets when reset took it out of the grid before the window loaded.
+            timer.refresh -= new EventHandler(lsl.update);
 
             // The USB timeout is set back to 2000, and the mixed flag is cleared for the menu.
             USBDevice.timeOutTime = 2000;

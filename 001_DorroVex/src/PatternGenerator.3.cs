@@ -182,15 +182,15 @@ namespace DorroVex
             // This tells the main menu to rebuild its setup, since the pattern generator is giving
             // up the device.
             Menu.menuSetUpNeedsToBeChanged = true;
+            // These flags ask the group, signal and protocol windows to close too, so none stays
+            // open without its parent. Only an open window reads and clears its flag, so each is
+            // raised, as reset raises the math window's, before reset clears the ...IsAdded flags.
+            if (groupWindowIsAdded) closeGroupWindow = true;
+            if (signalWindowIsAdded) closeSignalWindow = true;
+            if (protocolWindowIsAdded) closeProtocolWindow = true;
             reset();
             send(0);
             resetArbgenOffset();
-
-            // These flags ask the group, signal and protocol windows to close too, so none stays
-            // open without its parent.
-            closeGroupWindow = true;
-            closeSignalWindow = true;
-            closeProtocolWindow = true;
 
             // This control transfer with 1, 0 and 0x33 is the same sequence
             // turnOffThePatternGenerator sends.
@@ -218,6 +218,9 @@ namespace DorroVex
             plotterGrid.Children.Remove(pp);
             mainGrid.Children.Remove(c);
             mainGrid.Children.Remove(plsl);
+            // The state list unhooks its timer handler on Closed from its Loaded, which it never
+            // gets when reset took it out of the grid before the window loaded.
+            timer.refresh -= new EventHandler(plsl.update);
 
             // Clearing Menu.pattern lets turnOnThePatternGenerator and the other instruments start
             // again.

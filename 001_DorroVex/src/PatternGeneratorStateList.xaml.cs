@@ -655,7 +655,7 @@ namespace DorroVex
             return values;
         }
 
-        private void update(System.Object sender, EventArgs e)
+        internal void update(System.Object sender, EventArgs e)
         {
             if(PatternGenerator.showStateList)
             {

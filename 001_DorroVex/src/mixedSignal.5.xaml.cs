@@ -463,11 +463,13 @@ namespace DorroVex
         private void getClosingSetUP()
         {
             Menu.menuSetUpNeedsToBeChanged = true;
+            // Only an open helper window reads and clears its close flag; asked before reset
+            // clears the ...IsAdded flags.
+            if (groupWindowIsAdded) closeGroupWindow = true;
+            if (signalWindowIsAdded) closeSignalWindow = true;
+            if (protocolWindowIsAdded) closeProtocolWindow = true;
             reset();
             resetArbgenOffset();
-            closeGroupWindow = true;
-            closeSignalWindow = true;
-            closeProtocolWindow = true;
 
             // Bytes 0, 1 and 3 of the outgoing buffer form one command for the device; all three
             // are set before send().
@@ -487,6 +489,9 @@ namespace DorroVex
             plotterGrid.Children.Remove(mp);
             mainGrid.Children.Remove(c);
             mainGrid.Children.Remove(lsl);
+            // The state list unhooks its timer handler on Closed from its Loaded, which it never
+            // gets when reset took it out of the grid before the window loaded.
+            timer.refresh -= new EventHandler(lsl.update);
 
             // Puts back the 2000 ms timeout, which getSampleRate may have raised to 6000 for slow
             // rates.

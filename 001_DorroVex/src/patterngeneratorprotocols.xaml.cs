@@ -2426,6 +2426,9 @@ namespace DorroVex
         {
             if (!wizWindowIsAdded)
             {
+                // No wizard is open to read a close request raised since (protocol switch,
+                // closing this window), so the new wizard does not close on its first tick.
+                closeDataWizard = false;
                 wiz = new patternDataWizard();
                 wiz.Show();
                 wizWindowIsAdded = true;
