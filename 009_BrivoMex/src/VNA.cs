@@ -53,8 +53,11 @@ namespace DorroVex
         //==============================================
         private void getClosingSetUP()
         {
-            // Resets the sweep, then tells Menu its setup has changed and that this window is
-            // closed, and lets the oscilloscope timer run again.
+            // Stops the sample clock first (its thread would go on writing the shared signal
+            // buffers under the next VNA's sweep), resets the sweep, then tells Menu its setup
+            // has changed and that this window is closed, and lets the oscilloscope timer run
+            // again with hardware timing, which a sweep below 1 Hz turned off.
+            sampleClock.Enabled = false;
             reset();
 
             Menu.menuSetUpNeedsToBeChanged = true;
@@ -64,6 +67,7 @@ namespace DorroVex
             normalizeTheWindow();
             Menu.VNA = false;
             Oscilloscope.stopTheTimer = false;
+            SignalGenerator.hardwareBasedTiming = true;
             GC.Collect();
         }
         //------ called automatically on garbage collection

@@ -113,8 +113,8 @@ namespace DorroVex
                             if (USBDevice.onePacketTransfer)
                                 USBDevice.doMemorySizeTransfer();//additional transfer for writing memory size for oscilloscope timing
                             myDispatcherTimer.Interval = new TimeSpan(0, 0, 0, 0, (int)dwellTime);
-                            // A handler is added on every start, so a repeated start adds another
-                            // Tick subscription to the same timer.
+                            // stopPlot at the top of start removed the last Tick subscription, so
+                            // the timer holds one handler.
                             myDispatcherTimer.Tick += new EventHandler(Each_Tick);
                             myDispatcherTimer.Start();
                             eackTickTimerIsBuilt = true;
