@@ -124,6 +124,9 @@ namespace DorroVex
                 {
                     window.Closed += delegate
                     {
+                        // The frequency analyzer opened from this window closes with it; left
+                        // open it would drive the instrument once the menu opens another one.
+                        if (bodePlot != null) { bodePlot.Close(); }
                         timer.refresh -= new EventHandler(update);
                         // The menu opens another instrument only once TDR is marked closed.
                         Menu.TDR = false;
