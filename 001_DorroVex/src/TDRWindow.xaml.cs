@@ -229,6 +229,8 @@ namespace DorroVex
             fineGrid.Header = "Remove Fine Grid";
 
             buttonRefSignal.Content             = "Recall Ref";
+            // Static: a reference left loaded by the last window made the first click only unload.
+            refSignalIsLoaded                   = false;
 
             getGridLines();
 
