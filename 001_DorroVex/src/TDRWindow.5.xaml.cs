@@ -14,8 +14,9 @@ namespace DorroVex
     public partial class TDRWindow : Window
     {
         /// <summary>
-        /// The 920 x 720 layout with the full panels and a numData-square screen at (50, 50); a
-        /// window of any other size is laid out by addTheResizingButtons.
+        /// The 920 x 720 layout with the full panels and a numData-square screen at (50, 50). No
+        /// resize or maximize path calls addTheResizingButtons, so the view keeps the window at
+        /// this size.
         /// </summary>
         private void normalizeTheWindow()
         {
