@@ -1907,7 +1907,7 @@ namespace DorroVex
             {
                 LwindowIsNormalized = true;
             }
-            addTheResizingButtons();
+            if (LwindowIsNormalized) { normalizeTheWindow(); } else { addTheResizingButtons(); }
         }
 
         private void addTheResizingButtons()
