@@ -405,8 +405,8 @@ namespace DorroVex
                 try
                 {
                     // Raised before anything is read so that code reacting to the changes below
-                    // can tell a recall is in progress. It is cleared only after a full,
-                    // successful recall.
+                    // can tell a recall is in progress. It is cleared in the finally below, also
+                    // when the dialog is cancelled or the file fails to load.
                     settingsAreRecalled = true; 
                     Microsoft.Win32.OpenFileDialog openFile = new Microsoft.Win32.OpenFileDialog();
 
@@ -809,9 +809,6 @@ namespace DorroVex
                         getSetUp();
                         getMiniRefLine();
                         getMiniTriggerLine();
-                        // Cleared only here, after the redraw, so the flag covers the whole
-                        // restore.
-                        settingsAreRecalled = false;
                         fillListBoxes= true;
                     }
                 }
@@ -820,6 +817,7 @@ namespace DorroVex
                 {
                     MessageBox.Show(p.Message, Title);
                 }
+                finally { settingsAreRecalled = false; }
         }
 
         /// <summary>

@@ -436,8 +436,8 @@ namespace DorroVex
         {
             try
             {
-                // settingsAreRecalled stays true while the dialog and load run. It is cleared only
-                // on success, since an exception skips line 409.
+                // settingsAreRecalled stays true while the dialog and load run. The finally below
+                // clears it also when the load throws.
                 settingsAreRecalled = true;
                 Microsoft.Win32.OpenFileDialog dlg = new Microsoft.Win32.OpenFileDialog();
                 dlg.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\PriveLia\\";
@@ -528,7 +528,6 @@ namespace DorroVex
                 getLabels();
                 getSetUp();
                 getMiniRefLine();
-                settingsAreRecalled = false;
                 fillListBoxes = true;
 
             }
@@ -537,6 +536,7 @@ namespace DorroVex
             {
                 MessageBox.Show(ex.Message, this.Title);
             }
+            finally { settingsAreRecalled = false; }
         }
 
         /// <summary>

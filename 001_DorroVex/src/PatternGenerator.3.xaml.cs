@@ -656,7 +656,7 @@ namespace DorroVex
             try
             {
                 // This flag marks a recall in progress while the labels and layout are rebuilt
-                // below, and is cleared once they finish.
+                // below, and is cleared by the finally, also when the load throws.
                 settingsAreRecalled = true;
                 Microsoft.Win32.OpenFileDialog openFileDialog = new Microsoft.Win32.OpenFileDialog();
                 openFileDialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\PriveLia\\";
@@ -695,12 +695,12 @@ namespace DorroVex
                 getLabels();
                 getSetUp();
                 getMiniRefLine();
-                settingsAreRecalled = false;
                 // Set only after the redraw, so the list boxes are filled from the recalled
                 // values.
                 fillListBoxes = true;
             }
             catch (Exception er) { MessageBox.Show(er.Message, Title); }
+            finally { settingsAreRecalled = false; }
         }
         #endregion // end save and recall settings
     }//***END OF CLASS PatternGenerator ***

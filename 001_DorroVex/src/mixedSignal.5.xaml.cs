@@ -437,9 +437,6 @@ namespace DorroVex
                     getSetUp();
                     getMiniRefLine();
                     getMiniTriggerLine();
-                    // The flag is cleared only on a full successful load; if parsing throws, or
-                    // the dialog is cancelled, it stays true.
-                    settingsAreRecalled = false;
                     fillListBoxes = true;
                     
                 }
@@ -450,6 +447,9 @@ namespace DorroVex
                 // keep their new values.
                 MessageBox.Show(ex.Message, this.Title);
             }
+            // Cleared after a load, a cancelled dialog or a failed parse alike; left raised, it
+            // would freeze the mini ref and trigger lines for good.
+            finally { settingsAreRecalled = false; }
         }
 
         // called when done with the page 
