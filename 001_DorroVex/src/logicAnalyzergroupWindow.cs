@@ -877,11 +877,11 @@ namespace DorroVex
                 this.Close();
                 LogicAnalyzer.closeGroupWindow = false;
             }
-            // The default name is filled on the first tick rather than in the constructor. A throw
-            // from writeNamesInTheGroupNameTextBox propagates here, and the flag stays false.
+            // The default name is filled on the first tick rather than in the constructor. With
+            // every default name taken it throws; the box is then left empty, as in getGroupName.
             if (!isTheNameTextBoxFilled)
             {
-                writeNamesInTheGroupNameTextBox();
+                try { writeNamesInTheGroupNameTextBox(); } catch { }
                 isTheNameTextBoxFilled = true;
             }
            

@@ -886,10 +886,11 @@ namespace DorroVex
                 mixedSignal.closeGroupWindow = false;
             }
 
-            // Done on the first tick rather than in the constructor.
+            // Done on the first tick rather than in the constructor. With every default name
+            // taken it throws; the box is then left empty, as in getGroupName.
             if (!isTheNameTextBoxFilled)
             {
-                writeNamesInTheGroupNameTextBox();
+                try { writeNamesInTheGroupNameTextBox(); } catch { }
                 isTheNameTextBoxFilled = true;
             }
         }

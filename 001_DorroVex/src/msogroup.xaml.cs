@@ -716,9 +716,10 @@ namespace DorroVex
 			{	Close();
 				MSO.closeGroupWindow = false;
 			}
-			// The default name is filled on the first tick rather than in the constructor.
+			// The default name is filled on the first tick rather than in the constructor. With
+			// every default name taken it throws; the box is then left empty, as in getGroupName.
 			if (isTheNameTextBoxFilled == false)
-			{	writeNamesInTheGroupNameTextBox();
+			{	try { writeNamesInTheGroupNameTextBox(); } catch { }
 				isTheNameTextBoxFilled = true;
 			}
 		}

@@ -823,10 +823,10 @@ namespace DorroVex
         PatternGenerator.closeGroupWindow = false;
       }
       // The suggested default name is written on the first tick after opening, not in the
-      // constructor.
+      // constructor. With every default name taken it throws; the box is then left empty.
       if (isTheNameTextBoxFilled == false)
       {
-        writeNamesInTheGroupNameTextBox();
+        try { writeNamesInTheGroupNameTextBox(); } catch { }
         isTheNameTextBoxFilled = true;
       }
     }
