@@ -1558,10 +1558,10 @@ namespace DorroVex
                 LogicAnalyzer.closeProtocolWindow = false;
             }
             // The default name is written on the first tick, not in the constructor, and only
-            // once.
+            // once. With every default name taken it throws; the box is then left empty.
             if (isTheNameTextBoxFilled == false)
             {
-                writeNamesInTheGroupNameTextBox();
+                try { writeNamesInTheGroupNameTextBox(); } catch { }
                 isTheNameTextBoxFilled = true;
             }
         }

@@ -1555,9 +1555,10 @@ namespace DorroVex {
                 Close();
                 MSO.closeProtocolWindow = false;
             }
-            // The default name is filled in once, on the first tick after construction.
+            // The default name is filled in once, on the first tick after construction. With
+            // every default name taken it throws; the box is then left empty.
             if (!isTheNameTextBoxFilled) {
-                writeNamesInTheGroupNameTextBox();
+                try { writeNamesInTheGroupNameTextBox(); } catch { }
                 isTheNameTextBoxFilled = true;
             }
 

@@ -1865,8 +1865,8 @@ namespace DorroVex
 
             if (!this.isTheNameTextBoxFilled)
             {
-
-                writeNamesInTheGroupNameTextBox();
+                // With every default name taken this throws; the box is then left empty.
+                try { writeNamesInTheGroupNameTextBox(); } catch { }
                 this.isTheNameTextBoxFilled = true;
             }
 

@@ -1787,10 +1787,11 @@ namespace DorroVex
             }
 
             // The default name is proposed on the first tick, after the group arrays are ready,
-            // and only once per window.
+            // and only once per window. With every default name taken it throws; the box is
+            // then left empty.
             if (!isTheNameTextBoxFilled)
             {
-                writeNamesInTheGroupNameTextBox();
+                try { writeNamesInTheGroupNameTextBox(); } catch { }
                 isTheNameTextBoxFilled = true;
             }
         }
