@@ -105,9 +105,10 @@ namespace DorroVex
                 
 
             
-            // arbMemorySize of 1 or less means no waveform has been loaded, and both channels are
-            // written as flat lines at their shift level.
-            if (signalsForDemo.arbMemorySize > 1)
+            // arbMemorySize of 1 or less means no waveform has been loaded, and a zero amplitude
+            // (the generator turned off or closed) leaves nothing to divide by above (0 × ∞ is
+            // NaN); both channels are then written as flat lines at their shift level.
+            if (signalsForDemo.arbMemorySize > 1 && signalsForDemo.sigAmplitude > 0)
             {
                 
                 for (int dataCount = 0; dataCount < SignalGenerator.memorySize; dataCount++)
