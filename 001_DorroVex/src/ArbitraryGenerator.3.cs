@@ -991,16 +991,18 @@ namespace DorroVex
 
 			double weight2 = 1d;
 
-			if (Convert.ToDouble(textBoxStopFrequency.Text) > 1d || sweepStopFrequency == 0d)
+			// The shown value: a box left red by an entry that does not parse or is not above 0
+			// takes the plain step (it threw here, and the loop below never ended on a negative).
+			double shown;
+			if (!double.TryParse(textBoxStopFrequency.Text, out shown) || shown > 1 || shown <= 0 || sweepStopFrequency == 0d)
 			{
 				weight2 = 1d;
 			}
 			else
 			{
 				// For displayed values below 1, the step is scaled up one decade per missing
-				// leading digit. This loop never ends if the text reads 0 while sweepStopFrequency
-				// is non-zero.
-				while (Convert.ToDouble(textBoxStopFrequency.Text) * weight2 < 1d)
+				// leading digit.
+				while (shown * weight2 < 1d)
 				{
 					weight2 *= 10d;
 				}

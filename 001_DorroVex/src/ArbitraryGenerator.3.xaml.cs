@@ -80,17 +80,18 @@ namespace DorroVex
             double tempDelta = 1;
 
             //Handling scaling for small frequencies
-            if (Convert.ToDouble(textBoxFrequency.Text) > 1 || f == 0)
+            // The shown value: a box left red by an entry that does not parse or is not above 0
+            // takes the plain step (it threw here, and the loop below never ended on a negative).
+            double shown;
+            if (!double.TryParse(textBoxFrequency.Text, out shown) || shown > 1 || shown <= 0 || f == 0)
             {
                 tempDelta = 1;
             }
             else
             {
                 // Multiplies by 10 until the shown value reaches 1. Example: text "0.05" gives
-                // 0.05 * 100 = 5, so tempDelta = 100. A zero or negative entry here would never
-                // reach 1 and would loop for good; only f == 0 is screened out above, the text is
-                // not.
-                while (Convert.ToDouble(textBoxFrequency.Text) * tempDelta < 1)
+                // 0.05 * 100 = 5, so tempDelta = 100.
+                while (shown * tempDelta < 1)
                 {
                     tempDelta *= 10;
                 }
@@ -253,14 +254,15 @@ namespace DorroVex
                                     }
                                     // tempCounter is the longest sweep time allowed for this
                                     // factor. Example: 117.2 gives 117187.5, and the box is set to
-                                    // 117187.
+                                    // 117187 us, written in the box's unit (in us it went into an
+                                    // ms or s box 1000 or 1e6 times too large).
                                     tempCounter = 1000 * sweepTimeFactor;
 
                                     // Only a sweep time above the new maximum is reduced; writing
                                     // the box starts that box's own handling of the change.
                                     if (sweepTime > tempCounter)
                                     {
-                                        textBoxSweepTime.Text = Convert.ToString((int)tempCounter);
+                                        textBoxSweepTime.Text = Convert.ToString((int)tempCounter / Math.Pow(10, sweepTimeUnitIndex * 3));
                                     }
                                     break;
                                 case 34:
@@ -384,17 +386,19 @@ namespace DorroVex
             //Display 3 decimal points: 2+1, 1=>decimal point
             double temp = Math.Pow(10, (double)(numDigits - decimalPt - deltaX + 1));
 
-            // As in the frequency wheel: the step is scaled for shown values below 1. A zero or
-            // negative entry in the box would keep this loop running.
+            // As in the frequency wheel: the step is scaled for shown values below 1.
             double tempDelta = 1;
             //Handling scaling for small magnitudes
-            if (Convert.ToDouble(textBoxAmplitude.Text) > 1 || peakToPeakAmplitude == 0)
+            // The shown value: a box left red by an entry that does not parse or is not above 0
+            // takes the plain step (it threw here, and the loop below never ended on a negative).
+            double shown;
+            if (!double.TryParse(textBoxAmplitude.Text, out shown) || shown > 1 || shown <= 0 || peakToPeakAmplitude == 0)
             {
                 tempDelta = 1;
             }
             else
             {
-                while (Convert.ToDouble(textBoxAmplitude.Text) * tempDelta < 1)
+                while (shown * tempDelta < 1)
                 {
                     tempDelta *= 10;
                 }
@@ -586,15 +590,16 @@ namespace DorroVex
                 {
                     double amplitude = Convert.ToDouble(textBoxAmplitude.Text) * Math.Pow(10, amplitudeUnitIndex * 3);
                     // Below the minimum, the stored amplitude is not changed. With Enter, the box
-                    // is set to the minimum and ampFault is set; the box text is then handled by
-                    // the TextChanged handler.
+                    // is set to the minimum in its own unit (the mV figure in a V box read as
+                    // 1000 times that and went to the maximum) and ampFault is set; the box text
+                    // is then handled by the TextChanged handler.
                     if (amplitude < amplitudeLowerLimit)
                     {
                         textBoxAmplitude.Foreground = Brushes.Red;
                         if (amplitudeIsPressed)
                         {
                             MessageBox.Show(outOfBoundsWarning, Title);
-                            textBoxAmplitude.Text = Convert.ToString(amplitudeLowerLimit);
+                            textBoxAmplitude.Text = Convert.ToString(amplitudeLowerLimit / Math.Pow(10, amplitudeUnitIndex * 3));
                             ampFault = true;
                         }
                     }
@@ -766,15 +771,18 @@ namespace DorroVex
 
                 tempDelta = 1;
                 //Handling scaling for small magnitudes
-                if (Convert.ToDouble(textBoxOffset.Text) > 1 || dcLevel == 0)
+                // The shown value: a box left red by an entry that does not parse (a lone "-"
+                // while typing) or reading 0 takes the plain step (it threw here, and 0 sent the
+                // step to infinity).
+                double shown;
+                if (!double.TryParse(textBoxOffset.Text, out shown) || shown > 1 || shown == 0 || dcLevel == 0)
                 {
                     tempDelta = 1;
                 }
                 else
                 {
-                    // Abs is taken because the value can be negative. A box reading exactly zero
-                    // while dcLevel is not zero would keep this loop running.
-                    while (Math.Abs(Convert.ToDouble(textBoxOffset.Text)) * tempDelta < 1)
+                    // Abs is taken because the value can be negative.
+                    while (Math.Abs(shown) * tempDelta < 1)
                     {
                         tempDelta *= 10;
                     }
@@ -876,13 +884,17 @@ namespace DorroVex
 
                 tempDelta = 1;
                 //Handling scaling for small magnitudes
-                if (Convert.ToDouble(textBoxOffset.Text) > 1 || offset == 0)
+                // The shown value: a box left red by an entry that does not parse (a lone "-"
+                // while typing) or reading 0 takes the plain step (it threw here, and 0 sent the
+                // step to infinity).
+                double shown;
+                if (!double.TryParse(textBoxOffset.Text, out shown) || shown > 1 || shown == 0 || offset == 0)
                 {
                     tempDelta = 1;
                 }
                 else
                 {
-                    while (Math.Abs(Convert.ToDouble(textBoxOffset.Text)) * tempDelta < 1)
+                    while (Math.Abs(shown) * tempDelta < 1)
                     {
                         tempDelta *= 10;
                     }

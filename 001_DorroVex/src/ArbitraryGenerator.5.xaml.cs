@@ -84,7 +84,7 @@ namespace DorroVex
                                 {
                                     // Writing the text raises TextChanged, which revalidates the
                                     // sweep time against the new factor.
-                                    textBoxSweepTime.Text = Convert.ToString((int)sweepTimeMaximum);
+                                    textBoxSweepTime.Text = Convert.ToString((int)sweepTimeMaximum / Math.Pow(10, sweepTimeUnitIndex * 3));
 
                                 }
                             }
@@ -99,7 +99,7 @@ namespace DorroVex
                                
                                 if (sweepTime > sweepTimeMaximum)
                                 {
-                                    textBoxSweepTime.Text = Convert.ToString((int)sweepTimeMaximum);
+                                    textBoxSweepTime.Text = Convert.ToString((int)sweepTimeMaximum / Math.Pow(10, sweepTimeUnitIndex * 3));
                                 }
                             }
 
@@ -228,7 +228,10 @@ namespace DorroVex
             powerOfTen = Math.Pow(10, maxSize - mouseInTextBoxPositionCorrection - imagePixel + 1);
 
 
-            if ((Convert.ToDouble(textBoxSweepTime.Text) > 1) || (sweepTime == 0))
+            // The shown value: a box left red by an entry that does not parse or is not above 0
+            // takes the plain step (it threw here, and the loop below never ended on a negative).
+            double shown;
+            if (!double.TryParse(textBoxSweepTime.Text, out shown) || shown > 1 || shown <= 0 || sweepTime == 0)
             {
                 v = 1;
             }
@@ -236,7 +239,7 @@ namespace DorroVex
             {
                 // Values below 1 push the step up by the same factor of ten, so the wheel still
                 // moves a visible digit.
-                while (Convert.ToDouble(textBoxSweepTime.Text) * v < 1)
+                while (shown * v < 1)
                 {
                     v *= 10;
                 }
@@ -667,13 +670,16 @@ namespace DorroVex
             powerOfTen = Math.Pow(10, maxSize-mouseInTextBoxPositionCorrection-imagePixel+1);
 
 
-            if ((Convert.ToDouble(textBoxASKZeroAmplitude.Text) > 1) || (ASKZeroAmplitude == 0))
+            // The shown value: a box left red by an entry that does not parse or is not above 0
+            // takes the plain step (it threw here, and the loop below never ended on a negative).
+            double shown;
+            if (!double.TryParse(textBoxASKZeroAmplitude.Text, out shown) || shown > 1 || shown <= 0 || ASKZeroAmplitude == 0)
             {
                 v = 1;
             }
             else
             {
-                while (Convert.ToDouble(textBoxASKZeroAmplitude.Text) * v < 1)
+                while (shown * v < 1)
                 {
                     v *= 10;
                 }

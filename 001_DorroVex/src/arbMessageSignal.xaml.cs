@@ -1221,8 +1221,10 @@ namespace DorroVex
                         {
                             MessageBox.Show(errorMessage, Title);
                             // The text is cleared and then restored to the stored value, so each
-                            // change fires TextChanged and is revalidated.
+                            // change fires TextChanged and is revalidated (the restore was missing:
+                            // the box stayed empty, as the catch below does not leave it).
                             textBoxZeroCrossings.Text = "";
+                            textBoxZeroCrossings.Text = Convert.ToString(ArbitraryGenerator.zeroCrossings);
                         }
                     }
                 }
