@@ -1084,8 +1084,9 @@ namespace DorroVex
         {
             if (!Oscilloscope.scopeIsbeingcalibrated&&!ArbitraryGenerator.arbgenIsbeingcalibrated)
             {
-                // The same button both loads and removes. The state is toggled first, so a
-                // cancelled dialog leaves refSignalIsLoaded set without showing a reference.
+                // The same button both loads and removes. The state is toggled first; a
+                // cancelled dialog or a failed load clears it again, so the next press opens the
+                // dialog instead of silently "removing" a reference that was never shown.
                 refSignalIsLoaded = !refSignalIsLoaded;
                 if (!refSignalIsLoaded) 
                 {
@@ -1116,8 +1117,9 @@ namespace DorroVex
                             LshowRefSignal = true; buttonLoadRef.Background = paint.getOnBrush();
                             buttonLoadRef.Content = "Remove Ref";
                         }
+                        else { refSignalIsLoaded = false; }
                     }
-                    catch (Exception exp) { MessageBox.Show(exp.Message, Title); }
+                    catch (Exception exp) { refSignalIsLoaded = false; MessageBox.Show(exp.Message, Title); }
                 }
             }
         }
@@ -1355,7 +1357,7 @@ namespace DorroVex
                 {
                     if (centerFrequencyEnterIsPressed)
                     {
-                        MessageBox.Show(textBoxCenterFrequency.Text + " is not valid.The number must be  between " + Convert.ToString(centerLowerLimit) + " and " + Convert.ToString(centerUpperLimit) + "Hz.", Title);
+                        MessageBox.Show(textBoxCenterFrequencyResizedWindow.Text + " is not valid.The number must be  between " + Convert.ToString(centerLowerLimit) + " and " + Convert.ToString(centerUpperLimit) + "Hz.", Title);
                         double curFre = centerFrequency / centerFrequencyfactor;
                         textBoxCenterFrequencyResizedWindow.Text = String.Format("{0:0.00}", curFre);
                         textBoxCenterFrequency.Text=textBoxCenterFrequencyResizedWindow.Text;
@@ -1503,8 +1505,10 @@ namespace DorroVex
         private void textBoxNumberOfAverages_TextChanged(object sender, TextChangedEventArgs e)
         {
            // This runs on every keystroke. Errors only colour the text red, and the message box is
-           // kept for Enter.
-           getnumberOfAverages();
+           // kept for Enter. In peak hold the box is disabled and getSetUp writes the count into
+           // both boxes and then blanks them; read back here, each write ran getSetUp again,
+           // without end.
+           if (!LpeakHold) getnumberOfAverages();
       
         }
         private void getnumberOfAverages()
@@ -2156,7 +2160,7 @@ namespace DorroVex
         }
         private void textBoxNumberOfAveragesResizedWindow_TextChanged(object sender, TextChangedEventArgs e)
         {
-            getNumberOfAveragesResizedWindow();
+            if (!LpeakHold) getNumberOfAveragesResizedWindow();
         }
         private void getNumberOfAveragesResizedWindow()
         {
@@ -2469,7 +2473,7 @@ namespace DorroVex
                 }
                 catch (Exception)
                 {
-                    if (centerFrequencyEnterIsPressed) { MessageBox.Show(mess, Title); }
+                    MessageBox.Show(mess, Title);
                 }
             }
         }
@@ -2505,7 +2509,7 @@ namespace DorroVex
                 }
                 catch (Exception)
                 {
-                    if (centerFrequencyEnterIsPressed) { MessageBox.Show(mess, Title); }
+                    MessageBox.Show(mess, Title);
                 }
             }
         }
