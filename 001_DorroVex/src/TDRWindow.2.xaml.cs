@@ -320,9 +320,9 @@ namespace DorroVex
         
         private void buttonRefSignal_Click(object sender, RoutedEventArgs e) {
             if (!Oscilloscope.scopeIsbeingcalibrated && !ArbitraryGenerator.arbgenIsbeingcalibrated) {
-                // The button toggles its state. Turning it on opens a file, but if the dialog is
-                // cancelled the flag still reads as loaded while the button keeps showing "Recall
-                // Ref".
+                // The button toggles its state. Turning it on opens a file; a cancelled dialog or
+                // a failed load clears the flag again, so the button (still "Recall Ref") opens
+                // the dialog on the next press.
                 refSignalIsLoaded = !refSignalIsLoaded;
                 if (refSignalIsLoaded == false) { buttonRefSignal.Background = paint.getUtilityBrush(); buttonRefSignal.Content = "Recall Ref"; };
                 if (refSignalIsLoaded == false) { Oscilloscope.showRefSignal = false; };
@@ -357,8 +357,9 @@ namespace DorroVex
                             buttonRefSignal.Background = paint.getOnBrush();
                             buttonRefSignal.Content = "Remove Ref";
                         }
+                        else { refSignalIsLoaded = false; }
                     }
-                    catch (Exception ex) { System.Windows.MessageBox.Show(ex.Message, this.Title); }
+                    catch (Exception ex) { refSignalIsLoaded = false; System.Windows.MessageBox.Show(ex.Message, this.Title); }
                 }
             }
         }
