@@ -467,6 +467,9 @@ namespace DorroVex
                 }
                 catch (Exception p)
                 {
+                    // A line that does not parse stops the load part way: the count (set from the
+                    // file's length) is put back to the rows the lists show, as Edit counts them.
+                    numberOfTestFrequenciesPlusOne = 1 + listBoxFrequency.Items.Count;
                     MessageBox.Show(p.Message, Title); 
                 }
             }
