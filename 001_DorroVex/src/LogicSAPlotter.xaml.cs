@@ -342,8 +342,10 @@ namespace DorroVex
                 }
                 catch
                 {
-                    MessageBox.Show("Please Load the proper reference plot.");
+                    // Reference display is turned off before the message, whose modal loop keeps
+                    // the timer ticking, so the message does not repeat every tick.
                     LogicAnalyzerSpectrumAnalyzer.logicSAshowRefSignal = false;
+                    MessageBox.Show("Please Load the proper reference plot.");
                 }
             }
 
