@@ -195,6 +195,7 @@ namespace DorroVex
             fineGrid.Header = "Remove Fine Grid";
 
             buttonLoadRef.Content = "Recall Ref";
+            refSignalIsLoaded = false;
            fineGridIsOn = true;
             getGridLines();
 
@@ -957,6 +958,8 @@ namespace DorroVex
 
                     span = Convert.ToDouble(dummy[7]);
                     centerFrequency = Convert.ToDouble(dummy[8]);
+                    // Kept in centFreq, from which getSetUp recomputes the centre.
+                    centFreq = centerFrequency;
                     logicCh1MeausreVolt = Convert.ToBoolean(dummy[9]);
                     logicMeasureFreq = Convert.ToBoolean(dummy[10]);
                     numberOfSamples = Convert.ToInt16(dummy[13]);
@@ -967,6 +970,7 @@ namespace DorroVex
                     logicSAhistory = Convert.ToBoolean(dummy[23]);
                     logicSAch1C =ColorConverter.getColor(dummy[24]);
                     logicSAch1C = ColorConverter.getColor(dummy[26]);
+                    ch1Ref.Foreground = new SolidColorBrush(logicSAch1C);
                     GColor = ColorConverter.getColor(dummy[28]);
                     screenBrush = (SolidColorBrush)new BrushConverter().ConvertFromString(dummy[29]);
                     logicDBVTrue= Convert.ToBoolean(dummy[32]);
@@ -1255,8 +1259,8 @@ namespace DorroVex
         }
         /// <summary>
         /// Works as a toggle. The first press loads a file and shows the trace; the next press
-        /// hides it. If the dialog is cancelled, refSignalIsLoaded stays true while the trace stays
-        /// hidden, so the next press only toggles it back off.
+        /// hides it. A cancelled dialog or a failed load clears refSignalIsLoaded again, so the
+        /// next press (the button still reads "Recall Ref") opens the dialog.
         /// </summary>
         private void buttonLoadRef_Click(object sender, RoutedEventArgs e)
         {
@@ -1299,9 +1303,11 @@ namespace DorroVex
                         buttonLoadRef.Background = paint.getOnBrush();
                         buttonLoadRef.Content = "Remove Ref";
                     }
+                    else { refSignalIsLoaded = false; }
                 }
                 catch (Exception ex)
                 {
+                    refSignalIsLoaded = false;
                     MessageBox.Show(ex.Message, this.Title);
                 }
 
