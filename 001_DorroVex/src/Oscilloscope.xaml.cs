@@ -394,7 +394,8 @@ namespace DorroVex
             try
             {
 
-                // This flag is cleared only at the end of a successful recall.
+                // This flag is cleared in the finally below, also when the dialog is cancelled or
+                // the file fails to load; left raised, it froze the mini ref and trigger lines.
                 settingsAreRecalled = true;
 
                 var openFileDialog = new Microsoft.Win32.OpenFileDialog();
@@ -762,7 +763,6 @@ namespace DorroVex
 
                     // fillListBoxes asks for the list boxes to be refilled from the recalled
                     // arrays once the flag is cleared.
-                    settingsAreRecalled = false;
                     fillListBoxes = true;
       
                 }
@@ -771,6 +771,7 @@ namespace DorroVex
             {
                 MessageBox.Show(er.Message, this.Title);
             }
+            finally { settingsAreRecalled = false; }
         }
         private void MSO_Closed(object sender, EventArgs e)
         {
