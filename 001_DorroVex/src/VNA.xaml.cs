@@ -193,6 +193,8 @@ namespace DorroVex
                         skipTextBoxes = true;
                         getSetUp();
                         getGridLines();
+                        // The recalled gain/phase colours reach the labels, as Reset Colors does.
+                        getColors();
                         stopPlot();
                         clearScreen();
                         nullifyParameters();
