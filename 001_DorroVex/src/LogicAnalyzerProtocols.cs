@@ -505,7 +505,9 @@ namespace DorroVex
                     break;
             }
             // When every default name is taken, k runs past the end and the indexing throws;
-            // getGroupName catches that and reports that the group limit is reached.
+            // getGroupName catches that and reports that the group limit is reached; the protocol
+            // switches (getSPI and its siblings, getSPI also from the constructor) catch it and
+            // leave the box as it is.
             textBoxGroupName.Text = d + LogicAnalyzer.defaultGroupNames[k];
         }
         #endregion
@@ -1594,7 +1596,7 @@ namespace DorroVex
             listBoxName.Items.Add("MOSI");
             listBoxName.Items.Add("MISO");
             typeOfProtocol = 0;
-            writeNamesInTheGroupNameTextBox();
+            try { writeNamesInTheGroupNameTextBox(); } catch { }
             fillSignalNames();
             getSetUp();
         }
@@ -1610,7 +1612,7 @@ namespace DorroVex
             listBoxName.Items.Add("IO1");
             listBoxName.Items.Add("IO0");
             typeOfProtocol = 1;
-            writeNamesInTheGroupNameTextBox();
+            try { writeNamesInTheGroupNameTextBox(); } catch { }
             fillSignalNames();
             getSetUp();
         }
@@ -1632,7 +1634,7 @@ namespace DorroVex
             listBoxName.Items.Add("SDA");
             listBoxName.Items.Add("SCL");
             typeOfProtocol = 2;
-            writeNamesInTheGroupNameTextBox();
+            try { writeNamesInTheGroupNameTextBox(); } catch { }
             fillSignalNames();
             getSetUp();
         }
@@ -1654,7 +1656,7 @@ namespace DorroVex
             emptyTheListBoxes();
             listBoxName.Items.Add("RX");
             typeOfProtocol = 5;
-            writeNamesInTheGroupNameTextBox();
+            try { writeNamesInTheGroupNameTextBox(); } catch { }
             fillSignalNames();
             getSetUp();
         }
@@ -1699,7 +1701,7 @@ namespace DorroVex
             listBoxName.Items.Add("CAN_Hi");
             listBoxName.Items.Add("CAN_Lo");
             typeOfProtocol = 6;
-            writeNamesInTheGroupNameTextBox();
+            try { writeNamesInTheGroupNameTextBox(); } catch { }
             fillSignalNames();
             getSetUp();
         }
@@ -1725,7 +1727,7 @@ namespace DorroVex
             emptyTheListBoxes();
             listBoxName.Items.Add("I/O");
             typeOfProtocol = 4;
-            writeNamesInTheGroupNameTextBox();
+            try { writeNamesInTheGroupNameTextBox(); } catch { }
             fillSignalNames();
             getSetUp();
         }
@@ -1745,7 +1747,7 @@ namespace DorroVex
             emptyTheListBoxes();
             listBoxName.Items.Add("I/O");
             typeOfProtocol = 3;
-            writeNamesInTheGroupNameTextBox();
+            try { writeNamesInTheGroupNameTextBox(); } catch { }
             fillSignalNames();
             getSetUp();
         }

@@ -430,7 +430,8 @@ namespace DorroVex {
                 // The outer loop body runs once; i only advances inside the restarted inner scan.
                 // When every default name is taken, i reaches MSO.maxNumberOfGroups and indexing
                 // defaultGroupNames throws, which getGroupName catches and reports as the group
-                // limit.
+                // limit; the protocol switches (getSPI also from the constructor) catch it and
+                // leave the box as it is.
                 break;
             }
             string temp="SPI";
@@ -1611,7 +1612,7 @@ namespace DorroVex {
             listBoxName.Items.Add("MOSI");
             listBoxName.Items.Add("MISO");
             typeOfProtocol = 0;
-            writeNamesInTheGroupNameTextBox();
+            try { writeNamesInTheGroupNameTextBox(); } catch { }
             fillSignalNames();
             getSetUp();
 
@@ -1632,7 +1633,7 @@ namespace DorroVex {
             listBoxName.Items.Add("IO1");
             listBoxName.Items.Add("IO0");
             typeOfProtocol = 1;
-            writeNamesInTheGroupNameTextBox();
+            try { writeNamesInTheGroupNameTextBox(); } catch { }
             fillSignalNames();
             getSetUp();
         }
@@ -1653,7 +1654,7 @@ namespace DorroVex {
             listBoxName.Items.Add("SDA");
             listBoxName.Items.Add("SCL");
             typeOfProtocol = 2;
-            writeNamesInTheGroupNameTextBox();
+            try { writeNamesInTheGroupNameTextBox(); } catch { }
             fillSignalNames();
             getSetUp();
         }
@@ -1676,7 +1677,7 @@ namespace DorroVex {
             listBoxName.Items.Add("SDA");
             listBoxName.Items.Add("SCL");
             typeOfProtocol = 5;
-            writeNamesInTheGroupNameTextBox();
+            try { writeNamesInTheGroupNameTextBox(); } catch { }
             fillSignalNames();
             getSetUp();
         }
@@ -1695,7 +1696,7 @@ namespace DorroVex {
           listBoxName.Items.Add("CAN_Hi");
           listBoxName.Items.Add("CAN_Lo");
           typeOfProtocol = 6;
-          writeNamesInTheGroupNameTextBox();
+          try { writeNamesInTheGroupNameTextBox(); } catch { }
           fillSignalNames();
           getSetUp();
         }
@@ -1727,7 +1728,7 @@ namespace DorroVex {
           listBoxName.Items.Add("I/O");
 
           typeOfProtocol = 4;
-          writeNamesInTheGroupNameTextBox();
+          try { writeNamesInTheGroupNameTextBox(); } catch { }
           fillSignalNames();
           getSetUp();
         }
@@ -1748,7 +1749,7 @@ namespace DorroVex {
           listBoxName.Items.Add("I/O");
 
           typeOfProtocol = 3;
-          writeNamesInTheGroupNameTextBox();
+          try { writeNamesInTheGroupNameTextBox(); } catch { }
           fillSignalNames();
           getSetUp();
         }

@@ -468,7 +468,8 @@ namespace DorroVex
                 // The outer loop runs only once; all advancing of i happens inside the inner loop.
                 // If every default name is taken, i reaches maxNumberOfGroups and indexing
                 // defaultGroupNames throws, which getGroupName catches as "maximum number of
-                // groups".
+                // groups"; the protocol switches (getSPI also from the constructor) catch it and
+                // leave the box as it is.
                 break;
                
 
@@ -1924,7 +1925,7 @@ namespace DorroVex
             this.listBoxName.Items.Add("MISO");
 
             typeOfProtocol = 0;
-            writeNamesInTheGroupNameTextBox();
+            try { writeNamesInTheGroupNameTextBox(); } catch { }
             fillSignalNames();
             getSetUp();
         }
@@ -1950,7 +1951,7 @@ namespace DorroVex
 
 
             typeOfProtocol = 1;
-            writeNamesInTheGroupNameTextBox();
+            try { writeNamesInTheGroupNameTextBox(); } catch { }
             fillSignalNames();
             getSetUp();
         }
@@ -1976,7 +1977,7 @@ namespace DorroVex
             this.listBoxName.Items.Add("SCL");
 
             typeOfProtocol = 2;
-            writeNamesInTheGroupNameTextBox();
+            try { writeNamesInTheGroupNameTextBox(); } catch { }
             fillSignalNames();
             getSetUp();
         }
@@ -2001,7 +2002,7 @@ namespace DorroVex
             this.listBoxName.Items.Add("SCL");
 
             typeOfProtocol = 5;
-            writeNamesInTheGroupNameTextBox();
+            try { writeNamesInTheGroupNameTextBox(); } catch { }
             fillSignalNames();
             getSetUp();
         }
@@ -2026,7 +2027,7 @@ namespace DorroVex
 
             typeOfProtocol = 6;
 
-            writeNamesInTheGroupNameTextBox();
+            try { writeNamesInTheGroupNameTextBox(); } catch { }
             fillSignalNames();
             getSetUp();
         }
@@ -2052,7 +2053,7 @@ namespace DorroVex
 
             typeOfProtocol = 4;
 
-            writeNamesInTheGroupNameTextBox();
+            try { writeNamesInTheGroupNameTextBox(); } catch { }
             fillSignalNames();
             getSetUp();
         }
@@ -2078,7 +2079,7 @@ namespace DorroVex
 
             typeOfProtocol = 3;
 
-            writeNamesInTheGroupNameTextBox();
+            try { writeNamesInTheGroupNameTextBox(); } catch { }
             fillSignalNames();
             getSetUp();
         }

@@ -523,7 +523,8 @@ namespace DorroVex
                         i = -1;
                         // When every default name is taken, groupIndex reaches maxNumberOfGroups
                         // and the indexing throws IndexOutOfRangeException. getGroupName catches
-                        // this and reports the group limit.
+                        // this and reports the group limit; the protocol switches (getSPI also
+                        // from the constructor) catch it and leave the box as it is.
                         groupIndex++;
                     }
                 }
@@ -1837,7 +1838,7 @@ namespace DorroVex
             listBoxName.Items.Add("MOSI");
             listBoxName.Items.Add("MISO");
             typeOfProtocol = 0;
-            writeNamesInTheGroupNameTextBox();
+            try { writeNamesInTheGroupNameTextBox(); } catch { }
             fillSignalNames();
             getSetUp();
         }
@@ -1860,7 +1861,7 @@ namespace DorroVex
             listBoxName.Items.Add("IO1");
             listBoxName.Items.Add("IO0");
             typeOfProtocol = 1;
-            writeNamesInTheGroupNameTextBox();
+            try { writeNamesInTheGroupNameTextBox(); } catch { }
             fillSignalNames();
             getSetUp();
         }
@@ -1884,7 +1885,7 @@ namespace DorroVex
             listBoxName.Items.Add("SDA");
             listBoxName.Items.Add("SCL");            
             typeOfProtocol = 2;
-            writeNamesInTheGroupNameTextBox();
+            try { writeNamesInTheGroupNameTextBox(); } catch { }
             fillSignalNames();
             getSetUp();
         }
@@ -1910,7 +1911,7 @@ namespace DorroVex
             emptyTheListBoxes();
             listBoxName.Items.Add("TX");
             typeOfProtocol = 5;
-            writeNamesInTheGroupNameTextBox();
+            try { writeNamesInTheGroupNameTextBox(); } catch { }
             fillSignalNames();
             getSetUp();
         }
@@ -1933,7 +1934,7 @@ namespace DorroVex
             emptyTheListBoxes();
             listBoxName.Items.Add("CAN");
             typeOfProtocol = 6;
-            writeNamesInTheGroupNameTextBox();
+            try { writeNamesInTheGroupNameTextBox(); } catch { }
             fillSignalNames();
             getSetUp();
         }
@@ -1956,7 +1957,7 @@ namespace DorroVex
             emptyTheListBoxes();
             listBoxName.Items.Add("I/O");            
             typeOfProtocol = 4;
-            writeNamesInTheGroupNameTextBox();
+            try { writeNamesInTheGroupNameTextBox(); } catch { }
             fillSignalNames();
             getSetUp();
         }
@@ -1979,7 +1980,7 @@ namespace DorroVex
             emptyTheListBoxes();
             listBoxName.Items.Add("I/O");
             typeOfProtocol = 3;
-            writeNamesInTheGroupNameTextBox();
+            try { writeNamesInTheGroupNameTextBox(); } catch { }
             fillSignalNames();
             getSetUp();
         }
