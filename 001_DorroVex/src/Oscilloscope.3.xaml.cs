@@ -803,9 +803,11 @@ namespace DorroVex
                         
                         // The brush has to be reassigned to the border, because setting
                         // screenBrush alone does not repaint it. The grid is redrawn because xy
-                        // and fineGridIsOn may have changed.
+                        // and fineGridIsOn may have changed; the labels take the recalled channel
+                        // colours, as the colour picker does.
                         borderScreen.Background = screenBrush;
                         getGridLines();
+                        getColors();
                         getSetUp();
 
                     }

@@ -270,9 +270,11 @@ namespace DorroVex
                         VRMSTrue = Convert.ToBoolean(lines[36]); dBm50True = Convert.ToBoolean(lines[37]); dBm600True = Convert.ToBoolean(lines[38]); peakHold = Convert.ToBoolean(lines[39]);
                         Oscilloscope.ch1VoltageProbe = Convert.ToBoolean(lines[40]); Oscilloscope.ch2VoltageProbe = Convert.ToBoolean(lines[41]);
                         // The background and grid are applied before getSetUp so that the redraw
-                        // uses the loaded colours.
+                        // uses the loaded colours; the labels take the recalled channel colours,
+                        // as the colour picker does.
                         borderScreen.Background = screenBrush;
                         getGridLines();
+                        getColors();
                         getSetUp();
                     }
                 }
