@@ -1035,16 +1035,18 @@ namespace DorroVex
                                 Ch1RefSignalToBeShown[j] = Convert.ToInt16(array[index]);
                                 Ch2RefSignalToBeShown[j] = Convert.ToInt16(array[index + SignalGenerator.numData]);
                             }
-                            // If the dialog is cancelled, refSignalIsLoaded stays true while
-                            // nothing is shown.
                             showRefSignal = true;
 
                             buttonRefSignal.Background = paint.getOnBrush();
                             buttonRefSignal.Content = "Remove Ref";
                         }
+                        // A cancelled dialog or a failed load clears the flag again, so the
+                        // button (still "Recall Ref") opens the dialog on the next press.
+                        else { refSignalIsLoaded = false; }
                     }
                     catch (Exception ex)
                     {
+                        refSignalIsLoaded = false;
                         MessageBox.Show(ex.Message, Title);
                     }
 

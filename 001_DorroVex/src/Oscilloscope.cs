@@ -34,6 +34,8 @@ namespace DorroVex
             chOnTopResizedWindow.Header = "CH1 On Front"; 
           
             buttonRefSignal.Content = "Recall Ref"; 
+            // With the label: a reference left loaded made the next Recall Ref click only unload.
+            refSignalIsLoaded = false;
             
             if (windowIsNormalized)
             {

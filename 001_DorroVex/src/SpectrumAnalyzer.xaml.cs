@@ -232,6 +232,8 @@ namespace DorroVex
             chOnTop.Header = "Ch1 On Front";
             fineGrid.Header = "Remove Fine Grid";
             buttonLoadRef.Content = "Recall Ref";
+            // With the label: a reference left loaded made the next Recall Ref click only unload.
+            refSignalIsLoaded = false;
             fineGridIsOn = true;
             getGridLines();
             // The resized-window panels are removed only while the window is normalized.

@@ -175,6 +175,8 @@ namespace DorroVex
             resetColors();
             fineGrid.Header = "Remove Fine Grid";
             buttonLoadRef.Content ="Recall Ref";
+            // With the label: a reference left loaded made the next Recall Ref click only unload.
+            refSignalIsLoaded = false;
             fineGridIsOn = true;
             getGridLines();
             if (LwindowIsNormalized)
