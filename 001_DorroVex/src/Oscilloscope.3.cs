@@ -456,7 +456,7 @@ namespace DorroVex
                     // Converts the DC marker position from pixels to sample counts and measures it
                     // from mid-range. For example, with numData 512, halfNumData 256, a height of
                     // 400 and the marker at 200, the shift is 256 - 200*512/400 = 0.
-                    ch1Shift = -((OscilloscopeMouse.ch1DCPosition) * (SignalGenerator.numData / scopeScreenHeight) - SignalGenerator.halfNumData);
+                    ch1Shift = -((OscilloscopeMouse.ch1DCPosition) * (SignalGenerator.numData / (double)scopeScreenHeight) - SignalGenerator.halfNumData);
                     // Raw counts minus the marker shift, scaled by the full range. For example,
                     // 128 counts with a 10 V range over 512 counts gives 2.5 V.
                     min = (ch1Min - ch1Shift) * ch1RangeInVolts / SignalGenerator.numData;
@@ -561,7 +561,7 @@ namespace DorroVex
                     double ch2Shift;
                     // This follows the same shift and scaling as channel 1, using the channel 2
                     // marker and range.
-                    ch2Shift = -((OscilloscopeMouse.ch2DCPosition) * (SignalGenerator.numData / scopeScreenHeight) - SignalGenerator.halfNumData);
+                    ch2Shift = -((OscilloscopeMouse.ch2DCPosition) * (SignalGenerator.numData / (double)scopeScreenHeight) - SignalGenerator.halfNumData);
                     min = (ch2Min - ch2Shift) * ch2RangeInVolts / SignalGenerator.numData;
                     max = (ch2Peak - ch2Shift) * ch2RangeInVolts / SignalGenerator.numData;
                     string voltageUnit = "V";
