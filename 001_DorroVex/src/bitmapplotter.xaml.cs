@@ -764,8 +764,10 @@ namespace DorroVex
 					}
 					catch
 					{
-						System.Windows.MessageBox.Show("Please Load the proper reference plot.");
+						// Turned off before the message: the box's modal loop keeps the refresh
+						// timer ticking, and each tick would throw again and stack another box.
 						Oscilloscope.showRefSignal = false;
+						System.Windows.MessageBox.Show("Please Load the proper reference plot.");
 					}
 			}
 			
