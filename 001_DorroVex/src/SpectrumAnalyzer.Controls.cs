@@ -351,7 +351,9 @@ namespace DorroVex
 
         private void textBoxNumberOfAverages_TextChanged(object sender, TextChangedEventArgs e)
         {
-            getNumberOfAverages();
+            // In peak hold the box is disabled and getSetUp writes the count into both boxes and
+            // then blanks them; read back here, each write ran getSetUp again, without end.
+            if (!peakHold) getNumberOfAverages();
         }
 
         private void textBoxNumberOfAverages_KeyDown(object sender, KeyEventArgs e)

@@ -406,7 +406,8 @@ namespace DorroVex
         //*********************************   Textboxes   **********************************//
         private void textBoxNumberOfAveragesResizedWindow_TextChanged(object sender, TextChangedEventArgs e)
         {
-            getNumberOfAveragesResizedWindow();
+            // Not in peak hold, as the main box (getSetUp's writes would recurse without end).
+            if (!peakHold) getNumberOfAveragesResizedWindow();
         }
         private void getNumberOfAveragesResizedWindow()
         {
