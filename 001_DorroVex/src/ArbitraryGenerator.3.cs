@@ -754,8 +754,6 @@ namespace DorroVex
 			{
 				try
 				{
-					closeMessageWindow = true;
-
 					OpenFileDialog ofd = new OpenFileDialog();
 					ofd.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\PriveLia\\";
 					ofd.Filter = "(*.txt)|*.txt";
@@ -785,7 +783,10 @@ namespace DorroVex
 
 						// The file is read fully before preReset, so an unreadable or oversized
 						// file fails before any state is touched. A parse error in the settings
-						// below still leaves the state partly replaced.
+						// below still leaves the state partly replaced. The message window is
+						// asked to close only now: raised before the dialog, a cancelled or
+						// unreadable recall closed the window of the signal still in use.
+						closeMessageWindow = true;
 						preReset();
 
 						if (messageSignalWindowIsAdded)
