@@ -97,32 +97,32 @@ namespace DorroVex
 
         public static void LoadCh12Pattern(bool[] data)
         {
-            PatternGenerator.LoadCh13Pattern(data);
+            PatternGenerator.LoadCh12Pattern(data);
         }
 
         public static void LoadCh13Pattern(bool[] data)
         {
-            PatternGenerator.LoadCh14Pattern(data);
+            PatternGenerator.LoadCh13Pattern(data);
         }
 
         public static void LoadCh14Pattern(bool[] data)
         {
-            PatternGenerator.LoadCh15Pattern(data);
+            PatternGenerator.LoadCh14Pattern(data);
         }
 
         public static void LoadCh15Pattern(bool[] data)
         {
-            PatternGenerator.LoadCh16Pattern(data);
+            PatternGenerator.LoadCh15Pattern(data);
         }
 
         public static void LoadCh16Pattern(bool[] data)
         {
-            PatternGenerator.LoadCh17Pattern(data);
+            PatternGenerator.LoadCh16Pattern(data);
         }
 
         public static void LoadCh17Pattern(bool[] data)
         {
-            PatternGenerator.LoadCh18Pattern(data);
+            PatternGenerator.LoadCh17Pattern(data);
         }
 
         public static void LoadCh18Pattern(bool[] data)
