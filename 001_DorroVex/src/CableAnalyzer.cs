@@ -447,8 +447,10 @@ namespace DorroVex
                 {
                     // This shifts each sample's history one slot toward older so that slot 0 can
                     // hold the newest capture. Only slots below the current count are shifted, so
-                    // the oldest kept capture drops out once the count is capped.
-                    for (int j = 1; j < ch1NumberOfSignalSummation; j++)
+                    // the oldest kept capture drops out once the count is capped. The shift runs
+                    // from the oldest slot down, so each capture moves once instead of slot 0
+                    // being copied into every slot.
+                    for (int j = ch1NumberOfSignalSummation - 1; j > 0; j--)
                     {
                         signalTempCh1[i, j] = signalTempCh1[i, j - 1];
                     }
@@ -482,7 +484,7 @@ namespace DorroVex
                 if (ch2NumberOfSignalSummation > Oscilloscope.numberOfAverages) ch2NumberOfSignalSummation = Oscilloscope.numberOfAverages;
                 for (int i = 0; i < numData; i++)
                 {
-                    for (int j = 1; j < ch2NumberOfSignalSummation; j++)
+                    for (int j = ch2NumberOfSignalSummation - 1; j > 0; j--)
                     {
                         signalTempCh2[i, j] = signalTempCh2[i, j - 1];
                     }
