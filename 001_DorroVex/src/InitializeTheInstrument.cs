@@ -77,12 +77,14 @@ namespace DorroVex
 
             // open the device driver and link it with the application
             SignalGenerator sigGen = new SignalGenerator();
-            timer timer = new timer();
 
             // check to see if the board connected to USB
             // and make connection
             if (USBDevice.connect()) // this also makes the connection
             {
+                // The refresh clock is started once, with the connection: start() returns early
+                // after it, and each failed attempt would leave another clock ticking.
+                timer timer = new timer();
 
                 // set arbitrray gen off
                 USBDevice.getThirdWordByteLSB(5, true);  //dac diasable
