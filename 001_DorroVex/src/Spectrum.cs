@@ -328,7 +328,7 @@ namespace DorroVex
 
                 Int32 index = 0;
                 Double min = 1000000;
-                for (Int32 i = 1; i < Oscilloscope.voltPerDivVals.Length; i++)
+                for (Int32 i = 1; i < SpectrumAnalyzer.DbDivVals.Length; i++)
                 {
                     if (diff[i] < min)
                     {
@@ -367,7 +367,7 @@ namespace DorroVex
 
                 Int32 index = 0;
                 Double min = 1000000;
-                for (Int32 i = 1; i < Oscilloscope.voltPerDivVals.Length; i++)
+                for (Int32 i = 1; i < SpectrumAnalyzer.DbDivVals.Length; i++)
                 {
                     if (diff[i] < min)
                     {
@@ -602,6 +602,7 @@ namespace DorroVex
                     windowFunction.Windows(SpectrumAnalyzer.ch2WindowsIndex, tempCh2);
 
                     calculateAmplitude(tempCh2, localFft);
+                    getCH2ReferenceLevel();
                     // Bin = (points/2)·f/Nyquist, truncated. For example, f = Nyquist/4 gives bin
                     // 2048. f must be below Nyquist, or the index passes the last bin that was
                     // filled.
@@ -642,6 +643,7 @@ namespace DorroVex
                     windowFunction.Windows(SpectrumAnalyzer.ch1WindowsIndex, tempCh1);
 
                     calculateAmplitude(tempCh1, localFft);
+                    getCH1ReferenceLevel();
                     Int32 frequencyBin = (Int32)((((Double)localFft / 2.0) * frequency) / SignalGenerator.Nyquist);
                     value = (peak - 20 * Math.Log10(tempCh1[frequencyBin])) / SpectrumAnalyzer.ch1dBDiv * numPixelPerDiv + numPixelPerDiv;
                     value = SpectrumAnalyzer.ch1dBVRange - (value - numPixelPerDiv) * (SpectrumAnalyzer.ch1dBDiv / numPixelPerDiv);
@@ -668,11 +670,11 @@ namespace DorroVex
         public static string getCH1ReferenceLevel()
         {
             string output; string postfix; string V = "V";
-            SpectrumAnalyzer.rangeCh1 = SpectrumAnalyzer.dBVvals[Oscilloscope.ch1VDivIndex];
+            // The level in dBV follows the range and the probe (the inverse of
+            // setCH1ReferenceLevel); without the analyzer window nothing else sets ch1dBVRange.
+            SpectrumAnalyzer.ch1dBVRange = SpectrumAnalyzer.dBVvals[Oscilloscope.ch1VDivIndex] + 20.0 * Math.Log10(Oscilloscope.ch1ProbeSetting / 10.0);
             
             postfix = " dB" + V;
-            // The dBVvals lookup above is overwritten here. The value in dBV comes from
-            // ch1dBVRange.
             SpectrumAnalyzer.rangeCh1 = SpectrumAnalyzer.ch1dBVRange;
             if (SpectrumAnalyzer.dBuTrue) {
                 // dBu = dBV + 2.21, dBµV = dBV + 120, and the dBuW offset is 43.01. These match
@@ -724,7 +726,7 @@ namespace DorroVex
         public static string getCH2ReferenceLevel()
         {
             string output; string postfix; string V = "V";
-            SpectrumAnalyzer.rangeCh2 = SpectrumAnalyzer.dBVvals[Oscilloscope.ch2VDivIndex];
+            SpectrumAnalyzer.ch2dBVRange = SpectrumAnalyzer.dBVvals[Oscilloscope.ch2VDivIndex] + 20.0 * Math.Log10(Oscilloscope.ch2ProbeSetting / 10.0);
             
             postfix = " dB" + V;
             SpectrumAnalyzer.rangeCh2 = SpectrumAnalyzer.ch2dBVRange;
@@ -930,6 +932,10 @@ namespace DorroVex
                 if (SignalGenerator.dataIsGood == true)
                 {
 
+
+                    // The levels follow the range and probe now in use.
+                    getCH1ReferenceLevel();
+                    getCH2ReferenceLevel();
 
                     Int32 N = SpectrumAnalyzer.getN();
                     // The FFT length is N·512. calculateAmplitude divides by fftLength>>9, which
