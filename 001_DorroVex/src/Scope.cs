@@ -70,13 +70,13 @@ namespace DorroVex
             if (!(InitializeTheInstrument.calibrationInProgress))
             {
                 ch1VoltagePerDiv = voltagePerDiv;
-                ch1VoltagePerDiv /= Oscilloscope.ch1ProbeSetting;
+                double inputVoltagePerDiv = ch1VoltagePerDiv / Oscilloscope.ch1ProbeSetting;
                 double[] voltPerDivDifferances = new double[Oscilloscope.voltPerDivVals.Length];
                 // Index 0 is never chosen: the difference array skips it and minIndex starts at 0
                 // only as a fallback. Element 0 keeps the default 0, which is never compared.
                 for (int i = 1; i < Oscilloscope.voltPerDivVals.Length; i++)
                 {
-                    voltPerDivDifferances[i] = Math.Abs(ch1VoltagePerDiv - Oscilloscope.voltPerDivVals[i]);
+                    voltPerDivDifferances[i] = Math.Abs(inputVoltagePerDiv - Oscilloscope.voltPerDivVals[i]);
                 }
 
                 int minIndex = 0;
@@ -106,11 +106,11 @@ namespace DorroVex
             if (!(InitializeTheInstrument.calibrationInProgress))
             {
                 ch2VoltagePerDiv = voltagePerDiv;
-                ch2VoltagePerDiv /= Oscilloscope.ch2ProbeSetting;
+                double inputVoltagePerDiv = ch2VoltagePerDiv / Oscilloscope.ch2ProbeSetting;
                 double[] voltPerDivDifferances = new double[Oscilloscope.voltPerDivVals.Length];
                 for (int i = 1; i < Oscilloscope.voltPerDivVals.Length; i++)
                 {
-                    voltPerDivDifferances[i] = Math.Abs(ch2VoltagePerDiv - Oscilloscope.voltPerDivVals[i]);
+                    voltPerDivDifferances[i] = Math.Abs(inputVoltagePerDiv - Oscilloscope.voltPerDivVals[i]);
                 }
 
                 int minIndex = 0;
@@ -750,6 +750,10 @@ namespace DorroVex
         }
         public static void turnOffTheOscilloscope()
         {
+            if (USBDevice.highSpeedTransferMode)
+            {
+                deActivateHighSpeedDataTransfer();
+            }
             Menu.scope = false;
             SignalGenerator.hardwareBasedTiming = true;
             USBDevice.doMemorySizeTransfer();
@@ -1240,7 +1244,7 @@ namespace DorroVex
             scopeMeasurements.ch1Ch2FallDelayMeasurement = false;
 
             scopeMeasurements.ch2VoltageMeasurements = false;
-            scopeMeasurements.Ch2RiseTimeMeasurement = true;
+            scopeMeasurements.Ch2RiseTimeMeasurement = false;
             scopeMeasurements.Ch2FallTimeMeasurement = true;
 
             for (int i = 0; i < numberOfMeasurements; i++)
@@ -2114,8 +2118,10 @@ namespace DorroVex
 
         private static void startMicroTimer()
         {
-            // Each start adds a handler, so start and stop must stay paired or ticks are counted
-            // more than once.
+            // The handler is removed before it is added, so a second activation without a
+            // deactivation between them still counts each tick once.
+            finetimer.MicroTimerElapsed -=
+                    new MicroTimer.MicroTimerElapsedEventHandler(OnTimedEvent);
             finetimer.MicroTimerElapsed +=
                     new MicroTimer.MicroTimerElapsedEventHandler(OnTimedEvent); 
             // At 10 us per tick, timeInMicroseconnds counts 10 us units, not microseconds;
@@ -2419,11 +2425,13 @@ namespace DorroVex
                 coef = -1.5 / (Oscilloscope.ch2RangeInVolts * gain * Oscilloscope.ch2GainFactor);
                 Scope.ch2Offset = Oscilloscope.ch2PositionAdustValue / (1000 * coef);
 
-                OscilloscopeMouse.triggerPosition = Convert.ToInt16(str1[40]);
-                OscilloscopeMouse.ch1DCPosition = Convert.ToInt16(str1[41]);
-                OscilloscopeMouse.ch2DCPosition = Convert.ToInt16(str1[42]);
-                OscilloscopeMouse.triggerLevelPosition = Convert.ToInt16(str1[43]);
-                Oscilloscope.loadedTrigLevel = Convert.ToInt16(str1[43]);
+                // The scope's Save Settings writes these positions divided by its resize
+                // factors, so they are read as doubles.
+                OscilloscopeMouse.triggerPosition = (int)Convert.ToDouble(str1[40]);
+                OscilloscopeMouse.ch1DCPosition = (int)Convert.ToDouble(str1[41]);
+                OscilloscopeMouse.ch2DCPosition = (int)Convert.ToDouble(str1[42]);
+                OscilloscopeMouse.triggerLevelPosition = (int)Convert.ToDouble(str1[43]);
+                Oscilloscope.loadedTrigLevel = (int)Convert.ToDouble(str1[43]);
                 // The trigger count comes from the saved screen level: (numData - level)/2, with
                 // integer division.
                 SignalGenerator.trigValue = (SignalGenerator.numData - Oscilloscope.loadedTrigLevel) / 2;
