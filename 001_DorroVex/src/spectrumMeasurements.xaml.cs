@@ -105,8 +105,8 @@ namespace DorroVex
                     {
                         noise = SpectrumAnalyzer.ch1Noise;
                     }
-                    this.labelCh1Peak.Content = SpectrumAnalyzer.ch1F0Voltage + SpectrumAnalyzer.ch1F0Unit;
-                    this.labelCh1Freq.Content = SpectrumAnalyzer.ch1Freq + SpectrumAnalyzer.ch1FreqUnit;
+                    this.labelCh1Peak.Content = Menu.lockIn ? lockIn.Lch1F0Voltage + lockIn.Lch1F0Unit : SpectrumAnalyzer.ch1F0Voltage + SpectrumAnalyzer.ch1F0Unit;
+                    this.labelCh1Freq.Content = Menu.lockIn ? lockIn.Lch1Freq + lockIn.Lch1FreqUnit : SpectrumAnalyzer.ch1Freq + SpectrumAnalyzer.ch1FreqUnit;
                     this.labelCh1SNR.Content = String.Format("{0:0.00}", noise) + " dB";
                     this.labelCh1THD.Content = String.Format("{0:0.00}", SpectrumAnalyzer.harmonicCH1[SpectrumAnalyzer.harmonicCH1.Length - 1]) + " dB";
                     this.labelCh1SINAD.Content = String.Format("{0:0.00}", SpectrumAnalyzer.ch1Noise) + " dB";

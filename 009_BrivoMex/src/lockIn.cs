@@ -609,7 +609,7 @@ namespace DorroVex
         {
             if (!Oscilloscope.scopeIsbeingcalibrated&&!ArbitraryGenerator.arbgenIsbeingcalibrated)
             {
-                --ch1dBDivIndex; if (ch1dBDivIndex > 0 ) { Lch1SettinghasChanged = true; Oscilloscope.ch1SettinghasChanged = true; }
+                --ch1dBDivIndex; if (ch1dBDivIndex >= 0 ) { Lch1SettinghasChanged = true; Oscilloscope.ch1SettinghasChanged = true; }
                 if (ch1dBDivIndex < 0) { ch1dBDivIndex = 0; }
                 Lch1MeausreVolt = false; getSetUp();
             }
