@@ -272,7 +272,6 @@ namespace DorroVex
                     this.buttonBodeAnalyzer.Background = paint.getOffBrush();
                     this.buttonVNA.Background = paint.getOffBrush();
                     this.buttonTDR.Background = paint.getOffBrush();
-                    this.buttonLockIn.Background = paint.getOffBrush();
                 }
 
                 if ((scope) || (freqPhase) || (logger) || (mixed) || (logic) || (pattern) || (TDR) || (lockIn) || (bode) || (VNA))
@@ -612,7 +611,7 @@ namespace DorroVex
         {
             if (!Oscilloscope.scopeIsbeingcalibrated && !ArbitraryGenerator.arbgenIsbeingcalibrated)
             {
-                if ((!TDR) && (!scope) && (!logic) && (!pattern) && (!logger) && (!spectrum) && (!freqPhase) && (!generator) && (!bode) && (!VNA) && (!mixed) && (!lockIn))
+                if ((!TDR) && (!scope) && (!logic) && (!pattern) && (!logger) && (!spectrum) && (!freqPhase) && (!bode) && (!VNA) && (!mixed) && (!lockIn))
                 {
                     this.lockInAmp = new lockIn();
                     this.lockInAmp.Show();
