@@ -887,7 +887,7 @@ namespace DorroVex
             {
 
                 ch1dBDivIndex--;
-                if (ch1dBDivIndex > 0)
+                if (ch1dBDivIndex >= 0)
                 {
                     SAch1SettinghasChanged = true;
                     Oscilloscope.ch1SettinghasChanged = true;
@@ -930,7 +930,7 @@ namespace DorroVex
             if (SAstop == false && Oscilloscope.scopeIsbeingcalibrated == false && ArbitraryGenerator.arbgenIsbeingcalibrated == false)
             {
                 ch2dBDivIndex--;
-                if (ch2dBDivIndex > 0)
+                if (ch2dBDivIndex >= 0)
                 {
                     SAch2SettinghasChanged = true;
                     Oscilloscope.ch2SettinghasChanged = true;
