@@ -890,7 +890,7 @@ namespace DorroVex {
             if (typeOfProtocol == 6) {
               MSO.isProtocolSynchedWithEnable[index] = CANIsSynchedWithFrame;
               MSO.isProtocolCAN2A[index] = CAN2A;
-              comboBoxDecoding = comboBoxSIMDecodingIndex;
+              comboBoxDecoding = comboBoxCANDecodingIndex;
             }
 
             //which format is being displayed?

@@ -758,6 +758,8 @@ namespace DorroVex
                     // loaded, because they read those fields.
                     getLabels();
                     getSetUp();
+                    // The recalled coupling, V/div and probe reach the hardware and labels only here.
+                    getScopeSetup();
                     getMiniRefLine();
                     getMiniTriggerLine();
 

@@ -1827,6 +1827,7 @@ namespace DorroVex
                         }
 
                     LogicAnalyzer.dataLogicAnalyzerSavingCanBeDoneNow = true;
+                    MSO.dataMSOSavingCanBeDoneNow = true;
                 } //if (firstGoThroughAfterSend == false)
                 firstGoThroughAfterSend = false;
             }
