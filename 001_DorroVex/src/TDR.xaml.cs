@@ -627,8 +627,9 @@ namespace DorroVex
         public static void measureTheCapDll()
         {
             // C = delay / Z, which follows from delay = sqrt(LC) and Z = sqrt(L/C). Negative
-            // results are clamped to 0.
-            capacitanceOfThecable = delayThroughTheCable / impedanceOfTheCable;
+            // results are clamped to 0. Z in ohms: the KOhms unit keeps impedanceOfTheCable in kOhm.
+            double impedanceInOhms = impedanceOhms ? impedanceOfTheCable : 1000 * impedanceOfTheCable;
+            capacitanceOfThecable = delayThroughTheCable / impedanceInOhms;
             if (capacitanceOfThecable < 0)
             {
                 capacitanceOfThecable = 0;
@@ -638,7 +639,7 @@ namespace DorroVex
                 capacitanceOfThecable = capacitanceOfThecable * 1000;
             }
             // L = Z² · C, with the 1e6 divisor applied to the stored capacitance.
-            inductanceOfTheCable = impedanceOfTheCable * impedanceOfTheCable * capacitanceOfThecable / 1000000;
+            inductanceOfTheCable = impedanceInOhms * impedanceInOhms * capacitanceOfThecable / 1000000;
         }
 
         #region "IO"

@@ -360,7 +360,7 @@ namespace DorroVex
                     delayThroughTheCable = totalDelay / aveMeasurement;
                     length = LengthOfTheCableInMeter - 0.01;
                     if (!Meter) length *= footPerMeter;
-                    labelImpedanceValue.Content = string.Format("{0:0}", impedanceOfTheCable);
+                    labelImpedanceValue.Content = string.Format(impedanceOhms ? "{0:0}" : "{0:0.000}", impedanceOfTheCable);
                     labelLengthValue.Content = string.Format("{0:0.00}", length);
                     totalDelay = totalLength = totalImpedance = 0; numberOftries = 0;
                     labelImpedanceValue.Foreground = Brushes.Lime;
@@ -654,8 +654,8 @@ namespace DorroVex
             // The capacitance and resistance labels are refreshed only if they already show a
             // value. The empty-string test compares object references, because Content is typed as
             // object.
-            double Cap = capacitanceOfTheCableInPicoF / footToM * LengthOfTheCableInMeter;
-            if (!picoF) Cap = Cap / 1000;
+            // Per length in pF, as measureTheCap shows it (labelCapPerLength reads pF/m or pF/ft).
+            double Cap = capacitanceOfTheCableInPicoF / (footToM * LengthOfTheCableInMeter);
             if (labelCapacitancePerUnitLengthValue.Content != "") labelCapacitancePerUnitLengthValue.Content = string.Format("{0:0.00}", Cap);
             if (labelResistancePerUnitLengthValue.Content != "") labelResistancePerUnitLengthValue.Content = string.Format("{0:0.00}", resistanceOfTheCable / (LengthOfTheCableInMeter * footToM));
         }

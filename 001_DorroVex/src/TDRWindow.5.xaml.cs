@@ -227,7 +227,8 @@ namespace DorroVex
         {
             measureTheCapDll();
             capacitanceOfTheCableInPicoF = picoF ? capacitanceOfThecable : 1000 * capacitanceOfThecable;
-            inductanceOfTheCableInMicroH = impedanceOfTheCable * impedanceOfTheCable * capacitanceOfTheCableInPicoF / 1000000;
+            double impedanceInOhms = impedanceOhms ? impedanceOfTheCable : 1000 * impedanceOfTheCable;
+            inductanceOfTheCableInMicroH = impedanceInOhms * impedanceInOhms * capacitanceOfTheCableInPicoF / 1000000;
             inductanceOfTheCable = 1000 * inductanceOfTheCableInMicroH;
 
             double unitFactor = Meter ? 1 : footPerMeter;

@@ -152,8 +152,8 @@ namespace DorroVex
             SignalGenerator.canNotFindFrequencyByThisMethod = false;
 
             textBoxNumberOfAverages.Text       = Convert.ToString(numberOfSamples);
-            // This value is overwritten with 1 further down, so the averages text box shows 5
-            // while the scope runs with 1 after reset.
+            // Set to 1 further down; getSetUp at the end of reset sets it back to numberOfSamples,
+            // so the scope averages what the text box shows.
             Oscilloscope.numberOfAverages      = numberOfSamples;
 
             setUpTheArbDDS();

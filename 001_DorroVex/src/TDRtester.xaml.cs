@@ -25,7 +25,7 @@ namespace DorroVex
         {
             textBlockTermination.Text = CableAnalyzer.getCableTerminationInfo();
             textBlockLength.Text = "Length: " + string.Format("{0:0.00}", CableAnalyzer.getCableLengthInMeter()) + " m";
-            textBlockImpedance.Text = "Impedance: " + string.Format("{0:0.0}", CableAnalyzer.getCableImpedance()) + " Ohm";
+            textBlockImpedance.Text = "Impedance: " + string.Format("{0:0.0}", CableAnalyzer.getCableImpedance()) + (TDRWindow.impedanceOhms ? " Ohm" : " kOhm");
         }
 
         private void buttonClose_Click(object sender, RoutedEventArgs e)

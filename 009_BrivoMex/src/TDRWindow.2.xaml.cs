@@ -296,8 +296,9 @@ namespace DorroVex
 			{	maxSourceValue = 1;
 			}
 			double ratio = maxReceivingValue/ maxSourceValue;
-			// A ratio of 2 means zero resistance. Negative results are clamped to 0.
-			cableResistance = impedanceOfTheCable * ( ratio - 2);
+			// A ratio of 2 means zero resistance. Negative results are clamped to 0. Z in ohms:
+			// the KOhms unit keeps impedanceOfTheCable in kOhm.
+			cableResistance = (impedanceOhms ? impedanceOfTheCable : 1000 * impedanceOfTheCable) * ( ratio - 2);
 			if (cableResistance < 0)
 			{	cableResistance = 0;
 			}
