@@ -306,8 +306,10 @@ namespace DorroVex
                 case 1: autoTrigger = false; normalTrigger = true; singleTrigger = false; break;
                 case 2: autoTrigger = false; normalTrigger = false; singleTrigger = true; break;
             }
-            if (comboBoxResizedWindowTriggeringType.SelectedIndex != previousTriggeringCmboBoxIndex)
-            { getSetUp(); previousTriggeringTypeCmboBoxIndex = comboBoxResizedWindowTriggeringType.SelectedIndex;}
+            // As the Auto/Normal/Single buttons do, the mode is sent to the instrument through
+            // getTrigger and getsamplingRate; getSetUp resends the trigger only on a source or edge change.
+            if (comboBoxResizedWindowTriggeringType.SelectedIndex != previousTriggeringTypeCmboBoxIndex)
+            { getSetUp(); getTrigger(); getsamplingRate(); previousTriggeringTypeCmboBoxIndex = comboBoxResizedWindowTriggeringType.SelectedIndex;}
         }
         /// <summary>
         /// This runs on every keystroke, so a half-typed value only turns the text red. A message
@@ -426,7 +428,7 @@ namespace DorroVex
         private void Measurements_Click(object sender, RoutedEventArgs e)
         {
             // Only one measurement window is opened, and none in XY mode.
-            if (!scopeMeasureWindowIsAdded && !xy)
+            if (!scopeMeasureWindowIsAdded && !RFwindowIsAdded && !xy)
             {
                 // The RF setting picks which measurement window opens, and each one sets its own
                 // added flag.

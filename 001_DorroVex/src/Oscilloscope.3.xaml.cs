@@ -87,13 +87,13 @@ namespace DorroVex
         }
 
         /// <summary>
-        /// Same limits as channel 1. This handler and ch2vLess_Click do not set
-        /// settingHasChangedForLinePlotting.
+        /// Same limits as channel 1.
         /// </summary>
         private void ch2vMore_Click(object sender, RoutedEventArgs e)
         {
             if (!scopeIsbeingcalibrated && !ArbitraryGenerator.arbgenIsbeingcalibrated)
             {
+                settingHasChangedForLinePlotting = true;
                 if (ch2VDivIndex < voltPerDivVals.Length)
                 {
                     ch2SettinghasChanged = true;
@@ -119,6 +119,7 @@ namespace DorroVex
         {
             if (!scopeIsbeingcalibrated && !ArbitraryGenerator.arbgenIsbeingcalibrated)
             {
+                settingHasChangedForLinePlotting = true;
                 if (ch2VDivIndex > 0)
                 {
                     ch2SettinghasChanged = true;
