@@ -585,9 +585,9 @@ namespace DorroVex
                     updateArbpoints();
                 }
             }
-            // Amplitude and offset are applied after the source and rate are chosen, with the
-            // offset fixed at 0.
-            getAmplitudeAndOffsetOfTheSignal(peakToPeakAmplitude, 0);
+            // Amplitude and offset are applied after the source and rate are chosen; the offset
+            // is the Offset box's (getOffset), as the frequency analyzer's getSignal passes it.
+            getAmplitudeAndOffsetOfTheSignal(peakToPeakAmplitude, offset);
         }
         // ************************************************************************************************************
         private void findSamplingRate()

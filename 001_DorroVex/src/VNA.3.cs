@@ -686,52 +686,54 @@ namespace DorroVex
             MessageBox.Show(setUpinstructions, " VNA Connections Instructions");
         }
 
+        // A trace button shows or hides its trace at once: updateScree redraws the stored traces
+        // (getSetUp alone only recoloured the button, the trace changed at the next refresh).
         private void buttonS11Gain_Click(object sender, RoutedEventArgs e)
         {
             s11Gain = !s11Gain;
-            getSetUp();
+            updateScree();
         }
 
         private void buttonS11Phase_Click(object sender, RoutedEventArgs e)
         {
             s11Phase = !s11Phase;
-            getSetUp();
+            updateScree();
         }
 
         private void buttonS21Gain_Click(object sender, RoutedEventArgs e)
         {
             s21Gain = !s21Gain;
-            getSetUp();
+            updateScree();
         }
 
         private void buttonS21Phase_Click(object sender, RoutedEventArgs e)
         {
             s21Phase = !s21Phase;
-            getSetUp();
+            updateScree();
         }
 
         private void buttonS22Gain_Click(object sender, RoutedEventArgs e)
         {
             s22Gain = !s22Gain;
-            getSetUp();
+            updateScree();
         }
 
         private void buttonS22Phase_Click(object sender, RoutedEventArgs e)
         {
             s22Phase = !s22Phase;
-            getSetUp();
+            updateScree();
         }
 
         private void buttonS12Gain_Click(object sender, RoutedEventArgs e)
         {
             s12Gain = !s12Gain;
-            getSetUp();
+            updateScree();
         }
 
         private void buttonS12Phase_Click(object sender, RoutedEventArgs e)
         {
             s12Phase = !s12Phase;
-            getSetUp();
+            updateScree();
         }
 
         private void buttonClear_Click(object sender, RoutedEventArgs e)

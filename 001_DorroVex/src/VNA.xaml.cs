@@ -480,6 +480,7 @@ namespace DorroVex
                         string extension = System.IO.Path.GetExtension(path).ToLower();
                         // One fewer row than savedGain.Length is exported, so the last point is
                         // never written. lineCount adds one line for the header.
+                        // A parameter not yet measured (null) leaves its columns empty.
                         int dataLength = savedGain.Length - 1;
                         int lineCount = 1 + dataLength;
                         if (extension == ".txt")
@@ -490,10 +491,10 @@ namespace DorroVex
                             {
                                 data[line + 1] =
                                     string.Format("{0:0.0000}", savedFrequency[line]) + ";" +
-                                    string.Format("{0:0.0}", S11[line]) + ";" + string.Format("{0:0.0}", P11[line]) + ";" +
-                                    string.Format("{0:0.0}", S21[line]) + ";" + string.Format("{0:0.0}", P21[line]) + ";" +
-                                    string.Format("{0:0.0}", S22[line]) + ";" + string.Format("{0:0.0}", P22[line]) + ";" +
-                                    string.Format("{0:0.0}", S12[line]) + ";" + string.Format("{0:0.0}", P12[line]);
+                                    string.Format("{0:0.0}", S11?[line]) + ";" + string.Format("{0:0.0}", P11?[line]) + ";" +
+                                    string.Format("{0:0.0}", S21?[line]) + ";" + string.Format("{0:0.0}", P21?[line]) + ";" +
+                                    string.Format("{0:0.0}", S22?[line]) + ";" + string.Format("{0:0.0}", P22?[line]) + ";" +
+                                    string.Format("{0:0.0}", S12?[line]) + ";" + string.Format("{0:0.0}", P12?[line]);
                             }
                             File.WriteAllLines(path, data);
                         }
@@ -538,14 +539,14 @@ namespace DorroVex
                                     // 18 / 9 - 1 = 1.
                                     int dataNumber = lineNumber / 9 - 1;
                                     csvData[lineNumber] = string.Format("{0:0.0000}", savedFrequency[dataNumber]);
-                                    csvData[lineNumber + 1] = string.Format("{0:0.0}", S11[dataNumber]);
-                                    csvData[lineNumber + 2] = string.Format("{0:0.0}", P11[dataNumber]);
-                                    csvData[lineNumber + 3] = string.Format("{0:0.0}", S21[dataNumber]);
-                                    csvData[lineNumber + 4] = string.Format("{0:0.0}", P21[dataNumber]);
-                                    csvData[lineNumber + 5] = string.Format("{0:0.0}", S22[dataNumber]);
-                                    csvData[lineNumber + 6] = string.Format("{0:0.0}", P22[dataNumber]);
-                                    csvData[lineNumber + 7] = string.Format("{0:0.0}", S12[dataNumber]);
-                                    csvData[lineNumber + 8] = string.Format("{0:0.0}", P12[dataNumber]);
+                                    csvData[lineNumber + 1] = string.Format("{0:0.0}", S11?[dataNumber]);
+                                    csvData[lineNumber + 2] = string.Format("{0:0.0}", P11?[dataNumber]);
+                                    csvData[lineNumber + 3] = string.Format("{0:0.0}", S21?[dataNumber]);
+                                    csvData[lineNumber + 4] = string.Format("{0:0.0}", P21?[dataNumber]);
+                                    csvData[lineNumber + 5] = string.Format("{0:0.0}", S22?[dataNumber]);
+                                    csvData[lineNumber + 6] = string.Format("{0:0.0}", P22?[dataNumber]);
+                                    csvData[lineNumber + 7] = string.Format("{0:0.0}", S12?[dataNumber]);
+                                    csvData[lineNumber + 8] = string.Format("{0:0.0}", P12?[dataNumber]);
                                     var row = new CsvRow();
                                     for (int j = 0; j < 9; j++)
                                     {
