@@ -149,6 +149,9 @@ namespace DorroVex
                         graphIscomplete = false;
                         
                         frequencySpan = bodeAnalyzer.stopFrequency - bodeAnalyzer.startingFrequency;
+                        // The trace and the markers are placed from plotStartFrequency, the grid and labels from
+                        // startingFrequency; LFRA has no normalized plot, so the two are the same.
+                        bodeAnalyzer.plotStartFrequency = bodeAnalyzer.startingFrequency;
 
                         // In percent mode the step is a percentage of the span. Example: 1% of a
                         // 9900 Hz span gives 99 Hz steps.

@@ -44,6 +44,10 @@ namespace DorroVex
                         graphIscomplete = false;
                         
                         frequencySpan = stopFrequency - startingFrequency;
+                        // The trace and the markers are placed from plotStartFrequency, the grid and labels from
+                        // startingFrequency: unless the normalized log plot is chosen, they start together.
+                        if (fitToSizePlot || linearSweep)
+                            plotStartFrequency = startingFrequency;
 
                         // In percent mode the step is a percentage of the span. Example: 1% of a
                         // 9900 Hz span gives 99 Hz steps.
