@@ -401,8 +401,9 @@ namespace DorroVex {
 
         /// <summary>
         /// Burst mode handlers set the two mode flags before getSetup. They reset the sampling
-        /// frequency and memory divider after it, so getModulatingSignal and getBurst always start
-        /// from the defaults.
+        /// frequency and memory divider after it, so getModulatingSignal, which builds the burst
+        /// in getBurst, always starts from the defaults. (A second getBurst here rebuilt on the
+        /// burst's own table length, so any count above 1 overflowed and was reset to 1.)
         /// </summary>
         private void buttonNormalBurst_Click(object sender, RoutedEventArgs e) {
             if ((!Oscilloscope.scopeIsbeingcalibrated && !arbgenIsbeingcalibrated) && generatorIsOn) {
@@ -412,7 +413,6 @@ namespace DorroVex {
                 burstSamplingFrequency = burstDefaultSamplingFrequency;
                 burstMemoryCycleDivider = 1;
                 getModulatingSignal();
-                getBurst();
             }
         }
 
@@ -424,7 +424,6 @@ namespace DorroVex {
                 burstSamplingFrequency = burstDefaultSamplingFrequency;
                 burstMemoryCycleDivider = 1;
                 getModulatingSignal();
-                getBurst();
                 // Only the gated mode refreshes the arbitrary points after building the burst.
                 updateArbpoints();
             }
@@ -438,7 +437,6 @@ namespace DorroVex {
                 burstSamplingFrequency = burstDefaultSamplingFrequency;
                 burstMemoryCycleDivider = 1;
                 getModulatingSignal();
-                getBurst();
             }
         }
 
