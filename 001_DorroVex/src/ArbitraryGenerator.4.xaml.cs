@@ -101,6 +101,10 @@ namespace DorroVex
         /// </summary>
         private static void getshiftkeyingSignal()
         {
+            // Every build starts from the default rate (the keying-rate box and the ASK zero level
+            // reach here without getDigitalModulatingSignal), so a rate lowered for a slow keying
+            // rate is not kept for a faster one.
+            arbSamplingFreq = defaultSamplingFrequency;
             double tempShiftKeyingRate = shiftKeyingRate;
 
             if (PSK)
