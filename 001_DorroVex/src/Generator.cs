@@ -192,14 +192,14 @@ namespace DorroVex
                     USBDevice.setScope();
 
                     // A single burst must be rebuilt at the default burst sampling frequency with
-                    // divider 1. The modulating signal is regenerated before getBurst, which
-                    // builds on it.
+                    // divider 1. getModulatingSignal builds the burst (getBurst) from the regenerated
+                    // message; a second getBurst rebuilt on the burst's own table length and reset
+                    // any count above 1 to 1, as in the window's burst buttons.
                     if (ArbitraryGenerator.signalIndex == 34)
                     {
                         ArbitraryGenerator.burstSamplingFrequency = ArbitraryGenerator.burstDefaultSamplingFrequency;
                         ArbitraryGenerator.burstMemoryCycleDivider = 1;
                         ArbitraryGenerator.getModulatingSignal();
-                        ArbitraryGenerator.getBurst();
                     }
                 }
             }
