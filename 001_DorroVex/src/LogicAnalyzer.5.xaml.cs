@@ -691,6 +691,10 @@ namespace DorroVex
                         {
                             RS232ParityIndex[i - addition] = System.Convert.ToInt16(linesOfFile[i]);
                         }
+                        // The RS-232 line (1-based, for the polarity inversion) is not in the file; it
+                        // is the group's last channel, as the protocol window sets it.
+                        for (int g = 0; g < maxNumberOfGroups; g++)
+                            RS232ChIndexInProtocol[g] = (isTheGroupAProtocol[g] && protocolCode[g] == 5 && numberOfelementsInTheGroup[g] > 0) ? groups[g, numberOfelementsInTheGroup[g] - 1] + 1 : 0;
                         addition += maxNumberOfGroups;
                         for (int i = addition; i < addition + maxNumberOfGroups; i++)
                         {

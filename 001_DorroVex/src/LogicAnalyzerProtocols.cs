@@ -939,7 +939,7 @@ namespace DorroVex
             {
                 LogicAnalyzer.isProtocolSynchedWithEnable[index] = CANIsSynchedWithFrame;
                 LogicAnalyzer.isProtocolCAN2A[index] = CAN2A;
-                y = comboBoxSIMDecodingIndex;
+                y = comboBoxCANDecodingIndex;
             }
 
             switch (y)

@@ -1919,7 +1919,9 @@ namespace DorroVex
                 }
 
                 // Inverts RS-232 lines with negative polarity so the decoder always sees idle-high
-                // data. The channel index is stored 1-based, and 0 means none.
+                // data. The channel index is stored 1-based, and 0 means none. Only a freshly
+                // copied capture is inverted; a held one (paused, untriggered, single) already is.
+                if (!LogicAnalyzer.logicStop && ((logicPlotter.triggerIsFound && logicPlotter.singleTriggerdatahasbeencaptured != true) || LogicAnalyzer.auto))
                 for (int i = 0; i < LogicAnalyzer.maxNumberOfGroups; i++)
                 {
                     int index = LogicAnalyzer.RS232ChIndexInProtocol[i];
