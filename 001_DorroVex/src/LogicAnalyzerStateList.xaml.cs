@@ -1464,6 +1464,16 @@ namespace DorroVex
                         }
                     }
                 }
+                // Negative-polarity RS-232 lines are inverted in a freshly copied capture, as the
+                // plotter does, so the decoder sees idle-high data (1-based index, 0 for none).
+                if (!LogicAnalyzer.logicStop && ((logicPlotter.triggerIsFound && !logicPlotter.singleTriggerdatahasbeencaptured) || LogicAnalyzer.auto))
+                    for (int g = 0; g < LogicAnalyzer.maxNumberOfGroups; g++)
+                    {
+                        int index = LogicAnalyzer.RS232ChIndexInProtocol[g] - 1;
+                        if (index < 0 || LogicAnalyzer.IsRS232LogicPolarityIsPositive[g]) continue;
+                        byte[] plane = index < 8 ? logicPlotter.dataLogic2 : index < 16 ? logicPlotter.dataLogic1 : index < 24 ? logicPlotter.dataLogic4 : logicPlotter.dataLogic3;
+                        for (int j = 0; j < LogicAnalyzer.memory; j++) plane[j] ^= (byte)(1 << (index % 8));
+                    }
             }
             else
             {
