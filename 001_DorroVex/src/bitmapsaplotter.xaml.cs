@@ -215,8 +215,9 @@ namespace DorroVex
                         }
                         SpectrumAnalyzer.harmonicCH1[k] = maxOfHarmonic;
                     }
-                    // The last element collects the root-sum-square of all harmonics; it is added
-                    // to in place, so it holds whatever value it had before this loop.
+                    // The last element collects the root-sum-square of all harmonics; it is cleared
+                    // first (it still holds the last frame's THD in dB).
+                    SpectrumAnalyzer.harmonicCH1[SpectrumAnalyzer.harmonicCH1.Length - 1] = 0;
                     for (int k = 0; k < SpectrumAnalyzer.harmonicCH1.Length - 1; k++)
                     {
                         SpectrumAnalyzer.harmonicCH1[SpectrumAnalyzer.harmonicCH1.Length - 1] = SpectrumAnalyzer.harmonicCH1[SpectrumAnalyzer.harmonicCH1.Length - 1] + SpectrumAnalyzer.harmonicCH1[k] * SpectrumAnalyzer.harmonicCH1[k];
@@ -373,9 +374,10 @@ namespace DorroVex
                         }
                         SpectrumAnalyzer.harmonicCH2[k] = maxOfHarmonic;
                     }
+                    SpectrumAnalyzer.harmonicCH2[SpectrumAnalyzer.harmonicCH2.Length - 1] = 0;
                     for (int k = 0; k < SpectrumAnalyzer.harmonicCH2.Length - 1; k++)
                     {
-                        // The last element of harmonicCH2 is added to in place, as for channel 1.
+                        // The last element of harmonicCH2 is cleared and summed as for channel 1.
                         SpectrumAnalyzer.harmonicCH2[SpectrumAnalyzer.harmonicCH2.Length - 1] = SpectrumAnalyzer.harmonicCH2[SpectrumAnalyzer.harmonicCH2.Length - 1] + SpectrumAnalyzer.harmonicCH2[k] * SpectrumAnalyzer.harmonicCH2[k];
                     }
                     SpectrumAnalyzer.harmonicCH2[SpectrumAnalyzer.harmonicCH2.Length - 1] = Math.Sqrt(SpectrumAnalyzer.harmonicCH2[SpectrumAnalyzer.harmonicCH2.Length - 1]);
@@ -491,20 +493,9 @@ namespace DorroVex
             #endregion
 
             #region changes the top/bottom order of two channels
-            if (Oscilloscope.ch1On && Oscilloscope.ch2On && SpectrumAnalyzer.SAch1Order)
-            {
-                // When both channels are shown, the data and colours are swapped together, so the
-                // channel drawn second ends up on top while keeping its own colour.
-                temp = tempSignal1;// this swaps both Channels
-                tempSignal1 = tempSignal2;
-                tempSignal2 = temp;
-                ch1R = SpectrumAnalyzer.SAch2C.R;
-                ch1G = SpectrumAnalyzer.SAch2C.G;
-                ch1B = SpectrumAnalyzer.SAch2C.B;
-                ch2R = SpectrumAnalyzer.SAch1C.R;
-                ch2G = SpectrumAnalyzer.SAch1C.G;
-                ch2B = SpectrumAnalyzer.SAch1C.B;
-            }
+            // With both channels shown and CH1 on front, CH1 is drawn after CH2 so it ends up on
+            // top; only the drawing order changes, each channel's peak hold and saved data stay its own.
+            bool ch1OnFront = Oscilloscope.ch1On && Oscilloscope.ch2On && SpectrumAnalyzer.SAch1Order;
             #endregion
 
             #region showing saved traces
@@ -561,7 +552,7 @@ namespace DorroVex
                 }
 
                 #region prints the ch1 pixel values
-                makeThePixels(ch1R, ch1G, ch1B, tempSignal1, fullColor);
+                if (!ch1OnFront) makeThePixels(ch1R, ch1G, ch1B, tempSignal1, fullColor);
                 #endregion
 
                 // These arrays are produced only after peak hold, so the saved values match what
@@ -596,6 +587,7 @@ namespace DorroVex
 
                 #region prints the ch2 pixel values
                 makeThePixels(ch2R, ch2G, ch2B, tempSignal2, fullColor);
+                if (ch1OnFront) makeThePixels(ch1R, ch1G, ch1B, tempSignal1, fullColor);
                 #endregion
 
                 signal2Amplitude = getAdjustedCh2Amplitude(tempSignal2);
