@@ -52,9 +52,6 @@ namespace DorroVex
             }
             else
             {
-                // runPattern is forced true here, so outside logic-analyzer-only mode this always
-                // reports "running" and overwrites the stored flag.
-                runPattern = true;
                 if (runPattern)
                 {
                     modeVar = "running";
