@@ -2252,7 +2252,8 @@ namespace DorroVex
         void plotTheDataSet()
         {
             int signalAmplitudeLength = dataRecorder.internallySavedData.GetLength(1);
-            dataRate = SignalGenerator.samplingRate;
+            // The recorder keeps every decimationFactor-th sample (as its files' rate says).
+            dataRate = SignalGenerator.samplingRate / dataRecorder.decimationFactor;
             zoomTimeOffset = 0;
             zoomPoint1 = 0;
            

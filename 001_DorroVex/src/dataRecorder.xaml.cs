@@ -131,7 +131,9 @@ namespace DorroVex
             Oscilloscope.getsamplingRate();
             Oscilloscope.previousTimeDivIndex = Oscilloscope.timeDivIndex;
             timeDiv = Oscilloscope.timeDiv / 1e6;
-            decimationFactor = Math.Max(1, (int)Oscilloscope.reconstructionDecimationfactor);
+            // Software timing logs one point per tick (the file's rate is samplingRate itself);
+            // the hardware step's decimation was left standing and divided the saved rate by up to 800.
+            decimationFactor = SignalGenerator.hardwareBasedTiming ? Math.Max(1, (int)Oscilloscope.reconstructionDecimationfactor) : 1;
             microTimerIsEnabled = !SignalGenerator.hardwareBasedTiming;
             timerIsReady = true;
             timingIsChanged = true;
@@ -210,7 +212,7 @@ namespace DorroVex
         {
             buttonStart.Content = sweepIsStopped ? "Run" : "Stop";
             buttonStart.Background = sweepIsStopped ? paint.getOffBrush() : paint.getOnBrush();
-            buttonCh1Order.Content = ch1Order ? "CH1 On Front" : "CH2 On Front";
+            buttonCh1Order.Content = ch1Order ? "CH2 On Front" : "CH1 On Front"; // ch1Order draws CH1 first, CH2 over it
             buttonHardwareTiming.Background = SignalGenerator.hardwareBasedTiming ? paint.getOnBrush() : paint.getOffBrush();
             buttonSoftwareTiming.Background = SignalGenerator.hardwareBasedTiming ? paint.getOffBrush() : paint.getOnBrush();
             checkBoxCh1Normal.IsChecked = ch1NormalBool;
@@ -222,6 +224,9 @@ namespace DorroVex
             checkBoxCh2Min.IsChecked = ch2MinBool;
             checkBoxCh2Average.IsChecked = ch2AverageBool;
             textBoxSweepGap.Text = Convert.ToString(sweepGap);
+            buttonMeasureTime.Background = Oscilloscope.measureTime ? paint.getOnBrush() : paint.getOffBrush();
+            buttonMeasureCh1.Background = Oscilloscope.meausreVoltCh1 ? paint.getOnBrush() : paint.getOffBrush();
+            buttonMeasureCh2.Background = Oscilloscope.meausreVoltCh2 ? paint.getOnBrush() : paint.getOffBrush();
         }
 
         private void timeLess_Click(object sender, RoutedEventArgs e)
@@ -279,6 +284,18 @@ namespace DorroVex
         {
             ch1Order = !ch1Order;
             settingIsChanged = true;
+            getSetUp();
+        }
+
+        /// <summary>
+        /// Time and volt cursors: OscilloscopeMouse draws them and their readouts (logger time in
+        /// ms) from the oscilloscope's flags; nothing in the recorder turned them on.
+        /// </summary>
+        private void measure_Click(object sender, RoutedEventArgs e)
+        {
+            if (sender == buttonMeasureTime) Oscilloscope.measureTime = !Oscilloscope.measureTime;
+            else if (sender == buttonMeasureCh1) Oscilloscope.meausreVoltCh1 = !Oscilloscope.meausreVoltCh1;
+            else Oscilloscope.meausreVoltCh2 = !Oscilloscope.meausreVoltCh2;
             getSetUp();
         }
 
