@@ -386,13 +386,16 @@ namespace DorroVex {
                 addSignalsToTheListBoxes(signalIndexToBeAdded);
             }
 			if (logicAnalyzerSignalWindow.removeAllSignals) {
-				// Removing all signals works by flagging and removing each channel in turn.
+				// Removing all signals works by flagging and removing each listed channel in turn
+				// (an unlisted channel would remove the selected row, a group's included).
 				for (int i = 0; i < maxNumberOfChannels; i++) {
                     signalIndexToBeRemoved = i;
 					removeSignal[i] = true;
 					isTheChannelDisplayed[i] = false;
+					listBoxSelectionIndex = -1;
 					findSignalSelectionIndex(i);
-					removeSignalsFromTheListBoxes(i);
+					if (listBoxSelectionIndex >= 0) removeSignalsFromTheListBoxes(i);
+					else removeSignal[i] = false;
 				}
 				logicAnalyzerSignalWindow.removeAllSignals = false;
 			} else if (removeSignal[signalIndexToBeRemoved]) {

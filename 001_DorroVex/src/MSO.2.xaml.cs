@@ -350,8 +350,12 @@ namespace DorroVex
                     removeSignal[i] = true;
 
                     isTheChannelDisplayed[i] = false;
+                    // Only a listed channel is removed; for an unlisted one the stale selection
+                    // would remove another row (a group's included).
+                    listBoxSelectionIndex = -1;
                     findSignalSelectionIndex(i);
-                    removeSignalsFromTheListBoxes(i);          
+                    if (listBoxSelectionIndex >= 0) removeSignalsFromTheListBoxes(i);
+                    else removeSignal[i] = false;
                 }
                 MSOsignal.removeAllSignals = false;
             }

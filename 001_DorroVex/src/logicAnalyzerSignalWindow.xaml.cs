@@ -337,10 +337,10 @@ namespace DorroVex
         }
 
         /// <summary>
-        /// Finds the first row whose channel number exceeds the removed index and inserts there, so
-        /// the available list keeps its ascending channel order. Because channel numbers are index
-        /// + 1, "CH5" (index 4) is placed before "CH6". An index above every listed channel is
-        /// appended at the end.
+        /// Finds the first row whose channel lies below the removed one and inserts there, so the
+        /// available list keeps the descending channel order fillSignalNames gives it. Because
+        /// channel numbers are index + 1, "CH5" (index 4) is placed before "CH4". An index below
+        /// every listed channel is appended at the end.
         /// </summary>
         void putTheSignalBackIntoThelistBoxChannels()
         {
@@ -355,7 +355,7 @@ namespace DorroVex
                 // throw, and nothing here catches it.
                 channelNameLength = int.Parse(channelNo);
 
-                if (channelNameLength > LogicAnalyzer.signalIndexToBeRemoved)
+                if (channelNameLength <= LogicAnalyzer.signalIndexToBeRemoved)
                 {
                     break;
                 }

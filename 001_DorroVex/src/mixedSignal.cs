@@ -450,7 +450,8 @@ namespace DorroVex
             {
                 addSignalsToTheListBoxes(signalIndexToBeAdded);
             }
-            // Removing all signals marks and removes every channel in turn, and the one-shot flag
+            // Removing all signals marks and removes every listed channel in turn (an unlisted one
+            // would remove the stale selection's row, a group's included), and the one-shot flag
             // is cleared afterwards. Otherwise only the single pending index is removed.
             if (mixedSignalSignalWindow.removeAllSignals)
             {
@@ -459,8 +460,10 @@ namespace DorroVex
                     signalIndexToBeRemoved = i;
                     removeSignal[signalIndexToBeRemoved] = true;
                     isTheChannelDisplayed[signalIndexToBeRemoved] = false;
+                    listBoxSelectionIndex = -1;
                     findSignalSelectionIndex(signalIndexToBeRemoved);
-                    removeSignalsFromTheListBoxes(signalIndexToBeRemoved);
+                    if (listBoxSelectionIndex >= 0) removeSignalsFromTheListBoxes(signalIndexToBeRemoved);
+                    else removeSignal[signalIndexToBeRemoved] = false;
                 }
                 mixedSignalSignalWindow.removeAllSignals = false;
             }

@@ -132,7 +132,7 @@ namespace DorroVex
             {
                 listBoxName.Items.RemoveAt(0);
             }
-            for (int i = 8; i > 16; --i)
+            for (int i = 8; i < 16; ++i)
             {
                 if (mixedSignal.isTheChannelDisplayed[i] == false)
                 {
