@@ -650,6 +650,7 @@ namespace DorroVex
       if (editMode == true) getGroupName();
 
       clear();
+      getTheIndexOfTheGroupsInTheAvailableGroupListBox();
 
       int groupIndex = groupIndexInTheAvaiableGroupWindow[listBoxAvailableGroups.SelectedIndex];
       textBoxGroupName.Text = PatternGenerator.groupNames[groupIndex];
