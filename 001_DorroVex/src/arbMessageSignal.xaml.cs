@@ -161,6 +161,8 @@ namespace DorroVex
                 ArbitraryGenerator.arbgMessageSignalResetIsDone = true;
             }
 
+            // The phase steps start from the stored phase (rawPhase stayed 0 on a reopened window).
+            rawPhase = ArbitraryGenerator.messageSignalPhase;
             resetIsDone = true;
             getSetup();
         }
@@ -415,6 +417,8 @@ namespace DorroVex
 
             if (textBoxDampingFactor.IsEnabled)
             {
+                textBoxDampingFactor.Text = Convert.ToString(ArbitraryGenerator.dampingFactor);
+
                 buttonDampMinus.IsEnabled = true;
                 buttonDampPlus.IsEnabled = true;
 
@@ -502,7 +506,8 @@ namespace DorroVex
 
         void buttonApply_Click(object sender, RoutedEventArgs e)
         {
-
+            // Applies the values shown: redraws the preview and asks for the modulating signal.
+            getSetup();
         }
 
         void buttonHelp_Click(object sender, RoutedEventArgs e)
@@ -522,7 +527,8 @@ namespace DorroVex
         {
             ArbitraryGenerator.signalFrequency = ArbitraryGenerator.signalFrequency + 100;
 
-            // The frequency text is refreshed only when the step reaches the upper limit.
+            // The step is written into the box, whose TextChanged stores it and resends the
+            // signal (it was written only at the upper limit, so a step changed neither).
             if (ArbitraryGenerator.signalFrequency > frequencyUpperLimit)
             {
                 ArbitraryGenerator.signalFrequency = frequencyUpperLimit;
@@ -532,6 +538,7 @@ namespace DorroVex
                     textBoxFrequency.Text = Convert.ToString(1000);
                 }
             }
+            else textBoxFrequency.Text = Convert.ToString(ArbitraryGenerator.signalFrequency);
         }
 
         void buttonFrequencyMinus_Click(object sender, RoutedEventArgs e)
@@ -972,6 +979,8 @@ namespace DorroVex
         void getFrequency()
         {
             string mess = "";
+            // Sine, square and pulse keep the window's own limit, not the last waveform's.
+            frequencyUpperLimit = 20000000;
             switch (comboBoxWaveform.SelectedIndex)
             {
                 case 0:
@@ -986,27 +995,27 @@ namespace DorroVex
                     break;
                 case 4:
                     frequencyUpperLimit = ArbitraryGenerator.triangleFrequencyUpperLimit;
-                    mess = "falling ramp waves, ";
+                    mess = "rising ramp waves, ";
                     break;
                 case 5:
                     frequencyUpperLimit = ArbitraryGenerator.triangleFrequencyUpperLimit;
-                    mess = "rising ramp waves, ";
+                    mess = "falling ramp waves, ";
                     break;
                 case 6:
-                    frequencyUpperLimit = ArbitraryGenerator.cardiacFrequencyUpperLimit;
-                    mess = "cardiac waves, ";
-                    break;
-                case 7:
                     frequencyUpperLimit = ArbitraryGenerator.sincFrequencyUpperLimit;
                     mess = "sinc waves, ";
                     break;
+                case 7:
+                    frequencyUpperLimit = ArbitraryGenerator.cardiacFrequencyUpperLimit;
+                    mess = "cardiac waves, ";
+                    break;
                 case 8:
                     frequencyUpperLimit = ArbitraryGenerator.expoFrequencyUpperLimit;
-                    mess = "falling exponent waves, ";
+                    mess = "rising exponent waves, ";
                     break;
                 case 9:
                     frequencyUpperLimit = ArbitraryGenerator.expoFrequencyUpperLimit;
-                    mess = "rising exponent waves, ";
+                    mess = "falling exponent waves, ";
                     break;
                 case 10:
                     break;
