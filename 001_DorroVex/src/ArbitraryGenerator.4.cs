@@ -104,7 +104,7 @@ namespace DorroVex
         public static bool mmm = false;
         public static bool shiftKeyingInfoNeedsBereset = false;
         //y-axis values of the modulting signal
-        private static double[] modualtionMessageSignal = new double[arbSignalPlot.arbDataSize];
+        public static double[] modualtionMessageSignal = new double[arbSignalPlot.arbDataSize];
         /// <summary>
         /// Same length as signal, so the two can be indexed with the same loop.
         /// </summary>
