@@ -506,8 +506,7 @@ namespace DorroVex
 
         void buttonApply_Click(object sender, RoutedEventArgs e)
         {
-            // Applies the values shown: redraws the preview and asks for the modulating signal.
-            getSetup();
+
         }
 
         void buttonHelp_Click(object sender, RoutedEventArgs e)
