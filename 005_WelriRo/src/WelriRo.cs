@@ -8,6 +8,7 @@ namespace WelriRo
     /// ClassInterfaceType.None exposes no generated class interface, so COM clients reach only the
     /// members declared on IWelriRoClass.
     /// </summary>
+    [Guid("87B18273-EC1B-4204-AF6B-0A75BD0B2877")]
     [ClassInterface(ClassInterfaceType.None)]
     [ComVisible(true)]
     public class WelriRoClass : IWelriRoClass

@@ -2,6 +2,7 @@ using System.Runtime.InteropServices;
 using DorroVex;
 namespace PriveLia
 {
+    [Guid("808562BA-94FB-4B0B-8A55-5214449F089B")]
     [ClassInterface(ClassInterfaceType.None)]
     [ComVisible(true)]
 

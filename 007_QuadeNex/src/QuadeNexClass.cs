@@ -7,6 +7,7 @@ namespace QuadeNex
     /// With ClassInterfaceType.None, COM clients see only IQuadeNexClass, so members added here
     /// without the interface stay invisible to them.
     /// </summary>
+    [Guid("C0639C1B-C764-4E72-A893-1CA2FCE257DF")]
     [ClassInterface(ClassInterfaceType.None)]
     [ComVisible(true)]
     public class QuadeNexClass : IQuadeNexClass
