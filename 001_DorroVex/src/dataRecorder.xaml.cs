@@ -79,6 +79,7 @@ namespace DorroVex
             // The recorder shows the oscilloscope's channels; before the oscilloscope has been
             // opened none is on and the volts/div is index 0, so its start-up CH1 at 200 mV/div is used.
             if (!Oscilloscope.ch1On && !Oscilloscope.ch2On) { Oscilloscope.ch1On = true; Oscilloscope.ch1VDivIndex = 7; Oscilloscope.ch2VDivIndex = 7; }
+            Oscilloscope.getScaling();
             // dataLoggerPlotter and requestADataSet centre the hardware-timed screen on this point;
             // at 0 the screen started before the buffer and stayed empty. It is where a triggered
             // block puts its trigger: right after the pretrigger ring.
