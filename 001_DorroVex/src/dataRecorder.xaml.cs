@@ -80,10 +80,6 @@ namespace DorroVex
             // opened none is on and the volts/div is index 0, so its start-up CH1 at 200 mV/div is used.
             if (!Oscilloscope.ch1On && !Oscilloscope.ch2On) { Oscilloscope.ch1On = true; Oscilloscope.ch1VDivIndex = 7; Oscilloscope.ch2VDivIndex = 7; }
             Oscilloscope.getScaling();
-            // dataLoggerPlotter and requestADataSet centre the hardware-timed screen on this point;
-            // at 0 the screen started before the buffer and stayed empty. It is where a triggered
-            // block puts its trigger: right after the pretrigger ring.
-            SignalGenerator.dataRecorderTriggerPoint = SignalGenerator.pretriggerSize;
             if (Oscilloscope.timeDivIndex < 21) Oscilloscope.timeDivIndex = 21;
             setTiming();
             getSetUp();
@@ -135,6 +131,10 @@ namespace DorroVex
             // Software timing logs one point per tick (the file's rate is samplingRate itself);
             // the hardware step's decimation was left standing and divided the saved rate by up to 800.
             decimationFactor = SignalGenerator.hardwareBasedTiming ? Math.Max(1, (int)Oscilloscope.reconstructionDecimationfactor) : 1;
+            // dataLoggerPlotter and requestADataSet centre the hardware-timed screen on this point:
+            // a triggered block's trigger, right after the pretrigger ring, or later where the
+            // screen's halfNumData decimated samples before it would reach past the buffer's start.
+            SignalGenerator.dataRecorderTriggerPoint = Math.Max(SignalGenerator.pretriggerSize, SignalGenerator.halfNumData * decimationFactor);
             microTimerIsEnabled = !SignalGenerator.hardwareBasedTiming;
             timerIsReady = true;
             timingIsChanged = true;
