@@ -589,9 +589,9 @@ namespace DorroVex {
             }
 
             // the new signal need to be inserted into a certain order
-            string temp = Convert.ToString(listBoxChannelsInTheGroup.SelectedItem).Replace("CH", "");
+            string temp = Convert.ToString(listBoxChannelsInTheGroup.SelectedItem).Replace("CH2B", "").Replace("CH", "");
 
-            // Items have the form "CH<number>". The loop finds the first channel with a higher
+            // Items have the form "CH<number>" or "CH2B<number>". The loop finds the first channel with a higher
             // number, so the returned channel goes back in numeric order. For example, returning
             // CH5 to CH2, CH7 inserts it at position 1. If no higher channel exists, i equals the
             // count and the item is appended.
@@ -599,7 +599,7 @@ namespace DorroVex {
             int count2 = 0;
             int i = 0;
             for (; i < listBoxChannels.Items.Count; i++) {
-                temp = Convert.ToString(listBoxChannels.Items[i]).Replace("CH", "");
+                temp = Convert.ToString(listBoxChannels.Items[i]).Replace("CH2B", "").Replace("CH", "");
                 count2 = int.Parse(temp);
                 if (count2 > count1) {
                     break;
@@ -625,7 +625,7 @@ namespace DorroVex {
             numberOfElements = listBoxChannelsInTheGroup.Items.Count;
             for (int i = 0; i < numberOfElements; i++) {
                 string name;
-                string temp = Convert.ToString(listBoxChannelsInTheGroup.Items.GetItemAt(i)).Replace("CH", "");
+                string temp = Convert.ToString(listBoxChannelsInTheGroup.Items.GetItemAt(i)).Replace("CH2B", "").Replace("CH", "");
                 name = listBoxNameInTheGroup.Items[i].ToString();
                 // "CH3" becomes index 2. groups[g, i] stores zero-based channels in list order,
                 // while protocol[g, channel] stores the signal name keyed by channel, not by

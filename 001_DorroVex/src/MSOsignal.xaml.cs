@@ -247,7 +247,7 @@ namespace DorroVex
                     if (foundTheSignalName == false)
                     {
                         //get the signal index
-                        string signalName = (Convert.ToString(channelID.Content)).Replace("CH", "");
+                        string signalName = (Convert.ToString(channelID.Content)).Replace("CH2B", "").Replace("CH", "");
                         // int.Parse throws on text it cannot read. The catch block below turns
                         // that into the generic "valid name" message.
                         int signalIndex = int.Parse(signalName) - 1;
@@ -350,7 +350,7 @@ namespace DorroVex
             int tempIndex = 0;
             for (tempIndex = 0; listBoxChannels.Items.Count > tempIndex; tempIndex++)
             {
-                string realName = (Convert.ToString(listBoxChannels.Items[tempIndex])).Replace("CH", "");
+                string realName = (Convert.ToString(listBoxChannels.Items[tempIndex])).Replace("CH2B", "").Replace("CH", "");
                 actualSignalNumber = int.Parse(realName);
                 if (actualSignalNumber > MSO.signalIndexToBeRemoved)
                 {

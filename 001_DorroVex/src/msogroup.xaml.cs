@@ -203,7 +203,7 @@ namespace DorroVex
 			// The order is taken from the first two entries only. A group with zero or one entry
 			// counts as ascending.
 			if (listBoxChannelsInTheGroup.Items.Count > 1)
-			{	if (int.Parse(Convert.ToString(listBoxChannelsInTheGroup.Items[0]).Replace("CH", "")) < int.Parse(Convert.ToString(listBoxChannelsInTheGroup.Items[1]).Replace("CH", "")))
+			{	if (int.Parse(Convert.ToString(listBoxChannelsInTheGroup.Items[0]).Replace("CH2B", "").Replace("CH", "")) < int.Parse(Convert.ToString(listBoxChannelsInTheGroup.Items[1]).Replace("CH2B", "").Replace("CH", "")))
 				{	ascending = true;
 				}
 				else
@@ -220,7 +220,7 @@ namespace DorroVex
 			}
 			// where to insert 
 			string channelString = Convert.ToString(listBoxChannels.SelectedItem);
-			string str = channelString.Replace("CH", "");
+			string str = channelString.Replace("CH2B", "").Replace("CH", "");
 			int placeItBefore = int.Parse(str);
 			// check to see where the items are sorted increasingly or decreasingly and insert the signal from the other list box by using the integer that each item provides
 			int numder = 0;
@@ -228,7 +228,7 @@ namespace DorroVex
 			if (ascending == true)
 			{	for (j = 0; listBoxChannelsInTheGroup.Items.Count > j; j++)
 				{	string channelStringInTheGroup = Convert.ToString(listBoxChannelsInTheGroup.Items[j]);
-					string strInTheGroup = channelStringInTheGroup.Replace("CH", "");
+					string strInTheGroup = channelStringInTheGroup.Replace("CH2B", "").Replace("CH", "");
 					numder = int.Parse(strInTheGroup);
 					if (numder > placeItBefore)
 						break;
@@ -237,7 +237,7 @@ namespace DorroVex
 			else
 			{	for (j = 0; listBoxChannelsInTheGroup.Items.Count > j; j++)
 				{	string channelStringInTheGroup = Convert.ToString(listBoxChannelsInTheGroup.Items[j]);
-					string strInTheGroup = channelStringInTheGroup.Replace("CH", "");
+					string strInTheGroup = channelStringInTheGroup.Replace("CH2B", "").Replace("CH", "");
 					numder = int.Parse(strInTheGroup);
 					if (numder < placeItBefore)
 						break;
@@ -261,7 +261,7 @@ namespace DorroVex
 			}
 			// where to insert 
 			string channelString = Convert.ToString(listBoxChannelsInTheGroup.SelectedItem);
-			string str = channelString.Replace("CH","");
+			string str = channelString.Replace("CH2B","").Replace("CH","");
 			int placeItBefore = int.Parse(str);
 			// break from the for loop below
 			int numder = 0;
@@ -270,7 +270,7 @@ namespace DorroVex
 			int i = 0;
 			for (; listBoxChannels.Items.Count > i; i++)
 			{	string channelStringInTheGroup = Convert.ToString(listBoxChannels.Items[i]);
-				string strInTheGroup = channelStringInTheGroup.Replace("CH", "");
+				string strInTheGroup = channelStringInTheGroup.Replace("CH2B", "").Replace("CH", "");
 				numder = int.Parse(strInTheGroup);
 				if (numder > placeItBefore)
 					break;
@@ -290,7 +290,7 @@ namespace DorroVex
 		{	numberOfElements = listBoxChannelsInTheGroup.Items.Count;
 			for (int i = 0; i < numberOfElements; i++)
 			{	string channelString = Convert.ToString(listBoxChannelsInTheGroup.Items.GetItemAt(i));
-				string str = channelString.Replace("CH", "");
+				string str = channelString.Replace("CH2B", "").Replace("CH", "");
 				// Channel labels start at 1 but MSO.groups stores 0-based numbers, so "CH3" is
 				// stored as 2.
 				int channelNumber = int.Parse(str) - 1;
