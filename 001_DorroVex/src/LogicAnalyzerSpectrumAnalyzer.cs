@@ -1913,6 +1913,7 @@ namespace DorroVex
         private void getClosingSetUP()
         {
             reset();
+            SpectrumAnalyzer.highRes = false;
             mainGrid.Children.Remove(lm);
 
             mainGrid.Children.Remove(lspb);
