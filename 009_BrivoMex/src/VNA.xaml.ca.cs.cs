@@ -59,7 +59,12 @@ namespace DorroVex
                         // sweepResolution is a percentage of the span. Example: a span of 1000 at
                         // a resolution of 1 gives a resolution of 10, which is about 100 steps.
                         resolution = sweepResolution * frequencySpan /100;
-                        getGridLines();
+                        if (!smithChart)
+                            getGridLines();
+                        else if (ZsmithChart)
+                            getSmithChartZ();
+                        else
+                            getSmithChartY();
                         // The step count is rounded up, and one extra step is added for the first
                         // point. Example: 100.4 steps becomes 1 + 100 + 1 = 102.
                         double noOfSteps = frequencySpan / resolution;
