@@ -225,6 +225,7 @@ namespace DorroVex
         /// </summary>
         private void measureTheCap()
         {
+            if (impedanceOfTheCable == 0) return;
             measureTheCapDll();
             capacitanceOfTheCableInPicoF = picoF ? capacitanceOfThecable : 1000 * capacitanceOfThecable;
             double impedanceInOhms = impedanceOhms ? impedanceOfTheCable : 1000 * impedanceOfTheCable;
