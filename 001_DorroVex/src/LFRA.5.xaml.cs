@@ -3752,58 +3752,6 @@ namespace DorroVex
         }
 
         /// <summary>
-        /// Stores gain and phase for the current step without drawing, then rebuilds every line
-        /// from the saved arrays. bodeAnalyzer.savedImpedance, bodeAnalyzer.savedGain and bodeAnalyzer.savedPhase must hold at least step
-        /// entries.
-        /// </summary>
-        private void plot1()
-        {
-            bodeAnalyzer.savedImpedance[step - 1] = unknownImpedance;
-
-            if (ch1Amplitude == 0)
-                ch1Amplitude = 1;
-
-            if (ch2Amplitude == 0)
-                ch2Amplitude = 1;
-
-            double gain = 20 * Math.Log10(ch2Amplitude / ch1Amplitude);
-            if (ch2IsReference)
-                gain = -gain;
-
-
-
-            if (bodeAnalyzer.linearVerticalScale)
-            {
-                gain = ch2Amplitude / ch1Amplitude;
-
-                if (ch2IsReference)
-                    gain = 1 / gain;
-            }
-
-            bodeAnalyzer.savedGain[step - 1] = gain;
-
-            int temp2 = (int)(2.0 * ArbitraryGenerator.signalFrequency / SignalGenerator.samplingRate);
-
-            double phase_difference = ch1Phase - ch2Phase;
-
-            if (ch2IsReference)
-                phase_difference = -phase_difference;
-
-
-            phase_difference = 180 * phase_difference / Math.PI;
-            while (phase_difference < -180)
-                phase_difference += 360;
-            while (phase_difference > 180)
-                phase_difference -= 360;
-            if (temp2 % 2 == 1)
-                phase_difference = -phase_difference;
-
-            bodeAnalyzer.savedPhase[step - 1] = phase_difference;
-
-            refreshTheGainOrImpedanceAndPhasePlot();
-        }
-
-        /// <summary>
         /// Draw order decides which line ends up on top. With bodeCh1Order the gain or impedance
         /// line is added first, so phase is drawn over it.
         /// </summary>
