@@ -6,7 +6,7 @@ namespace DorroVex
     /// Frequency estimation for a byte capture. All state is static and carried between calls, so
     /// results depend on earlier captures and on call order.
     /// </summary>
-    public class measureFrequency
+    class measureFrequency
     {
         private static double noiseThreshold;
         /// <summary>

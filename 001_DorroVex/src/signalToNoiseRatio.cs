@@ -5,7 +5,7 @@ namespace DorroVex
     /// <summary>
     /// SNR from a spectrum; only the first half of the array is searched.
     /// </summary>
-    public class signalToNoiseRatio
+    class signalToNoiseRatio
     {
         public static int delta=10;
         public static double peakAmplitude;
