@@ -182,7 +182,7 @@ namespace DorroVex
         private const int rampFallingIndex = 21;
         private const int rampRisingIndex = 22;
         private const int ampModulationIndex = 30;
-        private const int digitalModulationIndex = 301; // AA001 AM: fixed 7000 amplitude, AA001 sweep
+        private const int digitalModulationIndex = 301; // high-frequency AM: fixed 7000 amplitude, stepped sweep
         private const int freqModulationIndex = 31;
         private const int sweepIndex = 33;
         private const int burstIndex = 34;
