@@ -784,8 +784,8 @@ namespace DorroVex
 						// The file is read fully before preReset, so an unreadable or oversized
 						// file fails before any state is touched. A parse error in the settings
 						// below still leaves the state partly replaced. The message window is
-						// asked to close only now: raised before the dialog, a cancelled or
-						// unreadable recall closed the window of the signal still in use.
+						// asked to close only here, once the file has been read, so a cancelled
+						// or unreadable recall leaves the window of the signal in use open.
 						closeMessageWindow = true;
 						preReset();
 
@@ -993,7 +993,7 @@ namespace DorroVex
 			double weight2 = 1d;
 
 			// The shown value: a box left red by an entry that does not parse or is not above 0
-			// takes the plain step (it threw here, and the loop below never ended on a negative).
+			// takes the plain step.
 			double shown;
 			if (!double.TryParse(textBoxStopFrequency.Text, out shown) || shown > 1 || shown <= 0 || sweepStopFrequency == 0d)
 			{

@@ -81,7 +81,7 @@ namespace DorroVex
 
             //Handling scaling for small frequencies
             // The shown value: a box left red by an entry that does not parse or is not above 0
-            // takes the plain step (it threw here, and the loop below never ended on a negative).
+            // takes the plain step.
             double shown;
             if (!double.TryParse(textBoxFrequency.Text, out shown) || shown > 1 || shown <= 0 || f == 0)
             {
@@ -254,8 +254,7 @@ namespace DorroVex
                                     }
                                     // tempCounter is the longest sweep time allowed for this
                                     // factor. Example: 117.2 gives 117187.5, and the box is set to
-                                    // 117187 us, written in the box's unit (in us it went into an
-                                    // ms or s box 1000 or 1e6 times too large).
+                                    // 117187 us, written in the box's unit.
                                     tempCounter = 1000 * sweepTimeFactor;
 
                                     // Only a sweep time above the new maximum is reduced; writing
@@ -390,7 +389,7 @@ namespace DorroVex
             double tempDelta = 1;
             //Handling scaling for small magnitudes
             // The shown value: a box left red by an entry that does not parse or is not above 0
-            // takes the plain step (it threw here, and the loop below never ended on a negative).
+            // takes the plain step.
             double shown;
             if (!double.TryParse(textBoxAmplitude.Text, out shown) || shown > 1 || shown <= 0 || peakToPeakAmplitude == 0)
             {
@@ -590,8 +589,7 @@ namespace DorroVex
                 {
                     double amplitude = Convert.ToDouble(textBoxAmplitude.Text) * Math.Pow(10, amplitudeUnitIndex * 3);
                     // Below the minimum, the stored amplitude is not changed. With Enter, the box
-                    // is set to the minimum in its own unit (the mV figure in a V box read as
-                    // 1000 times that and went to the maximum) and ampFault is set; the box text
+                    // is set to the minimum in its own unit and ampFault is set; the box text
                     // is then handled by the TextChanged handler.
                     if (amplitude < amplitudeLowerLimit)
                     {
@@ -772,8 +770,7 @@ namespace DorroVex
                 tempDelta = 1;
                 //Handling scaling for small magnitudes
                 // The shown value: a box left red by an entry that does not parse (a lone "-"
-                // while typing) or reading 0 takes the plain step (it threw here, and 0 sent the
-                // step to infinity).
+                // while typing) or reading 0 takes the plain step.
                 double shown;
                 if (!double.TryParse(textBoxOffset.Text, out shown) || shown > 1 || shown == 0 || dcLevel == 0)
                 {
@@ -885,8 +882,7 @@ namespace DorroVex
                 tempDelta = 1;
                 //Handling scaling for small magnitudes
                 // The shown value: a box left red by an entry that does not parse (a lone "-"
-                // while typing) or reading 0 takes the plain step (it threw here, and 0 sent the
-                // step to infinity).
+                // while typing) or reading 0 takes the plain step.
                 double shown;
                 if (!double.TryParse(textBoxOffset.Text, out shown) || shown > 1 || shown == 0 || offset == 0)
                 {

@@ -229,7 +229,7 @@ namespace DorroVex
 
 
             // The shown value: a box left red by an entry that does not parse or is not above 0
-            // takes the plain step (it threw here, and the loop below never ended on a negative).
+            // takes the plain step.
             double shown;
             if (!double.TryParse(textBoxSweepTime.Text, out shown) || shown > 1 || shown <= 0 || sweepTime == 0)
             {
@@ -625,10 +625,9 @@ namespace DorroVex
 
                      
                         getIndexAdjustedTextBoxASKZeroAmplitudeContent();
-                        // The keyed table is rebuilt only while ASK is the selected signal. The
-                        // reset writes "0" into this box whatever the signal; building the table
-                        // there, before any sampling rate was set, left a memory size of 0 on the
-                        // first window, and the upload then indexed before the start of its buffer.
+                        // The keyed table is rebuilt only while ASK is the selected signal; the
+                        // reset also writes "0" into this box, whatever the signal, before any
+                        // sampling rate is set.
                         if (ASK) getASK();
 
 
@@ -671,7 +670,7 @@ namespace DorroVex
 
 
             // The shown value: a box left red by an entry that does not parse or is not above 0
-            // takes the plain step (it threw here, and the loop below never ended on a negative).
+            // takes the plain step.
             double shown;
             if (!double.TryParse(textBoxASKZeroAmplitude.Text, out shown) || shown > 1 || shown <= 0 || ASKZeroAmplitude == 0)
             {

@@ -402,8 +402,7 @@ namespace DorroVex {
         /// <summary>
         /// Burst mode handlers set the two mode flags before getSetup. They reset the sampling
         /// frequency and memory divider after it, so getModulatingSignal, which builds the burst
-        /// in getBurst, always starts from the defaults. (A second getBurst here rebuilt on the
-        /// burst's own table length, so any count above 1 overflowed and was reset to 1.)
+        /// in getBurst, always starts from the defaults.
         /// </summary>
         private void buttonNormalBurst_Click(object sender, RoutedEventArgs e) {
             if ((!Oscilloscope.scopeIsbeingcalibrated && !arbgenIsbeingcalibrated) && generatorIsOn) {

@@ -448,8 +448,7 @@ namespace DorroVex
                     // This shifts each sample's history one slot toward older so that slot 0 can
                     // hold the newest capture. Only slots below the current count are shifted, so
                     // the oldest kept capture drops out once the count is capped. The shift runs
-                    // from the oldest slot down, so each capture moves once instead of slot 0
-                    // being copied into every slot.
+                    // from the oldest slot down, so each capture moves up one slot.
                     for (int j = ch1NumberOfSignalSummation - 1; j > 0; j--)
                     {
                         signalTempCh1[i, j] = signalTempCh1[i, j - 1];

@@ -193,8 +193,7 @@ namespace DorroVex
 
                     // A single burst must be rebuilt at the default burst sampling frequency with
                     // divider 1. getModulatingSignal builds the burst (getBurst) from the regenerated
-                    // message; a second getBurst rebuilt on the burst's own table length and reset
-                    // any count above 1 to 1, as in the window's burst buttons.
+                    // message, as the window's burst buttons do.
                     if (ArbitraryGenerator.signalIndex == 34)
                     {
                         ArbitraryGenerator.burstSamplingFrequency = ArbitraryGenerator.burstDefaultSamplingFrequency;

@@ -83,7 +83,7 @@ namespace DorroVex
             if (USBDevice.connect()) // this also makes the connection
             {
                 // The refresh clock is started once, with the connection: start() returns early
-                // after it, and each failed attempt would leave another clock ticking.
+                // after it.
                 timer timer = new timer();
 
                 // set arbitrray gen off

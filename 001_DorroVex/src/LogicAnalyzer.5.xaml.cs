@@ -446,8 +446,9 @@ namespace DorroVex
                         // Fields are assigned one after another. A parse failure part way through
                         // leaves the earlier ones already restored.
                         // clockRate is left to the clock box handlers below, as when the rate is
-                        // typed: set first, it tripped getClockRate's high-speed guard, so a
-                        // high-speed file kept the normal memory size and hardware mode.
+                        // typed (getClockRate refuses a change once clockRate is above the
+                        // high-speed threshold), so a high-speed file sets the high-speed memory
+                        // size and hardware mode.
                         double recalledClockRate = Double.Parse(linesOfFile[0]);
                         clockPeriod = Double.Parse(linesOfFile[1]);
                         synchronizedSampling = System.Convert.ToBoolean(linesOfFile[2]);

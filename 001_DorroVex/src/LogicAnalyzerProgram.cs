@@ -386,8 +386,8 @@ namespace DorroVex {
                 addSignalsToTheListBoxes(signalIndexToBeAdded);
             }
 			if (logicAnalyzerSignalWindow.removeAllSignals) {
-				// Removing all signals works by flagging and removing each listed channel in turn
-				// (an unlisted channel would remove the selected row, a group's included).
+				// Removing all signals works by flagging and removing each listed channel in turn;
+				// an unlisted channel has no row and is skipped.
 				for (int i = 0; i < maxNumberOfChannels; i++) {
                     signalIndexToBeRemoved = i;
 					removeSignal[i] = true;

@@ -350,8 +350,7 @@ namespace DorroVex
                     removeSignal[i] = true;
 
                     isTheChannelDisplayed[i] = false;
-                    // Only a listed channel is removed; for an unlisted one the stale selection
-                    // would remove another row (a group's included).
+                    // Only a listed channel is removed; an unlisted one has no row and is skipped.
                     listBoxSelectionIndex = -1;
                     findSignalSelectionIndex(i);
                     if (listBoxSelectionIndex >= 0) removeSignalsFromTheListBoxes(i);

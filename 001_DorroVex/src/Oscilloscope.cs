@@ -34,7 +34,7 @@ namespace DorroVex
             chOnTopResizedWindow.Header = "CH1 On Front"; 
           
             buttonRefSignal.Content = "Recall Ref"; 
-            // With the label: a reference left loaded made the next Recall Ref click only unload.
+            // Cleared with the label, so the next Recall Ref click loads a reference.
             refSignalIsLoaded = false;
             
             if (windowIsNormalized)

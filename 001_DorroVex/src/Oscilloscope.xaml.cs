@@ -395,7 +395,7 @@ namespace DorroVex
             {
 
                 // This flag is cleared in the finally below, also when the dialog is cancelled or
-                // the file fails to load; left raised, it froze the mini ref and trigger lines.
+                // the file fails to load.
                 settingsAreRecalled = true;
 
                 var openFileDialog = new Microsoft.Win32.OpenFileDialog();

@@ -352,7 +352,7 @@ namespace DorroVex
         private void textBoxNumberOfAverages_TextChanged(object sender, TextChangedEventArgs e)
         {
             // In peak hold the box is disabled and getSetUp writes the count into both boxes and
-            // then blanks them; read back here, each write ran getSetUp again, without end.
+            // then blanks them, so the box is read only outside peak hold.
             if (!peakHold) getNumberOfAverages();
         }
 

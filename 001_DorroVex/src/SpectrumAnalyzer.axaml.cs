@@ -406,7 +406,7 @@ namespace DorroVex
         //*********************************   Textboxes   **********************************//
         private void textBoxNumberOfAveragesResizedWindow_TextChanged(object sender, TextChangedEventArgs e)
         {
-            // Not in peak hold, as the main box (getSetUp's writes would recurse without end).
+            // Not in peak hold, as the main box (getSetUp writes the count into both boxes then).
             if (!peakHold) getNumberOfAveragesResizedWindow();
         }
         private void getNumberOfAveragesResizedWindow()

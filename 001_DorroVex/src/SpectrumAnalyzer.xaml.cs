@@ -232,7 +232,7 @@ namespace DorroVex
             chOnTop.Header = "Ch1 On Front";
             fineGrid.Header = "Remove Fine Grid";
             buttonLoadRef.Content = "Recall Ref";
-            // With the label: a reference left loaded made the next Recall Ref click only unload.
+            // Cleared with the label, so the next Recall Ref click loads a reference.
             refSignalIsLoaded = false;
             fineGridIsOn = true;
             getGridLines();

@@ -124,8 +124,7 @@ namespace DorroVex
                 {
                     window.Closed += delegate
                     {
-                        // The frequency analyzer opened from this window closes with it; left
-                        // open it would drive the instrument once the menu opens another one.
+                        // The frequency analyzer opened from this window closes with it.
                         if (bodePlot != null) { bodePlot.Close(); }
                         timer.refresh -= new EventHandler(update);
                         // The menu opens another instrument only once TDR is marked closed.
@@ -229,7 +228,7 @@ namespace DorroVex
             fineGrid.Header = "Remove Fine Grid";
 
             buttonRefSignal.Content             = "Recall Ref";
-            // Static: a reference left loaded by the last window made the first click only unload.
+            // Static, so cleared for each window: its first Recall Ref click loads a reference.
             refSignalIsLoaded                   = false;
 
             getGridLines();

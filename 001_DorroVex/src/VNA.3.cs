@@ -686,8 +686,7 @@ namespace DorroVex
             MessageBox.Show(setUpinstructions, " VNA Connections Instructions");
         }
 
-        // A trace button shows or hides its trace at once: updateScree redraws the stored traces
-        // (getSetUp alone only recoloured the button, the trace changed at the next refresh).
+        // A trace button shows or hides its trace at once: updateScree redraws the stored traces.
         private void buttonS11Gain_Click(object sender, RoutedEventArgs e)
         {
             s11Gain = !s11Gain;

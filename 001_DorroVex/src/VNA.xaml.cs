@@ -622,8 +622,8 @@ namespace DorroVex
         {
 
             // The start and stop boxes are parsed first. fault stays true when either one fails,
-            // and then no file dialog opens. It is cleared first: only start() cleared it, so one
-            // bad entry (here, in a unit change or in getSetUp) kept this button dead until a sweep.
+            // and then no file dialog opens. It is cleared first, so only the boxes' present
+            // entries decide.
             fault = false;
             getStartFrequency();
             if (fault == false)

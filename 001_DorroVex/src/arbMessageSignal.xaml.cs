@@ -161,7 +161,7 @@ namespace DorroVex
                 ArbitraryGenerator.arbgMessageSignalResetIsDone = true;
             }
 
-            // The phase steps start from the stored phase (rawPhase stayed 0 on a reopened window).
+            // The phase steps start from the stored phase.
             rawPhase = ArbitraryGenerator.messageSignalPhase;
             resetIsDone = true;
             getSetup();
@@ -527,7 +527,7 @@ namespace DorroVex
             ArbitraryGenerator.signalFrequency = ArbitraryGenerator.signalFrequency + 100;
 
             // The step is written into the box, whose TextChanged stores it and resends the
-            // signal (it was written only at the upper limit, so a step changed neither).
+            // signal.
             if (ArbitraryGenerator.signalFrequency > frequencyUpperLimit)
             {
                 ArbitraryGenerator.signalFrequency = frequencyUpperLimit;
@@ -978,7 +978,7 @@ namespace DorroVex
         void getFrequency()
         {
             string mess = "";
-            // Sine, square and pulse keep the window's own limit, not the last waveform's.
+            // Sine, square and pulse take the window's own limit.
             frequencyUpperLimit = 20000000;
             switch (comboBoxWaveform.SelectedIndex)
             {
@@ -1229,8 +1229,7 @@ namespace DorroVex
                         {
                             MessageBox.Show(errorMessage, Title);
                             // The text is cleared and then restored to the stored value, so each
-                            // change fires TextChanged and is revalidated (the restore was missing:
-                            // the box stayed empty, as the catch below does not leave it).
+                            // change fires TextChanged and is revalidated.
                             textBoxZeroCrossings.Text = "";
                             textBoxZeroCrossings.Text = Convert.ToString(ArbitraryGenerator.zeroCrossings);
                         }

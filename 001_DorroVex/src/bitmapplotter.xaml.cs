@@ -765,7 +765,7 @@ namespace DorroVex
 					catch
 					{
 						// Turned off before the message: the box's modal loop keeps the refresh
-						// timer ticking, and each tick would throw again and stack another box.
+						// timer ticking, so the message does not repeat every tick.
 						Oscilloscope.showRefSignal = false;
 						System.Windows.MessageBox.Show("Please Load the proper reference plot.");
 					}

@@ -411,10 +411,8 @@ namespace DorroVex
 
 
             // The window unsubscribes from timer.refresh and from the static sampleClock, and stops
-            // that clock, when it closes. Without this, the events would keep calling a closed
-            // window and keep it from being collected; the clock is shared, so a closed window's
-            // OnTimedEvent would go on writing the static signal1/signal2 with its own dataPoint on
-            // the timer thread, past their end once a later window reallocates them shorter.
+            // that clock, when it closes; the clock is shared, and OnTimedEvent writes the static
+            // signal1/signal2.
             this.Loaded += delegate
             {
                 Window window;

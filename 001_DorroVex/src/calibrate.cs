@@ -1538,7 +1538,7 @@ namespace DorroVex
 					arbSignalPlot.arbDataSize = (int)Math.Pow(2.0, 20.0);
 					ArbitraryGenerator.signal = new int[arbSignalPlot.arbDataSize];
 					// The message signal stores follow, as the message and the loops over arbDataSize
-					// share their index (left at 16384 they threw on an edited or long message).
+					// share their index.
 					ArbitraryGenerator.editedMessageSignal = new int[arbSignalPlot.arbDataSize];
 					ArbitraryGenerator.modualtionMessageSignal = new double[arbSignalPlot.arbDataSize];
 					Generator.signal = new int[arbSignalPlot.arbDataSize];

@@ -79,9 +79,8 @@ namespace DorroVex
             // The recorder shows the oscilloscope's channels; before the oscilloscope has been
             // opened none is on and the volts/div is index 0, so its start-up CH1 at 200 mV/div is used.
             if (!Oscilloscope.ch1On && !Oscilloscope.ch2On) { Oscilloscope.ch1On = true; Oscilloscope.ch1VDivIndex = 7; Oscilloscope.ch2VDivIndex = 7; }
-            // dataLoggerPlotter and requestADataSet centre the hardware-timed screen on this point;
-            // at 0 the screen started before the buffer and stayed empty. It is where a triggered
-            // block puts its trigger: right after the pretrigger ring.
+            // dataLoggerPlotter and requestADataSet centre the hardware-timed screen on this point.
+            // It is where a triggered block puts its trigger: right after the pretrigger ring.
             SignalGenerator.dataRecorderTriggerPoint = SignalGenerator.pretriggerSize;
             if (Oscilloscope.timeDivIndex < 21) Oscilloscope.timeDivIndex = 21;
             setTiming();
@@ -95,8 +94,7 @@ namespace DorroVex
                 microTimer.MicroTimerElapsed -= new MicroTimer.MicroTimerElapsedEventHandler(OnTimedEvent);
                 timerIsReady = false;
                 microTimerIsEnabled = false;
-                // A save in progress ends with the window (as Cancel does): left on, the next
-                // recorder drew nothing and stored the set into a file it had no name for.
+                // A save in progress ends with the window (as Cancel does).
                 startSaving = false;
                 autoSavingInProgress = false;
                 // Back to hardware timing, as the oscilloscope leaves it (the spectrum analyzer
@@ -131,8 +129,8 @@ namespace DorroVex
             Oscilloscope.getsamplingRate();
             Oscilloscope.previousTimeDivIndex = Oscilloscope.timeDivIndex;
             timeDiv = Oscilloscope.timeDiv / 1e6;
-            // Software timing logs one point per tick (the file's rate is samplingRate itself);
-            // the hardware step's decimation was left standing and divided the saved rate by up to 800.
+            // Software timing logs one point per tick (decimation 1: the file's rate is
+            // samplingRate itself).
             decimationFactor = SignalGenerator.hardwareBasedTiming ? Math.Max(1, (int)Oscilloscope.reconstructionDecimationfactor) : 1;
             microTimerIsEnabled = !SignalGenerator.hardwareBasedTiming;
             timerIsReady = true;
@@ -288,8 +286,8 @@ namespace DorroVex
         }
 
         /// <summary>
-        /// Time and volt cursors: OscilloscopeMouse draws them and their readouts (logger time in
-        /// ms) from the oscilloscope's flags; nothing in the recorder turned them on.
+        /// Time and volt cursors: each button switches the oscilloscope's flag, from which
+        /// OscilloscopeMouse draws the cursors and their readouts (logger time in ms).
         /// </summary>
         private void measure_Click(object sender, RoutedEventArgs e)
         {

@@ -447,8 +447,7 @@ namespace DorroVex
                 // keep their new values.
                 MessageBox.Show(ex.Message, this.Title);
             }
-            // Cleared after a load, a cancelled dialog or a failed parse alike; left raised, it
-            // would freeze the mini ref and trigger lines for good.
+            // Cleared after a load, a cancelled dialog or a failed parse alike.
             finally { settingsAreRecalled = false; }
         }
 

@@ -451,8 +451,8 @@ namespace DorroVex
                 addSignalsToTheListBoxes(signalIndexToBeAdded);
             }
             // Removing all signals marks and removes every listed channel in turn (an unlisted one
-            // would remove the stale selection's row, a group's included), and the one-shot flag
-            // is cleared afterwards. Otherwise only the single pending index is removed.
+            // has no row and is skipped), and the one-shot flag is cleared afterwards. Otherwise
+            // only the single pending index is removed.
             if (mixedSignalSignalWindow.removeAllSignals)
             {
                 for (int i = 0; i < maxNumberOfChannels; i++)

@@ -258,9 +258,7 @@ namespace DorroVex
             // The flag is raised before the reset, so the menu rebuilds its setup on its next
             // check.
             Menu.menuSetUpNeedsToBeChanged = true;
-            // The measurements window closes with the analyzer (left open, its flag kept the next
-            // analyzer from opening one, and that analyzer's addWindowStackPanels closed its null
-            // measure).
+            // The measurements window closes with the analyzer.
             if (spectrumMeasureWindowIsAdded)
             {
                 measure.Close();

@@ -243,8 +243,7 @@ namespace DorroVex
             // absent has no effect.
             mainGrid.Children.Remove(textBlockCal);  
             mainGrid.Children.Remove(c);
-            // With the picker gone its pick is over; left false (picker open at Reset or close),
-            // update would repaint every tick and copy the running sweep into the S traces.
+            // With the picker gone its pick is over, so update stops applying it each tick.
             ColorPicker.coloringIsDone = true;
             // Any loaded reference trace is removed so the cleared plot starts without one.
             removeRef();

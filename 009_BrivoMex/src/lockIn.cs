@@ -175,7 +175,7 @@ namespace DorroVex
             resetColors();
             fineGrid.Header = "Remove Fine Grid";
             buttonLoadRef.Content ="Recall Ref";
-            // With the label: a reference left loaded made the next Recall Ref click only unload.
+            // Cleared with the label, so the next Recall Ref click loads a reference.
             refSignalIsLoaded = false;
             fineGridIsOn = true;
             getGridLines();
@@ -1088,7 +1088,7 @@ namespace DorroVex
             {
                 // The same button both loads and removes. The state is toggled first; a
                 // cancelled dialog or a failed load clears it again, so the next press opens the
-                // dialog instead of silently "removing" a reference that was never shown.
+                // dialog.
                 refSignalIsLoaded = !refSignalIsLoaded;
                 if (!refSignalIsLoaded) 
                 {
@@ -1508,8 +1508,7 @@ namespace DorroVex
         {
            // This runs on every keystroke. Errors only colour the text red, and the message box is
            // kept for Enter. In peak hold the box is disabled and getSetUp writes the count into
-           // both boxes and then blanks them; read back here, each write ran getSetUp again,
-           // without end.
+           // both boxes and then blanks them, so the box is read only outside peak hold.
            if (!LpeakHold) getnumberOfAverages();
       
         }
