@@ -386,12 +386,12 @@ namespace DorroVex
                     if (not)
                     {
                         //Execute the not operation first.
-                        eval_substr = this.unary_op(TOKEN_NOT, eval_substr, start, end);
+                        eval_substr = this.unary_op(TOKEN_NOT, eval_substr, 0, end - start);
                         not = false;
                     }
                     if (started)
                     {
-                        evaled = this.binary_op(binary_op, evaled, eval_substr, start, end);
+                        evaled = this.binary_op(binary_op, evaled, eval_substr, 0, end - start);
                         binary_op = "";
                     }
                     else
@@ -442,18 +442,18 @@ namespace DorroVex
                             }
 
                             //We are definitely in the middle of a token.
-                            bool[] evaled_variable = this.values[sum];
+                            bool[] evaled_variable = this.values[sum].Skip(start).Take(end - start).ToArray();
                             if (not)
                             {
                                 //Execute the not operation first.
-                                evaled_variable = this.unary_op(TOKEN_NOT, evaled_variable, start, end);
+                                evaled_variable = this.unary_op(TOKEN_NOT, evaled_variable, 0, end - start);
                                 not = false;
                             }
-                            // For a first operand without !, evaled becomes the same array
-                            // instance that was passed to setValue.
+                            // For a first operand without !, evaled becomes a copy of the
+                            // requested samples of the array that was passed to setValue.
                             if (started)
                             {
-                                evaled = this.binary_op(binary_op, evaled, evaled_variable, start, end);
+                                evaled = this.binary_op(binary_op, evaled, evaled_variable, 0, end - start);
                                 binary_op = "";
                             }
                             else
