@@ -50,7 +50,7 @@ namespace DorroVex
             // The culture name decides the separator: "en-US" keeps ',', and any name not starting
             // with "en", such as "de-DE", gives ';', which the reader then detects from the line.
             string cult = Convert.ToString(culture);
-            string region = cult.Substring(0, 2);
+            string region = cult.Length >= 2 ? cult.Substring(0, 2) : cult;
             if (!region.Equals("en"))
             {
                 newline_character = ';';
@@ -62,9 +62,9 @@ namespace DorroVex
             {
                 if (!first)
                     builder.Append(newline_character);
-                // A value holding a quote or the separator is quoted with inner quotes doubled, so
-                // a"b is written "a""b". The reader reverses this.
-                if (value.IndexOfAny(new char[] { '"', newline_character }) != -1)
+                // A value holding a quote, a comma or a semicolon is quoted with inner quotes
+                // doubled, so a"b is written "a""b". The reader reverses this.
+                if (value.IndexOfAny(new char[] { '"', newline_character, ',', ';' }) != -1)
                     builder.AppendFormat("\"{0}\"", value.Replace("\"", "\"\""));
                 else
                     builder.Append(value);
