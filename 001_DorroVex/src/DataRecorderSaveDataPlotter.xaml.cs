@@ -240,10 +240,10 @@ namespace DorroVex
             }
 
             // The history copy is allocated once, with the length pixels has at that moment. It is
-            // reallocated only after historyPixelesAreMade is cleared, which resizing, Scroll and
-            // turning History off do. A size change without that reset would leave the two buffers
-            // out of step.
-            if (theWholeDataSetsAreBeingPlotted == false && historyPixelesAreMade == false)
+            // reallocated after historyPixelesAreMade is cleared, which resizing, Scroll and
+            // turning History off do, or whenever its length no longer matches pixels.
+            if ((theWholeDataSetsAreBeingPlotted == false && historyPixelesAreMade == false)
+                || historyPixels == null || historyPixels.Length != pixels.Length)
             {
                 
                     historyPixelesAreMade = true;
@@ -3223,7 +3223,6 @@ namespace DorroVex
             }
             else if (freqc > Math.Pow(10, 0))
             {
-                deltTUnit = " s";
                 freqUnit = " Hz";
             }
             else if (freqc > Math.Pow(10, -3))
