@@ -711,6 +711,9 @@ namespace DorroVex
                 // Forces previousIndex to differ, so the next shape selection always reconfigures
                 // the device.
                 previousIndex = ArbitraryGenerator.signalIndex + 1; //so that dllSetUp can be forced, when needed
+                previousAmplitude = double.NaN;
+                previousOffset = double.NaN;
+                previousSignalfrequency = double.NaN;
 
                 ArbitraryGenerator.getDllSetUp();
             }
