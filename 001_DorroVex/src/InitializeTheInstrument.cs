@@ -450,8 +450,9 @@ namespace DorroVex
                         double scaleFactor = ((-1.5) / ((Oscilloscope.ch1RangeInVolts * gain) * Oscilloscope.ch1GainFactor));
                         Oscilloscope.ch1PositionAdustValue = (1000 * scaleFactor * Scope.ch1Offset);
 
-                        // gain is not reset here. If neither channel-2 flag is set, channel 2 uses
-                        // the value left over from channel 1.
+                        // gain is reset to the base value 2, so channel 2 does not use the value
+                        // left over from channel 1.
+                        gain = 2;
                         if (Oscilloscope.ch2Gain4)
                         {
                             gain = 4;
