@@ -534,11 +534,11 @@ namespace DorroVex
       getAmplitude();
       getOffset();
       // Amplitude and offset are read from the text boxes before the toggle. Going to 50 ohm
-      // halves the offset always, but halves the amplitude only when it is above 50.
+      // halves both the offset and the amplitude, and leaving it doubles both.
       inputImpedanceIs50 = !inputImpedanceIs50;
       if (inputImpedanceIs50)
       {
-        if (peakToPeakAmplitude > 50) peakToPeakAmplitude /= 2;
+        peakToPeakAmplitude /= 2;
         offset /= 2;
       }
       else
