@@ -690,9 +690,9 @@ namespace DorroVex
                     USBDevice.getThirdWordByteLSB(4, samplingClockActive); //restarts the software clock counter , counts until the new update
                     
 
-                    // The rate is sent to the hardware only when it differs from the last one
-                    // applied.
-                    if (clockRate != previousClockrate)
+                    // The rate is sent to the hardware when it differs from the last one applied,
+                    // or when leaving state mode, which sent 0.
+                    if (clockRate != previousClockrate || previousSynchronizedSampling)
                     {
                         int temp=1;
 
@@ -1048,7 +1048,10 @@ namespace DorroVex
                     // Row i shows channel maxNumberOfChannels - 1 - i, which puts the highest
                     // channel on top: with 32 channels, row 0 is channel 31.
                     inThisPositionIs[i] = tempSwap;
-                    isTheChannelDisplayed[i] = false;
+                    if (i < adjustFor125HzMode)
+                    {
+                        isTheChannelDisplayed[i] = false;
+                    }
                     isTheChannelDisplayed[tempSwap ] = true;
                 }
 
