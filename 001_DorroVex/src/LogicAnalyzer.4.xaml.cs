@@ -355,7 +355,7 @@ namespace DorroVex
                     // The group is opened only when the next row is not one of its members,
                     // meaning it is still collapsed. That next row can be a lone channel, another
                     // header, or the end of the list.
-                    if (inThisPositionIs[i + 1] < maxNumberOfChannels || (inThisPositionIs[i + 1] % (maxNumberOfChannels + 1)) == maxNumberOfChannels || i + 1 == numberOfItemsInTheListBox)
+                    if (i + 1 == numberOfItemsInTheListBox || inThisPositionIs[i + 1] < maxNumberOfChannels || (inThisPositionIs[i + 1] % (maxNumberOfChannels + 1)) == maxNumberOfChannels)
                     {
                         // openGroupInTheListBoxes works from listBoxSelectionIndex, so the
                         // selection is moved to this header before the call.
@@ -383,7 +383,7 @@ namespace DorroVex
                     // The group is closed only when the next row is a member code (above
                     // maxNumberOfChannels and not a header), meaning the group is currently
                     // expanded.
-                    if (inThisPositionIs[i + 1] > maxNumberOfChannels && (inThisPositionIs[i + 1] % (maxNumberOfChannels + 1)) != maxNumberOfChannels && i + 1 != numberOfItemsInTheListBox)
+                    if (i + 1 != numberOfItemsInTheListBox && inThisPositionIs[i + 1] > maxNumberOfChannels && (inThisPositionIs[i + 1] % (maxNumberOfChannels + 1)) != maxNumberOfChannels)
                     {
                         listBoxSelectionIndex = i;
                         closeGroupInTheListBoxes(k);
