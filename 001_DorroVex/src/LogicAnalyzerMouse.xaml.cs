@@ -534,6 +534,7 @@ namespace DorroVex
                 if (LogicAnalyzer.addRefMarker == true)
                 {
                     refMarkerIsAdded = false;
+                    LogicAnalyzer.refLinePositionMustChangeBeauseOfMini = true;
                     mouseGrid.Children.Remove(MarkerA);
                     mouseGrid.Children.Remove(labelRef);
                 }
