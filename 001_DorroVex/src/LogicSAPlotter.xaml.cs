@@ -517,10 +517,11 @@ namespace DorroVex
                     int tempI;
                     tempI = 4 * i;
                     int tempI1 = tempI + 1, tempI2 = tempI + 2, tempI3 = tempI + 3;
-                    // Nothing ever writes to historyPixels, so this copy replaces everything drawn
-                    // this frame.
+                    // Pixels drawn this frame are merged into the fading history, which is then
+                    // copied back for display.
                     if (historyPixels[tempI3] > 130) historyPixels[tempI3] = (byte)(historyPixels[tempI3] - dH);
                     else if (!LogicAnalyzerSpectrumAnalyzer.logicSAhistographForever) historyPixels[tempI3] = 0;
+                    if (pixels[tempI3] > historyPixels[tempI3]) { historyPixels[tempI] = pixels[tempI]; historyPixels[tempI1] = pixels[tempI1]; historyPixels[tempI2] = pixels[tempI2]; historyPixels[tempI3] = pixels[tempI3]; }
                     pixels[tempI] = historyPixels[tempI];
                     pixels[tempI1] = historyPixels[tempI1];
                     pixels[tempI2] = historyPixels[tempI2];
@@ -603,11 +604,11 @@ namespace DorroVex
             // largest of its 8 bins.
             int decimationFactor = (logicStop - logicStart) / (int)SignalGenerator.numData;
 
-            // With a factor of 1 the loop does nothing and the bins stay in place.
+            // With a factor of 1 the bins are only shifted down by the start offset.
             if (decimationFactor < 1) decimationFactor = 1;
             for (int i = logicStart; i < logicStop; i += decimationFactor)
             {
-                if (decimationFactor > 1)
+                if (decimationFactor > 1 || logicStart > 0)
                 {
 
                     int index = (i - logicStart) / decimationFactor;
