@@ -531,6 +531,7 @@ namespace DorroVex
             }
             catch (Exception ex)
             {
+                resetSavingConditions();
                 MessageBox.Show(ex.Message, Title);
             }
         }
