@@ -213,9 +213,9 @@ namespace DorroVex
                     }
                     else
                     {
-                        // Indices at or above maxNumberOfGroups are treated as group entries, and
+                        // Indices at or above maxNumberOfChannels are treated as group entries, and
                         // the group is found by dividing by (maxNumberOfChannels + 1).
-                        if (inThisPositionIs[renameSelectionIndex] >= maxNumberOfGroups)    //an element of a group
+                        if (inThisPositionIs[renameSelectionIndex] >= maxNumberOfChannels)    //an element of a group
                         {
                             int groupIndex = inThisPositionIs[renameSelectionIndex] / (maxNumberOfChannels + 1);
 
