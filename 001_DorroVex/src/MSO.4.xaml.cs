@@ -380,10 +380,11 @@ namespace DorroVex
 
         private void removeGroupsFromTheListBoxes(int groupIndex)
         {
-            // This resets colours and heights for the header plus numberOfelementsInTheGroup rows,
-            // whether or not the group is open. It reads only indices that are still in use while
+            // This resets colours and heights for the header, plus numberOfelementsInTheGroup rows
+            // when the group is open. It reads only indices that are still in use while
             // the list is long enough.
-            for (int i = listBoxSelectionIndex; i < listBoxSelectionIndex + 1 + numberOfelementsInTheGroup[groupIndex]; i++)
+            bool groupIsOpen = listBoxSelectionIndex + 1 < numberOfItemsInTheListBox && inThisPositionIs[listBoxSelectionIndex + 1] > maxNumberOfChannels && inThisPositionIs[listBoxSelectionIndex + 1] % (maxNumberOfChannels + 1) != maxNumberOfChannels;
+            for (int i = listBoxSelectionIndex; i < listBoxSelectionIndex + 1 + (groupIsOpen ? numberOfelementsInTheGroup[groupIndex] : 0); i++)
             {
                 int index = inThisPositionIs[i];
                 redColor[index] = 0;
