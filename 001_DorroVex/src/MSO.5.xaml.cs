@@ -136,7 +136,7 @@ namespace DorroVex
         }
         private void listBoxChannelTriggerPatternEdgeA_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            if (listBoxChannelTriggerPatternA.SelectedIndex > -1)
+            if (listBoxChannelTriggerPatternEdgeA.SelectedIndex > -1)
             {
                 ListBoxItem triggerItem = listBoxChannelTriggerPatternEdgeA.SelectedItem as ListBoxItem;
                 String tem = triggerItem.Content.ToString();
