@@ -1379,7 +1379,7 @@ namespace DorroVex
                             }
                             if (MSO.isGroupDisplayedInHTMLFormat[groupsIndex])
                             {
-                                borderLabel.Content = "&#" + Convert.ToString(decodedIntegerData[tempRegisterPos]) + ";";
+                                numStr = "&#" + Convert.ToString(decodedIntegerData[tempRegisterPos]) + ";";
                             }
 
                         }
@@ -1875,9 +1875,10 @@ namespace DorroVex
                 // triggerIndex.
                 if ((triggerIsFound && !singleTriggerdatahasbeencaptured) || MSO.auto)
                 {
+                    int windowStart = Math.Max(0, this.triggerIndex - MSO.memoryPreTriggerFill);
                     for (int i = 0; i < MSO.memory; i++)
                     {
-                        int tempCounter = (this.triggerIndex + i - MSO.memoryPreTriggerFill);
+                        int tempCounter = (windowStart + i);
                         dataLogic1[i] = SignalGenerator.data1[tempCounter];
                         dataLogic2[i] = SignalGenerator.data2[tempCounter];
                         dataLogic3[i] = SignalGenerator.data3[tempCounter];
@@ -3229,6 +3230,7 @@ namespace DorroVex
             {
                 oneByteTickCount = 12 * numOfSamplesInATickPeriod;
             }
+            upcomingStartBitEdge = -oneByteTickCount;
             for (int i = 1; i < MSO.memory - 1; i++)
             {
                 decodedData[i] = 1000000;
