@@ -253,12 +253,14 @@ namespace DorroVex
         {
             double timeOriginMemory, timeSpanMemory;
             // Start of the visible window. In time mode it is converted to units here, while
-            // spanTime below is used as given.
+            // spanTime is used as given; in sample mode the memory span is used.
             double location1 = MSO.memoryOffset - MSO.memoryPreTriggerFill;
+            double spanForMarkers = MSO.spanTime;
             if (MSO.showTime == true)
             {
                 location1 = location1 * MSO.clockPeriod / MSO.unitFactor;
             }
+            else spanForMarkers = MSO.memorySpan;
 
             t1Coordinates = vertical1.X1;
             t2Coordinates = vertical2.X1;
@@ -266,8 +268,8 @@ namespace DorroVex
 
             // Marker time is the window start plus the pixel fraction of the span. With width 500
             // and X1 100, that is start + 0.2 * spanTime.
-            double timeAtMarker1 = location1 + t1Coordinates * MSO.spanTime / MSOPlotter.plotterWidth;
-            double timeAtMarker2 = location1 + t2Coordinates * MSO.spanTime / MSOPlotter.plotterWidth;
+            double timeAtMarker1 = location1 + t1Coordinates * spanForMarkers / MSOPlotter.plotterWidth;
+            double timeAtMarker2 = location1 + t2Coordinates * spanForMarkers / MSOPlotter.plotterWidth;
             timeOriginMemory = timeAtMarker1;
             timeSpanMemory = timeAtMarker2;
 
@@ -460,6 +462,7 @@ namespace DorroVex
                 if (MSO.addRefMarker == true)
                 {
                     refMarkerIsAdded = false;
+                    MSO.refLinePositionMustChangeBeauseOfMini = true;
                     mouseGrid.Children.Remove(MarkerA);
                     mouseGrid.Children.Remove(labelRef);
                 }
@@ -467,6 +470,7 @@ namespace DorroVex
 
             if ((previousrefPositionInTheMemoryNormalized != MSO.refPositionInTheMemoryNormalized) && (MSO.addRefMarker == true))
             {
+                MSO.refLinePositionMustChangeBeauseOfMini = true;
                 addMarkerA();
                 // Re-adding the label puts it last among the children, so it draws on top.
                 mouseGrid.Children.Remove(labelRef);
