@@ -786,12 +786,12 @@ namespace DorroVex
                     windowIsJustLoaded = false;
                 }
 
-                // MSO.memoryOffset may be moved by another window. This copy is offset by one, and
+                // MSO.memoryOffset may be moved by another window. This copy follows it, and
                 // the roller is moved to match. The flag stops fillList from reporting the move
                 // back.
                 if ((int)MSO.memoryOffset != memoryStartingPoint)
                 {
-                    memoryStartingPoint = (int)MSO.memoryOffset + 1 ;
+                    memoryStartingPoint = (int)MSO.memoryOffset;
                     // The roller top runs from 20 px in proportion to memoryStartingPoint /
                     // (memory - rows), clamped 20 px above the bottom. The same mapping is used by
                     // the scroll buttons and the wheel.
@@ -972,10 +972,10 @@ namespace DorroVex
             {
                 return true;
             }
-            // Each following case tests the sampled text against "X". The sampled text is only
-            // ever "0" or "1", so only this exact-match case and the all-"X" case above can return
-            // true.
-            if (tempData2Str == originalData2StateString && tempData1Str == originalData1StateString && tempData4Str == originalData4StateString && tempData3Str == originalData3StateString)
+            // This case accepts each slot when it matches or is "X". The cases after it test the
+            // sampled text against "X". The sampled text is only ever "0" or "1", so they never
+            // return true.
+            if ((tempData2Str == originalData2StateString || originalData2StateString == "X") && (tempData1Str == originalData1StateString || originalData1StateString == "X") && (tempData4Str == originalData4StateString || originalData4StateString == "X") && (tempData3Str == originalData3StateString || originalData3StateString == "X"))
             {
                 return true;
             }
@@ -1175,10 +1175,10 @@ namespace DorroVex
             {
                 return true;
             }
-            // As in the level version, the later cases compare the sampled text with "". The
-            // sampled text is never empty, so matching rests on this exact-match case and the
-            // all-"" case above.
-            if (tempData2Str == originalData2StateString && tempData1Str == originalData1StateString && tempData4Str == originalData4StateString && tempData3Str == originalData3StateString)
+            // This case accepts each slot when it matches or is "". As in the level version, the
+            // later cases compare the sampled text with "". The sampled text is never empty, so
+            // they never return true.
+            if ((tempData2Str == originalData2StateString || originalData2StateString == "") && (tempData1Str == originalData1StateString || originalData1StateString == "") && (tempData4Str == originalData4StateString || originalData4StateString == "") && (tempData3Str == originalData3StateString || originalData3StateString == ""))
             {
                 return true;
             }
@@ -2580,7 +2580,7 @@ namespace DorroVex
                         // A falling edge closer than one frame time to the previous frame start is
                         // a guard-time error. It is marked GE for about 10 bit times, everything
                         // after that is set to NA, and the decode stops.
-                        if (i - en < totaltime)
+                        if (en != 0 && i - en < totaltime)
                         {
                             int p = i + 10 * waittime;
 
