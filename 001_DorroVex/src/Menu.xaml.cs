@@ -611,7 +611,7 @@ namespace DorroVex
         {
             if (!Oscilloscope.scopeIsbeingcalibrated && !ArbitraryGenerator.arbgenIsbeingcalibrated)
             {
-                if ((!TDR) && (!scope) && (!logic) && (!pattern) && (!logger) && (!spectrum) && (!freqPhase) && (!bode) && (!VNA) && (!mixed) && (!lockIn))
+                if ((!TDR) && (!scope) && (!logic) && (!pattern) && (!logger) && (!spectrum) && (!freqPhase) && (!bode) && (!VNA) && (!mixed) && (!generator) && (!lockIn))
                 {
                     this.lockInAmp = new lockIn();
                     this.lockInAmp.Show();
