@@ -2283,9 +2283,9 @@ namespace DorroVex
                 {
                     for (int i = 0; i < (mixedSignal.memory); i++)
                     {
-                        // Copies memory samples starting pre-fill samples before the trigger. With
-                        // triggerIndex 0 the start is negative unless pre-fill is 0.
-                        int nextMemoryLocation = triggerIndex + i - mixedSignal.memoryPreTriggerFill;
+                        // Copies memory samples starting pre-fill samples before the trigger. A
+                        // start that would fall before the first sample is held at 0.
+                        int nextMemoryLocation = Math.Max(triggerIndex - mixedSignal.memoryPreTriggerFill, 0) + i;
                         dataLogic1[i] = SignalGenerator.data1[nextMemoryLocation];
                         dataLogic2[i] = SignalGenerator.data2[nextMemoryLocation];
                     }
