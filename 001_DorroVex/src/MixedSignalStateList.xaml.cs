@@ -1007,6 +1007,10 @@ namespace DorroVex
                 // auto mode it copies even without a trigger, using the last triggerIndex.
                 if ((mixedSignalPlotter.triggerIsFound && !mixedSignalPlotter.singleTriggerdatahasbeencaptured) || mixedSignal.auto)
                 {
+                    if (triggerIndex < mixedSignal.memoryPreTriggerFill)
+                    {
+                        triggerIndex = mixedSignal.memoryPreTriggerFill;
+                    }
                     for (int i = 0; i < mixedSignal.memory; i++)
                     {
                         int j = triggerIndex + i - mixedSignal.memoryPreTriggerFill;
@@ -1866,6 +1870,7 @@ namespace DorroVex
             {
                 timeForEachByte = 12 * clockMultiplyer;
             }
+            mark = -timeForEachByte;
 
             for (i = 1; i < mixedSignal.memory - 1; i++)
             {
