@@ -819,7 +819,7 @@ namespace DorroVex
             // With both channels on, the period of the lower-frequency channel is used.
             if (ch1On && ch2On)
             {
-                if (SignalGenerator.ch1Frequency < SignalGenerator.ch2Frequency)
+                if (SignalGenerator.ch2Frequency < SignalGenerator.ch1Frequency)
                 {
                     dc = timePerCyclesCh2;
                 }
