@@ -57,8 +57,8 @@ namespace DorroVex
                 double pixel_calculationError_px = pixel_calculationError_s / SignalGenerator.samplingTime;
                 triggeringAndPretriggerDataPartIndex = upToThisMemoryLocationIsThePreTiggeringData;
                 // Repeats the search with a tolerance 10% wider each pass until the result differs
-                // from the pre-trigger boundary; a search that lands exactly on that boundary also
-                // counts as not found.
+                // from the pre-trigger boundary or the tolerance exceeds one sample; a search that
+                // lands exactly on that boundary also counts as not found.
                 while (triggeringAndPretriggerDataPartIndex == upToThisMemoryLocationIsThePreTiggeringData)
                 {
                     int i = 0;
@@ -109,6 +109,8 @@ namespace DorroVex
                         }
                         i++;
                     }
+                    if (pixel_calculationError_px > 1)
+                        break; // above one sample the first step always matches, so widening cannot change the result
                     pixel_calculationError_px *= 1.1; // if no suitable correction found satisfying error if will just try to expand it
                 }
                 // The search runs on the magnitude of the shift, so the sign is restored here.
