@@ -822,7 +822,7 @@ namespace DorroVex
                     else
                     {
                         //if the selected item is a group
-                        if (inThisPositionIs[renameSelectionIndex] >= maxNumberOfGroups)
+                        if (inThisPositionIs[renameSelectionIndex] % (maxNumberOfChannels + 1) == maxNumberOfChannels)
                         {
                             int groupIndex = inThisPositionIs[renameSelectionIndex] / (maxNumberOfChannels + 1);
                             groupNames[groupIndex] = textBoxRename.Text;
@@ -1112,7 +1112,7 @@ namespace DorroVex
                     {
                         indexOfTheItemThatIsBeingEdited = 1000;
                     }
-                    if (tempIndex != 1000)
+                    if (indexOfTheItemThatIsBeingEdited != 1000)
                     {
                         if (indexOfTheItemThatIsBeingEdited % maxNumberOfChannels != 0 || indexOfTheItemThatIsBeingEdited == 0)
                         {
