@@ -100,7 +100,8 @@ namespace DorroVex
                 int startingPositionForReference = indexOfChannelToBeMoved + channelsPosition;
                 // The destination is pushed past the target group's expanded members, so the block
                 // is dropped after them.
-                indexOfDestinationOfChannelToBeMoved = indexOfDestinationOfChannelToBeMoved + groupsPosition;
+                // A drop inside the dragged block's own span leaves the block where it is.
+                indexOfDestinationOfChannelToBeMoved = Math.Max(indexOfDestinationOfChannelToBeMoved + groupsPosition, startingPositionForReference);
                 for (int i = 0; i < channelIndexOffset; i++)
                 {
                     inThisPositionIs[indexOfDestinationOfChannelToBeMoved - i]
