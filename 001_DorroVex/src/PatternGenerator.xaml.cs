@@ -54,7 +54,7 @@ namespace DorroVex
                         for (int i = initialEditPoint; i > patternGeneratorrMouse.memoryPosition - 1; i--)
                             dataBits[index, i] = logic;
 
-                        for (int i = patternGeneratorrMouse.memoryPosition + 1; i > 0; i--)
+                        for (int i = patternGeneratorrMouse.memoryPosition - 1; i >= 0; i--)
                             dataBits[index, i] = tempBits[i];
                     }
                 }
