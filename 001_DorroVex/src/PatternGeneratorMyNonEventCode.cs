@@ -380,7 +380,7 @@ namespace DorroVex
             {
                 // Rejects a paste whose last target index, fromMemory + copyLength, would run past
                 // the end of pattern memory.
-                if (fromMemory + copyLength > SignalGenerator.memorySize)
+                if (fromMemory + copyLength >= SignalGenerator.memorySize)
                 {
                     MessageBox.Show(message, this.Title);
                     return;
@@ -479,6 +479,7 @@ namespace DorroVex
             // are refused here because groups are edited in the group window.
             if (indexOfTheItemThatIsBeingEdited % maxNumberOfChannels == 0 && indexOfTheItemThatIsBeingEdited > 0)
             {
+                edittextBoxesAreGood = false;
                 string message = "Please use the group window (click on the groups...)  to edit groups.";
                 MessageBox.Show(message, this.Title);
                 if (editrMenu.IsVisible == true)
