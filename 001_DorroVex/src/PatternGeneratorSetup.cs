@@ -509,9 +509,9 @@ namespace  DorroVex
                     USBDevice.getThirdWordByteLSB(5, externalCk);
                     LogicAnalyzer.samplingClockActive = true;
                     USBDevice.getThirdWordByteLSB(4, LogicAnalyzer.samplingClockActive);
-                    // In timing mode the rate is sent only when it has changed. A change of
+                    // In timing mode the rate is sent only when it or the mode has changed. A change of
                     // polarity alone just restages the invert bit.
-                    if (clockRate != previousClockrate)
+                    if ((clockRate != previousClockrate) || (synchronizedSampling != previousSynchronizedSampling))
                     {
                         send(clockRate);
                     }
