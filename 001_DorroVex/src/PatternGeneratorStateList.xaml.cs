@@ -1820,12 +1820,13 @@ namespace DorroVex
                         if (PatternGenerator.isMSBTranferedFirst[groupIndex])
                         {
                             // With MSB first the first data bit goes to the top of
-                            // numberOfBitsToDecode. Bits at position 8 or later in the frame are
-                            // never added, so parity and stop bits stay out of the value.
+                            // numberOfBitsToDecode. Bits at position numberOfBitsToDecode or later
+                            // in the frame are never added, so parity and stop bits stay out of the
+                            // value.
                             bitIndex = PatternGenerator.numberOfBitsToDecode[groupIndex] - 1 - bitCount;
                         }
 
-                        if (bitCount < 8 && RS232Array[i])
+                        if (bitCount < PatternGenerator.numberOfBitsToDecode[groupIndex] && RS232Array[i])
                         {
 
 
