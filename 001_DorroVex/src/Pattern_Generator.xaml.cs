@@ -188,9 +188,10 @@ namespace DorroVex
         {
             // The selected row is taken to be the group header, and the loop resets the colour and
             // height of the header plus numberOfelementsInTheGroup keys after it. When the group
-            // is closed, those following rows belong to other entries, and their colours and
-            // heights are reset too.
-            for (int i = listBoxSelectionIndex; i < 1 + listBoxSelectionIndex + numberOfelementsInTheGroup[groupIndex]; i++)
+            // is closed, only the header's colour and height are reset, because the following
+            // rows belong to other entries.
+            bool groupIsOpen = listBoxSelectionIndex + 1 < numberOfItemsInTheListBox && inThisPositionIs[listBoxSelectionIndex + 1] > maxNumberOfChannels && inThisPositionIs[listBoxSelectionIndex + 1] % (maxNumberOfChannels + 1) != maxNumberOfChannels;
+            for (int i = listBoxSelectionIndex; i < 1 + listBoxSelectionIndex + (groupIsOpen ? numberOfelementsInTheGroup[groupIndex] : 0); i++)
                     {
                         int removeKey = inThisPositionIs[i];
                         redColor[removeKey] = 0;
