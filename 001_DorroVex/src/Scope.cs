@@ -133,8 +133,8 @@ namespace DorroVex
             }
         }
         /// <summary>
-        /// In high-speed mode the argument is ignored and the clock is recomputed from the stored
-        /// timePerDiv; only the normal path saves the new value.
+        /// In high-speed mode the new value is stored and the clock is recomputed from it; no
+        /// index lookup is done on that path.
         /// </summary>
         public static void setTimePerDiv(double time) //per division
         {
@@ -142,6 +142,7 @@ namespace DorroVex
             {
                 if (USBDevice.highSpeedTransferMode == true)
                 {
+                    Scope.timePerDiv = time;
                     getTimePerDivForTheHighSpeedMode(Scope.timePerDiv);
                 }
                 else
@@ -482,7 +483,7 @@ namespace DorroVex
                 Oscilloscope.singleTrigger = false;
                 if (USBDevice.highSpeedTransferMode)
                 {
-                    USBDevice.getFirstWordByteLSB((int)USBFirsBytetatus.AQMODE, Oscilloscope.normalTrigger);
+                    USBDevice.getFirstWordByteLSB((int)USBFirsBytetatus.CONTROL, Oscilloscope.normalTrigger);
                     USBDevice.setScope();
                 }
                 else
@@ -1399,8 +1400,8 @@ namespace DorroVex
                 ch1FallToCh2FallDelayPosition = secondNegativeEdgeCh2 - firstNegativeEdgeCh1;
             }
 
-            // Despite its name this is the sampling rate times the decimation factor; low/high
-            // counts are divided by it, but delays are multiplied by it.
+            // Despite its name this is the sampling rate times the decimation factor; sample
+            // counts are divided by it to give times.
             double TimePerDiv = SignalGenerator.samplingRate * Oscilloscope.reconstructionDecimationfactor;
             double avgTime= 0.5*(ch1LowTimeInDataPoint + ch1HighTimeInDataPoint);
             double avgTimeCh2 = 0.5 * (ch2LowTimeInDataPoint + ch2HighTimeInDataPoint);
@@ -1408,22 +1409,22 @@ namespace DorroVex
             double avgPeriodCh2 = avgTimeCh2 / TimePerDiv;
             double avgFreqNow = 0.5 * (avgPeriod + avgPeriodCh2);
 
-            double ch1RiseToch2RiseDelayTime = ch1RiseToCh2RiseDelayPosition * TimePerDiv;
+            double ch1RiseToch2RiseDelayTime = ch1RiseToCh2RiseDelayPosition / TimePerDiv;
             double ch1RiseToch2RisePhase = ch1RiseToch2RiseDelayTime * 360.00 / avgFreqNow;
-            double ch1FallToch2FallDelayTime = ch1FallToCh2FallDelayPosition * TimePerDiv;
+            double ch1FallToch2FallDelayTime = ch1FallToCh2FallDelayPosition / TimePerDiv;
             double ch1fallToch2FallPhase = ch1FallToch2FallDelayTime * 360.00 / avgFreqNow;
 
-            double ch1Highdt = secondPositiveEdgeCh1 - firstPositiveEdgeCh1;
-            double ch2Highdt = secondPositiveEdgeCh2 - firstPositiveEdgeCh2;
-            double ch1LowDt = secondNegativeEdgeCh1 - firstNegativeEdgeCh1;
-            double ch2LowDt = secondNegativeEdgeCh2 - firstNegativeEdgeCh2;
+            double ch1Highdt = ch1RiseToCh2RiseDeltaPosition;
+            double ch2Highdt = ch2RiseToCh1RiseDeltaPosition;
+            double ch1LowDt = ch1FallToCh2RiseDeltaPosition;
+            double ch2LowDt = ch2FallToCh1RiseDeltaPosition;
 
-            double ch1HighTime = ch1Highdt * TimePerDiv;
-            double ch2HighTime = ch2Highdt * TimePerDiv;
-            double ch1LowTime = ch1LowDt * TimePerDiv;
-            double ch2LowTime = ch2LowDt * TimePerDiv;
+            double ch1HighTime = ch1Highdt / TimePerDiv;
+            double ch2HighTime = ch2Highdt / TimePerDiv;
+            double ch1LowTime = ch1LowDt / TimePerDiv;
+            double ch2LowTime = ch2LowDt / TimePerDiv;
 
-            // Duty defaults to 100 when no second rising edge gives a positive span.
+            // Duty defaults to 100 when the high span is not positive.
             double ch1DutyPercentage = 100.0;
             if (ch1Highdt > 0)
             {
@@ -2104,6 +2105,8 @@ namespace DorroVex
         /// </summary>
         public static void deActivateHighSpeedDataTransfer()
         {
+            double savedTimePerDiv = Scope.timePerDiv;
+            bool wasHighSpeed = USBDevice.highSpeedTransferMode;
             stopMicroTimer();
             USBDevice.highSpeedTransferMode = false;
             USBDevice.getSecondWordByteLSB((int)USBSecondBytetatus.CH1SOURCE, USBDevice.highSpeedTransferMode);
@@ -2113,7 +2116,8 @@ namespace DorroVex
             }
             USBDevice.setScope();
             Scope.setTimePerDiv(500);
-            Scope.setTimePerDiv(Scope.timePerDiv);
+            Scope.setTimePerDiv(wasHighSpeed ? savedTimePerDiv : Scope.timePerDiv);
+            Scope.timePerDiv = savedTimePerDiv;
         }
 
         private static void startMicroTimer()
