@@ -36,7 +36,7 @@ namespace DorroVex
                     ch2vTicks[i] = ch2dBVRange - i * ch2dBDiv;
                     ch2vUnits[i] = "dBV";
                     if (dBuTrue) { ch2vUnits[i] = "dBu"; ch2vTicks[i] = ch2vTicks[i] + 2.21; }
-                    if (dBuVTrue) { ch2vUnits[i] = "dBu"; ch2vTicks[i] = ch2vTicks[i] + 120; }
+                    if (dBuVTrue) { ch2vUnits[i] = "dBuV"; ch2vTicks[i] = ch2vTicks[i] + 120; }
                     if (dBuWTrue) { ch2vUnits[i] = "dBu"; ch2vTicks[i] = ch2vTicks[i] + 43.01; }
                     if (VRMSTrue)
                     {
