@@ -249,8 +249,9 @@ namespace DorroVex
             int ns = numberOfSamples;
 
             numberOftries++;
-            if (numberOftries == ns)
+            if (numberOftries >= ns)
             {
+                ns = numberOftries;
                 impedanceOfTheCable = totalImpedance / ns;
                 // The averaged impedance and the length are each adjusted by a fixed factor or
                 // offset before being reported.
