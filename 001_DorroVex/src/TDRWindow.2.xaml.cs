@@ -28,6 +28,7 @@ namespace DorroVex
                 // Removing the CH2 panel and adding it back puts it last in the grid so it draws
                 // on top; the extra Remove does nothing if the panel is already gone.
                 mainGrid.Children.Remove(stackPanelCh1VoltDivLabels);
+                mainGrid.Children.Add(stackPanelCh1VoltDivLabels);
                 mainGrid.Children.Remove(stackPanelCh2VoltDivLabels);
                 mainGrid.Children.Remove(stackPanelCh2VoltDivLabels);
                 mainGrid.Children.Add(stackPanelCh2VoltDivLabels);
