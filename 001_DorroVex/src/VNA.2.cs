@@ -383,11 +383,23 @@ namespace DorroVex
                 getSine();
                 updateArbpoints();
 
-                // Any failure while stopping is swallowed, so the remaining reset steps after a
-                // failing call are skipped.
+                // A failure while stopping skips the remaining steps here, and the catch below
+                // still resets the sweep state and controls.
                 GC.Collect();
             }
-            catch { }
+            catch
+            {
+                myDispatcherTimer.Stop();
+                myDispatcherTimer.Tick -= new EventHandler(Each_Tick);
+                eackTickTimerIsBuilt = false;
+                graphIscomplete = true;
+                stopPlotting = false;
+                screenRefreshIsTakingPlace = false;
+                try { setTheOutputOfTheGeneratorTo0(); } catch { }
+                enableControls();
+                buttonStopSweep.Background = paint.getUtilityBrush();
+                buttonStopSweep.Content = "Pause";
+            }
 
         }
         // ************************************************************************************************************
@@ -1100,9 +1112,9 @@ namespace DorroVex
             }
             double tempgraphScale = temp2 - temp;
             double minPlotHeight = 1; ;
-            // Gain zoom-in is refused once the range is 1 unit or less. The marker is still
-            // cleared either way.
-            if (gainRange > minPlotHeight)
+            // Gain zoom-in is refused once the range is 1 unit or less, or when the selection has
+            // no height. The marker is still cleared either way.
+            if (gainRange > minPlotHeight && tempgraphScale > 0)
             {
                 gainPlotTopScale = gainPlotBottom + gainRange * (screenHeight - temp) / screenHeight;
                 gainPlotBottom = gainPlotBottom + gainRange * (screenHeight - temp2) / screenHeight;
