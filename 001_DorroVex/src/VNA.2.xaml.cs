@@ -704,7 +704,7 @@ namespace DorroVex
             }
             // A swing under 80 counts as too small for resolution, so the range is made finer. The
             // index is not taken below 5.
-            if ((maxampCh1 - minampCh1) < 80 && Oscilloscope.ch1VDivIndex >5)
+            else if ((maxampCh1 - minampCh1) < 80 && Oscilloscope.ch1VDivIndex >5)
             {
                 Oscilloscope.ch1VDivIndex--;
             }
@@ -718,7 +718,7 @@ namespace DorroVex
                 }
 
             }
-            if (((maxampCh2 - minampCh2) < 80) && Oscilloscope.ch2VDivIndex > 5)
+            else if (((maxampCh2 - minampCh2) < 80) && Oscilloscope.ch2VDivIndex > 5)
             {
                 Oscilloscope.ch2VDivIndex--;
             }
