@@ -453,8 +453,9 @@ namespace DorroVex
                     try
                     {
                         // This finds the first saved point above f, starting from 1 so that index
-                        // - 1 is always valid. If no saved point is above f, index stays 1 and the
-                        // interpolation extrapolates from the first two points.
+                        // - 1 is always valid. If no saved point is above f, index stays at the
+                        // last point and the interpolation uses the last two points.
+                        index = VNA.savedFrequency.Length - 1;
                         for (int i = 1; i < VNA.savedFrequency.Length; i++)
                         {
                             if (VNA.savedFrequency[i] > f)
