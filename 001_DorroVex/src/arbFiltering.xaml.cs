@@ -166,15 +166,17 @@ namespace DorroVex
                     updateMemory = true;                                      
                     break;
                 case 2://ideal LPF
-                    // Uses the spectrum built by loadIdealLPF in getSetUp. Changing cutOff or gain
-                    // afterwards does not rebuild it before this call.
+                    // Rebuilds the spectrum with loadIdealLPF from the current cutOff and gain
+                    // before this call.
+                    loadIdealLPF();
                     applyFilter();
                     filterIsSending = true;                                     
                     updateMemory = true;                                       
                     break;
                 case 3://1st Order LPF
-                    // Uses the spectrum built by loadFirstOrderLPF in getSetUp. It is rebuilt only
-                    // when the selection changes.
+                    // Rebuilds the spectrum with loadFirstOrderLPF from the current cutOff and gain
+                    // before this call.
+                    loadFirstOrderLPF();
                     applyFilter();
                     filterIsSending = true;                                     
                     updateMemory = true;                                        
@@ -195,7 +197,7 @@ namespace DorroVex
             // and wraps round the end of the buffer. With 7 points and a start of 0 on a
             // 1000-sample buffer it is (1000 - 3 + 1 + 0) % 1000 = 998, so the first average
             // covers samples 998, 999 and 0 to 4.
-            int initialIndx = (arbSignalPlot.arbDataSize - numberOfAveragingPoints / 2 + 1 + filterInitialPoint) % arbSignalPlot.arbDataSize; 
+            int initialIndx = ((arbSignalPlot.arbDataSize - numberOfAveragingPoints / 2 + 1 + filterInitialPoint) % arbSignalPlot.arbDataSize + arbSignalPlot.arbDataSize) % arbSignalPlot.arbDataSize; 
 
             //initial value of temp
             for (int i = initialIndx; i < (initialIndx + numberOfAveragingPoints); i++)
@@ -228,10 +230,9 @@ namespace DorroVex
             {
                 double x = (double)i / (double)filterToPlot.Length;
                 int n = (int)(filter.Length * Math.Pow(10, (x - 1)));
-                n = n % 2;
-                double temp = Math.Exp(-n);
+                n -= n % 2;
+                double temp = Math.Abs(filter[n]);
                 filterToPlot[i] = (int)(arbSignalPlot.amplitudeResolution + 1000 * Math.Log10(temp));
-                filterToPlot[i] = n;
             }
 
             plotFilterResponse(); //plotting the filter response
