@@ -282,7 +282,7 @@ namespace DorroVex
             enteredDuty++;
             // Duty is kept so that the low part is at least one sample. (100-duty) percent of the
             // points must be at least 1; the lower limit below does the same for the high part.
-            while ((100 - enteredDuty) * enteredPoints < 100)
+            while (enteredPoints > 0 && (100 - enteredDuty) * enteredPoints < 100)
                 enteredDuty--;
             textBoxDutyCycle.Text = Convert.ToString(enteredDuty);
         }
@@ -290,7 +290,7 @@ namespace DorroVex
         private void buttonDutyMinus_Click(object sender, RoutedEventArgs e)
         {
             enteredDuty--;
-            while (enteredDuty * enteredPoints < 100)
+            while (enteredPoints > 0 && enteredDuty * enteredPoints < 100)
                 enteredDuty++;
             textBoxDutyCycle.Text = Convert.ToString(enteredDuty);
         }
@@ -602,9 +602,9 @@ namespace DorroVex
                 try
                 {
                     int tempCycles = Convert.ToInt32(textBoxCycles.Text);
-                    // Zero cycles passes this check. Cycles are capped at half the points, so a
+                    // At least one cycle is required. Cycles are capped at half the points, so a
                     // period is at least two samples.
-                    if (tempCycles >= 0 && tempCycles <= enteredPoints / 2)
+                    if (tempCycles >= 1 && tempCycles <= enteredPoints / 2)
                     {
                         textBoxCycles.Foreground = Brushes.DarkGreen;
                         enteredCycles = tempCycles;
@@ -615,7 +615,7 @@ namespace DorroVex
                         textBoxCycles.Foreground = Brushes.Red;
                         if (cyclesIsPressed)
                         {
-                            MessageBox.Show("For the Cycles, \"" + textBoxCycles.Text + "\"  is not a valid entry. Please enter a value between " + Convert.ToString(0) + " and "
+                            MessageBox.Show("For the Cycles, \"" + textBoxCycles.Text + "\"  is not a valid entry. Please enter a value between " + Convert.ToString(1) + " and "
                                 + Convert.ToString(enteredPoints / 2) + ".");
                             textBoxCycles.Text = Convert.ToString(enteredCycles);
                         }
@@ -626,7 +626,7 @@ namespace DorroVex
                     textBoxCycles.Foreground = Brushes.Red;
                     if (cyclesIsPressed)
                     {
-                        MessageBox.Show("For the Cycles, \"" + textBoxCycles.Text + "\"  is not a valid entry. Please enter a value between " + Convert.ToString(0) + " and "
+                        MessageBox.Show("For the Cycles, \"" + textBoxCycles.Text + "\"  is not a valid entry. Please enter a value between " + Convert.ToString(1) + " and "
                                 + Convert.ToString(enteredPoints / 2) + ".");
                         textBoxCycles.Text = Convert.ToString(enteredCycles);
                     }
@@ -1120,12 +1120,12 @@ namespace DorroVex
             if (enteredCycles == 1 && enteredPoints % 2 == 0)//sinc is centric, so odd # of Points guarantees data
                 //isn't cut off
                 enteredPoints += 1;
-            // Bumping to odd can pass the memory size; one is taken off the size to come back
-            // under it.
-            if (enteredPoints > arbSignalPlot.arbDataSize)
-                enteredPoints = arbSignalPlot.arbDataSize - 1;//maintains odd #
+            // Bumping to odd can pass the end of memory; one is taken off the remaining space to
+            // come back under it.
+            if (insertPoint + enteredPoints > arbSignalPlot.arbDataSize)
+                enteredPoints = arbSignalPlot.arbDataSize - insertPoint - 1;//maintains odd #
             // Each cycle gets its own sinc kernel of points/cycles samples. If cycles is zero this
-            // division throws, and getCycles accepts zero.
+            // division throws; getCycles accepts only one or more.
             int sincArrayPoints =  enteredPoints/enteredCycles;
             if (sincArrayPoints == 0)
                 sincArrayPoints = 1;
@@ -1192,7 +1192,7 @@ namespace DorroVex
         private void getCardiac()
         {
             // One cardiac beat covers points/cycles samples, rounded up to an even count. This
-            // also divides by enteredCycles, so it fails on zero cycles.
+            // also divides by enteredCycles, which getCycles keeps at one or more.
             int cardiacPoints = enteredPoints / enteredCycles;
             if (cardiacPoints == 0)
                 cardiacPoints = 1;
