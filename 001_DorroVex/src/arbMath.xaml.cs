@@ -30,6 +30,7 @@ namespace DorroVex
         private bool initialMemoryPointIsPressed = false;
         private bool newXIsPressed = false;
         private bool newYIsPressed = false;
+        private bool operationRefused = false;
 
         public static int operation = 0;
         public static int initialMemoryPoint = 0;
@@ -134,6 +135,7 @@ namespace DorroVex
 
         private void Preview()
         {
+            operationRefused = comboBoxOperation.SelectedIndex <= 2 && finalMemoryPoint - initialMemoryPoint <= 0;
             switch (comboBoxOperation.SelectedIndex)
             {
                 case 0: // add
@@ -184,9 +186,9 @@ namespace DorroVex
                     getExpandToFit();
                     break;
             }
-            // This is set even when the span check refused the operation, so the output plot still
-            // refreshes with whatever mathResultingSignal holds.
-            previewIsDone = true;
+            // The output plot refreshes with whatever mathResultingSignal holds, but the preview
+            // counts as done only when the operation actually ran.
+            previewIsDone = !operationRefused;
             refreshOutputPlot = true;
         }
 
@@ -199,6 +201,7 @@ namespace DorroVex
             // apply, the preview is computed first. previewIsDone is then cleared so the next
             // apply recomputes.
             if (!previewIsDone) Preview();
+            if (!previewIsDone) return;
             previewIsDone = false;
             // These static flags are the hand-off to the plotting side, which reads them from
             // other classes.
@@ -422,13 +425,14 @@ namespace DorroVex
             {
                 textBoxGain.Foreground = System.Windows.Media.Brushes.Red;
                 MessageBox.Show("For the gain, \"" + textBoxGain.Text + "\"  is not a valid entry.");
+                operationRefused = true;
+                return;
             }
             int mid = arbSignalPlot.amplitudeResolution / 2;
             for (int i = initialMemoryPoint; i < finalMemoryPoint + 1; i++)
             {              
                 // Gain scales about mid-scale, not about the raw zero count, so the DC level is
-                // kept. If parsing failed, the gain from the last successful parse is used, which
-                // is 0 on the first run and so flattens the span to mid.
+                // kept.
                 mathResultingSignal[i] = (int)((arbSignalPlot.newSignal[i] - mid) * gain + mid);
             }
         }
@@ -455,6 +459,7 @@ namespace DorroVex
                     textBoxLowClamp.Foreground = System.Windows.Media.Brushes.Red;
                     textBoxHighClamp.Foreground = System.Windows.Media.Brushes.Red;
                     MessageBox.Show("Please enter a high clip voltage higher than the low clip voltage.");
+                    operationRefused = true;
                     return;
                 }
                 textBoxLowClamp.Foreground = System.Windows.Media.Brushes.DarkGreen;
@@ -467,6 +472,7 @@ namespace DorroVex
                 textBoxLowClamp.Foreground = System.Windows.Media.Brushes.Red;
                 textBoxHighClamp.Foreground = System.Windows.Media.Brushes.Red;
                 MessageBox.Show("Please enter the high and low clip voltages.");
+                operationRefused = true;
                 return;
             }
             int mid = arbSignalPlot.amplitudeResolution / 2;
