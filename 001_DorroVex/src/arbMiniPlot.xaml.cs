@@ -631,8 +631,8 @@ namespace DorroVex
                     vert1X = h - vertSpan;
                     vert2X = h + vertSpan;
                     
-                    // The fractions are taken before the clamps below. Only the clamped top and
-                    // left edges reset them to 0 and 1.
+                    // The fractions are taken before the clamps below. Each clamped edge resets
+                    // its own fraction to 0 or 1.
                     t1 = (1.0/(double)plotterWidth) * vert1X;
                     t2 = (1.0/(double)plotterWidth) * vert2X;
 
@@ -658,7 +658,7 @@ namespace DorroVex
                     if (vert2X > plotterWidth - 1)
                     {
                         vert2X = plotterWidth - 1;
-                        
+                        t2 = 1;
                     }
 
                     addzoomLines();
