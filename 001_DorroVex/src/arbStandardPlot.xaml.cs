@@ -203,13 +203,16 @@ namespace DorroVex
                                 pixelArray[offset + 3] = (byte)t;
                             }
                             offset = s - r * 4 * plotterWidth; 
-                            pixelArray[offset + 0] = (byte)saturation;
-                            pixelArray[offset + 1] = (byte)green;
-                            pixelArray[offset + 2] = (byte)blue;
-                            t = (byte)(colorCode - t);
-                            if (pixelArray[offset + 3] < t)
+                            if (offset >= 0)
                             {
-                                pixelArray[offset + 3] = (byte)t;
+                                pixelArray[offset + 0] = (byte)saturation;
+                                pixelArray[offset + 1] = (byte)green;
+                                pixelArray[offset + 2] = (byte)blue;
+                                t = (byte)(colorCode - t);
+                                if (pixelArray[offset + 3] < t)
+                                {
+                                    pixelArray[offset + 3] = (byte)t;
+                                }
                             }
                         }
                          else
