@@ -176,6 +176,7 @@ namespace DorroVex
                 if (samplingTime > period4)
                 {
                     samplingTime = period4;
+                    normalizedTimeResolution = samplingTime / SignalGenerator.samplingTime;
                 }
                 else
                 {
@@ -714,7 +715,7 @@ namespace DorroVex
 
             // q3 is interpolated in 100 MHz bands. At 400 MHz it is 1.4; at 500 MHz it is 1.3,
             // then it climbs through 1.58 at 600 MHz and 1.92 at 700 MHz. Above 700 MHz the slope
-            // is still measured from 600 MHz.
+            // is measured from 700 MHz.
             if (freq <= 500.0E+6)
             { q3 = q0 + (Math.Abs(freq - 400.0E+6) * (q0p - q0) / 100.0E+6); }
             else if (freq <= 600.0E+6)
@@ -722,7 +723,7 @@ namespace DorroVex
             else if (freq <= 700.0E+6)
             { q3 = q1 + ((freq - 600.0E+6) * (q1p - q1) / 100.0E+6); }
             else if (freq > 700.0E+6)
-            { q3 = q1p + ((freq - 600.0E+6) * (q2 - q1p) / 100.0E+6); }
+            { q3 = q1p + ((freq - 700.0E+6) * (q2 - q1p) / 100.0E+6); }
 
             // The final scale is qp*q3. At 400 MHz that is about 1.63*1.4, or 2.28, around the
             // mean.
