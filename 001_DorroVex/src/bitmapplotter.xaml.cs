@@ -1244,8 +1244,8 @@ namespace DorroVex
 						int Ch2ValueAvg = 0;
 						for(int i = 0; i < pointAvg; i++)
 						{
-							int realPosition = i + OscilloscopeMouse.mouseHorizontalPosition;
-							if(realPosition > (int)this.Width - 1) break;
+							int realPosition = (int)(i + OscilloscopeMouse.mouseHorizontalPosition / Oscilloscope.decimationFactorDueToWindowResizing);
+							if(realPosition > SignalGenerator.numData - 1) break;
 							Ch1ValueAvg = Ch1ValueAvg + SignalGenerator.ch1SignalToBePlotted[realPosition];
 							Ch2ValueAvg = Ch2ValueAvg + SignalGenerator.ch2SignalToBePlotted[realPosition];
 						}
@@ -1335,7 +1335,7 @@ namespace DorroVex
 			
 			if(Oscilloscope.invCh1 == true)
 			{
-				for(int n = lastPoint; n < catchSignalGeneratorPointCounterImmediately; n++)
+				for(int n = (int)Math.Ceiling(lastPoint / Oscilloscope.decimationFactorDueToWindowResizing); n < Math.Ceiling(catchSignalGeneratorPointCounterImmediately / Oscilloscope.decimationFactorDueToWindowResizing); n++)
 					SignalGenerator.ch1SignalToBePlotted[n] = -SignalGenerator.ch1SignalToBePlotted[n] +  2 * OscilloscopeMouse.ch1DCPosition;
 			}
 			
