@@ -499,7 +499,7 @@ namespace DorroVex
                                     data[i2] = -(bodeScreenHeight / capacitanceRange) * (savedImpedance[i2] + capacitancePlotTopScale);
                             if (inductance)
                                 for (int i2 = 0; i2 < savedImpedance.Length; i2++)
-                                    data[i2] = -(bodeScreenHeight / capacitanceRange) * (savedImpedance[i2] + inductancePlotTopScale);
+                                    data[i2] = -(bodeScreenHeight / inductanceRange) * (savedImpedance[i2] + inductancePlotTopScale);
                             if (!capacitance && !inductance)
                                 for (int i2 = 0; i2 < savedImpedance.Length; i2++)
                                     data[i2] = -(bodeScreenHeight / resistanceRange) * (savedImpedance[i2] - resistancePlotTopScale);
@@ -541,7 +541,7 @@ namespace DorroVex
                                     data[i2] = -(bodeScreenHeight / capacitanceRange) * (savedImpedance[i2] + capacitancePlotTopScale);
                             if (inductance)
                                 for (int i2 = 0; i2 < savedImpedance.Length; i2++)
-                                    data[i2] = -(bodeScreenHeight / capacitanceRange) * (savedImpedance[i2] + inductancePlotTopScale);
+                                    data[i2] = -(bodeScreenHeight / inductanceRange) * (savedImpedance[i2] + inductancePlotTopScale);
                             if (!capacitance && !inductance)
                                 for (int i2 = 0; i2 < savedImpedance.Length; i2++)
                                     data[i2] = -(bodeScreenHeight / resistanceRange) * (savedImpedance[i2] - resistancePlotTopScale);
@@ -613,7 +613,7 @@ namespace DorroVex
                                 data[i2] = -(bodeScreenHeight / capacitanceRange) * (savedImpedance[i2] + capacitancePlotTopScale);
                         if (inductance)
                             for (int i2 = 0; i2 < savedImpedance.Length; i2++)
-                                data[i2] = -(bodeScreenHeight / capacitanceRange) * (savedImpedance[i2] + inductancePlotTopScale);
+                                data[i2] = -(bodeScreenHeight / inductanceRange) * (savedImpedance[i2] + inductancePlotTopScale);
                         if (!capacitance && !inductance)
                             for (int i2 = 0; i2 < savedImpedance.Length; i2++)
                                 data[i2] = -(bodeScreenHeight / resistanceRange) * (savedImpedance[i2] - resistancePlotTopScale);
