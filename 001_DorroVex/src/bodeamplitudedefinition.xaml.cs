@@ -238,9 +238,9 @@ namespace DorroVex
                     // sorts; the last slot is set back to maxFrequency after the amplitude run is
                     // updated.
                     bodeAnalyzer.breakFrequency[999] = enteredFrequency;
-                    // Sorting only the frequencies leaves breakAmplitude unsorted, so the
-                    // amplitudes keep their indexes while the frequencies shift around them.
-                    Array.Sort(bodeAnalyzer.breakFrequency);   
+                    // Sorting the frequencies with breakAmplitude as items moves each amplitude
+                    // along with its frequency.
+                    Array.Sort(bodeAnalyzer.breakFrequency, bodeAnalyzer.breakAmplitude);   
                     for (int i = 0; i < 1000; i++)
                     {
                         if (bodeAnalyzer.breakFrequency[i] == enteredFrequency)
