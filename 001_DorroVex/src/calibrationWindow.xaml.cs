@@ -158,7 +158,8 @@ namespace DorroVex
 
             image1.Opacity = 0;
             // Wraps the index modulo numberOfComments + 1 = 32, e.g. 33 becomes 1.
-            calibrate.calibrationIndex = (calibrate.calibrationIndex) % (numberOfComments + 1);
+            int wrappedIndex = (calibrate.calibrationIndex) % (numberOfComments + 1);
+            if (wrappedIndex != calibrate.calibrationIndex) calibrate.calibrationIndex = wrappedIndex;
 
 
             // The connection test runs only on the first successful connect. It resets the
@@ -188,6 +189,7 @@ namespace DorroVex
        
                 USBDevice.setScope();
                 textBlock1.Text = header;
+                numberOfTicks = 0;
                 usbTestIsDone = true;
             }
 
