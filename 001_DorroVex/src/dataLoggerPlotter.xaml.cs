@@ -274,6 +274,7 @@ namespace DorroVex
 
                 }
               
+            }
                 // Starts halfNumData decimated samples before the trigger, so the trigger sits in
                 // the middle of the screen. For example, with halfNumData = 256 and
                 // decimationFactor = 4, reading starts 1024 samples before it.
@@ -304,6 +305,8 @@ namespace DorroVex
                     data11[ii] = SignalGenerator.data1[dataRecorderPointCounter];
                     data22[ii] = SignalGenerator.data2[dataRecorderPointCounter];
                 };
+            if (Oscilloscope.ch1On)
+            {
                 // At slow time divisions ch1SignalToBePlotted is not rebuilt here and keeps its
                 // earlier contents.
                 if (!dataRecorder.forSlowTimeDivsDoBitMapPlotting)
