@@ -60,7 +60,7 @@ namespace DorroVex
                     lowestPeakBin = i;
                 }
             }
-            if (peakAmpl < fundamental)
+            if (peakAmpl <= fundamental)
             {
                 signalIsNoisy = true;
                 return 1.0;
