@@ -194,7 +194,7 @@ namespace DorroVex
                                     }
                                     else
                                     {
-                                        if (System.Math.Abs(data[i] - trigValue) < attenuation && (data[i - resolution] > trigValue - attenuation || data[i + resolution] < trigValue + attenuation))
+                                        if (System.Math.Abs(data[i] - trigValue) < attenuation && (data[i - resolution] > trigValue + attenuation || data[i + resolution] < trigValue - attenuation))
                                         { triggerPoint = i; break; }
                                     }
                                     continue;
