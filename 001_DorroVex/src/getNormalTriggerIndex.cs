@@ -30,7 +30,7 @@ namespace DorroVex
                             // A candidate is a sample within the tolerance of the trigger level,
                             // or a sample whose neighbours straddle the level in the chosen
                             // direction.
-                            if (Math.Abs(data[j] - SignalGenerator.trigValue) < thrsld || (data[j + 1] > SignalGenerator.trigValue && data[j - 1] < SignalGenerator.trigValue))
+                            if ((Math.Abs(data[j] - SignalGenerator.trigValue) < thrsld || (j > 0 && data[j + 1] > SignalGenerator.trigValue && data[j - 1] < SignalGenerator.trigValue)) && windowStartsInBuffer(j))
                             {
                                 bool verify = verifyTriggerPoint(data, j);
                                 if (verify)
@@ -42,7 +42,7 @@ namespace DorroVex
                         }
                         else
                         {
-                            if (Math.Abs(data[j] - SignalGenerator.trigValue) < thrsld || (data[j + 1] < SignalGenerator.trigValue && data[j - 1] > SignalGenerator.trigValue))
+                            if ((Math.Abs(data[j] - SignalGenerator.trigValue) < thrsld || (j > 0 && data[j + 1] < SignalGenerator.trigValue && data[j - 1] > SignalGenerator.trigValue)) && windowStartsInBuffer(j))
                             {
                                 bool verify = verifyTriggerPoint(data, j);
                                 // A falling edge is accepted when the rising check fails, meaning
@@ -118,6 +118,11 @@ namespace DorroVex
             }
 
             return validTrigger;
+        }
+
+        private static bool windowStartsInBuffer(int triggerPoint)
+        {
+            return triggerPoint + (int)((1 - 40 / 2) * Oscilloscope.reconstructionDecimationfactor) >= 0;
         }
     }
 }
