@@ -53,9 +53,9 @@ namespace DorroVex
                     int startPoint = (int)(i * Oscilloscope.reconstructionDecimationfactor + SignalGenerator.triggerMemoryIndex);
                     if (startPoint > SignalGenerator.memoryLastIndex) startPoint = SignalGenerator.memoryLastIndex;
                     int startPointToEdge = (int)(startPoint - Oscilloscope.reconstructionDecimationfactor);
-                    // If no sample is at or below halfNumData, the min index stays at the block
+                    // If the block holds no samples, the min and max indices stay at the block
                     // start.
-                    int edgeMaxIndex = startPointToEdge; int edgeMinIndex = startPointToEdge; int edgeMax = 0; int edgeMin = SignalGenerator.halfNumData;
+                    int edgeMaxIndex = startPointToEdge; int edgeMinIndex = startPointToEdge; int edgeMax = 0; int edgeMin = byte.MaxValue;
                     for (int j = startPointToEdge; j < startPoint; j++)
                     {
                         if (j > SignalGenerator.memoryLastIndex) break;
