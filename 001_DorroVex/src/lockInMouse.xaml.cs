@@ -166,11 +166,9 @@ namespace DorroVex
             mousePositionY = e.GetPosition(null).Y-30;
 
             ch1V.Foreground = ch1Color;
-            ch1V.Foreground = Brushes.Transparent;
             LabelFreq.Foreground = Brushes.Orange;
             dot.Foreground = Brushes.Orange;
             dot.Foreground = Brushes.Transparent;
-            LabelFreq.Foreground = Brushes.Transparent;
 
             int mover;
             int movex;
@@ -366,22 +364,19 @@ namespace DorroVex
             if (lockIn.LdBVTrue)
                 probeTypeLabel = " dB" + probeType;
 
-            // The same unit offsets as the cursor readout are applied to the difference.
+            // A difference of two levels is the same in every dB unit, so no unit offset is added.
             if (lockIn.LdBuTrue)
             {
                 probeTypeLabel = " dBu";
-                diffVol = diffVol + 2.21;
             }
 
             if (lockIn.LdBuVTrue)
             {
                 probeTypeLabel = " dBu" + probeType;
-                diffVol = diffVol + 120;
             }
             if (lockIn.LdBuWTrue)
             {
                 probeTypeLabel = " dBuW";
-                diffVol = diffVol + 43.01;
             }
 
             if (lockIn.LVRMSTrue)
@@ -391,11 +386,9 @@ namespace DorroVex
             }
 
             if (lockIn.LdBm50True)
-            {diffVol = diffVol + 30 - 10 * Math.Log10(50);
-                probeTypeLabel = " dBm(50)";}
+            {probeTypeLabel = " dBm(50)";}
             if (lockIn.LdBm600True)
-            {diffVol = diffVol + 30 - 10 * Math.Log10(600);
-                probeTypeLabel = " dBm(600)";}
+            {probeTypeLabel = " dBm(600)";}
             deltaVoltCh1Label.Content = "Delta " + probeType + " = " + String.Format("{0:0.00}", diffVol) + probeTypeLabel;
         }
 
@@ -424,18 +417,15 @@ namespace DorroVex
             if (lockIn.LdBuTrue)
             {
                 probeTypeLabel = " dBu";
-                diffVol = diffVol + 2.21;
             }
 
             if (lockIn.LdBuVTrue)
             {
                 probeTypeLabel = " dBu" + probeType;
-                diffVol = diffVol + 120;
             }
             if (lockIn.LdBuWTrue)
             {
                 probeTypeLabel = " dBuW";
-                diffVol = diffVol + 43.01;
             }
 
             if (lockIn.LVRMSTrue)
@@ -443,11 +433,9 @@ namespace DorroVex
              diffVol = Math.Pow(10, (diffVol) / 20);}
 
             if (lockIn.LdBm50True)
-            {diffVol = diffVol + 30 - 10 * Math.Log10(50);
-                probeTypeLabel = " dBm(50)";}
+            {probeTypeLabel = " dBm(50)";}
             if (lockIn.LdBm600True)
-            {diffVol = diffVol + 30 - 10 * Math.Log10(600);
-                probeTypeLabel = " dBm(600)";}
+            {probeTypeLabel = " dBm(600)";}
             deltaVoltCh1Label.Content = "Delta " + probeType + " = " + String.Format("{0:0.00}",diffVol) + probeTypeLabel;
         }
 
@@ -526,18 +514,15 @@ namespace DorroVex
             if (lockIn.LdBuTrue)
             {
                 probeTypeLabel = " dBu";
-                diffVol = diffVol + 2.21;
             }
 
             if (lockIn.LdBuVTrue)
             {
                 probeTypeLabel = " dBu" + probeType;
-                diffVol = diffVol + 120;
             }
             if (lockIn.LdBuWTrue)
             {
                 probeTypeLabel = " dBuW";
-                diffVol = diffVol + 43.01;
             }
 
             if (lockIn.LVRMSTrue)
@@ -545,11 +530,9 @@ namespace DorroVex
              diffVol = Math.Pow(10, (diffVol) / 20);}
 
             if (lockIn.LdBm50True)
-            {diffVol = diffVol + 30 - 10 * Math.Log10(50);
-                probeTypeLabel = " dBm(50)";}
+            {probeTypeLabel = " dBm(50)";}
             if (lockIn.LdBm600True)
-            {diffVol = diffVol + 30 - 10 * Math.Log10(600);
-                probeTypeLabel = " dBm(600)";}
+            {probeTypeLabel = " dBm(600)";}
             deltaVoltCh1Label.Content = "Delta " + probeType + " = " + String.Format("{0:0.00}", diffVol) + probeTypeLabel;
             ch1HorizontalAdded = true;
         }
@@ -576,6 +559,8 @@ namespace DorroVex
         /// </summary>
         private void update(object o, EventArgs sender)
         {
+            if (ch1Color == null)
+                getChannel1PositionArrowColor();
             // Resizing is handled first so that any markers added below use the new size. The flag
             // is cleared after it has been handled.
             if (lockIn.LwindowResizingIstakingPlaceForTheMouse)
@@ -635,6 +620,8 @@ namespace DorroVex
             {
                 ch1Color = Brushes.Transparent;
             }
+            ch1Horizontal1.Stroke = ch1Color;
+            ch1Horizontal2.Stroke = ch1Color;
             deltaVoltCh1Label.Foreground = ch1Color;
         }	
 	
