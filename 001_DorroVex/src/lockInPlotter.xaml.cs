@@ -431,7 +431,7 @@ namespace DorroVex
         /// <summary>
         /// This keeps the maximum of each group of factor bins, so narrow peaks survive the
         /// reduction to numData points. Example: start 0, stop 2048, 512 points gives factor 4.
-        /// Nothing changes when factor is 1 or less.
+        /// When factor is 1 or less, the bins are only shifted so that start becomes bin 0.
         /// </summary>
         private void decimate(double[] signal, int start, int stop)
         {
@@ -455,6 +455,13 @@ namespace DorroVex
                         }
                     }
                     i += factor;
+                }
+            }
+            else if (start > 0)
+            {
+                for (int i = 0; i < SignalGenerator.numData && start + i < signal.Length; i++)
+                {
+                    signal[i] = signal[start + i];
                 }
             }
 
