@@ -6,8 +6,8 @@ namespace DorroVex
     class logicAnalyzerDLL
     {
         /// <summary>
-        /// This is static and is reassigned on each save, so it carries any prefix added by earlier
-        /// saves.
+        /// This is static and holds the base name; each save adds its prefixes to a local copy of
+        /// it.
         /// </summary>
         public static string fileName = "PriveLiaLogicAnalyzerData";
         public static int numberOfDataCyclesToBeSAved = 1;
@@ -62,7 +62,7 @@ namespace DorroVex
                 // Create the directory if it does not already exist
                 System.IO.Directory.CreateDirectory(path);
 
-                fileName = date + fileName;
+                string fileName = date + logicAnalyzerDLL.fileName;
                 // Each sample combines two bytes into one 16-channel word, with data1 as the high
                 // byte. Example: 3 and 5 give 3*256+5 = 773.
                 int len = SignalGenerator.memorySize;
