@@ -341,6 +341,17 @@ namespace DorroVex
         }
 
         /// <summary>
+        /// Level in dBV at a level marker's Y position, using the same scale as the pointer
+        /// readout. Marker Y counts down from the top, so the plot height is 511 - y.
+        /// </summary>
+        private double levelAtMarker(double y)
+        {
+            double plotY = 511 - y;
+            return LogicAnalyzerSpectrumAnalyzer.logicCh1dBVRange - ((((SignalGenerator.numData - 3) - plotY) - SignalGenerator.numData / 10) *
+              (LogicAnalyzerSpectrumAnalyzer.logicCh1dBDiv / (SignalGenerator.numData / 10)));
+        }
+
+        /// <summary>
         /// Moves marker 1 to the pointer. The line is removed and then re-added, because adding a
         /// child that already belongs to the grid throws.
         /// </summary>
@@ -408,36 +419,32 @@ namespace DorroVex
             // Delta level = pixel gap * 10 * dB/div / numData, treating the full height as ten
             // divisions. Example: a gap of 261 px with 10 dB/div and numData 522 gives 50 dB.
             volt = Math.Abs(volt) * 10 * LogicAnalyzerSpectrumAnalyzer.logicCh1dBDiv / SignalGenerator.numData;
+            // A difference of two levels is the same in every dB unit, so only the label changes.
             string voltString = " dBV";
             if (LogicAnalyzerSpectrumAnalyzer.logicDBuTrue == true)
             {
                 voltString = " dBu";
-                volt += 2.21;
             }
             if (LogicAnalyzerSpectrumAnalyzer.logicDBuVTrue == true)
             {
                 voltString = " dBuV";
-                volt += 120;
             }
             if (LogicAnalyzerSpectrumAnalyzer.logicDBuWTrue == true)
             {
                 voltString = " dBuW";
-                volt += 43.01;
             }
             if (LogicAnalyzerSpectrumAnalyzer.logicVRMSTrue == true)
             {
                 voltString = " VRMS";
-                volt = Math.Pow(10, volt / 20);
+                volt = Math.Abs(Math.Pow(10, levelAtMarker(ch1Horizontal2.Y1) / 20) - Math.Pow(10, levelAtMarker(ch1Horizontal1.Y1) / 20));
 
             }
             if (LogicAnalyzerSpectrumAnalyzer.logicDBm50True == true)
             {
-                volt = volt + 30 - 10 * Math.Log10(50.0);
                 voltString = " dBm(50)";
             }
             if (LogicAnalyzerSpectrumAnalyzer.logicDBm600True == true)
             {
-                volt = volt + 30 - 10 * Math.Log10(600.0);
                 voltString = " dBm(600)";
             }
             deltaVoltCh1Label.Content = "Delta V = " + string.Format("{0:0.00}", volt) + voltString;
@@ -461,32 +468,27 @@ namespace DorroVex
             if (LogicAnalyzerSpectrumAnalyzer.logicDBuTrue == true)
             {
                 voltString = " dBu";
-                volt += 2.21;
             }
             if (LogicAnalyzerSpectrumAnalyzer.logicDBuVTrue == true)
             {
                 voltString = " dBuV";
-                volt += 120;
             }
             if (LogicAnalyzerSpectrumAnalyzer.logicDBuWTrue == true)
             {
                 voltString = " dBuW";
-                volt += 43.01;
             }
             if (LogicAnalyzerSpectrumAnalyzer.logicVRMSTrue == true)
             {
                 voltString = " VRMS";
-                volt = Math.Pow(10, volt / 20);
+                volt = Math.Abs(Math.Pow(10, levelAtMarker(ch1Horizontal2.Y1) / 20) - Math.Pow(10, levelAtMarker(ch1Horizontal1.Y1) / 20));
 
             }
             if (LogicAnalyzerSpectrumAnalyzer.logicDBm50True == true)
             {
-                volt = volt + 30 - 10 * Math.Log10(50.0);
                 voltString = " dBm(50)";
             }
             if (LogicAnalyzerSpectrumAnalyzer.logicDBm600True == true)
             {
-                volt = volt + 30 - 10 * Math.Log10(600.0);
                 voltString = " dBm(600)";
             }
             deltaVoltCh1Label.Content = "Delta V = " + string.Format("{0:0.00}", volt) + voltString;
@@ -560,32 +562,27 @@ namespace DorroVex
             if (LogicAnalyzerSpectrumAnalyzer.logicDBuTrue == true)
             {
                 voltString = " dBu";
-                volt += 2.21;
             }
             if (LogicAnalyzerSpectrumAnalyzer.logicDBuVTrue == true)
             {
                 voltString = " dBuV";
-                volt += 120;
             }
             if (LogicAnalyzerSpectrumAnalyzer.logicDBuWTrue == true)
             {
                 voltString = " dBuW";
-                volt += 43.01;
             }
             if (LogicAnalyzerSpectrumAnalyzer.logicVRMSTrue == true)
             {
                 voltString = " VRMS";
-                volt = Math.Pow(10, volt / 20);
+                volt = Math.Abs(Math.Pow(10, levelAtMarker(ch1Horizontal2.Y1) / 20) - Math.Pow(10, levelAtMarker(ch1Horizontal1.Y1) / 20));
 
             }
             if (LogicAnalyzerSpectrumAnalyzer.logicDBm50True == true)
             {
-                volt = volt + 30 - 10 * Math.Log10(50.0);
                 voltString = " dBm(50)";
             }
             if (LogicAnalyzerSpectrumAnalyzer.logicDBm600True == true)
             {
-                volt = volt + 30 - 10 * Math.Log10(600.0);
                 voltString = " dBm(600)";
             }
             deltaVoltCh1Label.Content = "Delta V = " + string.Format("{0:0.00}", volt) + voltString;
