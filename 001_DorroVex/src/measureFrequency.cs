@@ -130,7 +130,7 @@ namespace DorroVex
                 }
                 else
                 {
-                    fRough1 = fRough / decimationFactor;
+                    fRough1 = fRough1 / decimationFactor;
                 }
                 if (fRough1 > fRough)
                 {
