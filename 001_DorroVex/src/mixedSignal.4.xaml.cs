@@ -429,11 +429,11 @@ namespace DorroVex
                 if (saveDialog.ShowDialog() == true)
                 {
                     // Array length must equal the sum of every block written below: 45 scalar
-                    // slots, 5 per-list-item arrays, 5 per-channel arrays, per group 29 flag
+                    // slots, 5 per-list-item arrays, 6 per-channel arrays, per group 28 flag
                     // arrays plus the two group-by-channel tables, and two logic sample arrays of
                     // adjustedMemorySizeForTriggering each. Adding or removing a block without
                     // changing this sum shifts every later index or overruns the array.
-                    string[] lines = new string[45 + (maxNumberOfItemsInTheListBox * 5) + (maxNumberOfChannels * 5) + (maxNumberOfGroups * (29 + (maxNumberOfChannels * 2))) + (adjustedMemorySizeForTriggering * 2)];
+                    string[] lines = new string[45 + (maxNumberOfItemsInTheListBox * 5) + (maxNumberOfChannels * 6) + (maxNumberOfGroups * (28 + (maxNumberOfChannels * 2))) + (adjustedMemorySizeForTriggering * 2)];
                     string path = saveDialog.FileName;
                     lines[0] = Convert.ToString(clockRate);
                     lines[1] = Convert.ToString(clockPeriod);
