@@ -40,6 +40,10 @@ namespace DorroVex
         /// </summary>
         bool distruct = false;
         /// <summary>
+        /// Slot of the group that deleteGroup marked; update clears this slot later.
+        /// </summary>
+        int groupIndexToBeDistructed;
+        /// <summary>
         /// Makes update fill in the default group name only once, on its first tick.
         /// </summary>
         bool isTheNameTextBoxFilled = false;
@@ -734,8 +738,8 @@ namespace DorroVex
             if (editMode) getGroupName();
 
             clear();
-            // Uses the index map as last built; a change to the available list that does not
-            // rebuild it leaves the map out of date.
+            // The index map is rebuilt first, so it follows the current available list.
+            getTheIndexOfTheGroupsInTheAvailableGroupListBox();
             indexOfTheGroup = groupIndexInTheAvaiableGroupWindow[listBoxAvailableGroups.SelectedIndex];
             textBoxGroupName.Text = mixedSignal.groupNames[indexOfTheGroup];
             
@@ -782,6 +786,7 @@ namespace DorroVex
                 return;
             }
 
+            groupIndexToBeDistructed = groupIndexInTheAvaiableGroupWindow[listBoxAvailableGroups.SelectedIndex];
             distruct = true;
             mixedSignal.groupIsTakenOutOfTheListBoxes = true;
             for (int i = 0; i < listBoxAddedGroups.Items.Count; i++)
@@ -796,12 +801,13 @@ namespace DorroVex
             }
         }
         /// <summary>
-        /// Resets the slot to an empty group with the default display settings, then removes the
-        /// group's row. It needs the group to still be selected in listBoxAvailableGroups.
+        /// Removes the group's row, then resets the slot to an empty group with the default
+        /// display settings. It uses the slot stored by deleteGroup.
         /// </summary>
         private void distructTheGroup()
         {
-            int groupIndex = groupIndexInTheAvaiableGroupWindow[listBoxAvailableGroups.SelectedIndex];
+            int groupIndex = groupIndexToBeDistructed;
+            listBoxAvailableGroups.Items.Remove(mixedSignal.groupNames[groupIndex]);
             mixedSignal.numberOfelementsInTheGroup[groupIndex] = 0;
             mixedSignal.groupNames[groupIndex] = "";
             mixedSignal.isTheGroupBuilt[groupIndex] = false;
@@ -815,7 +821,7 @@ namespace DorroVex
             mixedSignal.isGroupDisplayedInBinaryFormat[groupIndex] = true; // Binary is the default.
             mixedSignal.isMsbMsb[groupIndex] = true; // Decimal will be msb to lsb.
             mixedSignal.numberOfBuiltGroups -= 1;
-            listBoxAvailableGroups.Items.RemoveAt(listBoxAvailableGroups.SelectedIndex);
+            getTheIndexOfTheGroupsInTheAvailableGroupListBox();
         }
 
         private void listBoxAvailableGroups_SelectionChanged(object sender, SelectionChangedEventArgs e)
