@@ -458,7 +458,7 @@ namespace DorroVex
         /// </summary>
         private void getData()
         {
-            // The text is parsed with Convert.ToInt32, so values above 7fffffff wrap to negative
+            // The four-part text is parsed with Convert.ToInt32, so values above 7fffffff wrap to negative
             // numbers and fail the lower bound without being stored.
             UInt16 min = (UInt16)(0);
             UInt32 max = (UInt32)(0xffffffff);
@@ -515,7 +515,7 @@ namespace DorroVex
             }
             else
             {
-                Int32 compareInt = Convert.ToInt32(temp, 16);
+                Int64 compareInt = Convert.ToInt64(temp, 16);
                 if (compareInt <= max && compareInt >= min)
                 {
                     PatternGenerator.protocolData[theNumberOfTheGroup, this.selectedIndex] = this.textBoxData.Text;
@@ -819,8 +819,8 @@ namespace DorroVex
                         // the bits start.
                         for (Int32 i = indexCell; i < indexCell + 1; i++)
                         {
-                            arrayToExport[j, 0] = false;
-                            arrayToExport[j, 1] = true;
+                            arrayToExport[i, 0] = false;
+                            arrayToExport[i, 1] = true;
                         }
                         indexCell = indexCell + 1;
                         String temp = PatternGenerator.protocolAddress[theNumberOfTheGroup, j] + PatternGenerator.protocolData[theNumberOfTheGroup, j];
