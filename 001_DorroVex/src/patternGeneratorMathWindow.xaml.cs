@@ -1455,13 +1455,13 @@ namespace DorroVex
                     // The sine is offset by amplitude, so the values span 0 to 2*amplitude. With
                     // amplitude 32768 the range is 0..65536. The next check folds the single top
                     // value back into 16 bits, or into 32 bits when amplitude is 2^31.
-                    convertedCalibratedData[i] = (uint)(amplitude + amplitude * Math.Sin(i * angularFreq));
+                    double sample = amplitude + amplitude * Math.Sin(i * angularFreq);
                    
-                    // The peak 2*amplitude would need one bit more than the selectable range. At
-                    // amplitude 2^31 the product 2*amplitude wraps to 0 in uint arithmetic, so
-                    // this comparison then matches samples that are zero.
-                    if (convertedCalibratedData[i] == 2 * amplitude)
-                        convertedCalibratedData[i] = convertedCalibratedData[i] - 1;
+                    // The peak 2*amplitude would need one bit more than the selectable range. The
+                    // comparison is done in double, so at amplitude 2^31 it does not wrap to 0.
+                    if (sample >= 2.0 * amplitude)
+                        sample = 2.0 * amplitude - 1;
+                    convertedCalibratedData[i] = (uint)sample;
                 }
             }
             else if (String.Compare(formula[channelSelection], 0, "Ramp", 0, 4) == 0)
