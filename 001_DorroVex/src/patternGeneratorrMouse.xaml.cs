@@ -572,6 +572,7 @@ namespace DorroVex
                     // Clearing this flag makes the check below re-add the reference marker at the
                     // new size.
                     refMarkerIsAdded = false;
+                    PatternGenerator.refLinePositionMustChangeBeauseOfMini = true;
                     mouseGrid.Children.Remove(MarkerA);
                     mouseGrid.Children.Remove(labelRef);                    
                 }
