@@ -953,7 +953,7 @@ namespace DorroVex {
                                 text = Convert.ToString(character);
                             }
                             if(PatternGenerator.isGroupDisplayedInHTMLFormat[group]) {
-                                lastLabel.Content = "&#" + Convert.ToString(values[lastColumn]) + ";";
+                                text = "&#" + Convert.ToString(values[lastColumn]) + ";";
                             }
                         }
                         int lastLineOffset = this.distanceBetweenTwoSlots;
@@ -1687,6 +1687,7 @@ namespace DorroVex {
             if(!PatternGenerator.SIMGuardTimeIsOneBit[groupIndex]) {
                 characterLength = 12 * samplesPerBit;
             }
+            lastCharacterStart = -characterLength;
             for(int sample = 1; sample < SignalGenerator.memorySize - 1; sample++) {
                 patternPlotter.decodedData[sample] = 1000000;
                 bitCount = 0;
@@ -1948,9 +1949,9 @@ namespace DorroVex {
                     if(PatternGenerator.isMSBTranferedFirst[groupIndex]) {
                         bitPosition = PatternGenerator.numberOfBitsToDecode[groupIndex] - 1 - bitCount;
                     }
-                    // Only the first 8 bit slots can add to the value. Parity and stop slots
+                    // Only the data bit slots can add to the value. Parity and stop slots
                     // beyond them are stepped over but ignored.
-                    if(bitCount < 8 && line[sample]) {
+                    if(bitCount < PatternGenerator.numberOfBitsToDecode[groupIndex] && line[sample]) {
                         frameValue = (int)((double)frameValue + Math.Pow(2.0, (double)bitPosition));
                     }
                     bitCount++;
