@@ -954,7 +954,7 @@ namespace DorroVex
 			}
 
 			// This is the root mean square of the raw counts, including any offset. The offset is
-			// subtracted only later, after the root.
+			// taken out later, once it is known, from the mean square.
 			rms = Math.Sqrt(rms/SignalGenerator.numData);
 
 			for(j=0; j<SignalGenerator.numData; j++)
@@ -1063,8 +1063,8 @@ namespace DorroVex
 
 			double ch1VBottom = (avg2 - offsetCH1) * Oscilloscope.ch1RangeInVolts / SignalGenerator.numData;
 			double ch1VTop = (avgLow2 -  offsetCH1) * Oscilloscope.ch1RangeInVolts / SignalGenerator.numData;
+			rms = Math.Sqrt(Math.Max(0.0, rms*rms - 2.0*offsetCH1*average + offsetCH1*offsetCH1)) * Oscilloscope.ch1RangeInVolts / SignalGenerator.numData;
 			average = (average 	- offsetCH1) * Oscilloscope.ch1RangeInVolts / SignalGenerator.numData;
-			rms = (rms 			- offsetCH1) * Oscilloscope.ch1RangeInVolts / SignalGenerator.numData;
 			double amplitude = Math.Abs(ch1VTop - ch1VBottom);
 
 			// Top minus bottom in counts. It is the 100% reference for all overshoot percentages.
@@ -1337,8 +1337,8 @@ namespace DorroVex
 						CH1Preshoot = 200;
 					}
 				}
-				CH1PositiveDutyCycle = PosDuty;
-				CH1NegativeDutyCycle = NegDuty;
+				CH1PositiveDutyCycle = (highTime > 0 && lowTime > 0) ? PosDuty : 200;
+				CH1NegativeDutyCycle = (highTime > 0 && lowTime > 0) ? NegDuty : 200;
 				CH1Amplitude 		 = amplitude;
 				CH1Average			 = average;
 				CH1Rms				 = rms;
@@ -1438,6 +1438,10 @@ namespace DorroVex
 				uni   = "us";
 			}
 			labelCh1LowWidth.Content = String.Format("{0:0.00}",	lowWid) + uni;
+			if(lowWid < 0)
+			{
+				labelCh1LowWidth.Content = "NA";
+			}
 
 			string Vunit;
 
@@ -1555,8 +1559,16 @@ namespace DorroVex
 				labelCh1Preshoot.Content = String.Format("{0:0.0}",CH1Preshoot) + "%";				
 			}
 
-			labelCh1DutyPositive.Content = String.Format("{0:0.0}",CH1PositiveDutyCycle) + "%";
-			labelCh1DutyNegative.Content = String.Format("{0:0.0}",CH1NegativeDutyCycle) + "%";
+			if(CH1PositiveDutyCycle == 200)
+			{
+				labelCh1DutyPositive.Content = "NA";
+				labelCh1DutyNegative.Content = "NA";
+			}
+			else
+			{
+				labelCh1DutyPositive.Content = String.Format("{0:0.0}",CH1PositiveDutyCycle) + "%";
+				labelCh1DutyNegative.Content = String.Format("{0:0.0}",CH1NegativeDutyCycle) + "%";
+			}
 
 			if(CH1Amplitude >= 1)
 			{
@@ -1705,8 +1717,8 @@ namespace DorroVex
 
 			double ch1VBottom = (avg2 - offsetCH1) * Oscilloscope.ch2RangeInVolts / SignalGenerator.numData;
 			double ch1VTop = (avgLow2 -  offsetCH1) * Oscilloscope.ch2RangeInVolts / SignalGenerator.numData;
+			rms = Math.Sqrt(Math.Max(0.0, rms*rms - 2.0*offsetCH1*average + offsetCH1*offsetCH1)) * Oscilloscope.ch2RangeInVolts / SignalGenerator.numData;
 			average = (average 	- offsetCH1) * Oscilloscope.ch2RangeInVolts / SignalGenerator.numData;
-			rms = (rms 			- offsetCH1) * Oscilloscope.ch2RangeInVolts / SignalGenerator.numData;
 			// A local that shadows the static CH1Amplitude. It holds the CH2 amplitude and is
 			// copied to CH2Amplitude below.
 			double CH1Amplitude = Math.Abs(ch1VTop - ch1VBottom);
@@ -1955,8 +1967,8 @@ namespace DorroVex
 						CH2Preshoot = 200;
 					}
 				}
-				CH2PositiveDutyCycle = PosDuty;
-				CH2NegativeDutyCycle = NegDuty;
+				CH2PositiveDutyCycle = (highTime > 0 && lowTime > 0) ? PosDuty : 200;
+				CH2NegativeDutyCycle = (highTime > 0 && lowTime > 0) ? NegDuty : 200;
 				CH2Amplitude 		 = CH1Amplitude;
 				CH2Average			 = average;
 				CH2Rms				 = rms;
@@ -2046,6 +2058,10 @@ namespace DorroVex
 				uni   = "us";
 			}
 			labelCh2LowWidth.Content = String.Format("{0:0.00}",	lowWid) + uni;
+			if(lowWid < 0)
+			{
+				labelCh2LowWidth.Content = "NA";
+			}
 
 			string Vunit;
 
@@ -2159,8 +2175,16 @@ namespace DorroVex
 				labelCh2Preshoot.Content = String.Format("{0:0.0}",CH2Preshoot) + "%";				
 			}
 
-			labelCh2DutyPositive.Content = String.Format("{0:0.0}",CH2PositiveDutyCycle) + "%";
-			labelCh2DutyNegative.Content = String.Format("{0:0.0}",CH2NegativeDutyCycle) + "%";
+			if(CH2PositiveDutyCycle == 200)
+			{
+				labelCh2DutyPositive.Content = "NA";
+				labelCh2DutyNegative.Content = "NA";
+			}
+			else
+			{
+				labelCh2DutyPositive.Content = String.Format("{0:0.0}",CH2PositiveDutyCycle) + "%";
+				labelCh2DutyNegative.Content = String.Format("{0:0.0}",CH2NegativeDutyCycle) + "%";
+			}
 
 			if(CH2Amplitude >= 1)
 			{
