@@ -723,23 +723,6 @@ namespace DorroVex
         {
             try
             {
-                // The markers are placed again at their default fractions of the new grid size,
-                // not kept at their old pixel positions.
-                if (measureVoltCh1)
-                {
-                    removeCh1Horizontal();
-                    this.AddCh1Horizontal();
-                }
-                if (measureVoltCh2)
-                {
-                    removeCh2Horizontal();
-                    this.AddCh2Horizontal();
-                }
-                if(measureFreq)
-                {
-                    removeVerticalLines();
-                    addVerticalLines();
-                }
                 // The history buffer is marked stale, so the next plot reallocates it at the new
                 // pixel buffer size.
                 historyPixelesAreMade = false;
@@ -821,6 +804,24 @@ namespace DorroVex
 
                 // Replot the data at this new size.
                 plotTheDataSet(false,0);
+
+                // The markers are placed again at their default fractions of the new grid size,
+                // not kept at their old pixel positions.
+                if (measureVoltCh1)
+                {
+                    removeCh1Horizontal();
+                    this.AddCh1Horizontal();
+                }
+                if (measureVoltCh2)
+                {
+                    removeCh2Horizontal();
+                    this.AddCh2Horizontal();
+                }
+                if(measureFreq)
+                {
+                    removeVerticalLines();
+                    addVerticalLines();
+                }
 
                 // Move panels to the correct locations.
                 this.locateThePanelsAtTheProperPlace();
@@ -1491,6 +1492,7 @@ namespace DorroVex
 
                 // The data is replotted before the markers are rebuilt, because the marker labels
                 // read the new top voltage and range.
+                scalingIsDoneForHistory = false;
                 this.plotTheDataSet(false,0);
                 this.removeCh1Horizontal();
                 this.removeCh2Horizontal();
@@ -1523,6 +1525,8 @@ namespace DorroVex
             
             catch (Exception)
             {
+                ch1 = false;
+                ch2 = false;
                 MessageBox.Show("Please load the right data set.", Title);
                 // Inform the user about the problem
             }
@@ -1859,16 +1863,16 @@ namespace DorroVex
                 markerMove = true;
             }
 
+            // All grab flags are cleared first, so a drag moves only the one marker picked.
+            ch1Line1 = false;
+            ch1Line2 = false;
+            ch2Line1 = false;
+            ch2Line2 = false;
+            vLine1 = false;
+            vLine2 = false;
+
             if (markerMove)
             {
-                // All grab flags are cleared first, so a drag moves only the one marker picked.
-                ch1Line1 = false;
-                ch1Line2 = false;
-                ch2Line1 = false;
-                ch2Line2 = false;
-                vLine1 = false;
-                vLine2 = false;
-
                 switch (pointer)
                 {
                     case 0:
