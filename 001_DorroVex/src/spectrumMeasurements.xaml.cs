@@ -89,13 +89,13 @@ namespace DorroVex
                     // reads it too. Elements 0 to 8 are H2 to H10, so the array needs at least 10
                     // entries.
                     double highestH = SpectrumAnalyzer.harmonicCH1[SpectrumAnalyzer.harmonicCH1.Length - 1];
-                    // The result is 10^(THD/10) − 10^(−SINAD/10), in linear power. If THD is −50
-                    // dB and SINAD is 60 dB, that gives 1e-5 − 1e-6 = 9e-6, so noise is 50.46 dB.
-                    // The next check then raises it to 60 dB.
-                    double noiseRatio = -(Math.Pow(10.0, (-SpectrumAnalyzer.ch1Noise / 10.0)) - Math.Pow(10.0, (highestH / 10.0)));
+                    // The result is 10^(−SINAD/10) − 10^(THD/10), in linear power. If THD is −70
+                    // dB and SINAD is 60 dB, that gives 1e-6 − 1e-7 = 9e-7, so noise is 60.46 dB.
+                    // The next checks keep it no lower than SINAD.
+                    double noiseRatio = Math.Pow(10.0, (-SpectrumAnalyzer.ch1Noise / 10.0)) - Math.Pow(10.0, (highestH / 10.0));
                     double noise=-10*Math.Log10(noiseRatio);
                     // A negative ratio makes Log10 return NaN, so SINAD is shown instead. For
-                    // example, THD −70 dB with SINAD 60 dB gives 1e-7 − 1e-6.
+                    // example, THD −50 dB with SINAD 60 dB gives 1e-6 − 1e-5.
                     if(noiseRatio<0)
                     {
                         noise = SpectrumAnalyzer.ch1Noise;
