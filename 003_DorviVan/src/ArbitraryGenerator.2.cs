@@ -614,9 +614,8 @@ namespace DorviVan
 
                 if (localCarrierOrHopActiveStateWidth > (arbSignalPlot.arbDataSize / 2))
                 {
-                    // The scale is computed from localActiveStateWidth, not from the width
-                    // compared on the line above.
-                    double sFactor = 1.0 * ((arbSignalPlot.arbDataSize / 2)) / localActiveStateWidth;
+                    // The scale is computed from the width compared on the line above.
+                    double sFactor = 1.0 * ((arbSignalPlot.arbDataSize / 2)) / localCarrierOrHopActiveStateWidth;
                     arbSamplingFreq *= sFactor;
                 }
 
@@ -711,7 +710,7 @@ namespace DorviVan
             messageSignalPhase = digitalModulationCarrierPhase;   // so the memory will be filled in phase          
             getSignalSelectedFromArbMessageSignal(shiftKeyingCarrierSignalIndex);           
             double localCarriertMessageSignalDisplacement = (digitalModulationCarrierPhase / 360.0) * shiftKeyCarrierHardWareMemorySize;
-            if (messageSignalIndex == 0)
+            if (shiftKeyingCarrierSignalIndex == 0)
             {
                 localCarriertMessageSignalDisplacement = 0;   // in the case of a sine wave restore it to 0 
             }
@@ -735,7 +734,7 @@ namespace DorviVan
             messageSignalPhase = digitalModulationHopPhase;   // so the memory will be filled in phase          
             getSignalSelectedFromArbMessageSignal(shiftKeyingHopSignalIndex);
             double localHopMessageSignalDisplacement = (digitalModulationHopPhase / 360.0) * shiftKeyHopHardWareMemorySize;
-            if (messageSignalIndex == 0)
+            if (shiftKeyingHopSignalIndex == 0)
             {
                 localHopMessageSignalDisplacement = 0;   // in the case of a sine wave restore it to 0 
             }
@@ -932,7 +931,7 @@ namespace DorviVan
             // The divider index is the smallest power of two k for which 48 MHz / 2^k per message
             // period still fits. For example, a ratio of 5 gives log2 5 ≈ 2.32, which rounds up to
             // 3. A ratio of 1 or less keeps the divider at 0.
-            int ratio = (int)(floorFreq / localSignalFrequency);
+            double ratio = floorFreq / localSignalFrequency;
             int localMemoryIndex = 0;
 
             if (ratio > 1)
@@ -1248,12 +1247,11 @@ namespace DorviVan
                 hardwareMemorySize = (int)episodeMemorySize - 1;
                 burstSamplingFrequency = burstDefaultSamplingFrequency;
                 // The divider is passed as a power of two. Only powers 0 to 11 set bits in the
-                // divider selector, so the 2048 cap here does not keep the power within that
-                // range.
+                // divider selector, so the power is capped at 11.
                 int burstMemoryCycleDividerPower = (int)(Math.Log(burstMemoryCycleDivider, 2.0));
-                if (burstMemoryCycleDividerPower > 2048)
+                if (burstMemoryCycleDividerPower > 11)
                 {
-                    burstMemoryCycleDividerPower = 2048;
+                    burstMemoryCycleDividerPower = 11;
                 }
                 getTheProperFrequencyDiviionInsideTheCPLD(burstMemoryCycleDividerPower);
 
