@@ -956,7 +956,7 @@ namespace DorviVan
             }
             if ((previousIndex == (int)signalTypes.sine && signalIndex != (int)signalTypes.sine) || (previousIndex == (int)signalTypes.pulse && signalIndex != (int)signalTypes.pulse) || previousBurstMessageSignalWasPulse == true)
             {
-                if (signalIndex != 10000 || signalIndex != 301 || signalIndex != (int)signalTypes.sinc || signalIndex != (int)signalTypes.cardiac)
+                if (signalIndex != 10000 && signalIndex != 301 && signalIndex != (int)signalTypes.sinc && signalIndex != (int)signalTypes.cardiac)
                     sendAmplitude(peakToPeakAmplitude);// back to original value from buffer peak
             }
             if (previousIndex == (int)signalTypes.pulse || previousBurstMessageSignalWasPulse == true)
