@@ -330,17 +330,17 @@ public partial class ArbitraryGenerator : Window
             double inc = Math.Pow(10.0D, (m - precision - digit + 1));
 
             double leadingZeros = 1.0D;
+            double shownFrequency;
             // For a displayed value at or below 1, the step is scaled by the power of ten that
             // brings the value to at least 1. For example, 0.05 gives leadingZeros = 100, so the
             // step follows the first significant digit.
-            if (Convert.ToDouble(textBoxFrequency.Text) > 1 || freq == 0.0D)
+            if (!double.TryParse(textBoxFrequency.Text, out shownFrequency) || shownFrequency > 1 || shownFrequency <= 0.0D || freq == 0.0D)
                 leadingZeros = 1.0D;
             else
             {
-                // This loop only ends for a positive value. Text that does not parse throws
-                // FormatException here, and because the call is outside any try, it is not caught
-                // in this handler.
-                while (Convert.ToDouble(textBoxFrequency.Text) * leadingZeros < 1.0D)
+                // This loop only ends for a positive value, which is the only case that reaches
+                // it; text that does not parse keeps leadingZeros at 1.
+                while (shownFrequency * leadingZeros < 1.0D)
                     leadingZeros *= 10.0D;
             }
             inc *= leadingZeros;
@@ -597,13 +597,14 @@ public partial class ArbitraryGenerator : Window
             double inc = Math.Pow(10.0D, (m - precision - digit + 1));
 
             double leadingZeros = 1.0D;
-            if (Convert.ToDouble(textBoxAmplitude.Text) > 1 || peakToPeakAmplitude == 0.0D)
+            double shownAmplitude;
+            if (!double.TryParse(textBoxAmplitude.Text, out shownAmplitude) || shownAmplitude > 1 || shownAmplitude <= 0.0D || peakToPeakAmplitude == 0.0D)
             {
                 leadingZeros = 1.0D;
             }
             else
             {
-                while (Convert.ToDouble(textBoxAmplitude.Text) * leadingZeros < 1.0D)
+                while (shownAmplitude * leadingZeros < 1.0D)
                     leadingZeros *= 10.0D;
             }
 
