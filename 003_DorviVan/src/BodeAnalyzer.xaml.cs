@@ -649,7 +649,7 @@ namespace DorviVan
                 {
                     for (int n = 1; n < 11; n++)
                     {
-                        double reducedAmp = amp - 0.1 * amp;
+                        double reducedAmp = amp - 0.1 * n * amp;
                         getAmplitudeAndOffsetOfTheSignal(reducedAmp, offset);
                     }
 
