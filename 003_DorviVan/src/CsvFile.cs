@@ -39,7 +39,7 @@ namespace DorviVan
 
             // The delimiter follows the two-letter language prefix of the culture name, so "en-US"
             // and "en-GB" give commas while "de-DE" or "fr-FR" give semicolons.
-            string lang = cult.Substring(0, 2);
+            string lang = cult.Length >= 2 ? cult.Substring(0, 2) : cult;
             if (lang != "en")       // all non-English languages use semi colons for formatting
                 delimeter = ';';
             
@@ -79,9 +79,8 @@ namespace DorviVan
         public bool ReadRow(CsvRow row)
         {
             row.LineText = ReadLine();
-            // An empty line is treated like the end of the stream, so reading stops at the first
-            // blank line.
-            if (String.IsNullOrEmpty(row.LineText))
+            // Only the end of the stream stops reading; an empty line gives one empty field.
+            if (row.LineText == null)
                 return false;
 
             int pos = 0;
@@ -100,10 +99,10 @@ namespace DorviVan
             }
 
 
-            while (pos < row.LineText.Length)
+            while (pos < row.LineText.Length || rows == 0)
             {
                 string rowText;
-                if (row.LineText[pos] == '"')
+                if (pos < row.LineText.Length && row.LineText[pos] == '"')
                 {
                     pos++;
                     int start = pos;
