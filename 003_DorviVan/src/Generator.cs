@@ -39,6 +39,7 @@ namespace DorviVan
                 // 1000 is not one of the built-in indexes used below (0, 1, 44), so a later
                 // generateSine or similar call sees a changed index.
                 ArbitraryGenerator.signalIndex = 1000;
+                previousIndex = ArbitraryGenerator.signalIndex;
                 ArbitraryGenerator.arbgen = true;
                 USBDevice.getSecondWordByteMSB(7, ! ArbitraryGenerator.arbgen);
                 USBDevice.getSecondWordByteMSB(6, ! ArbitraryGenerator.arbgen);
@@ -64,6 +65,7 @@ namespace DorviVan
                 USBDevice.getThirdWordByteLSB(1, false);
                 USBDevice.setScope();
                 ArbitraryGenerator.sendSamplingfreq(samplingRate);
+                previousSamplingrate = samplingRate;
 
                 int[] sineData = new int[arbSignalPlot.arbDataSize];
                 if (ArbitraryGenerator.filterBypass)
@@ -132,12 +134,12 @@ namespace DorviVan
                     USBDevice.resetToOnePacketdataTransfer = false;
                 }
 
-                // setAmplitude multiplies by 1000 again, so peakToPeakAmplitude ends up as 1000 *
-                // 1000 * 2000. The value passed, 2,000,000, is also what gets cached in
+                // setAmplitude multiplies by 1000, so the value passed is divided by 1000 and
+                // peakToPeakAmplitude ends up as 2000. The value passed, 2, is what gets cached in
                 // previousAmplitude.
                 ArbitraryGenerator.peakToPeakAmplitude = 2000.0;
 
-                setAmplitude(1000.0 * ArbitraryGenerator.peakToPeakAmplitude);
+                setAmplitude(ArbitraryGenerator.peakToPeakAmplitude / 1000.0);
 
                 ArbitraryGenerator.offset = 0;
                 setOffset(1000.0 * ArbitraryGenerator.offset);
