@@ -196,13 +196,15 @@ namespace DorviVan
         }
 
         /// <summary>
-        /// An array shorter than 24 throws partway through. The catch swallows the error, leaving
-        /// some values updated, loadCal true and start not run.
+        /// An array shorter than 24 is rejected before any value changes. Any error clears loadCal
+        /// and is passed on to the caller.
         /// </summary>
         public static void loadCalValues(double[] calValues)
         {
             try
             {
+                if (calValues.Length < 24)
+                    throw new ArgumentException("calValues must hold 24 entries.", "calValues");
                 loadCal = true;
 
                 ArbitraryGenerator.arbAmplitudeCorrectionFactor = calValues[0];
@@ -237,7 +239,11 @@ namespace DorviVan
 
                 start();
             }
-            catch { }
+            catch
+            {
+                loadCal = false;
+                throw;
+            }
         }
 
         /// <summary>
