@@ -627,7 +627,7 @@ namespace DorviVan
 						MessageBox.Show("The name '" + textBoxRename.Text + "' is a duplicate. Please enter a different name.", this.Title);
 					}
 					else {
-						if (inThisPositionIs[renameSelectionIndex] >= maxNumberOfGroups) {
+						if (inThisPositionIs[renameSelectionIndex] % (maxNumberOfChannels + 1) == maxNumberOfChannels) {
 							int g = inThisPositionIs[renameSelectionIndex] / (maxNumberOfChannels + 1);
 
 							groupNames[g] = textBoxRename.Text;
@@ -840,9 +840,10 @@ namespace DorviVan
 
 					if (verticalCorFinder > patternPlotter.verticalMax - 6 - 20) {
 						indexOfTheItemThatIsBeingEdited = 1000;
+						doEditing = false;
 					}
 
-					if (verticalCorFinder != 1000) {
+					if (indexOfTheItemThatIsBeingEdited != 1000) {
 						if ((indexOfTheItemThatIsBeingEdited % maxNumberOfChannels) != 0 || indexOfTheItemThatIsBeingEdited == 0) {
 							indexOfTheItemThatIsBeingEdited %= (maxNumberOfChannels + 1);
 							// logic is the inverse of the clicked sample, so a drag toggles the
