@@ -37,10 +37,10 @@ namespace DorviVan
                     // The buffer is sized from the settings layout. That layout is a 45-line
                     // header, five lines per list-box item, per-channel and per-group blocks
                     // including two group-by-channel tables, and one line per memory sample. For
-                    // example 16 items, 16 channels, 8 groups and 1024 samples give 45 + 80 + 80 +
-                    // 8 * (29 + 32) + 1024 = 1717 lines. A longer file overruns the array and the
+                    // example 16 items, 16 channels, 8 groups and 1024 samples give 45 + 80 + 96 +
+                    // 8 * (28 + 32) + 1024 = 1725 lines. A longer file overruns the array and the
                     // catch shows the message.
-                    int numberOfLinesInTheEntireFile = 45 + 5 * maxNumberOfItemsInTheListBox + 5 * maxNumberOfChannels + maxNumberOfGroups*(29+2*maxNumberOfChannels) + SignalGenerator.memorySize;
+                    int numberOfLinesInTheEntireFile = 45 + 5 * maxNumberOfItemsInTheListBox + 6 * maxNumberOfChannels + maxNumberOfGroups*(28+2*maxNumberOfChannels) + SignalGenerator.memorySize;
                     string[] lines = new string[numberOfLinesInTheEntireFile];
                     int m = 0;
                     foreach (string line in System.IO.File.ReadAllLines(filename))
@@ -568,7 +568,7 @@ namespace DorviVan
             pasting = false;
             if (edittextBoxesAreGood)
             {
-                if ((fromMemory + copyLength) > SignalGenerator.memorySize)
+                if ((fromMemory + copyLength) >= SignalGenerator.memorySize)
                 {
                     MessageBox.Show(s, Title);
                 }
@@ -863,12 +863,12 @@ namespace DorviVan
             }
             if (calibrate.applicationSpecific125MHz32ChannelLogicAnalyzer)
             {
-                int shift = 2048;
-                int modulus = 8 * shift;
+                int shift = 16;
+                int modulus = 256;
                 for (int i = SignalGenerator.memorySize; i < 2 * SignalGenerator.memorySize; i++)
                 {
-                    USBDevice.dataOut[2 * i + 1] = (byte)(signalInThememoryForThePatternGenerator[i] >> shift);
-                    USBDevice.dataOut[2 * i] = (byte)(signalInThememoryForThePatternGenerator[i] % modulus);
+                    USBDevice.dataOut[2 * i + 1] = (byte)(signalInThememoryForThePatternGenerator[i - SignalGenerator.memorySize] >> (shift + 8));
+                    USBDevice.dataOut[2 * i] = (byte)((signalInThememoryForThePatternGenerator[i - SignalGenerator.memorySize] >> shift) % modulus);
                 }
             }
                 USBDevice.dataOut[1] = (byte)(USBDevice.dataOut[1] >> 3);
