@@ -808,6 +808,10 @@ namespace DorviVan
                     chOptionMenu.Margin = new Thickness(90, (mousePositionY - offSetForThePostion), 0, 0);
                     chOptionMenu.Visibility = System.Windows.Visibility.Visible;
                     int groupIndex = inThisPositionIs[listBoxSelectionIndex] / (maxNumberOfChannels + 1);
+                    if (isIndexBelowMaxNumberOfChannels1)
+                    {
+                        groupIndex--;
+                    }
                     // The group index is capped at maxNumberOfGroups, so the arrays read with it
                     // must hold an entry at that index.
                     if (groupIndex >= maxNumberOfGroups)
