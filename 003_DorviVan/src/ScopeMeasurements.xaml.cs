@@ -1059,10 +1059,10 @@ namespace DorviVan
 			//
 			double actualMax = (minValue - dcObjLocalCopy) * Oscilloscope.ch1RangeInVolts / SignalGenerator.numData;
 			double actualMin = (peakValue - dcObjLocalCopy) * Oscilloscope.ch1RangeInVolts / SignalGenerator.numData;
+			// The DC offset is removed from the mean square, using the raw average, before the
+			// root is taken. The Vrms label shows this result.
+			RmsValue = System.Math.Sqrt(System.Math.Max(0, RmsValue * RmsValue - 2 * dcObjLocalCopy * AvgValue + dcObjLocalCopy * dcObjLocalCopy)) * Oscilloscope.ch1RangeInVolts / SignalGenerator.numData;
 			AvgValue = (AvgValue - dcObjLocalCopy) * Oscilloscope.ch1RangeInVolts / SignalGenerator.numData;
-			// Subtracting the DC offset from an RMS value that was computed without it is kept as
-			// written. The Vrms label shows this result.
-			RmsValue = (RmsValue - dcObjLocalCopy) * Oscilloscope.ch1RangeInVolts / SignalGenerator.numData;
 			//
 			// temp Amplitude = |temp Max - temp Min|
 			// actual Amplitude  = |actual Max - actual Min|
@@ -1689,8 +1689,8 @@ namespace DorviVan
 			//
 			double actualMax = (minValue - dcObjLocalCopy) * Oscilloscope.ch2RangeInVolts / SignalGenerator.numData;
 			double actualMin = (peakValue - dcObjLocalCopy) * Oscilloscope.ch2RangeInVolts / SignalGenerator.numData;
+			RmsValue = System.Math.Sqrt(System.Math.Max(0, RmsValue * RmsValue - 2 * dcObjLocalCopy * AvgValue + dcObjLocalCopy * dcObjLocalCopy)) * Oscilloscope.ch2RangeInVolts / SignalGenerator.numData;
 			AvgValue = (AvgValue - dcObjLocalCopy) * Oscilloscope.ch2RangeInVolts / SignalGenerator.numData;
-			RmsValue = (RmsValue - dcObjLocalCopy) * Oscilloscope.ch2RangeInVolts / SignalGenerator.numData;
 			//
 			// temp Amplitude = |temp Max - temp Min|
 			// actual Amplitude  = |actual Max - actual Min|
