@@ -522,10 +522,9 @@ namespace DorviVan
                 }
                 else if (dataCollectorPointCounter < numData)
                 {
-                    // On the first pass of an interval, min and max are reset. With a multiplier
-                    // of 1 this happens on every pass, so min, max and average all equal the
-                    // current sum.
-                    if (dataRecorderSamplingClockCounter == 0)
+                    // On the pass that produces a point, min and max are reset, so min, max and
+                    // average all equal the current sum.
+                    if (dataRecorderSamplingClockCounter == dataRecorder.timeIntervalMultiplier - 1)
                     {
                         maxCh1 = 0;
                         minCh1 = 100000;
@@ -1057,7 +1056,7 @@ namespace DorviVan
                                     internalTriggerIndex = findTriggerIndex.getIndex(data11, ch1Period, 1);
 
                                 if (Oscilloscope.trigIndex == 2)
-                                    internalTriggerIndex = findTriggerIndex.getIndex(data11, ch2Period, 2);
+                                    internalTriggerIndex = findTriggerIndex.getIndex(data22, ch2Period, 2);
 
                                 triggerMemoryIndex = internalTriggerIndex + index;
                                 return;
