@@ -76,6 +76,7 @@ namespace DorviVan
                     // The offset and trigger are pushed again after the range changes, because the
                     // offset scaling depends on ch1RangeInVolts. Then the dB range is recomputed
                     // for the new index.
+                    previousch1Offset = double.NaN;
                     setCH1Offset(ch1Offset);
                     Scope.setTriggerThreshold(trigVoltage);
                     getCh1Range();
@@ -118,6 +119,7 @@ namespace DorviVan
                     Oscilloscope.getDllSetUp();
                     // The offset and trigger are re-applied because the offset scale depends on
                     // the new range.
+                    previousch2Offset = double.NaN;
                     setCH2Offset(ch2Offset);
                     Scope.setTriggerThreshold(trigVoltage);
                     getCh2Range();
