@@ -90,7 +90,7 @@ namespace DorviVan
             double refFreq = SignalGenerator.ch1Frequency;
             if(Oscilloscope.ch1On && Oscilloscope.ch2On)
             {
-                if(Oscilloscope.ch2VDivIndex > Oscilloscope.ch1VDivIndex)
+                if(SignalGenerator.ch1Frequency < SignalGenerator.ch2Frequency)
                 {
                     refFreq = SignalGenerator.ch2Frequency;
                 }
