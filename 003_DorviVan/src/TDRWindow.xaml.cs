@@ -657,9 +657,9 @@ namespace DorviVan
 
             labelLengthValue.Content = (string.Format($"{(footOrOne * LengthOfTheCableInMeter):0.00}"));
 
-            // Capacitance here is scaled by length and by the unit factor, then shown in nF when
+            // Capacitance here is divided by the length in the chosen unit, then shown in nF when
             // picoF is off.
-            double capacitanceInLengthUnit = capacitanceOfTheCableInPicoF / footOrOne * LengthOfTheCableInMeter;
+            double capacitanceInLengthUnit = capacitanceOfTheCableInPicoF / (footOrOne * LengthOfTheCableInMeter);
             if (!picoF)
             {
                 capacitanceInLengthUnit = capacitanceInLengthUnit / 1000;
@@ -1056,7 +1056,7 @@ namespace DorviVan
             
             // Resistance is impedance times (rho-2), so rho = 2 gives zero. Negative results are
             // clamped to 0.
-            cableResistance = impedanceOfTheCable * (rho - 2);
+            cableResistance = (impedanceOhms ? impedanceOfTheCable : impedanceOfTheCable * 1000) * (rho - 2);
             if (cableResistance < 0)
             {
                 cableResistance = 0;
