@@ -293,7 +293,7 @@ namespace DorviVan
             // Backs off until the low part, (100 - duty) percent of enteredPoints, has at least
             // one point; with 100 or more points this stops at 99. Example: 50 points stop at 98,
             // since 2 percent of 50 is one point.
-            while ((100 - enteredDuty) * enteredPoints < 100)
+            while (enteredPoints > 0 && (100 - enteredDuty) * enteredPoints < 100)
                 enteredDuty--;
             textBoxDutyCycle.Text = Convert.ToString(enteredDuty);
         }
@@ -302,7 +302,7 @@ namespace DorviVan
         {
             enteredDuty--;
             // Same rule for the high part: with 50 points the lowest duty is 2.
-            while (enteredDuty * enteredPoints < 100)
+            while (enteredPoints > 0 && enteredDuty * enteredPoints < 100)
                 enteredDuty++;
             textBoxDutyCycle.Text = Convert.ToString(enteredDuty);
         }
@@ -633,7 +633,7 @@ namespace DorviVan
         }
 
         /// <summary>
-        /// Accepts 0 up to half the points, which keeps at least two points per cycle. Example:
+        /// Accepts 1 up to half the points, which keeps at least two points per cycle. Example:
         /// 8192 points allow up to 4096 cycles.
         /// </summary>
         private void getCycles()
@@ -643,7 +643,7 @@ namespace DorviVan
                 try
                 {
                     int enteredCycle = Convert.ToInt32(textBoxCycles.Text);
-                    if (enteredCycle >= 0 && enteredCycle <= enteredPoints / 2)
+                    if (enteredCycle >= 1 && enteredCycle <= enteredPoints / 2)
                     {
                         textBoxCycles.Foreground = Brushes.DarkGreen;
                         enteredCycles = enteredCycle;
@@ -655,7 +655,7 @@ namespace DorviVan
                         if (cyclesIsPressed)
                         {
                             MessageBox.Show("For the Cycles, \"" + textBoxCycles.Text +
-                        "\"  is not a valid entry. Please enter a value between " + Convert.ToString(0) +
+                        "\"  is not a valid entry. Please enter a value between " + Convert.ToString(1) +
                         " and " + Convert.ToString(enteredPoints / 2) + ".");
                             textBoxCycles.Text = Convert.ToString(enteredCycles);
                         }
@@ -667,7 +667,7 @@ namespace DorviVan
                     if (cyclesIsPressed)
                     {
                         MessageBox.Show("For the Cycles, \"" + textBoxCycles.Text +
-                        "\"  is not a valid entry. Please enter a value between " + Convert.ToString(0) +
+                        "\"  is not a valid entry. Please enter a value between " + Convert.ToString(1) +
                         " and " + Convert.ToString(enteredPoints / 2) + ".");
                         textBoxCycles.Text = Convert.ToString(enteredCycles);
                     }
@@ -964,7 +964,8 @@ namespace DorviVan
                     arbSignalPlot.amplitudeResolution / 2;
                 textBoxInitialPoint.Text = Convert.ToString(insertPoint);
                 textBoxPoints.Text = Convert.ToString(enteredPoints);
-                textBoxOffset.Text = Convert.ToString(enteredOffset);
+                if (!textShouldNotBeReEntered)
+                    textBoxOffset.Text = Convert.ToString(enteredOffset);
                 labelMemorySpan.Content = "Memory Span = " + Convert.ToString(enteredPoints);
                 // Span duration in microseconds, taking the sampling rate in samples per second.
                 // Example: 8192 points at 100e6 samples per second show 81.92 us.
@@ -1272,9 +1273,11 @@ namespace DorviVan
         /// </summary>
         private void getSinc()
         {
-            // With a single cycle an even span is grown by one point so the frame has one centre
-            // sample; this changes enteredPoints itself, not a local copy.
-            if (enteredCycles == 1 && enteredPoints % 2 == 0)
+            // With a single cycle an even span is grown by one point, when memory has room past
+            // its end, so the frame has one centre sample; this changes enteredPoints itself, not a
+            // local copy.
+            if (enteredCycles == 1 && enteredPoints % 2 == 0 &&
+                insertPoint + enteredPoints < arbSignalPlot.arbDataSize)
                 enteredPoints++;
             if (enteredPoints > arbSignalPlot.arbDataSize)
                 enteredPoints = arbSignalPlot.arbDataSize - 1;
