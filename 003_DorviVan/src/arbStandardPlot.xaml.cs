@@ -206,11 +206,14 @@ namespace DorviVan
                             if (arr[pixelIndex+3] < prevPixelValue) arr[pixelIndex+3] = (byte)prevPixelValue;
                            
                             pixelIndex = firstZeroPointIndex - pixelColorIndex * 4 * plotterWidth;
-                            arr[pixelIndex] = (byte)B; // B
-                            arr[pixelIndex+1] = (byte)G; // G
-                            arr[pixelIndex+2] = (byte)R; // R
-                            prevPixelValue = (byte)(op - prevPixelValue);
+                            if (pixelIndex >= 0)
+                            {
+                                arr[pixelIndex] = (byte)B; // B
+                                arr[pixelIndex+1] = (byte)G; // G
+                                arr[pixelIndex+2] = (byte)R; // R
+                                prevPixelValue = (byte)(op - prevPixelValue);
                             if (arr[pixelIndex+3] < prevPixelValue) arr[pixelIndex+3] = (byte)prevPixelValue;                        
+                            }
                         }
                         else
                         {
