@@ -100,13 +100,13 @@ namespace DorviVan
                     if (minIndex <= maxIndex)
                     {
                         indexs[2 * i - 1] = minIndex;
-                        if (i != SignalGenerator.halfNumData) indexs[2 * i] = maxIndex;
+                        if (2 * i < indexs.Length) indexs[2 * i] = maxIndex;
                     }
 
                     else
                     {
                         indexs[2 * i - 1] = maxIndex;
-                        if (i != SignalGenerator.halfNumData) indexs[2 * i] = minIndex;
+                        if (2 * i < indexs.Length) indexs[2 * i] = minIndex;
                     }
 
 
@@ -374,6 +374,12 @@ namespace DorviVan
                     }
                     indexValue = index[i];
                     tolerance = 2 * tolerance;
+                    // A tolerance above 0.5 already matched the first z, so retrying cannot help.
+                    if (indexValue > SignalGenerator.memoryLastIndex && tolerance > 1)
+                    {
+                        index[i] = (int)SignalGenerator.memoryLastIndex;
+                        break;
+                    }
                 }
 
                 // More than two tries means the matches sit too far into memory, so a frequency
@@ -437,6 +443,12 @@ namespace DorviVan
                     }
                     indexValue = index[i];
                     tolerance = 2 * tolerance;
+                    // A tolerance above 0.5 already matched the first z, so retrying cannot help.
+                    if (indexValue > SignalGenerator.memoryLastIndex && tolerance > 1)
+                    {
+                        index[i] = (int)SignalGenerator.memoryLastIndex;
+                        break;
+                    }
                 }
 
                 if (counter > 2) SignalGenerator.changeFrequencyIsRequiedDueToMemoryReachingTheEnd = true;
