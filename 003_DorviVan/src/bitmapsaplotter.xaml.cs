@@ -232,7 +232,8 @@ namespace DorviVan
                         SpectrumAnalyzer.harmonicCH1[i] = maxHarm;
                     }
                     // The harmonic magnitudes are summed as a root-sum-square into the last slot;
-                    // that slot keeps whatever value it had before this sum.
+                    // that slot is cleared before this sum.
+                    SpectrumAnalyzer.harmonicCH1[SpectrumAnalyzer.harmonicCH1.Length - 1] = 0;
                     for (int i = 0; i < SpectrumAnalyzer.harmonicCH1.Length - 1; i++)
                     {
                         SpectrumAnalyzer.harmonicCH1[SpectrumAnalyzer.harmonicCH1.Length - 1] = SpectrumAnalyzer.harmonicCH1[SpectrumAnalyzer.harmonicCH1.Length - 1]
@@ -386,6 +387,7 @@ namespace DorviVan
                         }
                         SpectrumAnalyzer.harmonicCH2[i] = maxHarm;
                     }
+                    SpectrumAnalyzer.harmonicCH2[SpectrumAnalyzer.harmonicCH2.Length - 1] = 0;
                     for (int i = 0; i < SpectrumAnalyzer.harmonicCH2.Length - 1; i++)
                     {
                         SpectrumAnalyzer.harmonicCH2[SpectrumAnalyzer.harmonicCH2.Length - 1] = SpectrumAnalyzer.harmonicCH2[SpectrumAnalyzer.harmonicCH2.Length - 1]
@@ -799,10 +801,10 @@ namespace DorviVan
         void decimate(double[] signal, int start, int stop)
         {
             // Each output bin takes the maximum over gap input bins, so narrow peaks survive the
-            // reduction. For example, 4096 bins over 512 points gives gap 8. When gap is 1 or
-            // less, nothing is changed.
+            // reduction. For example, 4096 bins over 512 points gives gap 8. When gap is less
+            // than 1, nothing is changed.
             int gap = (stop - start) / SignalGenerator.numData;
-            if (gap > 1)
+            if (gap >= 1)
             {
                 for (int i = start; i < stop; i += gap)
                 {
