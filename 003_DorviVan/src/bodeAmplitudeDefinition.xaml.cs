@@ -43,6 +43,7 @@ namespace DorviVan
         private void reset()
         {
             bodeAnalyzer.breakFrequency[0] = 1;
+            bodeAnalyzer.breakAmplitude[0] = bodeAnalyzer.defaultAmplitude;
             for (int i = 1; i < 1000; i++)
             {
                 // Entry 0 is fixed at 1 Hz, and entry 999 lands exactly on maxFrequency. With
@@ -244,10 +245,10 @@ namespace DorviVan
             if (newValue)
             {
                 // A new frequency takes the last slot before sorting, because that slot is
-                // restored to maxFrequency at the end of this method. Only breakFrequency is
-                // sorted; breakAmplitude keeps its order.
+                // restored to maxFrequency at the end of this method. breakAmplitude is sorted
+                // along with breakFrequency, so each amplitude stays with its frequency.
                 bodeAnalyzer.breakFrequency[999] = enteredFrequency;
-                Array.Sort(bodeAnalyzer.breakFrequency);
+                Array.Sort(bodeAnalyzer.breakFrequency, bodeAnalyzer.breakAmplitude);
                 for (int i = 0; i < 1000; i++) //where does this new break freqency go?
                 {
                     if (bodeAnalyzer.breakFrequency[i] == enteredFrequency)
