@@ -471,7 +471,7 @@ namespace DorviVan
                         // Each decade label is as wide as one decade on screen. Example: an 800
                         // pixel plot over 4 decades gives 200 pixels per label. These widths
                         // replace the ones set for the linear case.
-                        double theAdjustedWidth = bodeScreenWidth / fracDecrease;
+                        double theAdjustedWidth = theWidth / fracDecrease;
 
                         labelt0.Width = theAdjustedWidth;
 
