@@ -22,7 +22,7 @@ namespace DorviVan
 
         byte[] pixels;
         byte fullColor = 255;
-        bool linesNotRemoved = false;
+        bool linesNotRemoved = true;
         bool imgNotRemoved = false;
 
         public static bool signalIsloaded = false;
@@ -451,15 +451,17 @@ namespace DorviVan
                 dataRecorderMouse.dataRecorderPositioningIsjustBegun = false;
             }
 
-            // The plotted arrays are swapped through the static SignalGenerator fields, and the
+            // The plotted arrays are swapped through local references, and the
             // colours are swapped with them. This keeps each channel's colour while changing which
             // trace is painted last and so lies on top.
-            if (!dataRecorder.ch1Order)
+            int[] plot1 = SignalGenerator.ch1SignalToBePlotted;
+            int[] plot2 = SignalGenerator.ch2SignalToBePlotted;
+            if (!dataRecorder.ch1Order && Oscilloscope.ch1On && Oscilloscope.ch2On)
             {
                 // switch signals
-                temp = SignalGenerator.ch1SignalToBePlotted;
-                SignalGenerator.ch1SignalToBePlotted = SignalGenerator.ch2SignalToBePlotted;
-                SignalGenerator.ch2SignalToBePlotted = temp;
+                temp = plot1;
+                plot1 = plot2;
+                plot2 = temp;
 
                 // switch colors
                 redColor2 = dataRecorder.ch1C.R;
@@ -488,7 +490,7 @@ namespace DorviVan
                 makeThePixels(redColor,
                                 greenColor,
                                 blueColor,
-                                SignalGenerator.ch1SignalToBePlotted);
+                                plot1);
             }
 
             if (Oscilloscope.ch2On)
@@ -506,7 +508,7 @@ namespace DorviVan
                 makeThePixels(redColor2,
                                 greenColor2,
                                 blueColor2,
-                                SignalGenerator.ch2SignalToBePlotted);
+                                plot2);
             }
 
             ImageBitmap.WritePixels(imageBitmapRect, pixels, (int)img.Width * 4, 0);
