@@ -212,7 +212,7 @@ namespace DorviVan
                                         }
                                         else
                                         {
-                                            if ((data[index1 - decimator] > triggerValue - pointIncrementer) || (data[index1 + decimator] < triggerValue + pointIncrementer))
+                                            if ((data[index1 - decimator] > triggerValue + pointIncrementer) || (data[index1 + decimator] < triggerValue - pointIncrementer))
                                             {
                                                 finalTriggerIndex = index1;
                                                 break;
