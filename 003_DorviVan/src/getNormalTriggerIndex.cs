@@ -18,8 +18,8 @@ namespace DorviVan
                 while (triggerIndex == 0)
                 {
                     int start = count - stopPoint;
-                    if (start < 0)
-                        start = 0;
+                    if (start < count)
+                        start = count;
 
                     // end is computed but never limits the loop, which always stops at memorySize
                     // / 2.
@@ -36,8 +36,6 @@ namespace DorviVan
                     {
                         if (Oscilloscope.risingTrig == true)
                         {
-                            // When start is below count, data[i - count] is out of range. The
-                            // catch below turns that into a return of 100000 with no trigger.
                             if (data[i] > SignalGenerator.trigValue && data[i - count] < SignalGenerator.trigValue)
                             {
                                 triggerIndex = i;
