@@ -464,9 +464,14 @@ namespace DorviVan
                             buttonLoadRef.Background = paint.getOnBrush();
                             buttonLoadRef.Content = "Remove Ref";
                         }
+                        else
+                        {
+                            refSignalIsLoaded = false;
+                        }
                     }
                     catch (Exception exc)
                     {
+                        refSignalIsLoaded = false;
                         System.Windows.MessageBox.Show(exc.Message, Title);
                     }
                 }
