@@ -179,6 +179,12 @@ namespace DorviVan
 
                     int[] Ch1TempCh1 = new int[lockIn.LnumberOfAverages];
 
+                    if (signalTempCh1 == null || signalTempCh1.GetLength(1) != lockIn.LnumberOfAverages)
+                    {
+                        signalTempCh1 = new int[SignalGenerator.numData, lockIn.LnumberOfAverages];
+                        ch1NumberOfSignalSummation = 1;
+                    }
+
                     for (int L = 0; L < SignalGenerator.numData; L++)
                     {
                         Ch1TempCh1 = new int[lockIn.LnumberOfAverages];
@@ -453,6 +459,13 @@ namespace DorviVan
                             signal[j] = signal[p];
                         }
                     }
+                }
+            }
+            else
+            {
+                for (int j = 0; j < SignalGenerator.numData; j++)
+                {
+                    signal[j] = signal[start + j];
                 }
             }
         }
