@@ -61,7 +61,7 @@ namespace DorviVan
                     Directory.CreateDirectory(toDocPath);
                 }
 
-                fileName = Now + fileName;
+                string fileName = Now + logicAnalyzerDLL.fileName;
 
                 //======================
                 // The following segment writes a text file
@@ -133,8 +133,9 @@ namespace DorviVan
                     File.WriteAllLines(fileNameMatlab, matlabArray);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show("Saving data failed: " + ex.Message);
             }
         }
 
