@@ -78,7 +78,7 @@ namespace DorviVan
                     result1 = findFrequency(signal, data);
                     return result1;
                 }
-                result2 = result1 / freqDiv;
+                result2 /= freqDiv;
                 if (result2 > result1)
                     { result1 = result2; }
                 
