@@ -264,7 +264,7 @@ namespace DorviVan
         {
             if (!Oscilloscope.scopeIsbeingcalibrated && !ArbitraryGenerator.arbgenIsbeingcalibrated)
             {
-                if (!scope && !logic && !pattern && !logger && !TDR && !freqPhase && !bode && !mixed && !lockIn)//starts the mixed signal
+                if (!scope && !logic && !pattern && !logger && !spectrum && !TDR && !freqPhase && !bode && !mixed && !lockIn)//starts the mixed signal
                 {
                     mixedSig = new mixedSignal();
                     mixedSig.Show();
