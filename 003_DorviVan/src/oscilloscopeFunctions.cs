@@ -601,7 +601,7 @@ namespace DorviVan {
 			ch2On = isCh2OnPreAutoSet;
 			ch1ProbeSetting = ch1ProbeSettingPreAutoSet;
 			ch2ProbeSetting = ch2ProbeSettingPreAutoSet;
-			ch2ProbeSetting = ch2ProbeSettingPreAutoSet;
+			ch2VoltageProbe = ch2voltageProbePreAutoSet;
 			ch1VoltageProbe = ch1voltageProbePreAutoSet;
 			bool isCh1On = ch1On;
 			bool isCh2On = ch2On;
