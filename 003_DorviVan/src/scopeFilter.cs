@@ -27,7 +27,7 @@ namespace DorviVan
             // With timeDiv 512 the window is 10; with bandwidth 50 that gives 18 / 10 = 1 plus 2,
             // so 3 points.
             numberOfAveragingPoints = 2 + (int)(aveVertSmoothingWindoWidth / smoothingWindoWidth);
-            if (numberOfAveragingPoints < 0) numberOfAveragingPoints = 1;
+            if (numberOfAveragingPoints < 1) numberOfAveragingPoints = 1;
 
             //a dummy expansion is considered to handle buffer shift left
             int newDataNumber = SignalGenerator.numData + numberOfAveragingPoints;
