@@ -534,9 +534,8 @@ namespace DorviVan
             if (comboBoxResizedWindowTriggeringType.SelectedIndex == 1) { autoTrigger = false; normalTrigger = true; singleTrigger = false; }
             if (comboBoxResizedWindowTriggeringType.SelectedIndex == 2) { autoTrigger = false; normalTrigger = false; singleTrigger = true; }
 
-            // The comparison uses previousTriggeringCmboBoxIndex, but the store writes
-            // previousTriggeringTypeCmboBoxIndex.
-            if (comboBoxResizedWindowTriggeringType.SelectedIndex != previousTriggeringCmboBoxIndex)
+            // The comparison and the store both use previousTriggeringTypeCmboBoxIndex.
+            if (comboBoxResizedWindowTriggeringType.SelectedIndex != previousTriggeringTypeCmboBoxIndex)
             {
                 getSetUp();
                 previousTriggeringTypeCmboBoxIndex = comboBoxResizedWindowTriggeringType.SelectedIndex;
