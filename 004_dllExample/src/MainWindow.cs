@@ -68,7 +68,7 @@ namespace dll_Example
             Generator.turnOnTheGenerator();
             // The settings file is loaded after turnOnTheGenerator(), so the loaded settings apply
             // to a generator that is already on.
-            Generator.loadGeneratorSettings(@"C:\Users\jdoe\Desktop\New folder (6)\twotone_settings1");
+            Generator.loadGeneratorSettings(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory), @"New folder (6)\twotone_settings1"));
         }
 
         private void buttonGeneratorOff_Click(object sender, RoutedEventArgs e)
