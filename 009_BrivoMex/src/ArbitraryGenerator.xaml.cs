@@ -917,7 +917,7 @@ namespace BrivoMex
                             if (peakToPeakAmplitude + offset > sincMaxAmplitudeLimit)
                             {
                                 peakToPeakAmplitude = sincMaxAmplitudeLimit - offset;
-                                textBoxAmplitude.Text = System.Convert.ToString(peakToPeakAmplitude);
+                                getIndexAdjustedTextBoxAmplitudeContent();
                             }
                             getSinc();
                             updateArbpoints();
@@ -944,7 +944,7 @@ namespace BrivoMex
                             if (peakToPeakAmplitude + offset > cardiacMaxAmplitudeLimit)
                             {
                                 peakToPeakAmplitude = cardiacMaxAmplitudeLimit - offset;
-                                textBoxAmplitude.Text = System.Convert.ToString(peakToPeakAmplitude);
+                                getIndexAdjustedTextBoxAmplitudeContent();
                             }
                             getCardiac();
                             updateArbpoints();
@@ -1019,7 +1019,7 @@ namespace BrivoMex
             }
             if ((previousIndex == 0 && signalIndex != 0) || (previousIndex == 44 && signalIndex != 44 || previousBurstMessageSignalWasPulse == true))
             {
-                if (signalIndex != 10000 || (signalIndex != 301 || (signalIndex != 40 || signalIndex != 43)))
+                if (signalIndex != 10000 && (signalIndex != 301 && (signalIndex != 40 && signalIndex != 43)))
                 {
                     sendAmplitude(peakToPeakAmplitude);
                 }
