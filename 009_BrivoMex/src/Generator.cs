@@ -51,6 +51,7 @@ namespace BrivoMex
                 // signalIndex 1000 matches none of the standard shape indices, so a later shape
                 // selection differs from it and runs the DLL setup again.
                 ArbitraryGenerator.signalIndex = 1000;
+                previousIndex = ArbitraryGenerator.signalIndex;
                 ArbitraryGenerator.arbgen = true;
                 // The four MSB bits of the second word take !arbgen, which is false here, and
                 // setScope pushes the changed control words to the device.
@@ -163,9 +164,9 @@ namespace BrivoMex
                 
                 //Set the User defined amplitude and Offset
                 ArbitraryGenerator.peakToPeakAmplitude = 2000;
-                // This passes 2000000 to setAmplitude, which multiplies by 1000 again. It only
+                // This passes 2 to setAmplitude, which multiplies by 1000 back to 2000. It only
                 // takes effect when the value differs from previousAmplitude.
-                setAmplitude(1000 * ArbitraryGenerator.peakToPeakAmplitude);
+                setAmplitude(ArbitraryGenerator.peakToPeakAmplitude / 1000);
                 ArbitraryGenerator.offset = 0;//users choice default value is 0 Volts
                 setOffset(1000 * ArbitraryGenerator.offset);
             }
