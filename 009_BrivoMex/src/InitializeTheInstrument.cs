@@ -383,8 +383,8 @@ namespace BrivoMex
 
 		public static void loadCalValues(double[] calValues)
 		{
-			// Any failure, such as an array shorter than 24, is swallowed. Values assigned before
-			// the failure stay in place, and start is not run.
+			// Any failure, such as an array shorter than 24, clears the start flags and is passed
+			// on to the caller. Values assigned before the failure stay in place, and start is not run.
 			try 
 			{
 				loadCal = true;
@@ -424,6 +424,11 @@ namespace BrivoMex
 			}
 			catch
 			{
+				SignalGenerator.calibrationIsBeingDone = false;
+				calibrationInProgress = false;
+				overRideUSBConnection = false;
+				loadCal = false;
+				throw;
 			}
 		}
 
