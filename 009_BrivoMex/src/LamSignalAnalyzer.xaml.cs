@@ -1010,9 +1010,10 @@ namespace DorroVex {
         }
 
         private void textBoxCurrentFactor_KeyDown(object sender, KeyEventArgs e) {
+            Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(delegate {
             // An empty field or a lone "." is skipped, so an entry that is still being typed does
             // not raise an error. The factor multiplies the channel-2 phase in doPowerTests.
-            if (textBoxCurrentFactor.Text != "" && textBoxCurrentFactor.Text != ".") {
+            if (textBoxCurrentFactor.Text != "" && textBoxCurrentFactor.Text != "." && textBoxCurrentFactor.Text != "-" && textBoxCurrentFactor.Text != "-.") {
                 String error = textBoxCurrentFactor.Text + "\"is not a valid entry.";
                 try {
                     double value = Convert.ToDouble(textBoxCurrentFactor.Text);
@@ -1021,6 +1022,7 @@ namespace DorroVex {
                     MessageBox.Show(error, Title);
                 }
             }
+            }));
         }
 
         private void buttonBurstTest_Click(object sender, RoutedEventArgs e) {
