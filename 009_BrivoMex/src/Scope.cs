@@ -121,6 +121,7 @@ namespace BrivoMex
                 // timebase index is left unchanged.
                 if (USBDevice.highSpeedTransferMode)
                 {
+                    timePerDiv = time;
                     getTimePerDivForTheHighSpeedMode(timePerDiv);
                     return;
                 };
@@ -435,9 +436,10 @@ namespace BrivoMex
                     Oscilloscope.ch1ProbeSetting = value;
                     Oscilloscope.getDllSetUp();
                     setCH1Offset(ch1Offset);
-                    // The stored input-referred volts per division is passed back and divided by
-                    // the new probe factor. Exceptions are ignored.
-                    setCH1VoltsPerDiv(ch1VoltagePerDiv);
+                    // The stored input-referred volts per division is multiplied by the new probe
+                    // factor before it is passed back, so the input-referred scale is kept.
+                    // Exceptions are ignored.
+                    setCH1VoltsPerDiv(ch1VoltagePerDiv * Oscilloscope.ch1ProbeSetting);
                 }
             }
             catch
@@ -455,7 +457,7 @@ namespace BrivoMex
                     Oscilloscope.ch2ProbeSetting = value;
                     Oscilloscope.getDllSetUp();
                     setCH2Offset(ch2Offset);
-                    setCH2VoltsPerDiv(ch2VoltagePerDiv);
+                    setCH2VoltsPerDiv(ch2VoltagePerDiv * Oscilloscope.ch2ProbeSetting);
                 }
             }
             catch
@@ -1040,9 +1042,7 @@ namespace BrivoMex
                 // Ticks are multiplied by 10, which matches the timer Interval set in
                 // startMicroTimer.
                 UInt32 deltaTimeInNanoseconds = 10 * (deltaTimeInMicroseconnds + signalProcessingTimeInMicroseconnds);
-                Random random = new Random();
-                int jitter = random.Next(-5, 6);
-                return deltaTimeInNanoseconds + jitter;
+                return deltaTimeInNanoseconds;
             }
             // Outside high speed mode this value is fixed and is not measured.
             return 1000000; 
@@ -1901,14 +1901,17 @@ namespace BrivoMex
         /// </summary>
         public static void deActivateHighSpeedDataTransfer()
         {
+            bool wasHighSpeed = USBDevice.highSpeedTransferMode;
+            double requestedTimePerDiv = timePerDiv;
             stopMicroTimer();
             USBDevice.highSpeedTransferMode = false;
             USBDevice.getSecondWordByteLSB(0, USBDevice.highSpeedTransferMode);
             USBDevice.setScope();
             // Setting 500 first runs the normal path with the high speed flag already cleared,
-            // before the stored timebase is applied again.
+            // before the stored timebase is restored and, when leaving high speed mode, applied again.
             setTimePerDiv(500);
-            setTimePerDiv(timePerDiv); 
+            timePerDiv = requestedTimePerDiv;
+            if (wasHighSpeed) { setTimePerDiv(timePerDiv); }
         }
 
         static void startMicroTimer()
