@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Shapes;
 using System.Printing;
+using System.Globalization;
 
 namespace DorroVex
 {
@@ -289,8 +290,8 @@ namespace DorroVex
                 }
                 else
                 {
-                    // Any exception during the dialog or the file writing lands in the empty catch
-                    // below. The save then stops without any message to the user.
+                    // Any exception during the dialog or the file writing lands in the catch
+                    // below. The save then stops and the user is shown the error message.
                     try
                     {
                         Microsoft.Win32.SaveFileDialog dlg = new Microsoft.Win32.SaveFileDialog();
@@ -340,16 +341,16 @@ namespace DorroVex
                                 // Despite its name, this value is the frequency of bin i, and
                                 // strArray is the frequency column of every format.
                                 double ch1AmplitudeInDbm = startFrequency + i * step;
-                                strArray[i] = Convert.ToString(ch1AmplitudeInDbm);
+                                strArray[i] = Convert.ToString(ch1AmplitudeInDbm, CultureInfo.InvariantCulture);
                             }
 
                             for (int i = 0; i < length; i++)
                             {
-                                strArray2[i] = Convert.ToString(bitmapSAPlotter.signal1Amplitude[i]);
+                                strArray2[i] = Convert.ToString(bitmapSAPlotter.signal1Amplitude[i], CultureInfo.InvariantCulture);
                             }
                             for (int i = 0; i < length; i++)
                             {
-                                strArray3[i] = Convert.ToString(bitmapSAPlotter.signal2Amplitude[i]);
+                                strArray3[i] = Convert.ToString(bitmapSAPlotter.signal2Amplitude[i], CultureInfo.InvariantCulture);
                             }
 
                             // At most one flag can match, because a path has only one extension.
@@ -744,9 +745,9 @@ namespace DorroVex
                             }
                         }
                     }
-                    catch
+                    catch (Exception ex)
                     {
-
+                        MessageBox.Show(ex.Message);
                     }
                 }
             }
