@@ -383,6 +383,7 @@ namespace DorroVex
                     if (Cos > 1.0) { Cos = 1.0; }
                     if (Cos < -1.0) { Cos = -1.0; }
                     angle = Math.Acos(Cos);
+                    if (R * Math.Sin(ch1Phase - ch2Phase) < 0) { angle = -angle; }
                 }
 
                 ch1Amplitude = temp2;
