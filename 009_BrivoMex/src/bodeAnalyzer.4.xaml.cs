@@ -279,28 +279,30 @@ namespace DorroVex
 					Oscilloscope.ch1VDivIndex++;
 				}
 			}
-
-			// These checks cascade. A span under 5 codes lowers the range up to five steps in one
-			// call, but never below index 2.
-			if (((maxampCh1 - minampCh1) < 80) && (Oscilloscope.ch1VDivIndex > 2))
+			else
 			{
-				Oscilloscope.ch1VDivIndex--;
-			}
-			if (((maxampCh1 - minampCh1) < 40) && (Oscilloscope.ch1VDivIndex > 2))
-			{
-				Oscilloscope.ch1VDivIndex--;
-			}
-			if (((maxampCh1 - minampCh1) < 20) && (Oscilloscope.ch1VDivIndex > 2))
-			{
-				Oscilloscope.ch1VDivIndex--;
-			}
-			if (((maxampCh1 - minampCh1) < 10) && (Oscilloscope.ch1VDivIndex > 2))
-			{
-				Oscilloscope.ch1VDivIndex--;
-			}
-			if (((maxampCh1 - minampCh1) < 5) && (Oscilloscope.ch1VDivIndex > 2))
-			{
-				Oscilloscope.ch1VDivIndex--;
+				// These checks cascade. A span under 5 codes lowers the range up to five steps in one
+				// call, but never below index 2.
+				if (((maxampCh1 - minampCh1) < 80) && (Oscilloscope.ch1VDivIndex > 2))
+				{
+					Oscilloscope.ch1VDivIndex--;
+				}
+				if (((maxampCh1 - minampCh1) < 40) && (Oscilloscope.ch1VDivIndex > 2))
+				{
+					Oscilloscope.ch1VDivIndex--;
+				}
+				if (((maxampCh1 - minampCh1) < 20) && (Oscilloscope.ch1VDivIndex > 2))
+				{
+					Oscilloscope.ch1VDivIndex--;
+				}
+				if (((maxampCh1 - minampCh1) < 10) && (Oscilloscope.ch1VDivIndex > 2))
+				{
+					Oscilloscope.ch1VDivIndex--;
+				}
+				if (((maxampCh1 - minampCh1) < 5) && (Oscilloscope.ch1VDivIndex > 2))
+				{
+					Oscilloscope.ch1VDivIndex--;
+				}
 			}
 
 			if ((maxampCh2 == 0) || (minampCh2 == 0) || (maxampCh2 == byte.MaxValue) || (minampCh2 == byte.MaxValue) || ((maxampCh2 - minampCh2) > 240))
@@ -310,26 +312,28 @@ namespace DorroVex
 					Oscilloscope.ch2VDivIndex++;
 				}
 			}
-
-			if (((maxampCh2 - minampCh2) < 80) && (Oscilloscope.ch2VDivIndex > 2))
+			else
 			{
-				Oscilloscope.ch2VDivIndex--;
-			}
-			if (((maxampCh2 - minampCh2) < 40) && (Oscilloscope.ch2VDivIndex > 2))
-			{
-				Oscilloscope.ch2VDivIndex--;
-			}
-			if (((maxampCh2 - minampCh2) < 20) && (Oscilloscope.ch2VDivIndex > 2))
-			{
-				Oscilloscope.ch2VDivIndex--;
-			}
-			if (((maxampCh2 - minampCh2) < 10) && (Oscilloscope.ch2VDivIndex > 2))
-			{
-				Oscilloscope.ch2VDivIndex--;
-			}
-			if (((maxampCh2 - minampCh2) < 5) && (Oscilloscope.ch2VDivIndex > 2))
-			{
-				Oscilloscope.ch2VDivIndex--;
+				if (((maxampCh2 - minampCh2) < 80) && (Oscilloscope.ch2VDivIndex > 2))
+				{
+					Oscilloscope.ch2VDivIndex--;
+				}
+				if (((maxampCh2 - minampCh2) < 40) && (Oscilloscope.ch2VDivIndex > 2))
+				{
+					Oscilloscope.ch2VDivIndex--;
+				}
+				if (((maxampCh2 - minampCh2) < 20) && (Oscilloscope.ch2VDivIndex > 2))
+				{
+					Oscilloscope.ch2VDivIndex--;
+				}
+				if (((maxampCh2 - minampCh2) < 10) && (Oscilloscope.ch2VDivIndex > 2))
+				{
+					Oscilloscope.ch2VDivIndex--;
+				}
+				if (((maxampCh2 - minampCh2) < 5) && (Oscilloscope.ch2VDivIndex > 2))
+				{
+					Oscilloscope.ch2VDivIndex--;
+				}
 			}
 
 			// Step 0 has its own ranging. Later steps reprogram the hardware only when an index
@@ -594,13 +598,14 @@ namespace DorroVex
 				else
 				{
 					freq = 13107200;
+					nyquist = freq / 2;
 					double rem1 = ArbitraryGenerator.signalFrequency % nyquist;
 					double rem = Math.Abs(nyquist - rem1);
 					double limit = 0.005 * ArbitraryGenerator.signalFrequency;
 					// Raise the rate by 10 % until the signal is more than 0.5 % of its own
 					// frequency away from any multiple of nyquist, so its alias lands neither near
 					// DC nor near Nyquist. For 1 MHz the margin is 5 kHz. The first check uses
-					// nyquist as left by the previous call.
+					// nyquist of the 13107200 Hz starting rate.
 					while ((rem1 < limit) || (rem < limit))
 					{
 						freq = 1.1 * freq;
