@@ -605,7 +605,7 @@ namespace BrivoMex
                             {
                                 for (int i = 0; i < savedImpedance.Length; i++)
                                 {
-                                    toBePlot[i] = -(bodeScreenHeight / capacitanceRange) * (savedImpedance[i] - (-inductancePlotTopScale));
+                                    toBePlot[i] = -(bodeScreenHeight / inductanceRange) * (savedImpedance[i] - (-inductancePlotTopScale));
                                 }
                             }
 
@@ -666,7 +666,7 @@ namespace BrivoMex
                             {
                                 for (int i = 0; i < savedImpedance.Length; i++)
                                 {
-                                    toBePlot[i] = -(bodeScreenHeight / capacitanceRange) * (savedImpedance[i] - (-inductancePlotTopScale));
+                                    toBePlot[i] = -(bodeScreenHeight / inductanceRange) * (savedImpedance[i] - (-inductancePlotTopScale));
                                 }
                             }
 
