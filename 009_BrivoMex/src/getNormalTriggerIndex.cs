@@ -28,10 +28,9 @@ namespace BrivoMex
                     {
                         if (Oscilloscope.risingTrig == true)
                         {
-                            // At counter 0 the index counter - 1 is out of range and throws unless
-                            // the first condition already matched. The catch then returns 100000
-                            // with no trigger.
-                            if ((Math.Abs(data[counter] - SignalGenerator.trigValue) < threshold) || (data[counter + 1] > SignalGenerator.trigValue && data[counter - 1] < SignalGenerator.trigValue))
+                            // At counter 0 there is no earlier sample, so only the first condition
+                            // can match there.
+                            if ((Math.Abs(data[counter] - SignalGenerator.trigValue) < threshold) || (counter > 0 && data[counter + 1] > SignalGenerator.trigValue && data[counter - 1] < SignalGenerator.trigValue))
                             {
                                 bool checkTrigerPoint = verifyTriggerPoint(data, counter);
                                 if (checkTrigerPoint == false)
@@ -44,7 +43,7 @@ namespace BrivoMex
                         {
                             // For a falling trigger the candidate is accepted when the rising
                             // slope check fails, which is the reverse of the rising case.
-                            if ((Math.Abs(data[counter] - SignalGenerator.trigValue) < threshold) || (data[counter + 1] < SignalGenerator.trigValue && data[counter - 1] > SignalGenerator.trigValue))
+                            if ((Math.Abs(data[counter] - SignalGenerator.trigValue) < threshold) || (counter > 0 && data[counter + 1] < SignalGenerator.trigValue && data[counter - 1] > SignalGenerator.trigValue))
                             {
                                 bool checkTrigerPoint = verifyTriggerPoint(data, counter);
                                 if (checkTrigerPoint == false)
@@ -100,6 +99,9 @@ namespace BrivoMex
             }
             for (int counter = 0; counter < numberOfSamples; counter++)
             {
+                // A candidate too close to the buffer start is rejected in either trigger direction.
+                if (indexArray[counter] < 0)
+                    return !Oscilloscope.risingTrig;
                 point[counter] = data[indexArray[counter]];
             }
 
