@@ -127,9 +127,9 @@ namespace BrivoMex
                      // Stored back per group, because the exports and the hex import read the
                      // count from PatternGenerator rather than from this field.
                      PatternGenerator.numberOfCyclesForThegroup[theNumberOfTheGroup] = numberOfCycles;
-                     fillTheListBoxes();
-                     // The lists were rebuilt, so the old row no longer holds a valid selection.
+                     // The lists are rebuilt, so the old row no longer holds a valid selection.
                      selectedIndex = -1;
+                     fillTheListBoxes();
                   }
             }
             catch { };
@@ -155,8 +155,8 @@ namespace BrivoMex
                 {
                     numberOfCycles = input;
                     PatternGenerator.numberOfCyclesForThegroup[theNumberOfTheGroup] = numberOfCycles;
-                    fillTheListBoxes();
                     selectedIndex = -1;
+                    fillTheListBoxes();
                 }
                 else
                 {
@@ -562,8 +562,8 @@ namespace BrivoMex
                     {
                         for (Int32 i = eatout; i < (eatout + 1); i++)
                         {
-                            out2[id] = false;
-                            dataFallingEdged[id] = true;
+                            out2[i] = false;
+                            dataFallingEdged[i] = true;
                         }
                         eatout++;
 
