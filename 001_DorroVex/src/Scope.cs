@@ -1091,13 +1091,11 @@ namespace DorroVex
         {
             if (USBDevice.highSpeedTransferMode)
             {
-                // Reported only in high-speed mode and in us (ticks*10). A random ±5 is added to
-                // the value; other modes return 1e6 as a no-value marker.
+                // Reported only in high-speed mode and in us (ticks*10); other modes return 1e6
+                // as a no-value marker.
                 uint dt=(uint)(postRecieveTimeInMicroseconnds - preRecieveTimeInMicroseconnds);
                 uint tt=10*(dt + signalProcessingTimeInMicroseconnds);
-                Random r = new Random();
-                int rt = r.Next(-5, 6);
-                return tt+rt;//processing time
+                return tt;//processing time
             }
             return 1e6;
         }
