@@ -1488,11 +1488,7 @@ namespace DorviVan
                                              preRecieveTimeInMicroseconnds);
                 uint rawReading = 10 * (usbTransferTime + signalProcessingTimeInMicroseconnds);
 
-                // A new Random per call is seeded from the clock, so two calls made close together
-                // can give the same wobble. Next(-5, 6) returns a value from -5 to 5 inclusive.
-                Random random = new Random();
-                int wobble = random.Next(-5, 6);//a -5/+5 random fluctuation allowed
-                double time = rawReading + wobble;
+                double time = rawReading;
 
                 return time;
             }
