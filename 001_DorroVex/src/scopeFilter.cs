@@ -14,7 +14,7 @@ namespace DorroVex
             double smoothingWindow = 18 + 0.5*(50- Oscilloscope.scopeBandwidth);
             // The count of averaged samples is window / cycle plus 2; for example 28 / 10 gives 4.
             numberOfAveragingPoints = 2 + (int)(smoothingWindow / cycle);
-            if (numberOfAveragingPoints < 0)
+            if (numberOfAveragingPoints < 1)
             {
                 numberOfAveragingPoints = 1;
             }
