@@ -26,6 +26,20 @@ namespace DorroVex.Tests
         }
 
         [Fact]
+        public void FrequencyOfASignalBelowTheNoiseLevelIsReportedAsNoise()
+        {
+            SignalGenerator.samplingRate = 1e6;
+            double[] signal = new double[1024];
+            for (int i = 0; i < signal.Length; i++)
+                signal[i] = Math.Sin(2 * Math.PI * 50 * i / signal.Length);
+
+            double measured = findSignalFrequency.getFrequency(signal);
+
+            Assert.True(findSignalFrequency.signalIsNoisy);
+            Assert.Equal(1.0, measured);
+        }
+
+        [Fact]
         public void SignalToNoiseRatioTakesThePeakBandAsSignalAndTheRestAsNoise()
         {
             SignalGenerator.Nyquist = 512;
