@@ -58,6 +58,19 @@ namespace DorroVex.Tests
         }
 
         [Fact]
+        public void HighFrequencyGainHasNoStepAt700MHz()
+        {
+            MethodInfo gainUp = typeof(arrangeScopeData).GetMethod("gainUPForFrequency", BindingFlags.NonPublic | BindingFlags.Static);
+            Func<double, int> swing = freq =>
+            {
+                int[] adjusted = (int[])gainUp.Invoke(null, new object[] { new int[] { -100, 100 }, freq, 1 });
+                return adjusted[1] - adjusted[0];
+            };
+
+            Assert.InRange(swing(700.0E+6 + 1), 0.99 * swing(700.0E+6), 1.01 * swing(700.0E+6));
+        }
+
+        [Fact]
         public void SincInterpolationGivesTheSampleOnItsInstantAndRepeatsTheEndSamplesOutsideTheMemory()
         {
             // getSincInterpolatedPoints sets the kernel half-width (20 taps for the memory view)
