@@ -1038,7 +1038,7 @@ namespace DorviVan
 			//  calculate positive and negative duty cycle 
 			//
 			double sumOfHighAndLowWidth = highWidth + lowWidth;
-			// If both widths are 0, this divides 0 by 0 and the duty cycle is NaN. The negative
+			// The duty cycle is kept only when both widths are positive. The negative
 			// duty cycle is always the complement to 100. For example, a 300-sample high part and
 			// a 700-sample low part give 30 % and 70 %.
 			double positiveDutyCycleLocalCopy = (100 * highWidth) / sumOfHighAndLowWidth;
@@ -1341,8 +1341,8 @@ namespace DorviVan
                     }
                 }
                 //
-                CH1PositiveDutyCycle = positiveDutyCycleLocalCopy;
-                CH1NegativeDutyCycle = negativeDutyCycleLocalCopy;
+                CH1PositiveDutyCycle = (highWidth > 0 && lowWidth > 0) ? positiveDutyCycleLocalCopy : 200;
+                CH1NegativeDutyCycle = (highWidth > 0 && lowWidth > 0) ? negativeDutyCycleLocalCopy : 200;
                 CH1Amplitude = actualAmplitude;
                 CH1Average = AvgValue;
                 CH1Rms = RmsValue;
@@ -1419,6 +1419,10 @@ namespace DorviVan
                 endOfLabel = "us";
             }
             labelCh1LowWidth.Content = System.String.Format("{0:0.00}", tempDoubleObj01) + endOfLabel;
+            if (tempDoubleObj01 < 0)
+            {
+                labelCh1LowWidth.Content = "NA";
+            }
             //
             string unit = "V";
             if (Oscilloscope.ch1VoltageProbe)
@@ -1530,8 +1534,16 @@ namespace DorviVan
                     labelCh1Preshoot.Content = System.String.Format("{0:0.0}", CH1Preshoot) + "%";
                 }
 
-                labelCh1DutyPositive.Content = System.String.Format("{0:0.0}", CH1PositiveDutyCycle) + "%";
-                labelCh1DutyNegative.Content = System.String.Format("{0:0.0}", CH1NegativeDutyCycle) + "%";
+                if (CH1PositiveDutyCycle == 200)
+                {
+                    labelCh1DutyPositive.Content = "NA";
+                    labelCh1DutyNegative.Content = "NA";
+                }
+                else
+                {
+                    labelCh1DutyPositive.Content = System.String.Format("{0:0.0}", CH1PositiveDutyCycle) + "%";
+                    labelCh1DutyNegative.Content = System.String.Format("{0:0.0}", CH1NegativeDutyCycle) + "%";
+                }
                 //
                 // amplitude , average and RMS values
                 //
@@ -1956,8 +1968,8 @@ namespace DorviVan
 					}
 				}
 				//
-				CH2PositiveDutyCycle = positiveDutyCycleLocalCopy;
-				CH2NegativeDutyCycle = negativeDutyCycleLocalCopy;
+				CH2PositiveDutyCycle = (highWidth > 0 && lowWidth > 0) ? positiveDutyCycleLocalCopy : 200;
+				CH2NegativeDutyCycle = (highWidth > 0 && lowWidth > 0) ? negativeDutyCycleLocalCopy : 200;
 				CH2Amplitude = actualAmplitude;
 				CH2Average = AvgValue;
 				CH2Rms = RmsValue;
@@ -2023,6 +2035,10 @@ namespace DorviVan
                 endOfLabel = "us";
             }
             labelCh2LowWidth.Content = System.String.Format("{0:0.00}", tempDoubleObj01) + endOfLabel;
+            if (tempDoubleObj01 < 0)
+            {
+                labelCh2LowWidth.Content = "NA";
+            }
             //
             string unit = "V";
             if (Oscilloscope.ch2VoltageProbe)
@@ -2134,8 +2150,16 @@ namespace DorviVan
                     labelCh2Preshoot.Content = System.String.Format("{0:0.0}", CH2Preshoot) + "%";
                 }
 
-                labelCh2DutyPositive.Content = System.String.Format("{0:0.0}", CH2PositiveDutyCycle) + "%";
-                labelCh2DutyNegative.Content = System.String.Format("{0:0.0}", CH2NegativeDutyCycle) + "%";
+                if (CH2PositiveDutyCycle == 200)
+                {
+                    labelCh2DutyPositive.Content = "NA";
+                    labelCh2DutyNegative.Content = "NA";
+                }
+                else
+                {
+                    labelCh2DutyPositive.Content = System.String.Format("{0:0.0}", CH2PositiveDutyCycle) + "%";
+                    labelCh2DutyNegative.Content = System.String.Format("{0:0.0}", CH2NegativeDutyCycle) + "%";
+                }
                 //
                 // amplitude , average and RMS values
                 //
