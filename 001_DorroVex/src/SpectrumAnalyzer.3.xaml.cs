@@ -197,9 +197,7 @@ namespace DorroVex
 
             if (Oscilloscope.ch1On && Oscilloscope.ch2On)
             {
-                // Both indices were just set to 1, so this test is false here and ch1's frequency
-                // stays the reference.
-                if (Oscilloscope.ch2VDivIndex > Oscilloscope.ch1VDivIndex)
+                if (SignalGenerator.ch1Frequency < SignalGenerator.ch2Frequency)
                 {
                     refFrequency = SignalGenerator.ch2Frequency;
                 }
