@@ -150,9 +150,7 @@ namespace BrivoMex
             double signalFreq = SignalGenerator.ch1Frequency;
             if (Oscilloscope.ch1On && Oscilloscope.ch2On)
             {
-                // Both V/div indices were set to 1 just above, so this test is false here and the
-                // ch1 frequency is used when both channels are on.
-                if (Oscilloscope.ch2VDivIndex > Oscilloscope.ch1VDivIndex)
+                if (SignalGenerator.ch1Frequency < SignalGenerator.ch2Frequency)
                 {
                     signalFreq = SignalGenerator.ch2Frequency;
                 }
