@@ -965,12 +965,12 @@ namespace DorroVex
                     {
                         unit[i] = "dBu";
                         // These offsets convert the dBV value to the chosen unit. The unit text
-                        // stays "dBu" for the dBuV and dBuW options as well.
+                        // stays "dBu" for the dBuW option as well.
                         voltBar[i] += 2.21;
                     }
                     if (dBuVTrue)
                     {
-                        unit[i] = "dBu";
+                        unit[i] = "dBuV";
                         voltBar[i] += 120;
                     }
                     if (dBuWTrue)
