@@ -3,6 +3,7 @@ namespace DorroVex
     using System;
     using System.Collections.Generic;
     using System.Diagnostics;
+    using System.Globalization;
     using System.IO;
     using System.Linq;
     using System.Printing;
@@ -1411,41 +1412,41 @@ namespace DorroVex
 
                             string first = temp2.Split(',')[2];
                             string second = temp2.Split(',')[3];
-                            ch1Signal[0] = Convert.ToDouble(first);
-                            ch2Signal[0] = Convert.ToDouble(second);
+                            ch1Signal[0] = Convert.ToDouble(first, CultureInfo.InvariantCulture);
+                            ch2Signal[0] = Convert.ToDouble(second, CultureInfo.InvariantCulture);
 
                             for (int i = 1; i < dataLength; i++)
                             {
                                 temp = reader.ReadLine();
                                 first = temp.Split(',')[2];
                                 second = temp.Split(',')[3];
-                                ch1Signal[i] = Convert.ToDouble(first);
-                                ch2Signal[i] = Convert.ToDouble(second);
+                                ch1Signal[i] = Convert.ToDouble(first, CultureInfo.InvariantCulture);
+                                ch2Signal[i] = Convert.ToDouble(second, CultureInfo.InvariantCulture);
                             }
                         }
                         else if (ch1)
                         {
                             ch1Signal = new double[dataLength];
                             string first = temp2.Split(',')[2];
-                            ch1Signal[0] = Convert.ToDouble(first);
+                            ch1Signal[0] = Convert.ToDouble(first, CultureInfo.InvariantCulture);
                             for (int i = 1; i < dataLength; i++)
                             {
                                 temp = reader.ReadLine();
                                 first = temp.Split(',')[2];
-                                ch1Signal[i] = Convert.ToDouble(first);
+                                ch1Signal[i] = Convert.ToDouble(first, CultureInfo.InvariantCulture);
                             }
                         }
                         else
                         {
                             ch2Signal = new double[dataLength];
                             string second = temp2.Split(',')[2];
-                            ch2Signal[0] = Convert.ToDouble(second);
+                            ch2Signal[0] = Convert.ToDouble(second, CultureInfo.InvariantCulture);
 
                             for (int i = 1; i < dataLength; i++)
                             {
                                 temp = reader.ReadLine();
                                 second = temp.Split(',')[2];
-                                ch2Signal[i] = Convert.ToDouble(second);
+                                ch2Signal[i] = Convert.ToDouble(second, CultureInfo.InvariantCulture);
                             }
                         }
                     }
