@@ -174,11 +174,9 @@ namespace DorroVex
             mousePositionY = e.GetPosition(null).Y-30;
 
             ch1V.Foreground = ch1Color;
-            ch1V.Foreground = Brushes.Transparent;
             LabelFreq.Foreground = Brushes.Orange;
             dot.Foreground = Brushes.Orange;
             dot.Foreground = Brushes.Transparent;
-            LabelFreq.Foreground = Brushes.Transparent;
 
             int mover;
             int movex;
