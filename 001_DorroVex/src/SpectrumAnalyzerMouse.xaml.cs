@@ -372,22 +372,19 @@ namespace DorroVex
             if (SpectrumAnalyzer.dBVTrue)
                 probeTypeLabel = " dB" + probeType;
 
-            // The same unit offsets as the cursor readout are applied to the difference.
+            // A difference of two levels is the same in every dB unit, so no unit offset is added.
             if (SpectrumAnalyzer.dBuTrue)
             {
                 probeTypeLabel = " dBu";
-                diffVol = diffVol + 2.21;
             }
 
             if (SpectrumAnalyzer.dBuVTrue)
             {
                 probeTypeLabel = " dBu" + probeType;
-                diffVol = diffVol + 120;
             }
             if (SpectrumAnalyzer.dBuWTrue)
             {
                 probeTypeLabel = " dBuW";
-                diffVol = diffVol + 43.01;
             }
 
             if (SpectrumAnalyzer.VRMSTrue)
@@ -397,11 +394,9 @@ namespace DorroVex
             }
 
             if (SpectrumAnalyzer.dBm50True)
-            {diffVol = diffVol + 30 - 10 * Math.Log10(50);
-                probeTypeLabel = " dBm(50)";}
+            {probeTypeLabel = " dBm(50)";}
             if (SpectrumAnalyzer.dBm600True)
-            {diffVol = diffVol + 30 - 10 * Math.Log10(600);
-                probeTypeLabel = " dBm(600)";}
+            {probeTypeLabel = " dBm(600)";}
             deltaVoltCh1Label.Content = "Delta " + probeType + " = " + String.Format("{0:0.00}", diffVol) + probeTypeLabel;
         }
 
@@ -430,18 +425,15 @@ namespace DorroVex
             if (SpectrumAnalyzer.dBuTrue)
             {
                 probeTypeLabel = " dBu";
-                diffVol = diffVol + 2.21;
             }
 
             if (SpectrumAnalyzer.dBuVTrue)
             {
                 probeTypeLabel = " dBu" + probeType;
-                diffVol = diffVol + 120;
             }
             if (SpectrumAnalyzer.dBuWTrue)
             {
                 probeTypeLabel = " dBuW";
-                diffVol = diffVol + 43.01;
             }
 
             if (SpectrumAnalyzer.VRMSTrue)
@@ -449,11 +441,9 @@ namespace DorroVex
              diffVol = Math.Pow(10, (diffVol) / 20);}
 
             if (SpectrumAnalyzer.dBm50True)
-            {diffVol = diffVol + 30 - 10 * Math.Log10(50);
-                probeTypeLabel = " dBm(50)";}
+            {probeTypeLabel = " dBm(50)";}
             if (SpectrumAnalyzer.dBm600True)
-            {diffVol = diffVol + 30 - 10 * Math.Log10(600);
-                probeTypeLabel = " dBm(600)";}
+            {probeTypeLabel = " dBm(600)";}
             deltaVoltCh1Label.Content = "Delta " + probeType + " = " + String.Format("{0:0.00}",diffVol) + probeTypeLabel;
         }
 
@@ -532,18 +522,15 @@ namespace DorroVex
             if (SpectrumAnalyzer.dBuTrue)
             {
                 probeTypeLabel = " dBu";
-                diffVol = diffVol + 2.21;
             }
 
             if (SpectrumAnalyzer.dBuVTrue)
             {
                 probeTypeLabel = " dBu" + probeType;
-                diffVol = diffVol + 120;
             }
             if (SpectrumAnalyzer.dBuWTrue)
             {
                 probeTypeLabel = " dBuW";
-                diffVol = diffVol + 43.01;
             }
 
             if (SpectrumAnalyzer.VRMSTrue)
@@ -551,11 +538,9 @@ namespace DorroVex
              diffVol = Math.Pow(10, (diffVol) / 20);}
 
             if (SpectrumAnalyzer.dBm50True)
-            {diffVol = diffVol + 30 - 10 * Math.Log10(50);
-                probeTypeLabel = " dBm(50)";}
+            {probeTypeLabel = " dBm(50)";}
             if (SpectrumAnalyzer.dBm600True)
-            {diffVol = diffVol + 30 - 10 * Math.Log10(600);
-                probeTypeLabel = " dBm(600)";}
+            {probeTypeLabel = " dBm(600)";}
             deltaVoltCh1Label.Content = "Delta " + probeType + " = " + String.Format("{0:0.00}", diffVol) + probeTypeLabel;
             ch1HorizontalAdded = true;
         }
