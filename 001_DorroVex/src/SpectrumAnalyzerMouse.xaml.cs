@@ -567,6 +567,8 @@ namespace DorroVex
         /// </summary>
         private void update(object o, EventArgs sender)
         {
+            if (ch1Color == null)
+                getChannel1PositionArrowColor();
             // Resizing is handled first so that any markers added below use the new size. The flag
             // is cleared after it has been handled.
             if (SpectrumAnalyzer.SAwindowResizingIstakingPlaceForTheMouse)
@@ -626,6 +628,8 @@ namespace DorroVex
             {
                 ch1Color = Brushes.Transparent;
             }
+            ch1Horizontal1.Stroke = ch1Color;
+            ch1Horizontal2.Stroke = ch1Color;
             deltaVoltCh1Label.Foreground = ch1Color;
         }	
 	
