@@ -709,7 +709,7 @@ namespace BrivoMex
                     numUnits[i] = "dBV";
                     // This adds 2.21 dB to go from dBV to dBu.
                     if (dBuTrue) {numUnits[i] = "dBu";     voltages[i]=voltages[i]+2.21;     }
-                    if (dBuVTrue) {numUnits[i] = "dBu";   voltages[i] = voltages[i] + 120;  }
+                    if (dBuVTrue) {numUnits[i] = "dBuV";   voltages[i] = voltages[i] + 120;  }
                     if (dBuWTrue) {numUnits[i] = "dBu";    voltages[i] = voltages[i] + 43.01;}
                     // This converts dBV to volts RMS. Example: -70 dBV is about 0.000316 V, shown
                     // as 316.2 uV after the two rescalings below.
