@@ -48,7 +48,7 @@ namespace BrivoMex
                     }
                     if (dBuVTrue)
                     {
-                        unit[i] = "dBu";
+                        unit[i] = "dBuV";
                         val[i] = val[i] + 120;
                     }
                     if (dBuWTrue)
