@@ -626,7 +626,7 @@ namespace DorviVan
                     // 1 V is 10^6 uV, which is 120 dB.
                     if (dBuVTrue)
                     {
-                        unitLabels[cnt] = "dBu";
+                        unitLabels[cnt] = "dBuV";
                         dBVRanges[cnt] = dBVRanges[cnt] + 120;
                     }
                     // Power into 50 ohm in uW gives -10*log10(50) + 60 ≈ 43.01.
@@ -803,7 +803,7 @@ namespace DorviVan
                     }
                     if (dBuVTrue)
                     {
-                        unitLabels[cnt] = "dBu";
+                        unitLabels[cnt] = "dBuV";
                         dBVRanges[cnt] = dBVRanges[cnt] + 120;
                     }
                     if (dBuWTrue)
