@@ -1386,7 +1386,7 @@ namespace DorroVex
 			
 			if(Oscilloscope.invCh2 == true)
 			{
-				for(int n = lastPoint; n < catchSignalGeneratorPointCounterImmediately; n++)
+				for(int n = (int)Math.Ceiling(lastPoint / Oscilloscope.decimationFactorDueToWindowResizing); n < Math.Ceiling(catchSignalGeneratorPointCounterImmediately / Oscilloscope.decimationFactorDueToWindowResizing); n++)
 					SignalGenerator.ch2SignalToBePlotted[n] = -SignalGenerator.ch2SignalToBePlotted[n] +  2 * OscilloscopeMouse.ch2DCPosition;
 			}
 			
