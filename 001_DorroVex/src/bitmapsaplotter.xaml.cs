@@ -858,10 +858,10 @@ namespace DorroVex
         void decimate(double[] signal, int start, int stop)
         {
             #region decimation
-            // Integer division: when stop-start is less than twice numData the factor is at most 1
-            // and the signal is left untouched.
+            // Integer division: when stop-start is less than numData the factor is 0 and the
+            // signal is left untouched.
             int decimationFactor = (stop - start) / SignalGenerator.numData;
-            if (decimationFactor > 1)
+            if (decimationFactor >= 1)
             {
                 for (int j = start; j < stop; j = j + decimationFactor)
                 {
