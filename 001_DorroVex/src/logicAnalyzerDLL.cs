@@ -91,8 +91,8 @@ namespace DorroVex
                 if (saveBinary)
                 {
                     string saveFileName = path + fileName; 
-                    // CreateNew throws if the file already exists. The outer catch then drops the
-                    // save without any message.
+                    // CreateNew throws if the file already exists. The outer catch then reports
+                    // the failed save.
                     FileStream f = new FileStream(saveFileName, FileMode.CreateNew);
                     BinaryWriter writer = new BinaryWriter(f);
 
@@ -134,8 +134,9 @@ namespace DorroVex
                     System.IO.File.WriteAllLines(saveFileName, lines);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                System.Windows.MessageBox.Show("Saving data failed: " + ex.Message);
             }
 		}
 	}
