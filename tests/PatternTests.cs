@@ -103,5 +103,19 @@ namespace DorroVex.Tests
             exp.setValue("CH2", bits("000010"));
             Assert.Equal("011", text(exp.eval(2, 5)));
         }
+
+        [Theory]
+        [InlineData("CH1", "101")]
+        [InlineData("!CH1 || CH2", "011")]
+        [InlineData("CH1 && CH2 || CH3", "011")]
+        [InlineData("(CH1 || CH3) && !CH2", "110")]
+        public void AnyFormulaStartsAtTheFirstSampleOfTheRange(string formula, string expected)
+        {
+            BoolSignalExp exp = new BoolSignalExp(formula);
+            exp.setValue("CH1", bits("001010"));
+            exp.setValue("CH2", bits("000011"));
+            exp.setValue("CH3", bits("000100"));
+            Assert.Equal(expected, text(exp.eval(2, 5)));
+        }
     }
 }
