@@ -12,6 +12,7 @@ namespace DorroVex
 		private int[] groupIndexInTheAddedGroupWindow;
 		private bool editMode;
 		private bool distruct;
+		private int groupIndexToBeDistructed;
 		private bool isTheNameTextBoxFilled;
 		public MSOgroup()
 		{	InitializeComponent();
@@ -579,6 +580,7 @@ namespace DorroVex
 			// clear the group list box
 			clear();
 			// the index of the group is the same as its index in the available group window
+			getTheIndexOfTheGroupsInTheAvailableGroupListBox();
 			int groupindex = groupIndexInTheAvaiableGroupWindow[listBoxAvailableGroups.SelectedIndex];
 			// write the name of the group being edited back to the text box
 			textBoxGroupName.Text = MSO.groupNames[groupindex];
@@ -616,6 +618,7 @@ namespace DorroVex
 			{	MessageBox.Show("Please select a group.", Title);
 				return;
 			}
+			groupIndexToBeDistructed = groupIndexInTheAvaiableGroupWindow[listBoxAvailableGroups.SelectedIndex];
 			distruct = true;
 			MSO.groupIsTakenOutOfTheListBoxes = true;
 			// determine if the group is stored in the added group list box
@@ -632,9 +635,10 @@ namespace DorroVex
 		}
 		private void distructTheGroup()
 		{	// find the index of the group names in MSO.groupNames based on the available group window
-			// The slot comes from the item still selected in the available list when the timer
-			// tick arrives.
-			int index = groupIndexInTheAvaiableGroupWindow[listBoxAvailableGroups.SelectedIndex];
+			// The slot is the one deleteGroup stored.
+			int index = groupIndexToBeDistructed;
+			// remove the group from the available group list box in Group Window
+			listBoxAvailableGroups.Items.Remove(MSO.groupNames[index]);
 			// initialize all the information of a group
 			MSO.numberOfelementsInTheGroup[index] = 0;
 			MSO.groupNames[index] = "";
@@ -652,9 +656,6 @@ namespace DorroVex
 			MSO.isGroupDisplayedInBinaryFormat[index] = true;
 			MSO.isMsbMsb[index] = true;
 			MSO.numberOfBuiltGroups--;
-			// remove the group from the available group list box in Group Window
-			// assume a group name is already selected
-			listBoxAvailableGroups.Items.RemoveAt(listBoxAvailableGroups.SelectedIndex);
 		}
 		
 		private void listBoxAvailableGroups_SelectionChanged(object sender, SelectionChangedEventArgs e)
