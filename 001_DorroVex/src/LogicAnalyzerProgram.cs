@@ -676,6 +676,7 @@ namespace DorroVex {
             }
             catch (Exception ex)
             {
+                resetSavingConditions();
                 System.Windows.MessageBox.Show(ex.Message, this.Title);
             }
         }
