@@ -262,10 +262,10 @@ namespace DorroVex
         private void removeGroupsFromTheListBoxes(int groupIndex)
         {
             
-            // This resets colour (green 0,255,0) and height for the header and the members that
-            // follow it. It assumes that the selection is on the header and that the members sit
-            // directly after it.
-            for (int i = listBoxSelectionIndex; i < listBoxSelectionIndex + 1 + numberOfelementsInTheGroup[groupIndex]; i++)
+            // This resets colour (green 0,255,0) and height for the header and, when the group is
+            // open, the members that follow it. It assumes that the selection is on the header.
+            bool groupIsOpen = listBoxSelectionIndex + 1 < numberOfItemsInTheListBox && inThisPositionIs[listBoxSelectionIndex + 1] > maxNumberOfChannels && inThisPositionIs[listBoxSelectionIndex + 1] % (maxNumberOfChannels + 1) != maxNumberOfChannels;
+            for (int i = listBoxSelectionIndex; i < listBoxSelectionIndex + 1 + (groupIsOpen ? numberOfelementsInTheGroup[groupIndex] : 0); i++)
             {
                 int jj = inThisPositionIs[i];
                 redColor[jj] = 0;
