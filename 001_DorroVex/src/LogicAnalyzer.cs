@@ -438,11 +438,12 @@ namespace DorroVex
 
         /// <summary>
         /// Expects the selected row to be the group header. It resets colour and height for the
-        /// header and the member rows that follow it.
+        /// header and, when the group is open, the member rows that follow it.
         /// </summary>
         private void removeGroupsFromTheListBoxes(int groupIndex)
         {
-            for (int j = listBoxSelectionIndex; j < 1 + listBoxSelectionIndex + numberOfelementsInTheGroup[groupIndex]; j++)
+            bool groupIsOpen = listBoxSelectionIndex + 1 < numberOfItemsInTheListBox && inThisPositionIs[listBoxSelectionIndex + 1] > maxNumberOfChannels && inThisPositionIs[listBoxSelectionIndex + 1] % (maxNumberOfChannels + 1) != maxNumberOfChannels;
+            for (int j = listBoxSelectionIndex; j < 1 + listBoxSelectionIndex + (groupIsOpen ? numberOfelementsInTheGroup[groupIndex] : 0); j++)
             {
                 int iTem = inThisPositionIs[j];
                 redColor[iTem] = 0;
