@@ -3185,6 +3185,7 @@ namespace DorroVex
             {
                 numberOfSamplesInTenClocks = 12 * samplesPerPeriod;
             }
+            dataEndTime = -numberOfSamplesInTenClocks;
             // Without synchronisation, decoding starts just past the reference line. Synchronised
             // decoding starts at 1 so that i - 1 stays valid.
             int start = LogicAnalyzer.memoryLocationOfRefLine + 1;
@@ -3200,8 +3201,7 @@ namespace DorroVex
                 if (dataIn[i] == false && dataIn[i - 1] == true)
                 {
                     // A start edge too close to the previous one marks ten bit times as GE, clears
-                    // the rest of the window to NA, and ends the decode. dataEndTime starts at 0,
-                    // so a start edge within one spacing of sample 0 also counts.
+                    // the rest of the window to NA, and ends the decode.
                     if (i - dataEndTime < numberOfSamplesInTenClocks)  //guardTime
                     {
                         int tempTime = i + 10 * samplesPerPeriod;
