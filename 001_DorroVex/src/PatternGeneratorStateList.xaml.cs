@@ -1454,6 +1454,7 @@ namespace DorroVex
             {
                 guard = 12 * clkSpeed;
             }
+            startFrame = -guard;
 
             int frameIndex = SignalGenerator.memorySize - 1;
           
