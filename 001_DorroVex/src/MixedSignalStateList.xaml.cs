@@ -724,10 +724,10 @@ namespace DorroVex
 
                 if ((int)mixedSignal.memoryOffset != memoryStartingPoint)
                 {
-                    // An offset set by another window is applied as offset + 1, and
+                    // An offset set by another window is applied as it is, and
                     // changeComingFromAnotherWindow stops fillList from reporting it back as a
                     // local move.
-                    memoryStartingPoint = (int)mixedSignal.memoryOffset + 1;
+                    memoryStartingPoint = (int)mixedSignal.memoryOffset;
                     // Thumb position maps the start point onto the 20..494 px track. Example:
                     // start 500 in a 1029-row memory gives 20 + 474*500/1000 = 257.
                     rollerVerticalPosition = 20 + (border1.Height - 3) * 1.0 * memoryStartingPoint / (mixedSignal.memory - numberOfVisibleRows);
