@@ -753,12 +753,12 @@ namespace DorroVex
                     windowIsJustLoaded = false;
                 }
 
-                // Another view has moved LogicAnalyzer.memoryOffset. This takes that position, one
-                // sample on, and moves the roller to match. changeComingFromAnotherWindow stops
+                // Another view has moved LogicAnalyzer.memoryOffset. This takes that position and
+                // moves the roller to match. changeComingFromAnotherWindow stops
                 // fillList from flagging it as a local scroll.
                 if ((int)LogicAnalyzer.memoryOffset != memoryStartingPoint)
                 {
-                    memoryStartingPoint = (int)LogicAnalyzer.memoryOffset + 1;
+                    memoryStartingPoint = (int)LogicAnalyzer.memoryOffset;
                     // Roller top = 20 + (border height - 3) * start / (memory - rows), capped at
                     // border height - 20. With border 516, memory 1000, 29 rows and start 486,
                     // that is 20 + 513 * 486 / 971 ≈ 276.8. The division is in double, so memory
