@@ -60,10 +60,10 @@ namespace DorroVex
                     MessageBox.Show("The name '" + textBoxRename.Text + "' is a duplicate. Please enter a different name.", Title);
                     return;
                 }
-                // Values in inThisPositionIs at or above maxNumberOfGroups are handled as group
+                // Values in inThisPositionIs at or above maxNumberOfChannels are handled as group
                 // entries. A group's slot is recovered by integer division by (maxNumberOfChannels
                 // + 1). For example, with 16 channels, the value 33 gives 33 / 17 = group 1.
-                if (inThisPositionIs[renameSelectionIndex] >= maxNumberOfGroups)
+                if (inThisPositionIs[renameSelectionIndex] >= maxNumberOfChannels)
                 {
                     int index = inThisPositionIs[renameSelectionIndex] / (maxNumberOfChannels + 1);
                     groupNames[index] = textBoxRename.Text;
