@@ -237,9 +237,9 @@ namespace DorroVex
                     }
                     else
                     {
-                        // Indexes at or above maxNumberOfGroups are treated as groups, and the
+                        // Indexes at or above maxNumberOfChannels are treated as groups, and the
                         // group number is the index divided by (maxNumberOfChannels + 1).
-                        if (inThisPositionIs[renameSelectionIndex] >= maxNumberOfGroups)
+                        if (inThisPositionIs[renameSelectionIndex] >= maxNumberOfChannels)
                         {
                             int groupNumber = inThisPositionIs[renameSelectionIndex] / (maxNumberOfChannels + 1);
                             groupNames[groupNumber] = textBoxRename.Text;
