@@ -756,6 +756,10 @@ namespace DorroVex
                     chOptionMenu.Margin = new Thickness(90, (mousePositionY - u), 0, 0);
                     chOptionMenu.Visibility = Visibility.Visible;
                     int groupIndex = inThisPositionIs[listBoxSelectionIndex] / (maxNumberOfChannels + 1);
+                    if (isThisAnInterpreterGroup)
+                    {
+                        groupIndex--;
+                    }
                     // Keys at or above the last group block are clamped to maxNumberOfGroups, so
                     // numberOfelementsInTheGroup and groups must have a slot at that index.
                     if (groupIndex >= maxNumberOfGroups)
