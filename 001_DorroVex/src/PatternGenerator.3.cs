@@ -48,12 +48,12 @@ namespace DorroVex
 
                 if (calibrate.CH32Bits == true)
                 {
-                    int normalize = 2048;
-                    int normalize2 = 8 * normalize;
+                    int normalize = 16;
+                    int normalize2 = 256;
                     for (int i = SignalGenerator.memorySize; i < 2 * SignalGenerator.memorySize; i++)
                     {
-                        USBDevice.dataOut[2 * i + 1] = (byte)(signalInThememoryForThePatternGenerator[i] >> normalize);
-                        USBDevice.dataOut[2 * i] = (byte)(signalInThememoryForThePatternGenerator[i] % normalize2);
+                        USBDevice.dataOut[2 * i + 1] = (byte)(signalInThememoryForThePatternGenerator[i - SignalGenerator.memorySize] >> (normalize + 8));
+                        USBDevice.dataOut[2 * i] = (byte)((signalInThememoryForThePatternGenerator[i - SignalGenerator.memorySize] >> normalize) % normalize2);
                     }
                 }
 
