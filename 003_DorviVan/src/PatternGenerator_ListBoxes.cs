@@ -1112,7 +1112,7 @@ namespace DorviVan
                     // When moving down, the drop point moves to the last row of an open
                     // destination group, so the block lands below the whole group. Moving A from
                     // row 0 to row 2 in [A, B, C] gives [B, C, A].
-                    indexOfDestinationOfChannelToBeMoved = indexOfDestinationOfChannelToBeMoved + numberTemp2;
+                    indexOfDestinationOfChannelToBeMoved = Math.Max(indexOfDestinationOfChannelToBeMoved + numberTemp2, indexp);
                     for (int i = 0; i < moveP; i++)
                     {
                         inThisPositionIs[indexOfDestinationOfChannelToBeMoved - i] = storeValues[indexp - i];
