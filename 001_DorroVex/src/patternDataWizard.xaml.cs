@@ -172,10 +172,10 @@ namespace DorroVex
                     // The count is stored per group so it survives the window being reopened for
                     // the same group.
                     PatternGenerator.numberOfCyclesForThegroup[theNumberOfTheGroup] = this.numberOfCycles;
-                    fillTheListBoxes();
                     // Rebuilding the lists clears their contents, so the selection is dropped
                     // rather than pointing at a row that may no longer exist.
                     this.selectedIndex = -1;
+                    fillTheListBoxes();
 
                 }
             }
@@ -199,8 +199,8 @@ namespace DorroVex
                 {
                     this.numberOfCycles = temp;
                     PatternGenerator.numberOfCyclesForThegroup[theNumberOfTheGroup] = this.numberOfCycles;
-                    fillTheListBoxes();
                     this.selectedIndex = -1;
+                    fillTheListBoxes();
                 }
                 else
                 {
