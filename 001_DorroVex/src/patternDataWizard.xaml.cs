@@ -458,8 +458,6 @@ namespace DorroVex
         /// </summary>
         private void getData()
         {
-            // The four-part text is parsed with Convert.ToInt32, so values above 7fffffff wrap to negative
-            // numbers and fail the lower bound without being stored.
             UInt16 min = (UInt16)(0);
             UInt32 max = (UInt32)(0xffffffff);
 
@@ -480,28 +478,28 @@ namespace DorroVex
                 string tempAddressQ3 = temp.Split(',')[2];
                 string tempAddressQ4 = temp.Split(',')[3];
 
-                Int32 compareInt1 = Convert.ToInt32(tempAddressQ1, 16);
+                Int64 compareInt1 = Convert.ToInt64(tempAddressQ1, 16);
                 if (compareInt1 <= max && compareInt1 >= min)
                 {
                     PatternGenerator.protocolData[theNumberOfTheGroup, this.selectedIndex] = tempAddressQ1;
                     TrueIfErrorQ1 = false;
                 }
 
-                Int32 compareInt2 = Convert.ToInt32(tempAddressQ2, 16);
+                Int64 compareInt2 = Convert.ToInt64(tempAddressQ2, 16);
                 if (compareInt2 <= max && compareInt2 >= min)
                 {
                     PatternGenerator.protocolDataQ2[theNumberOfTheGroup, this.selectedIndex] = tempAddressQ2;
                     TrueIfErrorQ2 = false;
                 }
 
-                Int32 compareInt3 = Convert.ToInt32(tempAddressQ3, 16);
+                Int64 compareInt3 = Convert.ToInt64(tempAddressQ3, 16);
                 if (compareInt3 <= max && compareInt3 >= min)
                 {
                     PatternGenerator.protocolDataQ3[theNumberOfTheGroup, this.selectedIndex] = tempAddressQ3;
                     TrueIfErrorQ3 = false;
                 }
 
-                Int32 compareInt4 = Convert.ToInt32(tempAddressQ4, 16);
+                Int64 compareInt4 = Convert.ToInt64(tempAddressQ4, 16);
                 if (compareInt4 <= max && compareInt4 >= min)
                 {
                     PatternGenerator.protocolDataQ4[theNumberOfTheGroup, this.selectedIndex] = tempAddressQ4;
