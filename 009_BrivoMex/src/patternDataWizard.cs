@@ -315,7 +315,7 @@ namespace BrivoMex
                     
                     try
                     {
-                        Int32 input = Convert.ToInt32(textBoxData.Text, 16);
+                        Int64 input = Convert.ToInt64(textBoxData.Text, 16);
                         if (input <= max && input >= min)
                         {
                             PatternGenerator.protocolData[theNumberOfTheGroup, selectedIndex] = textBoxData.Text;
