@@ -684,6 +684,7 @@ namespace DorviVan
             // here. With 16 channels that means 16, 32 and so on, while 0 passes.
             if ((indexOfTheItemThatIsBeingEdited % maxNumberOfChannels == 0)&&(indexOfTheItemThatIsBeingEdited>0))
             {
+                edittextBoxesAreGood = false;
                 string s = Convert.ToString("Please use the group window (click on the groups...)  to edit groups.");
                 MessageBox.Show(s, Title);
                
