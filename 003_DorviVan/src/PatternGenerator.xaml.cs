@@ -466,9 +466,9 @@ namespace DorviVan
 						externalCk = synchronizedSampling;
 						USBDevice.getThirdWordByteLSB(5, externalCk);
 						USBDevice.getThirdWordByteLSB(4, true);
-						// Timing mode sends the rate only when it changed. A change in sync or
-						// invert alone only restages the word bits.
-						if (clockRate != previousClockrate)
+						// Timing mode sends the rate only when it or the mode changed. A change
+						// in invert alone only restages the word bits.
+						if (clockRate != previousClockrate || synchronizedSampling != previousSynchronizedSampling)
 						{
 							send(clockRate);
 						}
