@@ -207,9 +207,10 @@ namespace DorviVan
         /// <param name="groupIndex">The index of the group</param>
         private void removeGroupsFromTheListBoxes(int groupIndex)
         {
-            // The colour and height reset runs over the header and the next group-size rows, keyed
-            // by their encoded values, before any shifting.
-            for (int i = listBoxSelectionIndex; i < (1 + listBoxSelectionIndex + numberOfelementsInTheGroup[groupIndex]); i++)
+            // The colour and height reset runs over the header and, when the group is open, its
+            // member rows, keyed by their encoded values, before any shifting.
+            bool groupIsOpen = listBoxSelectionIndex + 1 < numberOfItemsInTheListBox && inThisPositionIs[listBoxSelectionIndex + 1] > maxNumberOfChannels && inThisPositionIs[listBoxSelectionIndex + 1] % (maxNumberOfChannels + 1) != maxNumberOfChannels;
+            for (int i = listBoxSelectionIndex; i < (1 + listBoxSelectionIndex + (groupIsOpen ? numberOfelementsInTheGroup[groupIndex] : 0)); i++)
             {
                 int inPosition = inThisPositionIs[i];
                 redColor[inPosition] = 0;
