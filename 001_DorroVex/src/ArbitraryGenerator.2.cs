@@ -487,7 +487,7 @@ namespace DorroVex
 						if (peakToPeakAmplitude + offset > sincMaxAmplitudeLimit)
 						{
 							peakToPeakAmplitude = sincMaxAmplitudeLimit - offset;
-							textBoxAmplitude.Text = Convert.ToString(peakToPeakAmplitude);
+							getIndexAdjustedTextBoxAmplitudeContent();
 						}
 						getSinc();
 						updateArbpoints();
@@ -514,7 +514,7 @@ namespace DorroVex
 						if (peakToPeakAmplitude + offset > cardiacMaxAmplitudeLimit)
 						{
 							peakToPeakAmplitude = cardiacMaxAmplitudeLimit - offset;
-							textBoxAmplitude.Text = Convert.ToString(peakToPeakAmplitude);
+							getIndexAdjustedTextBoxAmplitudeContent();
 						}
 						getCardiac();
 						updateArbpoints();
