@@ -834,7 +834,7 @@ namespace DorviVan
                             if (peakToPeakAmplitude + offset > sincMaxAmplitudeLimit)
                             {
                                 peakToPeakAmplitude = sincMaxAmplitudeLimit - offset;
-                                textBoxAmplitude.Text = System.Convert.ToString(peakToPeakAmplitude);
+                                getIndexAdjustedTextBoxAmplitudeContent();
                             }
                             getSinc();
                             updateArbpoints();
@@ -864,7 +864,7 @@ namespace DorviVan
                             if (peakToPeakAmplitude + offset > cardiacMaxAmplitudeLimit)
                             {
                                 peakToPeakAmplitude = cardiacMaxAmplitudeLimit - offset;
-                                textBoxAmplitude.Text = System.Convert.ToString(peakToPeakAmplitude);
+                                getIndexAdjustedTextBoxAmplitudeContent();
                             }
                             getCardiac();
                             updateArbpoints();
