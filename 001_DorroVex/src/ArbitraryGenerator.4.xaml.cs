@@ -230,7 +230,7 @@ namespace DorroVex
             messageSignalPhase = digitalModulationCarrierPhase;
             getSignalSelectedFromArbMessageSignal(shiftKeyingCarrierSignalIndex);
             double phaseOffsetShift = (digitalModulationCarrierPhase / 360) * shiftKeyCarrierHardWareMemorySize;
-            if (messageSignalIndex == messageSignalIndexSine)
+            if (shiftKeyingCarrierSignalIndex == messageSignalIndexSine)
             {
                 phaseOffsetShift = 0;
             }
@@ -254,7 +254,7 @@ namespace DorroVex
 
             getSignalSelectedFromArbMessageSignal(shiftKeyingHopSignalIndex);
             double phaseOffsetShift2 = (digitalModulationHopPhase / 360) * shiftKeyHopHardWareMemorySize;
-            if (messageSignalIndex == messageSignalIndexSine)
+            if (shiftKeyingHopSignalIndex == messageSignalIndexSine)
             {
                 phaseOffsetShift2 = 0;
             }
@@ -434,7 +434,7 @@ namespace DorroVex
             // The selector is log2(ratio) rounded up. For example, ratio 5 gives log2 = 2.32, so
             // selector 3, and the clock becomes 48 MHz / 8 = 6 MHz. A ratio of 1 or less keeps
             // selector 0.
-            int ratio = (int)(maxFreq / designatedFrequency);
+            double ratio = maxFreq / designatedFrequency;
             int selector = 0;
             if (ratio > 1)
             {
@@ -724,9 +724,9 @@ namespace DorroVex
                 burstSamplingFrequency = burstDefaultSamplingFrequency;
                 // The divider's exponent selects the CPLD pattern. Only 0..11 have patterns.
                 int tempQuit = (int)(Math.Log((double)burstMemoryCycleDivider,2));
-                if (tempQuit > 2048)
+                if (tempQuit > 11)
                 {
-                    tempQuit = 2048;
+                    tempQuit = 11;
                 }
                 getTheProperFrequencyDiviionInsideTheCPLD(tempQuit);
 
