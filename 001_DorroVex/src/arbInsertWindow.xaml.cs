@@ -907,7 +907,8 @@ namespace DorroVex
                 offset = (int)(arbSignalPlot.amplitudeResolution * (enteredOffset * 1.0 / peak)) + arbSignalPlot.amplitudeResolution / 2;
                 textBoxInitialPoint.Text = Convert.ToString(arbInsertWindow.insertPoint);
                 textBoxPoints.Text = Convert.ToString(enteredPoints);
-                textBoxOffset.Text = Convert.ToString(enteredOffset);
+                if (textShouldNotBeReEntered == false)
+                    textBoxOffset.Text = Convert.ToString(enteredOffset);
                 labelMemorySpan.Content = "Memory Span = " + Convert.ToString(enteredPoints);
                 double interval = (1.0 * enteredPoints / arbSignalPlot.editedSignalsamplingrate);
                 interval = (double)1000000 * interval;
