@@ -84,6 +84,7 @@ namespace BrivoMex
                 // samples are sent.
                 USBDevice.setScope();
                 ArbitraryGenerator.sendSamplingfreq(Generator.samplingRate);
+                previousSamplingrate = Generator.samplingRate;
                 int[] dataArray=new int[arbSignalPlot.arbDataSize];
 
                 // Both branches copy signal[] unchanged, so the filter setting does not change the
