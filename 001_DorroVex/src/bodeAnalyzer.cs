@@ -262,11 +262,9 @@ namespace DorroVex
             inputImpedanceIs50 = !inputImpedanceIs50;
             if (inputImpedanceIs50)
             {
-                // Moving to 50 ohm halves the offset, and halves the amplitude only when it is
-                // above 50. Toggling back doubles both, so a small amplitude grows on a round
-                // trip.
-                if (peakToPeakAmplitude > 50)
-                    peakToPeakAmplitude = peakToPeakAmplitude / 2;
+                // Moving to 50 ohm halves the offset and the amplitude, and toggling back doubles
+                // both.
+                peakToPeakAmplitude = peakToPeakAmplitude / 2;
 
                 offset = offset / 2;
             }
