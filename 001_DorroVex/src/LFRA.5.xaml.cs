@@ -1748,9 +1748,9 @@ namespace DorroVex
                 }
 
                 // Impedance lines exist only for single plot references.
-                if (numberOfRefPlots == 1)
+                if (numberOfRefPlots == 1 && impedanceLineRef != null)
                 {
-                    for (int i = 0; i < (gainLineRef.Length); ++i)
+                    for (int i = 0; i < (impedanceLineRef.Length); ++i)
                     {
                         if (impedanceLineRef[i] != null)
                         { mainGrid.Children.Remove(impedanceLineRef[i]); }
