@@ -3090,7 +3090,7 @@ namespace DorroVex
                 pow = (bodeAnalyzer.stopFrequency) / (bodeAnalyzer.startingFrequency);
                 pow10 = Math.Log10(pow);
                 double widthPerDivision;
-                widthPerDivision = bodeAnalyzer.bodeScreenWidth / pow10;
+                widthPerDivision = width / pow10;
 
                 // A label is kept only if its decade lies inside the sweep. Label i needs at least
                 // i whole decades.
