@@ -620,7 +620,7 @@ namespace DorroVex
                 pow = (stopFrequency) / (startingFrequency);
                 pow10 = Math.Log10(pow);
                 double widthPerDivision;
-                widthPerDivision = bodeScreenWidth / pow10;
+                widthPerDivision = width / pow10;
 
                 // A label is kept only if its decade lies inside the sweep. Label i needs at least
                 // i whole decades.
