@@ -947,7 +947,7 @@ namespace DorroVex
             // wide and labels 5..10 get width zero.
             double numberOfIntervals = Math.Log10(newDevision);
 
-            double newWidth = screenWidth / numberOfIntervals;
+            double newWidth = width / numberOfIntervals;
 
             labelt0.Width = newWidth;
 
