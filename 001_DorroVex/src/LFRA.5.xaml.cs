@@ -4349,13 +4349,14 @@ namespace DorroVex
                 else
                 {
                     freq = 13107200;
+                    nyquist = freq / 2;
                     double rem1 = ArbitraryGenerator.signalFrequency % nyquist;
                     double rem = Math.Abs(nyquist - rem1);
                     double limit = 0.005 * ArbitraryGenerator.signalFrequency;
                     // Raise the rate by 10 % until the signal is more than 0.5 % of its own
                     // frequency away from any multiple of nyquist, so its alias lands neither near
                     // DC nor near Nyquist. For 1 MHz the margin is 5 kHz. The first check uses
-                    // nyquist as left by the previous call.
+                    // nyquist of the 13107200 Hz starting rate.
                     while ((rem1 < limit) || (rem < limit))
                     {
                         freq = 1.1 * freq;
