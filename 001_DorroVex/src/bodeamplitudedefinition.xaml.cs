@@ -50,12 +50,12 @@ namespace DorroVex
             // Index 0 is pinned to 1.0 while the rest form an even grid up to maxFrequency, so
             // with maxFrequency 999 the grid is 1, 2, ... 999 and index 1 also equals 1.
             bodeAnalyzer.breakFrequency[0] = 1.0; 
+            bodeAnalyzer.breakAmplitude[0] = bodeAnalyzer.defaultAmplitude;
             // Both arrays are indexed 0..999 throughout this class, so they must hold at least
             // 1000 entries.
             for (int i = 1; i < 1000; i++)
             {
                 bodeAnalyzer.breakFrequency[i] = i * (bodeAnalyzer.maxFrequency / 999.0) ;
-                // Amplitude 0 is not set here and keeps whatever it held before.
                 bodeAnalyzer.breakAmplitude[i] = bodeAnalyzer.defaultAmplitude;
             }
           
