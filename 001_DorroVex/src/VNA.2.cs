@@ -1182,7 +1182,7 @@ namespace DorroVex
         // ************************************************************************************************************
         private void zoomInPhase()
         {
-            if (phaseRange > 1)
+            if (phaseRange > 1 && VNAMouse.phaseY1 != VNAMouse.phaseY2)
             {
                 double temp = VNAMouse.phaseY1;
                 double temp2 = VNAMouse.phaseY2;
