@@ -434,9 +434,10 @@ namespace DorroVex
                     try
                     {
                         // The scan finds the first saved frequency above the target. The target
-                        // then lies between index - 1 and index. If none is larger, index stays 1
-                        // and the first two points are extrapolated. The scan assumes
+                        // then lies between index - 1 and index. If none is larger, index stays at
+                        // the last point and the last two points are used. The scan assumes
                         // savedFrequency rises with its index.
+                        index = bodeAnalyzer.savedFrequency.Length - 1;
                         for (int cnt = 1; cnt < bodeAnalyzer.savedFrequency.Length; cnt++)
                         {
                             if (bodeAnalyzer.savedFrequency[cnt] > targetFrequency)
