@@ -346,8 +346,9 @@ namespace DorroVex
                 // Length, delay and impedance are summed over numberOfSamples passes. They are
                 // averaged and displayed only on the last pass, after which the sums and the pass
                 // counter restart at zero.
-                if (numberOftries == aveMeasurement)
+                if (numberOftries >= aveMeasurement)
                 {
+                    aveMeasurement = numberOftries;
                     labelShort.Content = "Cable is open. ";
                     labelShort.Foreground = Brushes.Lime;
                     labelShortResizedWindow.Content = "Cable is open. ";
