@@ -392,12 +392,11 @@ namespace DorviVan
             getAmplitude();
             getOffset();
             // Amplitude and offset are in mV, as the /1000 for the text boxes shows. Switching to
-            // 50 ohms halves the offset always, but halves the amplitude only above 50.
+            // 50 ohms halves both, and switching back doubles both.
             inputImpedanceIs50 = !inputImpedanceIs50;
             if (inputImpedanceIs50)
             {
-                if (peakToPeakAmplitude > 50)//equivalent to 5 V
-                    peakToPeakAmplitude = peakToPeakAmplitude / 2;
+                peakToPeakAmplitude = peakToPeakAmplitude / 2;
                 offset = offset / 2;
             }
             else
