@@ -109,12 +109,8 @@ namespace BrivoMex
             inputImpedanceIs50 = !inputImpedanceIs50;
             if (inputImpedanceIs50)
             {
-                // Amplitudes of 50 or less are left unchanged when switching to 50 ohms, while the
-                // offset is always halved.
-                if (peakToPeakAmplitude > 50.0)
-                {
-                    peakToPeakAmplitude /= 2.0;
-                }
+                // Switching to 50 ohms halves both the amplitude and the offset.
+                peakToPeakAmplitude /= 2.0;
                 offset /= 2.0;
             }
             else
