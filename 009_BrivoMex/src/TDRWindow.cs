@@ -28,8 +28,9 @@ namespace BrivoMex
                 fillCh1VoltLabels();
                 fillTheTimeLabels();
                 // Removing a child that is absent does nothing, so repeated removes are harmless.
-                // Only the ch2 panel is added back, at the end of the children.
+                // Each panel is added back, at the end of the children.
                 mainGrid.Children.Remove(stackPanelCh1VoltDivLabels);
+                mainGrid.Children.Add(stackPanelCh1VoltDivLabels);
                 mainGrid.Children.Remove(stackPanelCh2VoltDivLabels);
                 mainGrid.Children.Remove(stackPanelCh2VoltDivLabels);
                 // Remove-then-Add puts the panel last so it draws on top, and never adds the same
