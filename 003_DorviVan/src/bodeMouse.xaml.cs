@@ -365,12 +365,13 @@ namespace DorviVan
                 freq.Content = string.Format("{0:0.00}", frequencyToShow) + freqU;
 
                 // The search finds the first saved sample above the cursor frequency. If none is
-                // higher, the index stays 1, and the values come from the first two samples.
+                // higher, the index stays at the last sample, and the values come from the last two.
                 int indexToShowFromPhaseArray = 1;
                 if (bodeAnalyzer.savedFrequency != null && !bodeAnalyzer.ImpedanceIsBeingMeasured)
                 {
                     try
                     {
+                        indexToShowFromPhaseArray = bodeAnalyzer.savedFrequency.Length - 1;
                         for (int i = 1; i < bodeAnalyzer.savedFrequency.Length; i++)
                         {
                             if (bodeAnalyzer.savedFrequency[i] > cursorFrequency)
