@@ -42,10 +42,9 @@ namespace DorroVex
         /// <returns></returns>
         public bool ReadRow(CsvRow row)
         {
-            // A null line at end of stream and an empty line both return false, so a blank line
-            // looks the same as end of file.
+            // Only the null line at end of stream returns false; an empty line gives one empty field.
             row.LineText = ReadLine();
-            if (String.IsNullOrEmpty(row.LineText))
+            if (row.LineText == null)
                 return false;
 
             int pos = 0;
@@ -64,12 +63,12 @@ namespace DorroVex
                 }
             }
 
-            while (pos < row.LineText.Length)
+            while (pos < row.LineText.Length || rows == 0)
             {
                 string value;
 
                 // Special handling for quoted field
-                if (row.LineText[pos] == '"')
+                if (pos < row.LineText.Length && row.LineText[pos] == '"')
                 {
                     // Skip initial quote
                     pos++;
