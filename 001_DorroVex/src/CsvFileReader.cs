@@ -49,14 +49,16 @@ namespace DorroVex
 
             int pos = 0;
             int rows = 0;
-            // Field separator for this line only. Any ';' in the line, even inside quotes,
-            // switches it to ';'.
+            // Field separator for this line only. Any ';' outside quotes switches it to ';'.
             char newline_character = ',';
+            bool quoted = false;
 
             //Nasty: detect Chinese csv.
             for (int i = 0; i < row.LineText.Length; i++)
             {
-                if (row.LineText[i] == ';')
+                if (row.LineText[i] == '"')
+                    quoted = !quoted;
+                if (row.LineText[i] == ';' && !quoted)
                 {
                     newline_character = ';';
                     break;
