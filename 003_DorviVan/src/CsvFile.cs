@@ -50,9 +50,9 @@ namespace DorviVan
             {
                 if (!first)
                     builder.Append(delimeter);
-                // A field is quoted only if it holds a quote or the delimiter, and inner quotes
+                // A field is quoted if it holds a quote, a comma or a semicolon, and inner quotes
                 // are doubled, so a"b is written as "a""b".
-                if (rows.IndexOfAny(new char[2] { '"', delimeter }) != -1)
+                if (rows.IndexOfAny(new char[4] { '"', delimeter, ',', ';' }) != -1)
                     builder.AppendFormat("\"{0}\"", rows.Replace("\"", "\"\""));
                 else
                     builder.Append(rows);
@@ -86,16 +86,19 @@ namespace DorviVan
             int pos = 0;
             int rows = 0;
             char delimeter = ',';
+            bool quoted = false;
 
-            // The delimiter is decided for each line separately. Any semicolon in the line, even
-            // one inside quotes, makes semicolons the delimiter for that line.
+            // The delimiter is decided for each line separately. Any semicolon outside quotes
+            // makes semicolons the delimiter for that line.
             for (int i = 0; i < row.LineText.Length; i++)       // assume the whole CSV file uses either all commas
             {                                                   //   or all semicolons; find if there's a semicolon on
-                if (row.LineText[i] == ';')                     //   the first line and assume that that delimeter
+                if (row.LineText[i] == ';' && !quoted)          //   the first line and assume that that delimeter
                 {                                               //   is used in the rest of the doc.
                     delimeter = ';';
                     break;
                 }
+                if (row.LineText[i] == '"')
+                    quoted = !quoted;
             }
 
 
