@@ -497,7 +497,7 @@ namespace DorviVan
         {
             if (!Oscilloscope.scopeIsbeingcalibrated && !ArbitraryGenerator.arbgenIsbeingcalibrated)
             {
-                if (!TDR && !scope && !logic && !pattern && !logger && !spectrum && !freqPhase && !bode && !mixed && !lockIn)//starts the lock-in amplifier
+                if (!TDR && !scope && !logic && !pattern && !logger && !spectrum && !freqPhase && !bode && !mixed && !generator && !lockIn)//starts the lock-in amplifier
                 {
                     lockInAmp = new lockIn();
                     lockInAmp.Show();
