@@ -486,8 +486,8 @@ namespace DorroVex
 
         /// <summary>
         /// Reads indexes 0 to 23 in the order used by getCalValues, then calls start(). Any
-        /// exception, such as a short array, is caught here. Values assigned before the failure
-        /// stay in place, and start() is not reached.
+        /// exception, such as a short array, clears the start flags and is passed on to the caller.
+        /// Values assigned before the failure stay in place, and start() is not reached.
         /// </summary>
         public static void loadCalValues(double[] calValues)
         {
@@ -531,7 +531,13 @@ namespace DorroVex
                 start();
 
             }
-            catch { }
+            catch
+            {
+                SignalGenerator.calibrationIsBeingDone = false;
+                calibrationInProgress = false;
+                loadCal = false;
+                throw;
+            }
         }
 
         /// <summary>
