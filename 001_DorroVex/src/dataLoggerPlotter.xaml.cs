@@ -425,14 +425,16 @@ namespace DorroVex
 
             }
 
-            // When ch1Order is false, the two trace arrays and their colours are swapped. Channel
-            // 2's data is then drawn first and channel 1's data is painted over it. The swap
-            // writes back to the SignalGenerator fields, so it remains in place after this call.
-            if (!dataRecorder.ch1Order)
+            // When ch1Order is false and both channels are on, the two trace arrays and their
+            // colours are swapped. Channel 2's data is then drawn first and channel 1's data is
+            // painted over it. The swap uses local references, so the SignalGenerator fields keep
+            // their channels.
+            int[] plot1 = SignalGenerator.ch1SignalToBePlotted;
+            int[] plot2 = SignalGenerator.ch2SignalToBePlotted;
+            if (!dataRecorder.ch1Order && Oscilloscope.ch1On && Oscilloscope.ch2On)
             {//switch ch1 and ch2
-                int[] signaltemp = SignalGenerator.ch1SignalToBePlotted;
-                SignalGenerator.ch1SignalToBePlotted = SignalGenerator.ch2SignalToBePlotted;
-                SignalGenerator.ch2SignalToBePlotted = signaltemp;
+                plot1 = SignalGenerator.ch2SignalToBePlotted;
+                plot2 = SignalGenerator.ch1SignalToBePlotted;
                 redColor = Oscilloscope.ch2C.R; greenColor = Oscilloscope.ch2C.G; blueColor = Oscilloscope.ch2C.B;
                 redColor2 = Oscilloscope.ch1C.R; greenColor2 = Oscilloscope.ch1C.G; blueColor2 = Oscilloscope.ch1C.B;
 
@@ -446,7 +448,7 @@ namespace DorroVex
                     // the live trace is the one that shows.
                     makeThePixels(fullColor, fullColor, fullColor, ch1LoadedSig);
                 }
-                makeThePixels(redColor, greenColor, blueColor, SignalGenerator.ch1SignalToBePlotted);
+                makeThePixels(redColor, greenColor, blueColor, plot1);
             }
 
             if (Oscilloscope.ch2On)
@@ -457,7 +459,7 @@ namespace DorroVex
                     makeThePixels(fullColor, 0, fullColor, ch2LoadedSig);
                 }
 
-                makeThePixels(redColor2, greenColor2, blueColor2, SignalGenerator.ch2SignalToBePlotted);
+                makeThePixels(redColor2, greenColor2, blueColor2, plot2);
             }
           
             wb.WritePixels(rect, pixels, (int)img.Width * wb.Format.BitsPerPixel / 8, 0); //write the pixels to how ever many last 128 or 256 points.
