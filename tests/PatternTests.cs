@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.IO;
 using Xunit;
 
 namespace DorroVex.Tests
@@ -116,6 +118,40 @@ namespace DorroVex.Tests
             exp.setValue("CH2", bits("000011"));
             exp.setValue("CH3", bits("000100"));
             Assert.Equal(expected, text(exp.eval(2, 5)));
+        }
+
+        // The wizard's .csv export and import go through CsvFileWriter and CsvFileReader; the
+        // separator follows the current culture.
+        static CsvRow writeAndReadBack(string culture, params string[] values)
+        {
+            CultureInfo saved = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo(culture);
+            try
+            {
+                MemoryStream file = new MemoryStream();
+                using (CsvFileWriter writer = new CsvFileWriter(file))
+                {
+                    CsvRow row = new CsvRow();
+                    row.AddRange(values);
+                    writer.WriteRow(row);
+                }
+                CsvRow read = new CsvRow();
+                using (CsvFileReader reader = new CsvFileReader(new MemoryStream(file.ToArray())))
+                {
+                    Assert.True(reader.ReadRow(read));
+                }
+                return read;
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = saved;
+            }
+        }
+
+        [Fact]
+        public void CsvRowIsWrittenUnderTheInvariantCulture()
+        {
+            Assert.Equal(new[] { "Addr", "0x1f" }, writeAndReadBack("", "Addr", "0x1f"));
         }
     }
 }
