@@ -153,5 +153,13 @@ namespace DorroVex.Tests
         {
             Assert.Equal(new[] { "Addr", "0x1f" }, writeAndReadBack("", "Addr", "0x1f"));
         }
+
+        [Theory]
+        [InlineData("de-DE", "0x1,0x2")]            // a comma in a ';' file's only value
+        [InlineData("en-US", "I2C;write", "0x1f")]  // a semicolon in a ',' file's value
+        public void CsvValueWithTheOtherSeparatorReadsBack(string culture, params string[] values)
+        {
+            Assert.Equal(values, writeAndReadBack(culture, values));
+        }
     }
 }
