@@ -161,5 +161,19 @@ namespace DorroVex.Tests
         {
             Assert.Equal(values, writeAndReadBack(culture, values));
         }
+
+        [Fact]
+        public void CsvRowsAfterABlankLineAreRead()
+        {
+            CsvRow row = new CsvRow();
+            int rows = 0;
+            byte[] file = System.Text.Encoding.ASCII.GetBytes("Addr,Data\n\n0x1,0x2\n");
+            using (CsvFileReader reader = new CsvFileReader(new MemoryStream(file)))
+            {
+                while (reader.ReadRow(row)) rows++;
+            }
+            Assert.Equal(3, rows);
+            Assert.Equal(new[] { "0x1", "0x2" }, row);
+        }
     }
 }
