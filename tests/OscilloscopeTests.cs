@@ -26,6 +26,20 @@ namespace DorroVex.Tests
         }
 
         [Fact]
+        public void FrequencyOfASignalBelowTheNoiseLevelIsReportedAsNoise()
+        {
+            SignalGenerator.samplingRate = 1e6;
+            double[] signal = new double[1024];
+            for (int i = 0; i < signal.Length; i++)
+                signal[i] = Math.Sin(2 * Math.PI * 50 * i / signal.Length);
+
+            double measured = findSignalFrequency.getFrequency(signal);
+
+            Assert.True(findSignalFrequency.signalIsNoisy);
+            Assert.Equal(1.0, measured);
+        }
+
+        [Fact]
         public void SignalToNoiseRatioTakesThePeakBandAsSignalAndTheRestAsNoise()
         {
             SignalGenerator.Nyquist = 512;
@@ -41,6 +55,19 @@ namespace DorroVex.Tests
             // signal: bins 96..104 (delta = 1024 / 256 = 4) = 100^2 + 8;
             // noise: bins 10..95 and 104..501, a quarter of 1^2 each = (86 + 398) / 4
             Assert.Equal(10 * Math.Log10(10008.0 / 121.0), snr, 9);
+        }
+
+        [Fact]
+        public void HighFrequencyGainHasNoStepAt700MHz()
+        {
+            MethodInfo gainUp = typeof(arrangeScopeData).GetMethod("gainUPForFrequency", BindingFlags.NonPublic | BindingFlags.Static);
+            Func<double, int> swing = freq =>
+            {
+                int[] adjusted = (int[])gainUp.Invoke(null, new object[] { new int[] { -100, 100 }, freq, 1 });
+                return adjusted[1] - adjusted[0];
+            };
+
+            Assert.InRange(swing(700.0E+6 + 1), 0.99 * swing(700.0E+6), 1.01 * swing(700.0E+6));
         }
 
         [Fact]

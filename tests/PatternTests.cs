@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.IO;
 using Xunit;
 
 namespace DorroVex.Tests
@@ -102,6 +104,76 @@ namespace DorroVex.Tests
             exp.setValue("CH1", bits("100100"));
             exp.setValue("CH2", bits("000010"));
             Assert.Equal("011", text(exp.eval(2, 5)));
+        }
+
+        [Theory]
+        [InlineData("CH1", "101")]
+        [InlineData("!CH1 || CH2", "011")]
+        [InlineData("CH1 && CH2 || CH3", "011")]
+        [InlineData("(CH1 || CH3) && !CH2", "110")]
+        public void AnyFormulaStartsAtTheFirstSampleOfTheRange(string formula, string expected)
+        {
+            BoolSignalExp exp = new BoolSignalExp(formula);
+            exp.setValue("CH1", bits("001010"));
+            exp.setValue("CH2", bits("000011"));
+            exp.setValue("CH3", bits("000100"));
+            Assert.Equal(expected, text(exp.eval(2, 5)));
+        }
+
+        // The wizard's .csv export and import go through CsvFileWriter and CsvFileReader; the
+        // separator follows the current culture.
+        static CsvRow writeAndReadBack(string culture, params string[] values)
+        {
+            CultureInfo saved = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo(culture);
+            try
+            {
+                MemoryStream file = new MemoryStream();
+                using (CsvFileWriter writer = new CsvFileWriter(file))
+                {
+                    CsvRow row = new CsvRow();
+                    row.AddRange(values);
+                    writer.WriteRow(row);
+                }
+                CsvRow read = new CsvRow();
+                using (CsvFileReader reader = new CsvFileReader(new MemoryStream(file.ToArray())))
+                {
+                    Assert.True(reader.ReadRow(read));
+                }
+                return read;
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = saved;
+            }
+        }
+
+        [Fact]
+        public void CsvRowIsWrittenUnderTheInvariantCulture()
+        {
+            Assert.Equal(new[] { "Addr", "0x1f" }, writeAndReadBack("", "Addr", "0x1f"));
+        }
+
+        [Theory]
+        [InlineData("de-DE", "0x1,0x2")]            // a comma in a ';' file's only value
+        [InlineData("en-US", "I2C;write", "0x1f")]  // a semicolon in a ',' file's value
+        public void CsvValueWithTheOtherSeparatorReadsBack(string culture, params string[] values)
+        {
+            Assert.Equal(values, writeAndReadBack(culture, values));
+        }
+
+        [Fact]
+        public void CsvRowsAfterABlankLineAreRead()
+        {
+            CsvRow row = new CsvRow();
+            int rows = 0;
+            byte[] file = System.Text.Encoding.ASCII.GetBytes("Addr,Data\n\n0x1,0x2\n");
+            using (CsvFileReader reader = new CsvFileReader(new MemoryStream(file)))
+            {
+                while (reader.ReadRow(row)) rows++;
+            }
+            Assert.Equal(3, rows);
+            Assert.Equal(new[] { "0x1", "0x2" }, row);
         }
     }
 }

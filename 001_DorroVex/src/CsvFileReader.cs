@@ -42,34 +42,35 @@ namespace DorroVex
         /// <returns></returns>
         public bool ReadRow(CsvRow row)
         {
-            // A null line at end of stream and an empty line both return false, so a blank line
-            // looks the same as end of file.
+            // Only the null line at end of stream returns false; an empty line gives one empty field.
             row.LineText = ReadLine();
-            if (String.IsNullOrEmpty(row.LineText))
+            if (row.LineText == null)
                 return false;
 
             int pos = 0;
             int rows = 0;
-            // Field separator for this line only. Any ';' in the line, even inside quotes,
-            // switches it to ';'.
+            // Field separator for this line only. Any ';' outside quotes switches it to ';'.
             char newline_character = ',';
+            bool quoted = false;
 
             //Nasty: detect Chinese csv.
             for (int i = 0; i < row.LineText.Length; i++)
             {
-                if (row.LineText[i] == ';')
+                if (row.LineText[i] == '"')
+                    quoted = !quoted;
+                if (row.LineText[i] == ';' && !quoted)
                 {
                     newline_character = ';';
                     break;
                 }
             }
 
-            while (pos < row.LineText.Length)
+            while (pos < row.LineText.Length || rows == 0)
             {
                 string value;
 
                 // Special handling for quoted field
-                if (row.LineText[pos] == '"')
+                if (pos < row.LineText.Length && row.LineText[pos] == '"')
                 {
                     // Skip initial quote
                     pos++;

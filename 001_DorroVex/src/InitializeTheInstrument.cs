@@ -450,8 +450,9 @@ namespace DorroVex
                         double scaleFactor = ((-1.5) / ((Oscilloscope.ch1RangeInVolts * gain) * Oscilloscope.ch1GainFactor));
                         Oscilloscope.ch1PositionAdustValue = (1000 * scaleFactor * Scope.ch1Offset);
 
-                        // gain is not reset here. If neither channel-2 flag is set, channel 2 uses
-                        // the value left over from channel 1.
+                        // gain is reset to the base value 2, so channel 2 does not use the value
+                        // left over from channel 1.
+                        gain = 2;
                         if (Oscilloscope.ch2Gain4)
                         {
                             gain = 4;
@@ -485,8 +486,8 @@ namespace DorroVex
 
         /// <summary>
         /// Reads indexes 0 to 23 in the order used by getCalValues, then calls start(). Any
-        /// exception, such as a short array, is caught here. Values assigned before the failure
-        /// stay in place, and start() is not reached.
+        /// exception, such as a short array, clears the start flags and is passed on to the caller.
+        /// Values assigned before the failure stay in place, and start() is not reached.
         /// </summary>
         public static void loadCalValues(double[] calValues)
         {
@@ -530,7 +531,13 @@ namespace DorroVex
                 start();
 
             }
-            catch { }
+            catch
+            {
+                SignalGenerator.calibrationIsBeingDone = false;
+                calibrationInProgress = false;
+                loadCal = false;
+                throw;
+            }
         }
 
         /// <summary>

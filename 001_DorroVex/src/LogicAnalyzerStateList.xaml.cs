@@ -753,12 +753,12 @@ namespace DorroVex
                     windowIsJustLoaded = false;
                 }
 
-                // Another view has moved LogicAnalyzer.memoryOffset. This takes that position, one
-                // sample on, and moves the roller to match. changeComingFromAnotherWindow stops
+                // Another view has moved LogicAnalyzer.memoryOffset. This takes that position and
+                // moves the roller to match. changeComingFromAnotherWindow stops
                 // fillList from flagging it as a local scroll.
                 if ((int)LogicAnalyzer.memoryOffset != memoryStartingPoint)
                 {
-                    memoryStartingPoint = (int)LogicAnalyzer.memoryOffset + 1;
+                    memoryStartingPoint = (int)LogicAnalyzer.memoryOffset;
                     // Roller top = 20 + (border height - 3) * start / (memory - rows), capped at
                     // border height - 20. With border 516, memory 1000, 29 rows and start 486,
                     // that is 20 + 513 * 486 / 971 ≈ 276.8. The division is in double, so memory
@@ -3185,6 +3185,7 @@ namespace DorroVex
             {
                 numberOfSamplesInTenClocks = 12 * samplesPerPeriod;
             }
+            dataEndTime = -numberOfSamplesInTenClocks;
             // Without synchronisation, decoding starts just past the reference line. Synchronised
             // decoding starts at 1 so that i - 1 stays valid.
             int start = LogicAnalyzer.memoryLocationOfRefLine + 1;
@@ -3200,8 +3201,7 @@ namespace DorroVex
                 if (dataIn[i] == false && dataIn[i - 1] == true)
                 {
                     // A start edge too close to the previous one marks ten bit times as GE, clears
-                    // the rest of the window to NA, and ends the decode. dataEndTime starts at 0,
-                    // so a start edge within one spacing of sample 0 also counts.
+                    // the rest of the window to NA, and ends the decode.
                     if (i - dataEndTime < numberOfSamplesInTenClocks)  //guardTime
                     {
                         int tempTime = i + 10 * samplesPerPeriod;

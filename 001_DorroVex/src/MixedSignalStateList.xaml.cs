@@ -724,10 +724,10 @@ namespace DorroVex
 
                 if ((int)mixedSignal.memoryOffset != memoryStartingPoint)
                 {
-                    // An offset set by another window is applied as offset + 1, and
+                    // An offset set by another window is applied as it is, and
                     // changeComingFromAnotherWindow stops fillList from reporting it back as a
                     // local move.
-                    memoryStartingPoint = (int)mixedSignal.memoryOffset + 1;
+                    memoryStartingPoint = (int)mixedSignal.memoryOffset;
                     // Thumb position maps the start point onto the 20..494 px track. Example:
                     // start 500 in a 1029-row memory gives 20 + 474*500/1000 = 257.
                     rollerVerticalPosition = 20 + (border1.Height - 3) * 1.0 * memoryStartingPoint / (mixedSignal.memory - numberOfVisibleRows);
@@ -1007,6 +1007,10 @@ namespace DorroVex
                 // auto mode it copies even without a trigger, using the last triggerIndex.
                 if ((mixedSignalPlotter.triggerIsFound && !mixedSignalPlotter.singleTriggerdatahasbeencaptured) || mixedSignal.auto)
                 {
+                    if (triggerIndex < mixedSignal.memoryPreTriggerFill)
+                    {
+                        triggerIndex = mixedSignal.memoryPreTriggerFill;
+                    }
                     for (int i = 0; i < mixedSignal.memory; i++)
                     {
                         int j = triggerIndex + i - mixedSignal.memoryPreTriggerFill;
@@ -1866,6 +1870,7 @@ namespace DorroVex
             {
                 timeForEachByte = 12 * clockMultiplyer;
             }
+            mark = -timeForEachByte;
 
             for (i = 1; i < mixedSignal.memory - 1; i++)
             {

@@ -197,9 +197,7 @@ namespace DorroVex
 
             if (Oscilloscope.ch1On && Oscilloscope.ch2On)
             {
-                // Both indices were just set to 1, so this test is false here and ch1's frequency
-                // stays the reference.
-                if (Oscilloscope.ch2VDivIndex > Oscilloscope.ch1VDivIndex)
+                if (SignalGenerator.ch1Frequency < SignalGenerator.ch2Frequency)
                 {
                     refFrequency = SignalGenerator.ch2Frequency;
                 }
@@ -967,12 +965,12 @@ namespace DorroVex
                     {
                         unit[i] = "dBu";
                         // These offsets convert the dBV value to the chosen unit. The unit text
-                        // stays "dBu" for the dBuV and dBuW options as well.
+                        // stays "dBu" for the dBuW option as well.
                         voltBar[i] += 2.21;
                     }
                     if (dBuVTrue)
                     {
-                        unit[i] = "dBu";
+                        unit[i] = "dBuV";
                         voltBar[i] += 120;
                     }
                     if (dBuWTrue)

@@ -174,11 +174,9 @@ namespace DorroVex
             mousePositionY = e.GetPosition(null).Y-30;
 
             ch1V.Foreground = ch1Color;
-            ch1V.Foreground = Brushes.Transparent;
             LabelFreq.Foreground = Brushes.Orange;
             dot.Foreground = Brushes.Orange;
             dot.Foreground = Brushes.Transparent;
-            LabelFreq.Foreground = Brushes.Transparent;
 
             int mover;
             int movex;
@@ -374,22 +372,19 @@ namespace DorroVex
             if (SpectrumAnalyzer.dBVTrue)
                 probeTypeLabel = " dB" + probeType;
 
-            // The same unit offsets as the cursor readout are applied to the difference.
+            // A difference of two levels is the same in every dB unit, so no unit offset is added.
             if (SpectrumAnalyzer.dBuTrue)
             {
                 probeTypeLabel = " dBu";
-                diffVol = diffVol + 2.21;
             }
 
             if (SpectrumAnalyzer.dBuVTrue)
             {
                 probeTypeLabel = " dBu" + probeType;
-                diffVol = diffVol + 120;
             }
             if (SpectrumAnalyzer.dBuWTrue)
             {
                 probeTypeLabel = " dBuW";
-                diffVol = diffVol + 43.01;
             }
 
             if (SpectrumAnalyzer.VRMSTrue)
@@ -399,11 +394,9 @@ namespace DorroVex
             }
 
             if (SpectrumAnalyzer.dBm50True)
-            {diffVol = diffVol + 30 - 10 * Math.Log10(50);
-                probeTypeLabel = " dBm(50)";}
+            {probeTypeLabel = " dBm(50)";}
             if (SpectrumAnalyzer.dBm600True)
-            {diffVol = diffVol + 30 - 10 * Math.Log10(600);
-                probeTypeLabel = " dBm(600)";}
+            {probeTypeLabel = " dBm(600)";}
             deltaVoltCh1Label.Content = "Delta " + probeType + " = " + String.Format("{0:0.00}", diffVol) + probeTypeLabel;
         }
 
@@ -432,18 +425,15 @@ namespace DorroVex
             if (SpectrumAnalyzer.dBuTrue)
             {
                 probeTypeLabel = " dBu";
-                diffVol = diffVol + 2.21;
             }
 
             if (SpectrumAnalyzer.dBuVTrue)
             {
                 probeTypeLabel = " dBu" + probeType;
-                diffVol = diffVol + 120;
             }
             if (SpectrumAnalyzer.dBuWTrue)
             {
                 probeTypeLabel = " dBuW";
-                diffVol = diffVol + 43.01;
             }
 
             if (SpectrumAnalyzer.VRMSTrue)
@@ -451,11 +441,9 @@ namespace DorroVex
              diffVol = Math.Pow(10, (diffVol) / 20);}
 
             if (SpectrumAnalyzer.dBm50True)
-            {diffVol = diffVol + 30 - 10 * Math.Log10(50);
-                probeTypeLabel = " dBm(50)";}
+            {probeTypeLabel = " dBm(50)";}
             if (SpectrumAnalyzer.dBm600True)
-            {diffVol = diffVol + 30 - 10 * Math.Log10(600);
-                probeTypeLabel = " dBm(600)";}
+            {probeTypeLabel = " dBm(600)";}
             deltaVoltCh1Label.Content = "Delta " + probeType + " = " + String.Format("{0:0.00}",diffVol) + probeTypeLabel;
         }
 
@@ -534,18 +522,15 @@ namespace DorroVex
             if (SpectrumAnalyzer.dBuTrue)
             {
                 probeTypeLabel = " dBu";
-                diffVol = diffVol + 2.21;
             }
 
             if (SpectrumAnalyzer.dBuVTrue)
             {
                 probeTypeLabel = " dBu" + probeType;
-                diffVol = diffVol + 120;
             }
             if (SpectrumAnalyzer.dBuWTrue)
             {
                 probeTypeLabel = " dBuW";
-                diffVol = diffVol + 43.01;
             }
 
             if (SpectrumAnalyzer.VRMSTrue)
@@ -553,11 +538,9 @@ namespace DorroVex
              diffVol = Math.Pow(10, (diffVol) / 20);}
 
             if (SpectrumAnalyzer.dBm50True)
-            {diffVol = diffVol + 30 - 10 * Math.Log10(50);
-                probeTypeLabel = " dBm(50)";}
+            {probeTypeLabel = " dBm(50)";}
             if (SpectrumAnalyzer.dBm600True)
-            {diffVol = diffVol + 30 - 10 * Math.Log10(600);
-                probeTypeLabel = " dBm(600)";}
+            {probeTypeLabel = " dBm(600)";}
             deltaVoltCh1Label.Content = "Delta " + probeType + " = " + String.Format("{0:0.00}", diffVol) + probeTypeLabel;
             ch1HorizontalAdded = true;
         }
@@ -584,6 +567,8 @@ namespace DorroVex
         /// </summary>
         private void update(object o, EventArgs sender)
         {
+            if (ch1Color == null)
+                getChannel1PositionArrowColor();
             // Resizing is handled first so that any markers added below use the new size. The flag
             // is cleared after it has been handled.
             if (SpectrumAnalyzer.SAwindowResizingIstakingPlaceForTheMouse)
@@ -643,6 +628,8 @@ namespace DorroVex
             {
                 ch1Color = Brushes.Transparent;
             }
+            ch1Horizontal1.Stroke = ch1Color;
+            ch1Horizontal2.Stroke = ch1Color;
             deltaVoltCh1Label.Foreground = ch1Color;
         }	
 	

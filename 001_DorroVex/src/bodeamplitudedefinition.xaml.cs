@@ -50,12 +50,12 @@ namespace DorroVex
             // Index 0 is pinned to 1.0 while the rest form an even grid up to maxFrequency, so
             // with maxFrequency 999 the grid is 1, 2, ... 999 and index 1 also equals 1.
             bodeAnalyzer.breakFrequency[0] = 1.0; 
+            bodeAnalyzer.breakAmplitude[0] = bodeAnalyzer.defaultAmplitude;
             // Both arrays are indexed 0..999 throughout this class, so they must hold at least
             // 1000 entries.
             for (int i = 1; i < 1000; i++)
             {
                 bodeAnalyzer.breakFrequency[i] = i * (bodeAnalyzer.maxFrequency / 999.0) ;
-                // Amplitude 0 is not set here and keeps whatever it held before.
                 bodeAnalyzer.breakAmplitude[i] = bodeAnalyzer.defaultAmplitude;
             }
           
@@ -238,9 +238,9 @@ namespace DorroVex
                     // sorts; the last slot is set back to maxFrequency after the amplitude run is
                     // updated.
                     bodeAnalyzer.breakFrequency[999] = enteredFrequency;
-                    // Sorting only the frequencies leaves breakAmplitude unsorted, so the
-                    // amplitudes keep their indexes while the frequencies shift around them.
-                    Array.Sort(bodeAnalyzer.breakFrequency);   
+                    // Sorting the frequencies with breakAmplitude as items moves each amplitude
+                    // along with its frequency.
+                    Array.Sort(bodeAnalyzer.breakFrequency, bodeAnalyzer.breakAmplitude);   
                     for (int i = 0; i < 1000; i++)
                     {
                         if (bodeAnalyzer.breakFrequency[i] == enteredFrequency)

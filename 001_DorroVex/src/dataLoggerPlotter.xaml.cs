@@ -274,6 +274,7 @@ namespace DorroVex
 
                 }
               
+            }
                 // Starts halfNumData decimated samples before the trigger, so the trigger sits in
                 // the middle of the screen. For example, with halfNumData = 256 and
                 // decimationFactor = 4, reading starts 1024 samples before it.
@@ -304,6 +305,8 @@ namespace DorroVex
                     data11[ii] = SignalGenerator.data1[dataRecorderPointCounter];
                     data22[ii] = SignalGenerator.data2[dataRecorderPointCounter];
                 };
+            if (Oscilloscope.ch1On)
+            {
                 // At slow time divisions ch1SignalToBePlotted is not rebuilt here and keeps its
                 // earlier contents.
                 if (!dataRecorder.forSlowTimeDivsDoBitMapPlotting)
@@ -422,14 +425,16 @@ namespace DorroVex
 
             }
 
-            // When ch1Order is false, the two trace arrays and their colours are swapped. Channel
-            // 2's data is then drawn first and channel 1's data is painted over it. The swap
-            // writes back to the SignalGenerator fields, so it remains in place after this call.
-            if (!dataRecorder.ch1Order)
+            // When ch1Order is false and both channels are on, the two trace arrays and their
+            // colours are swapped. Channel 2's data is then drawn first and channel 1's data is
+            // painted over it. The swap uses local references, so the SignalGenerator fields keep
+            // their channels.
+            int[] plot1 = SignalGenerator.ch1SignalToBePlotted;
+            int[] plot2 = SignalGenerator.ch2SignalToBePlotted;
+            if (!dataRecorder.ch1Order && Oscilloscope.ch1On && Oscilloscope.ch2On)
             {//switch ch1 and ch2
-                int[] signaltemp = SignalGenerator.ch1SignalToBePlotted;
-                SignalGenerator.ch1SignalToBePlotted = SignalGenerator.ch2SignalToBePlotted;
-                SignalGenerator.ch2SignalToBePlotted = signaltemp;
+                plot1 = SignalGenerator.ch2SignalToBePlotted;
+                plot2 = SignalGenerator.ch1SignalToBePlotted;
                 redColor = Oscilloscope.ch2C.R; greenColor = Oscilloscope.ch2C.G; blueColor = Oscilloscope.ch2C.B;
                 redColor2 = Oscilloscope.ch1C.R; greenColor2 = Oscilloscope.ch1C.G; blueColor2 = Oscilloscope.ch1C.B;
 
@@ -443,7 +448,7 @@ namespace DorroVex
                     // the live trace is the one that shows.
                     makeThePixels(fullColor, fullColor, fullColor, ch1LoadedSig);
                 }
-                makeThePixels(redColor, greenColor, blueColor, SignalGenerator.ch1SignalToBePlotted);
+                makeThePixels(redColor, greenColor, blueColor, plot1);
             }
 
             if (Oscilloscope.ch2On)
@@ -454,7 +459,7 @@ namespace DorroVex
                     makeThePixels(fullColor, 0, fullColor, ch2LoadedSig);
                 }
 
-                makeThePixels(redColor2, greenColor2, blueColor2, SignalGenerator.ch2SignalToBePlotted);
+                makeThePixels(redColor2, greenColor2, blueColor2, plot2);
             }
           
             wb.WritePixels(rect, pixels, (int)img.Width * wb.Format.BitsPerPixel / 8, 0); //write the pixels to how ever many last 128 or 256 points.

@@ -6,8 +6,8 @@ namespace DorroVex
     class logicAnalyzerDLL
     {
         /// <summary>
-        /// This is static and is reassigned on each save, so it carries any prefix added by earlier
-        /// saves.
+        /// This is static and holds the base name; each save adds its prefixes to a local copy of
+        /// it.
         /// </summary>
         public static string fileName = "PriveLiaLogicAnalyzerData";
         public static int numberOfDataCyclesToBeSAved = 1;
@@ -62,7 +62,7 @@ namespace DorroVex
                 // Create the directory if it does not already exist
                 System.IO.Directory.CreateDirectory(path);
 
-                fileName = date + fileName;
+                string fileName = date + logicAnalyzerDLL.fileName;
                 // Each sample combines two bytes into one 16-channel word, with data1 as the high
                 // byte. Example: 3 and 5 give 3*256+5 = 773.
                 int len = SignalGenerator.memorySize;
@@ -91,8 +91,8 @@ namespace DorroVex
                 if (saveBinary)
                 {
                     string saveFileName = path + fileName; 
-                    // CreateNew throws if the file already exists. The outer catch then drops the
-                    // save without any message.
+                    // CreateNew throws if the file already exists. The outer catch then reports
+                    // the failed save.
                     FileStream f = new FileStream(saveFileName, FileMode.CreateNew);
                     BinaryWriter writer = new BinaryWriter(f);
 
@@ -134,8 +134,9 @@ namespace DorroVex
                     System.IO.File.WriteAllLines(saveFileName, lines);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                System.Windows.MessageBox.Show("Saving data failed: " + ex.Message);
             }
 		}
 	}

@@ -3,6 +3,7 @@ namespace DorroVex
     using System;
     using System.Collections.Generic;
     using System.Diagnostics;
+    using System.Globalization;
     using System.IO;
     using System.Linq;
     using System.Printing;
@@ -723,23 +724,6 @@ namespace DorroVex
         {
             try
             {
-                // The markers are placed again at their default fractions of the new grid size,
-                // not kept at their old pixel positions.
-                if (measureVoltCh1)
-                {
-                    removeCh1Horizontal();
-                    this.AddCh1Horizontal();
-                }
-                if (measureVoltCh2)
-                {
-                    removeCh2Horizontal();
-                    this.AddCh2Horizontal();
-                }
-                if(measureFreq)
-                {
-                    removeVerticalLines();
-                    addVerticalLines();
-                }
                 // The history buffer is marked stale, so the next plot reallocates it at the new
                 // pixel buffer size.
                 historyPixelesAreMade = false;
@@ -821,6 +805,24 @@ namespace DorroVex
 
                 // Replot the data at this new size.
                 plotTheDataSet(false,0);
+
+                // The markers are placed again at their default fractions of the new grid size,
+                // not kept at their old pixel positions.
+                if (measureVoltCh1)
+                {
+                    removeCh1Horizontal();
+                    this.AddCh1Horizontal();
+                }
+                if (measureVoltCh2)
+                {
+                    removeCh2Horizontal();
+                    this.AddCh2Horizontal();
+                }
+                if(measureFreq)
+                {
+                    removeVerticalLines();
+                    addVerticalLines();
+                }
 
                 // Move panels to the correct locations.
                 this.locateThePanelsAtTheProperPlace();
@@ -1410,41 +1412,41 @@ namespace DorroVex
 
                             string first = temp2.Split(',')[2];
                             string second = temp2.Split(',')[3];
-                            ch1Signal[0] = Convert.ToDouble(first);
-                            ch2Signal[0] = Convert.ToDouble(second);
+                            ch1Signal[0] = Convert.ToDouble(first, CultureInfo.InvariantCulture);
+                            ch2Signal[0] = Convert.ToDouble(second, CultureInfo.InvariantCulture);
 
                             for (int i = 1; i < dataLength; i++)
                             {
                                 temp = reader.ReadLine();
                                 first = temp.Split(',')[2];
                                 second = temp.Split(',')[3];
-                                ch1Signal[i] = Convert.ToDouble(first);
-                                ch2Signal[i] = Convert.ToDouble(second);
+                                ch1Signal[i] = Convert.ToDouble(first, CultureInfo.InvariantCulture);
+                                ch2Signal[i] = Convert.ToDouble(second, CultureInfo.InvariantCulture);
                             }
                         }
                         else if (ch1)
                         {
                             ch1Signal = new double[dataLength];
                             string first = temp2.Split(',')[2];
-                            ch1Signal[0] = Convert.ToDouble(first);
+                            ch1Signal[0] = Convert.ToDouble(first, CultureInfo.InvariantCulture);
                             for (int i = 1; i < dataLength; i++)
                             {
                                 temp = reader.ReadLine();
                                 first = temp.Split(',')[2];
-                                ch1Signal[i] = Convert.ToDouble(first);
+                                ch1Signal[i] = Convert.ToDouble(first, CultureInfo.InvariantCulture);
                             }
                         }
                         else
                         {
                             ch2Signal = new double[dataLength];
                             string second = temp2.Split(',')[2];
-                            ch2Signal[0] = Convert.ToDouble(second);
+                            ch2Signal[0] = Convert.ToDouble(second, CultureInfo.InvariantCulture);
 
                             for (int i = 1; i < dataLength; i++)
                             {
                                 temp = reader.ReadLine();
                                 second = temp.Split(',')[2];
-                                ch2Signal[i] = Convert.ToDouble(second);
+                                ch2Signal[i] = Convert.ToDouble(second, CultureInfo.InvariantCulture);
                             }
                         }
                     }
@@ -1491,6 +1493,7 @@ namespace DorroVex
 
                 // The data is replotted before the markers are rebuilt, because the marker labels
                 // read the new top voltage and range.
+                scalingIsDoneForHistory = false;
                 this.plotTheDataSet(false,0);
                 this.removeCh1Horizontal();
                 this.removeCh2Horizontal();
@@ -1523,6 +1526,8 @@ namespace DorroVex
             
             catch (Exception)
             {
+                ch1 = false;
+                ch2 = false;
                 MessageBox.Show("Please load the right data set.", Title);
                 // Inform the user about the problem
             }
@@ -1859,16 +1864,16 @@ namespace DorroVex
                 markerMove = true;
             }
 
+            // All grab flags are cleared first, so a drag moves only the one marker picked.
+            ch1Line1 = false;
+            ch1Line2 = false;
+            ch2Line1 = false;
+            ch2Line2 = false;
+            vLine1 = false;
+            vLine2 = false;
+
             if (markerMove)
             {
-                // All grab flags are cleared first, so a drag moves only the one marker picked.
-                ch1Line1 = false;
-                ch1Line2 = false;
-                ch2Line1 = false;
-                ch2Line2 = false;
-                vLine1 = false;
-                vLine2 = false;
-
                 switch (pointer)
                 {
                     case 0:

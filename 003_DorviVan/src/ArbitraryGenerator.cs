@@ -834,7 +834,7 @@ namespace DorviVan
                             if (peakToPeakAmplitude + offset > sincMaxAmplitudeLimit)
                             {
                                 peakToPeakAmplitude = sincMaxAmplitudeLimit - offset;
-                                textBoxAmplitude.Text = System.Convert.ToString(peakToPeakAmplitude);
+                                getIndexAdjustedTextBoxAmplitudeContent();
                             }
                             getSinc();
                             updateArbpoints();
@@ -864,7 +864,7 @@ namespace DorviVan
                             if (peakToPeakAmplitude + offset > cardiacMaxAmplitudeLimit)
                             {
                                 peakToPeakAmplitude = cardiacMaxAmplitudeLimit - offset;
-                                textBoxAmplitude.Text = System.Convert.ToString(peakToPeakAmplitude);
+                                getIndexAdjustedTextBoxAmplitudeContent();
                             }
                             getCardiac();
                             updateArbpoints();
@@ -956,7 +956,7 @@ namespace DorviVan
             }
             if ((previousIndex == (int)signalTypes.sine && signalIndex != (int)signalTypes.sine) || (previousIndex == (int)signalTypes.pulse && signalIndex != (int)signalTypes.pulse) || previousBurstMessageSignalWasPulse == true)
             {
-                if (signalIndex != 10000 || signalIndex != 301 || signalIndex != (int)signalTypes.sinc || signalIndex != (int)signalTypes.cardiac)
+                if (signalIndex != 10000 && signalIndex != 301 && signalIndex != (int)signalTypes.sinc && signalIndex != (int)signalTypes.cardiac)
                     sendAmplitude(peakToPeakAmplitude);// back to original value from buffer peak
             }
             if (previousIndex == (int)signalTypes.pulse || previousBurstMessageSignalWasPulse == true)

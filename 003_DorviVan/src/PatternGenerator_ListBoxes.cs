@@ -207,9 +207,10 @@ namespace DorviVan
         /// <param name="groupIndex">The index of the group</param>
         private void removeGroupsFromTheListBoxes(int groupIndex)
         {
-            // The colour and height reset runs over the header and the next group-size rows, keyed
-            // by their encoded values, before any shifting.
-            for (int i = listBoxSelectionIndex; i < (1 + listBoxSelectionIndex + numberOfelementsInTheGroup[groupIndex]); i++)
+            // The colour and height reset runs over the header and, when the group is open, its
+            // member rows, keyed by their encoded values, before any shifting.
+            bool groupIsOpen = listBoxSelectionIndex + 1 < numberOfItemsInTheListBox && inThisPositionIs[listBoxSelectionIndex + 1] > maxNumberOfChannels && inThisPositionIs[listBoxSelectionIndex + 1] % (maxNumberOfChannels + 1) != maxNumberOfChannels;
+            for (int i = listBoxSelectionIndex; i < (1 + listBoxSelectionIndex + (groupIsOpen ? numberOfelementsInTheGroup[groupIndex] : 0)); i++)
             {
                 int inPosition = inThisPositionIs[i];
                 redColor[inPosition] = 0;
@@ -808,6 +809,10 @@ namespace DorviVan
                     chOptionMenu.Margin = new Thickness(90, (mousePositionY - offSetForThePostion), 0, 0);
                     chOptionMenu.Visibility = System.Windows.Visibility.Visible;
                     int groupIndex = inThisPositionIs[listBoxSelectionIndex] / (maxNumberOfChannels + 1);
+                    if (isIndexBelowMaxNumberOfChannels1)
+                    {
+                        groupIndex--;
+                    }
                     // The group index is capped at maxNumberOfGroups, so the arrays read with it
                     // must hold an entry at that index.
                     if (groupIndex >= maxNumberOfGroups)
@@ -1108,7 +1113,7 @@ namespace DorviVan
                     // When moving down, the drop point moves to the last row of an open
                     // destination group, so the block lands below the whole group. Moving A from
                     // row 0 to row 2 in [A, B, C] gives [B, C, A].
-                    indexOfDestinationOfChannelToBeMoved = indexOfDestinationOfChannelToBeMoved + numberTemp2;
+                    indexOfDestinationOfChannelToBeMoved = Math.Max(indexOfDestinationOfChannelToBeMoved + numberTemp2, indexp);
                     for (int i = 0; i < moveP; i++)
                     {
                         inThisPositionIs[indexOfDestinationOfChannelToBeMoved - i] = storeValues[indexp - i];

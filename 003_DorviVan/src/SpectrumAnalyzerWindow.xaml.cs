@@ -90,7 +90,7 @@ namespace DorviVan
             double refFreq = SignalGenerator.ch1Frequency;
             if(Oscilloscope.ch1On && Oscilloscope.ch2On)
             {
-                if(Oscilloscope.ch2VDivIndex > Oscilloscope.ch1VDivIndex)
+                if(SignalGenerator.ch1Frequency < SignalGenerator.ch2Frequency)
                 {
                     refFreq = SignalGenerator.ch2Frequency;
                 }
@@ -626,7 +626,7 @@ namespace DorviVan
                     // 1 V is 10^6 uV, which is 120 dB.
                     if (dBuVTrue)
                     {
-                        unitLabels[cnt] = "dBu";
+                        unitLabels[cnt] = "dBuV";
                         dBVRanges[cnt] = dBVRanges[cnt] + 120;
                     }
                     // Power into 50 ohm in uW gives -10*log10(50) + 60 ≈ 43.01.
@@ -803,7 +803,7 @@ namespace DorviVan
                     }
                     if (dBuVTrue)
                     {
-                        unitLabels[cnt] = "dBu";
+                        unitLabels[cnt] = "dBuV";
                         dBVRanges[cnt] = dBVRanges[cnt] + 120;
                     }
                     if (dBuWTrue)

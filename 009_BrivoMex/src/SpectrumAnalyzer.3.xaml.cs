@@ -150,9 +150,7 @@ namespace BrivoMex
             double signalFreq = SignalGenerator.ch1Frequency;
             if (Oscilloscope.ch1On && Oscilloscope.ch2On)
             {
-                // Both V/div indices were set to 1 just above, so this test is false here and the
-                // ch1 frequency is used when both channels are on.
-                if (Oscilloscope.ch2VDivIndex > Oscilloscope.ch1VDivIndex)
+                if (SignalGenerator.ch1Frequency < SignalGenerator.ch2Frequency)
                 {
                     signalFreq = SignalGenerator.ch2Frequency;
                 }
@@ -711,7 +709,7 @@ namespace BrivoMex
                     numUnits[i] = "dBV";
                     // This adds 2.21 dB to go from dBV to dBu.
                     if (dBuTrue) {numUnits[i] = "dBu";     voltages[i]=voltages[i]+2.21;     }
-                    if (dBuVTrue) {numUnits[i] = "dBu";   voltages[i] = voltages[i] + 120;  }
+                    if (dBuVTrue) {numUnits[i] = "dBuV";   voltages[i] = voltages[i] + 120;  }
                     if (dBuWTrue) {numUnits[i] = "dBu";    voltages[i] = voltages[i] + 43.01;}
                     // This converts dBV to volts RMS. Example: -70 dBV is about 0.000316 V, shown
                     // as 316.2 uV after the two rescalings below.
