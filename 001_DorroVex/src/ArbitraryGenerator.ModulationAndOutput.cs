@@ -246,7 +246,7 @@ namespace DorroVex
             for (int i = 0; i < halfArbDataSize; i++)
             {
                 int messageSignalIndex = (int)((i + phaseOffsetShift));
-                tempCarrierSignal[i] = (int)ArbitraryGenerator.signal[messageSignalIndex % shiftKeyCarrierHardWareMemorySize];
+                tempCarrierSignal[i] = ArbitraryGenerator.signal[messageSignalIndex % shiftKeyCarrierHardWareMemorySize];
             }
             //Get hop signal
             hardwareMemorySize = shiftKeyHopHardWareMemorySize;
@@ -267,7 +267,7 @@ namespace DorroVex
             for (int i = 0; i < tempLoopCount; i++)
             {
                 int messageSignalIndex = (int)((i + phaseOffsetShift2));
-                tempHopSignal[i] = (int)ArbitraryGenerator.signal[messageSignalIndex % shiftKeyHopHardWareMemorySize];
+                tempHopSignal[i] = ArbitraryGenerator.signal[messageSignalIndex % shiftKeyHopHardWareMemorySize];
             }
             if (shiftKeyingGated)
             {
@@ -291,7 +291,7 @@ namespace DorroVex
                 ArbitraryGenerator.signal[i + halfArbDataSize] = tempHopSignal[i % shiftKeyHopHardWareMemorySize];
             }
             // Restores the full keying-period length as the memory size sent to the hardware.
-            hardwareMemorySize = (int)tempArbDataSize;
+            hardwareMemorySize = tempArbDataSize;
             if (arbMessageSignal.digitalModulationCarrierIsActive)
             {
                 messageSignalPhase = digitalModulationCarrierPhase;
@@ -783,10 +783,10 @@ namespace DorroVex
             USBDevice.setScope();
             for (int i = 0; i < arbSignalPlot.arbDataSize; i++)
             {
-                USBDevice.dataOut[2 * i + 3] = (byte)0;
-                USBDevice.dataOut[2 * i + 2] = (byte)0;
+                USBDevice.dataOut[2 * i + 3] = 0;
+                USBDevice.dataOut[2 * i + 2] = 0;
             }
-            USBDevice.dataOut[1] = (byte)6;
+            USBDevice.dataOut[1] = 6;
             USBDevice.send();
             if (USBDevice.resetToOnePacketdataTransfer)
             {

@@ -219,7 +219,7 @@ namespace DorroVex
 				// Each sample becomes two bytes: the high byte is the sample shifted right by 6,
 				// e.g. 8192 gives 128; the low byte keeps bits 2 to 5 of the sample in its upper
 				// nibble, because the byte cast drops the rest.
-				USBDevice.dataOut[2 * k + 3] = (byte)((Int32)(tempSignal[k + calibrate.dataMappingStartingPoint]) >> 6);
+				USBDevice.dataOut[2 * k + 3] = (byte)(tempSignal[k + calibrate.dataMappingStartingPoint] >> 6);
 				USBDevice.dataOut[2 * k + 2] = (byte)(tempSignal[k + calibrate.dataMappingStartingPoint] / 4 % 64 << 4);
 				int rem = k;
 				// Sets a zero location to 1 before it is used as a divisor in the modulo below.
@@ -312,8 +312,8 @@ namespace DorroVex
 			// control word, with bit 2 of its low byte cleared.
 			if (calibrate.dataMappingStartingPoint == 1)
 			{
-				USBDevice.fourthWordByteMSB = (byte)((Int32)(tempSignal[0]) >> 6);
-				USBDevice.fourthWordByteLSB = (byte)((Int32)((Int32)(tempSignal[0] & 0x3F) << 2));
+				USBDevice.fourthWordByteMSB = (byte)(tempSignal[0] >> 6);
+				USBDevice.fourthWordByteLSB = (byte)((tempSignal[0] & 0x3F) << 2);
 				USBDevice.fourthWordByteLSB &= 0xFB;
 				USBDevice.setScope();
 			}
