@@ -650,7 +650,7 @@ namespace DorroVex
                         int width = (int)ActualWidth;
                         RenderTargetBitmap rtb = new RenderTargetBitmap(width, height, 96, 96,
                                                     PixelFormats.Pbgra32);
-                        rtb.Render(this as Visual);
+                        rtb.Render(this);
                         string filename = openFileDlg.FileName;
                         string fileExtension = System.IO.Path.GetExtension(openFileDlg.FileName).ToLower();
                         BitmapEncoder encoder;
