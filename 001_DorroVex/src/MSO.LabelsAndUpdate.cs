@@ -53,7 +53,7 @@ namespace DorroVex
                 temp = "Value\n"; temp += "At T2";
                 labelClockValueAtT2Heading.Content = temp;
 
-                spanTime = (double)clockPeriod * memorySpan;   
+                spanTime = clockPeriod * memorySpan;   
                 timeOrigin = (int)(clockPeriod * timeOrigin);
                 timeEnd = (int)(clockPeriod * timeEnd);
                 double temp3 = clockPeriod * preTriggerPixelWidth;
@@ -113,9 +113,9 @@ namespace DorroVex
         private void adjustBufferPosition()
         {
             double sliderWidth = 588;
-            double width = (double)memorySpan/(double)memory*sliderWidth;
+            double width = memorySpan/memory*sliderWidth;
             double highlightBarLeftReferenceCoordinate=516;
-            double Margin = highlightBarLeftReferenceCoordinate + (double)memoryOffset / (double)memory * sliderWidth;
+            double Margin = highlightBarLeftReferenceCoordinate + memoryOffset / memory * sliderWidth;
             if (width < 10) { width = 10; }
             if (Margin > 1135) { Margin = 1135; }
             labelBufferPosition.Width = width;
@@ -137,7 +137,7 @@ namespace DorroVex
             {
                 memorySpan = memory; memoryOffset = 0;
             }
-            logicZoomFactor = (double)memorySpan * 1 / (double)memory;
+            logicZoomFactor = memorySpan / memory;
             getLabels();
         }
 
@@ -164,7 +164,7 @@ namespace DorroVex
             while (listBoxValueAtT1.Items.Count > 0) { listBoxValueAtT1.Items.RemoveAt(0); }
             for (int i = 0; i < numberOfItemsInTheListBox; i++)
             {
-                int sizeOfItem = (int)itemSize[inThisPositionIs[i]];
+                int sizeOfItem = itemSize[inThisPositionIs[i]];
                 ListBoxItem lbItem = new ListBoxItem();
                 lbItem.Height = sizeOfItem;
                 lbItem.Foreground = Brushes.Lime;
@@ -202,7 +202,7 @@ namespace DorroVex
             while (listBoxValueAtT2.Items.Count > 0) { listBoxValueAtT2.Items.RemoveAt(0); }
             for (int i = 0; i < numberOfItemsInTheListBox; i++)
             {
-                int sizeOfItem = (int)itemSize[inThisPositionIs[i]];
+                int sizeOfItem = itemSize[inThisPositionIs[i]];
                 ListBoxItem lbItem = new ListBoxItem();
                 lbItem.Height = sizeOfItem;
                 lbItem.Foreground = Brushes.Lime;
@@ -245,7 +245,7 @@ namespace DorroVex
             while (listBoxValueAtRef.Items.Count > 0) { listBoxValueAtRef.Items.RemoveAt(0); }
             for (int i = 0; i < numberOfItemsInTheListBox; i++)
             {
-                int sizeOfItem = (int)itemSize[inThisPositionIs[i]];
+                int sizeOfItem = itemSize[inThisPositionIs[i]];
                 ListBoxItem lbItem = new ListBoxItem();
                 lbItem.Height = sizeOfItem;
                 lbItem.Foreground = Brushes.Lime;
@@ -294,7 +294,7 @@ namespace DorroVex
             while (listBoxValueAtTrigger.Items.Count > 0) { listBoxValueAtTrigger.Items.RemoveAt(0); }
             for (int i = 0; i < numberOfItemsInTheListBox; i++)
             {
-                int sizeOfItem = (int)itemSize[inThisPositionIs[i]];
+                int sizeOfItem = itemSize[inThisPositionIs[i]];
                 ListBoxItem lbItem = new ListBoxItem();
                 lbItem.Height = sizeOfItem;
                 lbItem.Foreground = Brushes.Lime;
@@ -627,7 +627,7 @@ namespace DorroVex
                 {
                     if (MSOmouse.miniRefPositionMustChangeBecauseOfMouse)
                     {
-                        refPositionInTheMemoryNormalized = ((double)(memoryOffset) + (double)(MSOmouse.refLineXPosition) * (double)(memorySpan) / (double)(actualPlotterWidth)) / (double)memory;
+                        refPositionInTheMemoryNormalized = (memoryOffset + MSOmouse.refLineXPosition * memorySpan / actualPlotterWidth) / memory;
                         MSOmouse.miniRefPositionMustChangeBecauseOfMouse = false;
                         startingRefPositionNormalized = refPositionInTheMemoryNormalized;
                     }
