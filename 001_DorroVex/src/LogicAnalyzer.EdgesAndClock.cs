@@ -84,7 +84,7 @@ namespace DorroVex
             // the pallet is removed only once.
             if (ColorPicker.closeColorPallet)
             {
-                mainGrid.Children.Remove((UIElement)colorPallet);
+                mainGrid.Children.Remove(colorPallet);
                 colorIsDone = true;
                 ColorPicker.closeColorPallet = false;
             }
@@ -152,8 +152,8 @@ namespace DorroVex
                 isColorHighLightDone = false;
                 // Removing the pallet before adding it again avoids adding it twice to mainGrid,
                 // which WPF rejects for a child that already has a parent.
-                mainGrid.Children.Remove((UIElement)colorPallet);
-                mainGrid.Children.Add((UIElement)colorPallet);
+                mainGrid.Children.Remove(colorPallet);
+                mainGrid.Children.Add(colorPallet);
                 // Places the pallet relative to the last mouse Y, 300 pixels above it.
                 colorPallet.Margin = new Thickness(-520, mousePositionY - 300, 0, 0);
                 colorIsDone = false;
@@ -172,7 +172,7 @@ namespace DorroVex
                     if (isRenameDone)
                     {
                         renameSelectionIndex = listBoxSelectionIndex;
-                        mainGrid.Children.Remove((UIElement)colorPallet);
+                        mainGrid.Children.Remove(colorPallet);
                         ListBoxItem originItem = listBoxChannelNames.Items[renameSelectionIndex] as ListBoxItem;
                         selectedName = originItem.Content.ToString();
 
@@ -602,7 +602,7 @@ namespace DorroVex
             try
             {
                 System.Windows.Controls.PrintDialog printDlg = new System.Windows.Controls.PrintDialog();
-                if ((bool)(printDlg.ShowDialog() == true) && (printDlg != null))
+                if (printDlg.ShowDialog() == true && (printDlg != null))
                 {
                     System.Printing.PrintCapabilities capabilities = printDlg.PrintQueue.GetPrintCapabilities(printDlg.PrintTicket);
                     double _scale = Math.Min(capabilities.PageImageableArea.ExtentWidth / this.ActualWidth,
@@ -887,7 +887,7 @@ namespace DorroVex
                 double tempwidth = labelMemory.Width;
                 // The delta is a fraction of the label width, and it is positive when the mouse
                 // moves left of where it was pressed.
-                bufferLabelMouseMovementdelta = (double)(initialpositionAtTheclickOfMouseleftButtonInTheBufferLabel - e.GetPosition(null).X);
+                bufferLabelMouseMovementdelta = initialpositionAtTheclickOfMouseleftButtonInTheBufferLabel - e.GetPosition(null).X;
                 bufferLabelMouseMovementdelta /= tempwidth;
             }
         }
