@@ -809,7 +809,7 @@ namespace DorroVex
             if (listBoxChannelTriggerPatternA.SelectedIndex > -1)
             {
 
-                ListBoxItem chOfTheRight = (ListBoxItem)listBoxChannelTriggerPatternEdgeA.SelectedItem as ListBoxItem;
+                ListBoxItem chOfTheRight = (ListBoxItem)listBoxChannelTriggerPatternEdgeA.SelectedItem;
                 string sss = chOfTheRight.Content.ToString();
                 string nsss = "";
                 // The edges cycle through none, rising, falling, either and back to none. Each
@@ -834,7 +834,7 @@ namespace DorroVex
             if (listBoxChannelTriggerPatternA.SelectedIndex > -1)
             {
 
-                ListBoxItem chOfTheRight = (ListBoxItem)listBoxChannelTriggerPatternA.SelectedItem as ListBoxItem;
+                ListBoxItem chOfTheRight = (ListBoxItem)listBoxChannelTriggerPatternA.SelectedItem;
                 string sss = chOfTheRight.Content.ToString();
                 // The pattern cycles through X, 1, 0 and back to X. Any unexpected text becomes X.
                 string nsss = "X";
