@@ -71,7 +71,7 @@ namespace DorroVex
                 memoryOffset = 0;
             }
             // The zoom factor is the shown fraction of memory, so it is 1 when fully zoomed out.
-            logicZoomFactor = (double)memorySpan / SignalGenerator.memorySize;
+            logicZoomFactor = memorySpan / SignalGenerator.memorySize;
             getLabels();
         }
         /// <summary>
@@ -718,7 +718,7 @@ namespace DorroVex
         /// </summary>
         private void getNewZoom()
         {
-            logicZoomFactor = (double)memorySpan / SignalGenerator.memorySize;
+            logicZoomFactor = memorySpan / SignalGenerator.memorySize;
             getLabels();
         }
         /// <summary>

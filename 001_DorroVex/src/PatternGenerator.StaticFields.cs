@@ -22,7 +22,7 @@ namespace DorroVex
 		/// <summary>
 		/// The clock rate starts at the maximum of the allowed range, 100000 to 100000000 Hz.
 		/// </summary>
-		private static double clockRate = (double)(maxClockRate);
+		private static double clockRate = maxClockRate;
 		/// <summary>
 		/// Must differ from clockRate so the first comparison reports a change and triggers a
 		/// refresh.
@@ -33,7 +33,7 @@ namespace DorroVex
 		/// a period of 10 ns; at the minimum rate of 100000 Hz it would be 10000 ns. It is not
 		/// recomputed here when clockRate changes.
 		/// </summary>
-		public static double clockPeriod = ((double)1e9)/((double)clockRate); //[ns] 
+		public static double clockPeriod = 1e9 / clockRate; //[ns] 
 		private static double startingRefPositionNormalized = 0.5; //when a new reference is added it will be added to this positions
 	
 		public static int patternGeneratorScreenWidth = 1175;
