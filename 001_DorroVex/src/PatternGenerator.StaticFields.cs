@@ -161,7 +161,7 @@ namespace DorroVex
 		/// Unsubscribes update from timer.refresh when the hosting window closes, so the timer no
 		/// longer calls into a closed window and keeps it alive.
 		/// </summary>
-		private void cm(object sender, RoutedEventArgs e) 
+		private void unhookUpdateOnClose(object sender, RoutedEventArgs e) 
 		{
 			// GetWindow returns null when this element is not yet inside a window; in that case no
 			// close hook is attached and the handler stays subscribed.

@@ -131,7 +131,7 @@ namespace DorviVan
 
         #endregion Variables
 
-        private void bq(object sender, RoutedEventArgs e)
+        private void unhookUpdateOnClose(object sender, RoutedEventArgs e)
         {
 
             // Returns the window that hosts this element, or null when it is not yet in one.
