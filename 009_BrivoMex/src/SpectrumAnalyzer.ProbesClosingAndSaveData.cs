@@ -325,9 +325,9 @@ namespace DorroVex
                             // The bin count comes from channel 1. Channel 2's array is read with
                             // the same count, so both arrays must be at least this long.
                             int length = bitmapSAPlotter.signal1Amplitude.Length;
-                            string[] strArray = new string[length];
-                            string[] strArray2 = new string[length];
-                            string[] strArray3 = new string[length];
+                            string[] frequencyColumn = new string[length];
+                            string[] ch1Column = new string[length];
+                            string[] ch2Column = new string[length];
 
 
 
@@ -338,19 +338,17 @@ namespace DorroVex
                             double step = (stopFrequency - startFrequency) / (length - 1);
                             for (int i = 0; i < length; i++)
                             {
-                                // Despite its name, this value is the frequency of bin i, and
-                                // strArray is the frequency column of every format.
-                                double ch1AmplitudeInDbm = startFrequency + i * step;
-                                strArray[i] = Convert.ToString(ch1AmplitudeInDbm, CultureInfo.InvariantCulture);
+                                double binFrequency = startFrequency + i * step;
+                                frequencyColumn[i] = Convert.ToString(binFrequency, CultureInfo.InvariantCulture);
                             }
 
                             for (int i = 0; i < length; i++)
                             {
-                                strArray2[i] = Convert.ToString(bitmapSAPlotter.signal1Amplitude[i], CultureInfo.InvariantCulture);
+                                ch1Column[i] = Convert.ToString(bitmapSAPlotter.signal1Amplitude[i], CultureInfo.InvariantCulture);
                             }
                             for (int i = 0; i < length; i++)
                             {
-                                strArray3[i] = Convert.ToString(bitmapSAPlotter.signal2Amplitude[i], CultureInfo.InvariantCulture);
+                                ch2Column[i] = Convert.ToString(bitmapSAPlotter.signal2Amplitude[i], CultureInfo.InvariantCulture);
                             }
 
                             // At most one flag can match, because a path has only one extension.
@@ -434,7 +432,7 @@ namespace DorroVex
                                     for (int i = 5; i < (length + 5); i++)
                                     {
                                         int j = i - 5;
-                                        strings[i] = Convert.ToString(j) + "," + strArray[j] + "," + strArray2[j] + "," + strArray3[j];
+                                        strings[i] = Convert.ToString(j) + "," + frequencyColumn[j] + "," + ch1Column[j] + "," + ch2Column[j];
 
                                     }
                                 }
@@ -448,7 +446,7 @@ namespace DorroVex
                                     for (int i = 5; i < (length + 5); i++)
                                     {
                                         int j = i - 5;
-                                        strings[i] = Convert.ToString(j) + "," + strArray[j] + "," + strArray2[j];
+                                        strings[i] = Convert.ToString(j) + "," + frequencyColumn[j] + "," + ch1Column[j];
 
                                     }
                                 }
@@ -462,7 +460,7 @@ namespace DorroVex
                                     for (int i = 5; i < (length + 5); i++)
                                     {
                                         int j = i - 5;
-                                        strings[i] = Convert.ToString(j) + "," + strArray[j] + "," + strArray3[j];
+                                        strings[i] = Convert.ToString(j) + "," + frequencyColumn[j] + "," + ch2Column[j];
 
                                     }
                                 }
@@ -521,9 +519,9 @@ namespace DorroVex
                                             // The same applies here: the second argument is never
                                             // used, and each cell is the already converted string.
                                             row.Add(string.Format(Convert.ToString(i - 5), (double)0));
-                                            row.Add(string.Format(strArray[i - 5], (double)1));
-                                            row.Add(string.Format(strArray2[i - 5], (double)2));
-                                            row.Add(string.Format(strArray3[i - 5], (double)3));
+                                            row.Add(string.Format(frequencyColumn[i - 5], (double)1));
+                                            row.Add(string.Format(ch1Column[i - 5], (double)2));
+                                            row.Add(string.Format(ch2Column[i - 5], (double)3));
 
                                             writer.WriteRow(row);
 
@@ -566,8 +564,8 @@ namespace DorroVex
                                             CsvRow row = new CsvRow();
 
                                             row.Add(string.Format(Convert.ToString(i - 5), (double)0));
-                                            row.Add(string.Format(strArray[i - 5], (double)1));
-                                            row.Add(string.Format(strArray2[i - 5], (double)2));      
+                                            row.Add(string.Format(frequencyColumn[i - 5], (double)1));
+                                            row.Add(string.Format(ch1Column[i - 5], (double)2));      
 
                                             writer.WriteRow(row);
 
@@ -610,8 +608,8 @@ namespace DorroVex
                                             CsvRow row = new CsvRow();
 
                                             row.Add(string.Format(Convert.ToString(i - 5), (double)0));
-                                            row.Add(string.Format(strArray[i - 5], (double)1));
-                                            row.Add(string.Format(strArray3[i - 5], (double)2));
+                                            row.Add(string.Format(frequencyColumn[i - 5], (double)1));
+                                            row.Add(string.Format(ch2Column[i - 5], (double)2));
 
                                             writer.WriteRow(row);
 
@@ -694,7 +692,7 @@ namespace DorroVex
                                         int j = i - 6;
 
 
-                                        strings[i] = Convert.ToString(j) + "," + strArray[j] + "," + strArray2[j] + "," + strArray3[j];
+                                        strings[i] = Convert.ToString(j) + "," + frequencyColumn[j] + "," + ch1Column[j] + "," + ch2Column[j];
                                     }
 
                                     // The last slot is index length + 6, which is the final entry
@@ -714,7 +712,7 @@ namespace DorroVex
                                         int j = i - 6;
 
 
-                                        strings[i] = Convert.ToString(j) + "," + strArray[j] + "," + strArray2[j];
+                                        strings[i] = Convert.ToString(j) + "," + frequencyColumn[j] + "," + ch1Column[j];
                                     }
                                     strings[length + 6] = "];";
                                 }
@@ -731,7 +729,7 @@ namespace DorroVex
                                         int j = i - 6;
 
 
-                                        strings[i] = Convert.ToString(j) + "," + strArray[j] + "," + strArray3[j];
+                                        strings[i] = Convert.ToString(j) + "," + frequencyColumn[j] + "," + ch2Column[j];
                                     }
                                     strings[length + 6] = "];";
                                 }
