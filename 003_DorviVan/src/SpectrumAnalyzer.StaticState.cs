@@ -19,7 +19,7 @@ namespace DorroVex
         /// receiving the shared static timer's refresh; without it the static event keeps the
         /// window alive and calls update after close.
         /// </summary>
-        private void et(object sender, RoutedEventArgs e)
+        private void unsubscribeFromTimerOnClose(object sender, RoutedEventArgs e)
         {
             // GetWindow can return null when the element is not hosted in a window; then no
             // unsubscribe is registered.
