@@ -181,11 +181,11 @@ namespace DorroVex
 
         static double time = 0;
 
-        void ad(object sender, RoutedEventArgs e)
+        void unhookUpdateOnClose(object sender, RoutedEventArgs e)
         {
             Window window = Window.GetWindow(this);
             if (window != null)
-                window.Closed += (sender222, e2) =>
+                window.Closed += (closedSender, e2) =>
                 {
                     timer.refresh -= new EventHandler(update);
                 };

@@ -63,7 +63,7 @@ namespace DorviVan
         /// <summary>
         /// unhooks the display update from the refresh timer when the hosting window closes
         /// </summary>
-        private void w(object sender, RoutedEventArgs e)
+        private void unhookUpdateOnClose(object sender, RoutedEventArgs e)
         {
             // GetWindow returns null when this element is not yet attached to a window. In that
             // case no close hook is added and the update handler stays subscribed.
