@@ -2707,7 +2707,7 @@ namespace DorroVex
                         // 2.5 KΩ.
                         if (gainLabelValue[i] >= 1e3)
                         {
-                            gainLabelValue[i] = (double)(gainLabelValue[i] / 1e3);
+                            gainLabelValue[i] = gainLabelValue[i] / 1e3;
                             gainUnit[i] = "KΩ";
                         }
                     }
@@ -2722,14 +2722,14 @@ namespace DorroVex
                         // as 1.5 uF and 2500 pF as 2.5 nF.
                         if (gainLabelValue[i] >= 1e3 * 1e3)
                         {
-                            gainLabelValue[i] = (double)(gainLabelValue[i] / 1e6);
+                            gainLabelValue[i] = gainLabelValue[i] / 1e6;
                             gainUnit[i] = "uF";
                         }
                         else
                         {
                             if (gainLabelValue[i] >= 1e3)
                             {
-                                gainLabelValue[i] = (double)(gainLabelValue[i] / 1e3);
+                                gainLabelValue[i] = gainLabelValue[i] / 1e3;
                                 gainUnit[i] = "nF";
                             }
                         }
@@ -2743,7 +2743,7 @@ namespace DorroVex
                         gainUnit[i] = "nH";
                         if (gainLabelValue[i] >= 1e3)
                         {
-                            gainLabelValue[i] = (double)(gainLabelValue[i] / 1e3);
+                            gainLabelValue[i] = gainLabelValue[i] / 1e3;
                             gainUnit[i] = "uH";
                         }
 
