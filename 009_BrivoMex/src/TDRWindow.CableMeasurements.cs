@@ -12,7 +12,7 @@ namespace DorroVex
 	public partial class TDRWindow : Window
 	{
 		// prepareForTDR, finishTDR, getAbsoluteMaxAndMin, getTDRInfo, getTiming, getTDRSignal and the
-		// length/impedance/capacitance/inductance unit buttons stand in 001 TDRWindow.3.xaml.cs.
+		// length/impedance/capacitance/inductance unit buttons stand in 001 TDRWindow.TDRAnalysis.cs.
 
 		private void buttonResistanceUnit_Click(object sender, RoutedEventArgs e) 
 		{	Ohms = !Ohms;
