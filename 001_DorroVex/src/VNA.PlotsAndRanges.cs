@@ -591,7 +591,7 @@ namespace DorroVex
             double[] ch1RealFFTdata = new double[2 * signal.Length];
             for (int ch1r = 0; ch1r < 2 * signal.Length; ch1r = ch1r + 2)
             {
-                ch1RealFFTdata[ch1r] = signal[(int)(ch1r / 2)];
+                ch1RealFFTdata[ch1r] = signal[ch1r / 2];
                 ch1RealFFTdata[ch1r + 1] = 0;
 
             }
@@ -600,7 +600,7 @@ namespace DorroVex
             fourierTransform.FFT(ch1RealFFTdata, true);
 
 
-            int theMaxIndexBin = (int)startBin;
+            int theMaxIndexBin = startBin;
             // Under the software-timed threshold the tone is taken from the fixed pair at index 2
             // with no search.
             if (ArbitraryGenerator.signalFrequency < hardbasedTimingFrequencyThresold)
@@ -621,7 +621,7 @@ namespace DorroVex
                   {
                       // index halves the interleaved position to get the bin number. Only the bins
                       // inside the window are filled.
-                      int index = (int)(i / 2);
+                      int index = i / 2;
                       int realPart = i;
                       int imagPart = i + 1;
 
@@ -667,7 +667,7 @@ namespace DorroVex
 
             for (int ch2r = 0; ch2r < 2 * signal.Length; ch2r = ch2r + 2)
             {
-                ch2RealFFTdata[ch2r] = signal[(int)(ch2r / 2)];
+                ch2RealFFTdata[ch2r] = signal[ch2r / 2];
                 ch2RealFFTdata[ch2r + 1] = 0;
             }
 
@@ -1021,7 +1021,7 @@ namespace DorroVex
                     int IntDenominator = (int)theDenominator;
                     double Denominator = Math.Pow(2, IntDenominator);
 
-                    adjustedRate = adjustedRate / (double)Denominator;         // ---- different mode of operation to get as close as possible to the real nyquist
+                    adjustedRate = adjustedRate / Denominator;         // ---- different mode of operation to get as close as possible to the real nyquist
 
 
                     selectDivEightToOneWire = true;
@@ -1212,7 +1212,7 @@ namespace DorroVex
                     int IntDenominator = (int)theDenominator;
                     double Denominator = Math.Pow(2, IntDenominator);
 
-                    adjustedRate = adjustedRate / (double)Denominator;         // ---- different mode of operation to get as close as possible to the real nyquist
+                    adjustedRate = adjustedRate / Denominator;         // ---- different mode of operation to get as close as possible to the real nyquist
 
 
                     selectDivEightToOneWire = true;

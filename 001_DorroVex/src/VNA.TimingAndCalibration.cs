@@ -826,7 +826,7 @@ namespace DorroVex
 
             for (int i = 1; i < fiftyOhmsGainCalValues.Length; i++)
             {
-                calValueFrequency[i] = (double)i * tempCal;
+                calValueFrequency[i] = i * tempCal;
             }
             for (int j = 0; j < fiftyOhmsGainCalValues.Length; j++)
             {
