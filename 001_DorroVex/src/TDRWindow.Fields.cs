@@ -18,7 +18,7 @@ namespace DorroVex
         /// Handler that ties the window's lifetime to the timer subscription, so it must be wired
         /// to a load-type event before the window can close.
         /// </summary>
-        private void ds(object sender, RoutedEventArgs e)
+        private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             Window window = Window.GetWindow(this);
             // GetWindow can return null when this element is not yet in a window, so no unhook is

@@ -98,7 +98,7 @@ namespace DorroVex
         /// event would still hold a delegate to this instance and call update after the window is
         /// gone.
         /// </summary>
-        private void fx(object sender, RoutedEventArgs e)
+        private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             // Window.GetWindow returns null when this element is not hosted in a window. In that
             // case no close hook is added and the subscription is never removed here.

@@ -19,7 +19,7 @@ namespace BrivoMex
         public static bool Meter = false;
         public static double TDRArbSamplingFrequency = 0;
 
-        private void dl(object sender, System.Windows.RoutedEventArgs e)
+        private void Window_Loaded(object sender, System.Windows.RoutedEventArgs e)
         {
 
             // Window.GetWindow returns null when this element is not yet attached to a window, so
