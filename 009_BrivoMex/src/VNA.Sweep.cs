@@ -268,7 +268,7 @@ namespace DorroVex
         //gamma_mag is the magnitude of the reflection coefficient,
         //gamma_deg is the phase of the reflection coefficient in degrees,
         //the result is the impedance (1 + gamma) / (1 - gamma) * Zo
-        static Point baba(double Zo, double gamma_mag, double gamma_deg) 
+        static Point impedanceFromReflection(double Zo, double gamma_mag, double gamma_deg) 
         {
             // Converts a reflection coefficient given in polar form into an impedance by complex
             // division, returned as (real, imaginary). Example: a gamma of 0 gives Zo + j0, and a
@@ -305,7 +305,7 @@ namespace DorroVex
 
         void calculateImpedanceFromRefelction(double Zo, double radiusOfGamma, double angleOfGamma)
         {
-            Point p = baba(Zo, radiusOfGamma, angleOfGamma);
+            Point p = impedanceFromReflection(Zo, radiusOfGamma, angleOfGamma);
             Console.WriteLine("x=" + p.X + "y=" + p.Y);
         }
         void getTransferFunction()
