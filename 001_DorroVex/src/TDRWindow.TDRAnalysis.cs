@@ -382,11 +382,11 @@ namespace DorroVex
                     if (cableIsTerminated)
                     {
                         // V0 is the level just before the incident edge minus the final settled
-                        // level. The terminating resistor is estimated with a fixed 124 as the
+                        // level. The terminating resistor is estimated with sourceOutputResistance as the
                         // divider reference. This indexes TDRInitialVerticalPOint-4, so the
                         // initial point must be at least 4.
                         double V0 = SignalGenerator.ch2SignalToBePlotted[TDRInitialVerticalPOint - 4] - SignalGenerator.ch2SignalToBePlotted[SignalGenerator.numData - 1];
-                        int terminatingResistor = (int)(124* V0 / (peakTopeakValue - V0));
+                        int terminatingResistor = (int)(sourceOutputResistance * V0 / (peakTopeakValue - V0));
                         labelShortResizedWindow.Content = "Cable is terminated with " + Convert.ToString(terminatingResistor) + " Ω.";
                         labelShort.Content = "Cable is terminated with " + Convert.ToString(terminatingResistor) + " Ω.";
                         labelShortResizedWindow.Foreground = Brushes.Yellow;
