@@ -129,7 +129,7 @@ namespace DorroVex.Tests
                 // As SignalGenerator.sendSampleRate builds it: command 2, register 4.
                 USBDevice.dataOut[1] = 2;
                 USBDevice.dataOut[0] = 4;
-                USBDevice.babaislazy(0x369D0369);
+                USBDevice.putTuningWord(0x369D0369);
                 USBDevice.send();
 
                 byte[] wire = instrument.output.sent[0];

@@ -948,7 +948,7 @@ namespace DorroVex
             phaseIncrementMultiplier = Math.Pow(2.0,32.0) * value / 480000000.0;
             USBDevice.dataOut[1] = 3;
             USBDevice.dataOut[0] = 4;
-           USBDevice.babaislazy((int)phaseIncrementMultiplier);
+           USBDevice.putTuningWord((int)phaseIncrementMultiplier);
             USBDevice.send();
         }
         public static double getAmplitudeCorrectionFactorForDDS()

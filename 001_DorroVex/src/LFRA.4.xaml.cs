@@ -153,7 +153,7 @@ namespace DorroVex
 
             int fs = (int)(Math.Pow(2.0, 32.0) * freq / 480000000.0);
 
-            USBDevice.babaislazy(fs);
+            USBDevice.putTuningWord(fs);
             USBDevice.send();
         }
         #endregion

@@ -651,7 +651,7 @@ namespace DorroVex
             Double tempPeriod = System.Math.Pow(2, 32) * freq / 4.8e+08;
             USBDevice.dataOut[1] = 3;
             USBDevice.dataOut[0] = 4;
-            USBDevice.babaislazy((int)tempPeriod);
+            USBDevice.putTuningWord((int)tempPeriod);
             USBDevice.send();
         }
         private void buttonSingle_Click(object sender, RoutedEventArgs e)

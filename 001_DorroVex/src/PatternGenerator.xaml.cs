@@ -333,10 +333,10 @@ namespace DorroVex
             // MHz gives 4294967296 / 480 ≈ 8947848 after the cast truncates.
             double freqReg = Math.Pow(2.0, 32.0) * freq / 480000000.0;// clockrate check for our hardware at 480 MHz
             // These two command bytes are set before the value is packed and sent. Their order
-            // relative to babaislazy and send is kept as shown.
+            // relative to putTuningWord and send is kept as shown.
             USBDevice.dataOut[1] = 3;
             USBDevice.dataOut[0] = 4;
-            USBDevice.babaislazy((int)freqReg);
+            USBDevice.putTuningWord((int)freqReg);
             USBDevice.send();
             updatehardware();
         }

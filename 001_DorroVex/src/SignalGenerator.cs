@@ -317,7 +317,7 @@ namespace DorroVex
             // 480e6. At 102.4 MHz this is about 916,259,000. The product fits an int only while
             // freq stays below 240 MHz.
             int num = (int)(Math.Pow(2, 32) * freq / 480.0e6);
-            USBDevice.babaislazy(num);
+            USBDevice.putTuningWord(num);
             USBDevice.send();
 
             // Nyquist and samplingTime come from the samplingRate field, not from the freq

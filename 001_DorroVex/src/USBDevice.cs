@@ -149,7 +149,7 @@ namespace DorroVex
         /// built, low byte first: dataOut[2], dataOut[3], dataOut[4], dataOut[5]. The command
         /// and register in dataOut[1] and dataOut[0] are left as the caller set them.
         /// </summary>
-        public static void babaislazy(int value)
+        public static void putTuningWord(int value)
         {
             dataOut[2] = (byte)value;
             dataOut[3] = (byte)(value >> 8);

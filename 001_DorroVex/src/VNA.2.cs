@@ -497,7 +497,7 @@ namespace DorroVex
             registerValue = Math.Pow(2, 32) * value / 480000000;
             USBDevice.dataOut[1] = 0x03;
             USBDevice.dataOut[0] = 0x04;
-            USBDevice.babaislazy((int)registerValue);
+            USBDevice.putTuningWord((int)registerValue);
 
             USBDevice.send();
         }

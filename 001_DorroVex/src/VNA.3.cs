@@ -152,7 +152,7 @@ namespace DorroVex
             USBDevice.dataOut[1] = 2;
             USBDevice.dataOut[0] = 4;
             int sendSignal = (int)(Math.Pow(2, 32) * freq / 480E6);
-            USBDevice.babaislazy(sendSignal);
+            USBDevice.putTuningWord(sendSignal);
             USBDevice.send();
         }
 

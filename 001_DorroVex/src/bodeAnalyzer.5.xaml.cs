@@ -232,7 +232,7 @@ namespace DorroVex
             ddsControlWordD = (Math.Pow(2, 32) * value / 4.8e8);
             USBDevice.dataOut[1] = 3;
             USBDevice.dataOut[0] = 4;
-            USBDevice.babaislazy((int)ddsControlWordD);
+            USBDevice.putTuningWord((int)ddsControlWordD);
             USBDevice.send();
         }
 

@@ -714,7 +714,7 @@ namespace DorroVex
             // This is a 32-bit phase-increment word for a 480 MHz accumulator, which is 240 MHz
             // times 2. For example, freq 20e6 gives about 178956970.
             int massager = (int)(Math.Pow(2, 32) * freq / (240.0e6 * 2));
-            USBDevice.babaislazy(massager);
+            USBDevice.putTuningWord(massager);
             USBDevice.send();
         }
 

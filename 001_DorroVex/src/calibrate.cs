@@ -1241,7 +1241,7 @@ namespace DorroVex
 			int tuningWord = (int)(Math.Pow(2.0, 32.0) * value / 480000000.0);
 			USBDevice.dataOut[1] = 3;
 			USBDevice.dataOut[0] = 4;
-			USBDevice.babaislazy(tuningWord);
+			USBDevice.putTuningWord(tuningWord);
 			USBDevice.send();
 		}
 

@@ -337,7 +337,7 @@ namespace DorviVan
             // device receives them together in the same transfer.
             USBDevice.dataOut[1] = 0x03;
             USBDevice.dataOut[0] = 0x04;
-            USBDevice.babaislazy((int)x);
+            USBDevice.putTuningWord((int)x);
             USBDevice.send();
 
             updatehardware();

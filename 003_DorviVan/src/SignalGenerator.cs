@@ -225,7 +225,7 @@ namespace DorviVan
             // MHz overflow the int cast.
             int freqCounting = (int)(Math.Pow(2, 32) * freq / 480000000);
 
-            USBDevice.babaislazy(freqCounting);
+            USBDevice.putTuningWord(freqCounting);
 
             USBDevice.send();
 

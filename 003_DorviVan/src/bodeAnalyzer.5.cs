@@ -378,7 +378,7 @@ namespace DorviVan
             wordValue = Math.Pow(2, 32) * value / 480e6;
             USBDevice.dataOut[1] = 0x03;
             USBDevice.dataOut[0] = 0x04;
-            USBDevice.babaislazy((int)wordValue);
+            USBDevice.putTuningWord((int)wordValue);
             USBDevice.send(); //Send Information to device   
         }
 

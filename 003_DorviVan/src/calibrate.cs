@@ -1604,7 +1604,7 @@ namespace DorviVan
 
             USBDevice.dataOut[1] = 3;
             USBDevice.dataOut[0] = 4;
-            USBDevice.babaislazy((int)step);
+            USBDevice.putTuningWord((int)step);
 
             USBDevice.send();
 

@@ -632,7 +632,7 @@ namespace BrivoMex
             // an int.
             double val = (Math.Pow(2, 32) * freq) / 480000000.0;
             int intOut = (int)val;
-            USBDevice.babaislazy(intOut);
+            USBDevice.putTuningWord(intOut);
             USBDevice.send();
         }
         #endregion
