@@ -469,19 +469,19 @@ namespace DorroVex
 
             if (dataRecorder.dataIsTriggered == true)
             {
-                int zo = 0;
+                int triggerLocationHighPart = 0;
                 if (Menu.Atmel == true)
                 {
                     // The top two bits of this byte carry bits 16 and 17 of the trigger location.
                     // For example, 0xC5 >> 6 = 3, which adds 3 * 65536.
-                    int zr = data11[memorySize - 3]; //back six bits of data
-                    int zp = (int)(zr >> 6);
-                    zo = zp * 256 * 256;
+                    int upperBitsByte = data11[memorySize - 3]; //back six bits of data
+                    int upperBits = upperBitsByte >> 6;
+                    triggerLocationHighPart = upperBits * 256 * 256;
                 }
                 // The trigger location is high part + (last byte * 256) + second-to-last byte.
                 // With a high part of 1 and the last two bytes 0x12 and 0x34, it is 65536 + 0x1234
                 // = 70196.
-                theMemoryLocationAtWhichTheTriggerOccurs = zo + USBDevice.dataIn[2 * memorySize - 1] * 256 + USBDevice.dataIn[2 * memorySize - 2];
+                theMemoryLocationAtWhichTheTriggerOccurs = triggerLocationHighPart + USBDevice.dataIn[2 * memorySize - 1] * 256 + USBDevice.dataIn[2 * memorySize - 2];
 
                 //download the data
                 for (int i = 0; i < pretriggerSize; i++)
