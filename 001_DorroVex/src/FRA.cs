@@ -111,7 +111,7 @@ namespace DorroVex
                     numberOfSweepFrequencies = numberOfFrequencies;
                     if (!bodeAnalyzer.linearSweep)
                     {
-                        bodeAnalyzer.sweepResolution = 1.0 / ((double)numberOfFrequencies);
+                        bodeAnalyzer.sweepResolution = 1.0 / numberOfFrequencies;
                     }
                     else
                     {

@@ -1118,15 +1118,15 @@ namespace DorroVex
                                     }
                                     if (IO1Array[i])
                                     {
-                                        decodedData += (int)2 * (int)Math.Pow(2, itrBit);
+                                        decodedData += 2 * (int)Math.Pow(2, itrBit);
                                     }
                                     if (IO2Array[i])
                                     {
-                                        decodedData += (int)4 * (int)Math.Pow(2, itrBit);
+                                        decodedData += 4 * (int)Math.Pow(2, itrBit);
                                     }
                                     if (IO3Array[i])
                                     {
-                                        decodedData += (int)8 * (int)Math.Pow(2, itrBit);
+                                        decodedData += 8 * (int)Math.Pow(2, itrBit);
                                     }
 
                                 }
@@ -1787,7 +1787,7 @@ namespace DorroVex
             }
             // totalBits counts data, parity and stop bits, but not the start bit. For example, 8
             // data bits, no parity and 1 stop bit give 9.
-            int totalBits = (int)PatternGenerator.numberOfBitsToDecode[groupIndex] + numberOfStopBits + numberOfBitPasity;
+            int totalBits = PatternGenerator.numberOfBitsToDecode[groupIndex] + numberOfStopBits + numberOfBitPasity;
 
 
             // The guard is the frame length after the start bit, in samples. A decoded byte is

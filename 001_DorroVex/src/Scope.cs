@@ -2157,12 +2157,12 @@ namespace DorroVex
             byte delayClock = 0x10;
             double temptimePerDiv = 10 * time / SignalGenerator.numData; //time per pixel in ns; sampling rate (Hz) = 1/ (temptimePerDiv /10^9)
             double clockfreq = 1000000000 / temptimePerDiv;
-            if (clockfreq < ((double)15000000))
+            if (clockfreq < 15000000)
             {
                 clockfreq = 4 * clockfreq;
                 delayClock = 0x12;
             }
-            if (clockfreq < ((double)15000000))
+            if (clockfreq < 15000000)
             {
                 clockfreq = 8 * clockfreq;
                 changeAdcClock = true;
@@ -2439,12 +2439,12 @@ namespace DorroVex
                 SignalGenerator.trigValue = (SignalGenerator.numData - Oscilloscope.loadedTrigLevel) / 2;
                 if (Oscilloscope.trigIndex == 1)
                 {
-                    double temp = (SignalGenerator.trigValue - SignalGenerator.bias) * Oscilloscope.ch1RangeInVolts / ((double)SignalGenerator.halfNumData);
+                    double temp = (SignalGenerator.trigValue - SignalGenerator.bias) * Oscilloscope.ch1RangeInVolts / SignalGenerator.halfNumData;
                     Scope.trigVoltage = temp - ch1Offset;
                 }
                 if (Oscilloscope.trigIndex == 2)
                 {
-                    double temp = (SignalGenerator.trigValue - SignalGenerator.bias) * Oscilloscope.ch2RangeInVolts / ((double)SignalGenerator.halfNumData);
+                    double temp = (SignalGenerator.trigValue - SignalGenerator.bias) * Oscilloscope.ch2RangeInVolts / SignalGenerator.halfNumData;
                     Scope.trigVoltage = temp - ch2Offset;
                 }
                 Oscilloscope.changeGainsAndCalibrate();

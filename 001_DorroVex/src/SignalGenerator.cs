@@ -341,7 +341,7 @@ namespace DorroVex
                     // In high-resolution mode the sample is data[i] / 256, which is data11 plus a
                     // fraction from data22, minus the 128 bias. For example, 32832 / 256 - 128 =
                     // 0.25.
-                    fftData[i] = (((double)(data[i])) / 256.0) - SignalGenerator.bias;
+                    fftData[i] = (data[i] / 256.0) - SignalGenerator.bias;
                 }
                 else
                 {
@@ -1784,7 +1784,7 @@ namespace DorroVex
                                 if (Menu.Atmel == true)
                                 {
                                     int input1 = data11[memorySize - 3]; //back six bits of data
-                                    int upperBits = (int)(input1 >> 6);
+                                    int upperBits = input1 >> 6;
                                     triggerLocationHighPart = upperBits * 256 * 256;
                                 }
 
