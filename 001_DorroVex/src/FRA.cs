@@ -243,12 +243,11 @@ namespace DorroVex
             double tempMinFreq = bodeAnalyzer.startingFrequency + bodeAnalyzer.minFrequency;
             try
             {
-                double star = bodeAnalyzer.startingFrequency;
                 // Symmetric to the start check: stop must be at least start plus minFrequency and
                 // no more than maxFrequency. Rejected values leave the old stop unchanged.
-                if (star >= bodeAnalyzer.minFrequency)
+                if (bodeAnalyzer.startingFrequency >= bodeAnalyzer.minFrequency)
                 {
-                    tempMinFreq = star + bodeAnalyzer.minFrequency;
+                    tempMinFreq = bodeAnalyzer.startingFrequency + bodeAnalyzer.minFrequency;
                 }
                 if (frequency <= maxfreq && frequency >= tempMinFreq)
                 {

@@ -1094,8 +1094,7 @@ namespace DorroVex
                 // Reported only in high-speed mode and in us (ticks*10); other modes return 1e6
                 // as a no-value marker.
                 uint dt=(uint)(postRecieveTimeInMicroseconnds - preRecieveTimeInMicroseconnds);
-                uint tt=10*(dt + signalProcessingTimeInMicroseconnds);
-                return tt;//processing time
+                return 10*(dt + signalProcessingTimeInMicroseconnds);//processing time
             }
             return 1e6;
         }
