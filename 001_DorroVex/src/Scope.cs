@@ -1094,8 +1094,7 @@ namespace DorroVex
                 // Reported only in high-speed mode and in us (ticks*10); other modes return 1e6
                 // as a no-value marker.
                 uint dt=(uint)(postRecieveTimeInMicroseconnds - preRecieveTimeInMicroseconnds);
-                uint tt=10*(dt + signalProcessingTimeInMicroseconnds);
-                return tt;//processing time
+                return 10*(dt + signalProcessingTimeInMicroseconnds);//processing time
             }
             return 1e6;
         }
@@ -2157,12 +2156,12 @@ namespace DorroVex
             byte delayClock = 0x10;
             double temptimePerDiv = 10 * time / SignalGenerator.numData; //time per pixel in ns; sampling rate (Hz) = 1/ (temptimePerDiv /10^9)
             double clockfreq = 1000000000 / temptimePerDiv;
-            if (clockfreq < ((double)15000000))
+            if (clockfreq < 15000000)
             {
                 clockfreq = 4 * clockfreq;
                 delayClock = 0x12;
             }
-            if (clockfreq < ((double)15000000))
+            if (clockfreq < 15000000)
             {
                 clockfreq = 8 * clockfreq;
                 changeAdcClock = true;
@@ -2439,12 +2438,12 @@ namespace DorroVex
                 SignalGenerator.trigValue = (SignalGenerator.numData - Oscilloscope.loadedTrigLevel) / 2;
                 if (Oscilloscope.trigIndex == 1)
                 {
-                    double temp = (SignalGenerator.trigValue - SignalGenerator.bias) * Oscilloscope.ch1RangeInVolts / ((double)SignalGenerator.halfNumData);
+                    double temp = (SignalGenerator.trigValue - SignalGenerator.bias) * Oscilloscope.ch1RangeInVolts / SignalGenerator.halfNumData;
                     Scope.trigVoltage = temp - ch1Offset;
                 }
                 if (Oscilloscope.trigIndex == 2)
                 {
-                    double temp = (SignalGenerator.trigValue - SignalGenerator.bias) * Oscilloscope.ch2RangeInVolts / ((double)SignalGenerator.halfNumData);
+                    double temp = (SignalGenerator.trigValue - SignalGenerator.bias) * Oscilloscope.ch2RangeInVolts / SignalGenerator.halfNumData;
                     Scope.trigVoltage = temp - ch2Offset;
                 }
                 Oscilloscope.changeGainsAndCalibrate();

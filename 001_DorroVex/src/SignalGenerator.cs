@@ -317,7 +317,7 @@ namespace DorroVex
             // 480e6. At 102.4 MHz this is about 916,259,000. The product fits an int only while
             // freq stays below 240 MHz.
             int num = (int)(Math.Pow(2, 32) * freq / 480.0e6);
-            USBDevice.babaislazy(num);
+            USBDevice.putTuningWord(num);
             USBDevice.send();
 
             // Nyquist and samplingTime come from the samplingRate field, not from the freq
@@ -341,7 +341,7 @@ namespace DorroVex
                     // In high-resolution mode the sample is data[i] / 256, which is data11 plus a
                     // fraction from data22, minus the 128 bias. For example, 32832 / 256 - 128 =
                     // 0.25.
-                    fftData[i] = (((double)(data[i])) / 256.0) - SignalGenerator.bias;
+                    fftData[i] = (data[i] / 256.0) - SignalGenerator.bias;
                 }
                 else
                 {
@@ -469,19 +469,19 @@ namespace DorroVex
 
             if (dataRecorder.dataIsTriggered == true)
             {
-                int zo = 0;
+                int triggerLocationHighPart = 0;
                 if (Menu.Atmel == true)
                 {
                     // The top two bits of this byte carry bits 16 and 17 of the trigger location.
                     // For example, 0xC5 >> 6 = 3, which adds 3 * 65536.
-                    int zr = data11[memorySize - 3]; //back six bits of data
-                    int zp = (int)(zr >> 6);
-                    zo = zp * 256 * 256;
+                    int upperBitsByte = data11[memorySize - 3]; //back six bits of data
+                    int upperBits = upperBitsByte >> 6;
+                    triggerLocationHighPart = upperBits * 256 * 256;
                 }
                 // The trigger location is high part + (last byte * 256) + second-to-last byte.
                 // With a high part of 1 and the last two bytes 0x12 and 0x34, it is 65536 + 0x1234
                 // = 70196.
-                theMemoryLocationAtWhichTheTriggerOccurs = zo + USBDevice.dataIn[2 * memorySize - 1] * 256 + USBDevice.dataIn[2 * memorySize - 2];
+                theMemoryLocationAtWhichTheTriggerOccurs = triggerLocationHighPart + USBDevice.dataIn[2 * memorySize - 1] * 256 + USBDevice.dataIn[2 * memorySize - 2];
 
                 //download the data
                 for (int i = 0; i < pretriggerSize; i++)
@@ -1784,7 +1784,7 @@ namespace DorroVex
                                 if (Menu.Atmel == true)
                                 {
                                     int input1 = data11[memorySize - 3]; //back six bits of data
-                                    int upperBits = (int)(input1 >> 6);
+                                    int upperBits = input1 >> 6;
                                     triggerLocationHighPart = upperBits * 256 * 256;
                                 }
 
