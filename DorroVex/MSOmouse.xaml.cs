@@ -667,7 +667,7 @@ namespace DorroVex
             mouseRighttButtonIsPressedDown = true;
         }
 
-        private  void ca(object sender, System.Windows.RoutedEventArgs e)
+        private  void unhookUpdateOnClose(object sender, System.Windows.RoutedEventArgs e)
         {
 
 

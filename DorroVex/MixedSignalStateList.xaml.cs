@@ -2512,7 +2512,7 @@ namespace DorroVex
             roll.Margin = new Thickness(1123, rollerVerticalPosition, 0, 0);
         }
 
-        private void bt(object sender, RoutedEventArgs e)
+        private void unhookUpdateOnClose(object sender, RoutedEventArgs e)
         {
             var window = Window.GetWindow(this);
             if (window != null)

@@ -15,7 +15,7 @@ namespace DorroVex
         /// Runs when the view is loaded. The handlers are removed only when the host window closes,
         /// because the timer and refresh source are static and outlive this window.
         /// </summary>
-        private void fo(object sender, RoutedEventArgs e)
+        private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             mciroTimerIsAdded = true;
             Window parentWindow = Window.GetWindow(this);

@@ -186,7 +186,7 @@ namespace DorroVex
             reset();
         }
 
-        private void fq(object sender, RoutedEventArgs e)
+        private void unhookUpdateOnClose(object sender, RoutedEventArgs e)
         {
             Window windo;
 

@@ -1067,7 +1067,7 @@ namespace DorroVex
         /// handler in the constructor, so the static timer stops calling update on a closed
         /// overlay.
         /// </summary>
-        private void fz(object sender, RoutedEventArgs e)
+        private void unhookUpdateOnClose(object sender, RoutedEventArgs e)
         {
             var w = Window.GetWindow(this);
             if (w != null)

@@ -205,7 +205,7 @@ namespace DorroVex
 
 
 
-        private void ee(object sender, RoutedEventArgs e)
+        private void unhookUpdateOnClose(object sender, RoutedEventArgs e)
         {
             Window window = Window.GetWindow((DependencyObject)this);
             if (window == null)

@@ -677,7 +677,7 @@ namespace DorroVex
             }
         }
 
-		private void an(object sender, RoutedEventArgs e)
+		private void unhookUpdateOnClose(object sender, RoutedEventArgs e)
 		{
 			Window win = Window.GetWindow(this);
 			if (win != null)

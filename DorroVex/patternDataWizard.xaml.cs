@@ -775,7 +775,7 @@ namespace DorroVex
             fillInlistBoxData();
         }
 
-        private void ck(object sender, RoutedEventArgs e)
+        private void unhookUpdateOnClose(object sender, RoutedEventArgs e)
         {
             Window window = Window.GetWindow(this);
             if (window != null)
