@@ -1047,7 +1047,7 @@ namespace DorroVex
                 if (AA004SingleSweep)
                 {
                     stopAA001Sweep();
-
+                    return;
                 }
                 else
                 {
