@@ -75,8 +75,7 @@ namespace DorroVex
                 Menutrigger.Header = "  Relative To Trigger";
                 MenuRef.Header = "√ Relative To Reference";
             }
-            // Setting memorySpan equal to the row count makes decodeRS232 map row i to
-            // memoryOffset + i.
+            // In the state list the span equals the number of visible rows.
             LogicAnalyzer.memorySpan = numberOfVisibleRows;
             LogicAnalyzer.memoryOffset = memoryStartingPoint;
             // High-speed mode interleaves the two bytes of each transfer into one stream, so this
@@ -3872,10 +3871,8 @@ namespace DorroVex
             for (int i = 0; i < numberOfVisibleRows; i++)
             {
 
-                // Row i maps to memoryOffset + i * memorySpan / numberOfVisibleRows. The
-                // constructor sets memorySpan to numberOfVisibleRows, which gives memoryOffset +
-                // i, and fillList sets memoryOffset to memoryStartingPoint.
-                int j = (int)(LogicAnalyzer.memoryOffset + i * LogicAnalyzer.memorySpan / numberOfVisibleRows);
+                // Row i maps to memoryStartingPoint + i, as in the other decoders.
+                int j = i + memoryStartingPoint;
                 data[i] = logicPlotter.decodedData[j];
                 // When a row repeats the previous row's value, the samples between the two rows
                 // are searched for a different value. That way a short frame lying between rows is
