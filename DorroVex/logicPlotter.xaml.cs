@@ -4392,7 +4392,7 @@ namespace DorroVex
                                     numberOfRefClocks = 1000000 + 6; // to indicate that some thing is wrong
                                 }
 
-                                if (hasEvenParity && !parityIsEven)
+                                if (hasEvenParity && bit == parityIsEven)
                                 {
                                     // something wrong
                                     numberOfRefClocks = 1000000 + 6; // to indicate that some thing is wrong
@@ -4400,7 +4400,7 @@ namespace DorroVex
 
                                 if (hasOddParity)
                                 {
-                                    if (parityIsEven)
+                                    if (bit != parityIsEven)
                                     {
                                         // something wrong
                                         numberOfRefClocks = 1000000 + 6; // to indicate that some thing is wrong
