@@ -3867,7 +3867,7 @@ namespace DorroVex
             }
 
             int previousData = 0;
-            int previousbit = 0;
+            int previousbit = memoryStartingPoint;
             for (int i = 0; i < numberOfVisibleRows; i++)
             {
 
