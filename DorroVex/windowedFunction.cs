@@ -30,8 +30,7 @@ namespace DorroVex
 
                     for (int i = n90; i < n; i++)
                     {
-                        // The phase uses the absolute index i, not the distance from the end.
-                        input[i] = (int)((0.5 - 0.5 * Math.Cos(2.0 * Math.PI * i / (2.0 * nHalf0 - 1))) * input[i]);
+                        input[i] = (int)((0.5 - 0.5 * Math.Cos(2.0 * Math.PI * (n - 1 - i) / (2.0 * nHalf0 - 1))) * input[i]);
                     }
                     break;
                 case 1:

@@ -99,5 +99,23 @@ namespace DorroVex.Tests
             Assert.Equal(64, peakBin(y, n));
             Assert.Equal(1.0, amplitude(y, 64, n), 2);
         }
+
+        [Fact]
+        public void IntegerWindowZeroTapersBothEndsAlike()
+        {
+            // win.Windows(0, ...) tapers the first and last tenth; the end mirrors the start.
+            int n = 1000;
+            int[] s = new int[n];
+            for (int i = 0; i < n; i++)
+                s[i] = 1000;
+            Type t = typeof(fourierTransform).Assembly.GetType("DorroVex.win");
+            t.GetMethod("Windows", BindingFlags.Public | BindingFlags.Static, null, new[] { typeof(int), typeof(int[]) }, null)
+                .Invoke(null, new object[] { 0, s });
+
+            Assert.Equal(0, s[n - 1]);
+            Assert.Equal(1000, s[n / 2]);
+            for (int i = 0; i < n; i++)
+                Assert.Equal(s[i], s[n - 1 - i]);
+        }
     }
 }
