@@ -958,8 +958,10 @@ namespace DorroVex
 
                     span = Convert.ToDouble(dummy[7]);
                     centerFrequency = Convert.ToDouble(dummy[8]);
-                    // Kept in centFreq, from which getSetUp recomputes the centre.
+                    // Kept in centFreq, from which getSetUp recomputes the centre; with the
+                    // narrowest-span pin off, getSetUp keeps the recalled span too.
                     centFreq = centerFrequency;
+                    lowestSpanPossible = false;
                     logicCh1MeausreVolt = Convert.ToBoolean(dummy[9]);
                     logicMeasureFreq = Convert.ToBoolean(dummy[10]);
                     numberOfSamples = Convert.ToInt16(dummy[13]);

@@ -256,7 +256,7 @@ namespace DorroVex
                         // Both combo boxes for each channel are set from the same saved index so
                         // the normal and resized layouts stay in step.
                         chNIndexMin = Convert.ToInt16(lines[4]); Ch1FFtWindows.SelectedIndex = Convert.ToInt16(lines[5]); Ch1FFtWindowsResizedWindow.SelectedIndex = Convert.ToInt16(lines[5]); ch1WindowsIndex = Convert.ToInt16(lines[6]);
-                        span = Convert.ToDouble(lines[7]); centerFrequency = Convert.ToDouble(lines[8]); centFreq = centerFrequency; ch1MeausreVolt = Convert.ToBoolean(lines[9]); measureFreq = Convert.ToBoolean(lines[10]);
+                        span = Convert.ToDouble(lines[7]); centerFrequency = Convert.ToDouble(lines[8]); centFreq = centerFrequency; lowestSpanPossible = false; ch1MeausreVolt = Convert.ToBoolean(lines[9]); measureFreq = Convert.ToBoolean(lines[10]);
                         Oscilloscope.ch2On = Convert.ToBoolean(lines[11]); ch2dBDivIndex = Convert.ToInt16(lines[12]); numberOfSamples = Convert.ToInt16(lines[13]);
                         Oscilloscope.ch2VDivIndex = Convert.ToInt16(lines[14]); SAaverage = Convert.ToBoolean(lines[15]); Ch2FFtWindows.SelectedIndex = Convert.ToInt16(lines[16]); Ch2FFtWindowsResizedWindow.SelectedIndex = Convert.ToInt16(lines[16]);
                         ch2WindowsIndex = Convert.ToInt16(lines[17]); SAsampling = Convert.ToBoolean(lines[18]); SAch1Order = Convert.ToBoolean(lines[19]); ch2MeausreVolt = Convert.ToBoolean(lines[20]);

@@ -780,7 +780,7 @@ namespace DorroVex
                         Ch1FFtWindows.SelectedIndex = Convert.ToInt16(readText[5]);  Ch1FFtWindowsResizedWindow.SelectedIndex = Convert.ToInt16(readText[5]);
                         Lch1WindowsIndex = Convert.ToInt16(readText[6]);
                         Lspan = Convert.ToDouble(readText[7]);
-                        centerFrequency = Convert.ToDouble(readText[8]); centFreq = centerFrequency;
+                        centerFrequency = Convert.ToDouble(readText[8]); centFreq = centerFrequency; lowestSpanPossible = false;
                         Lch1MeausreVolt = Convert.ToBoolean(readText[9]);
                         LmeasureFreq = Convert.ToBoolean(readText[10]);
                         refFrequency = Convert.ToDouble(readText[11]);
