@@ -189,8 +189,6 @@ namespace BrivoMex
             previousNyquist = SignalGenerator.Nyquist;
             centerFrequencyfactor = 1;
 
-            textBoxCenterFrequency.Text = Convert.ToString(signalFreq);
-            textBoxCenterFrequencyResizedWindow.Text = textBoxCenterFrequency.Text; 
             if (signalFreq > centerUpperLimit)
             {
                 signalFreq = centerUpperLimit - 2;
@@ -199,6 +197,8 @@ namespace BrivoMex
             {
                 signalFreq = centerLowerLimit + 2;
             }
+            textBoxCenterFrequency.Text = Convert.ToString(signalFreq);
+            textBoxCenterFrequencyResizedWindow.Text = textBoxCenterFrequency.Text; 
             // The flag is raised only for these two calls and cleared straight after them.
             centerFrequencyEnterIsPressed = true;
             getTextBoxCenterFrequency();

@@ -250,11 +250,6 @@ namespace DorroVex
             centerFrequencyfactor = 1;
 
 
-            // The text box receives refFrequency before the clamps below are applied. The center
-            // value passed on through the text-box handlers is therefore the unclamped one.
-            textBoxCenterFrequency.Text = Convert.ToString(refFrequency);
-            textBoxCenterFrequencyResizedWindow.Text = textBoxCenterFrequency.Text;
-
             if (refFrequency > centerUpperLimit)
             {
                 refFrequency = centerUpperLimit - 2;
@@ -264,6 +259,8 @@ namespace DorroVex
             {
                 refFrequency = centerLowerLimit + 2;
             }
+            textBoxCenterFrequency.Text = Convert.ToString(refFrequency);
+            textBoxCenterFrequencyResizedWindow.Text = textBoxCenterFrequency.Text;
 
 
             // The flag makes the text-box handlers act as if Enter was pressed. It is cleared

@@ -128,12 +128,11 @@ namespace DorviVan
             NIndex = 0;
             previousNyquist = SignalGenerator.Nyquist;
             centerFrequencyfactor = 1;
-            textBoxCenterFrequency.Text = Convert.ToString(refFreq);
-            textBoxCenterFrequencyResizedWindow.Text = textBoxCenterFrequency.Text;
-            // The clamp keeps refFreq 2 inside each limit. It runs after the text boxes were
-            // filled.
+            // The clamp keeps refFreq 2 inside each limit before it fills the text boxes.
             if (refFreq > centerUpperLimit) refFreq = centerUpperLimit - 2;
             if (refFreq < centerLowerLimit) refFreq = centerLowerLimit + 2;
+            textBoxCenterFrequency.Text = Convert.ToString(refFreq);
+            textBoxCenterFrequencyResizedWindow.Text = textBoxCenterFrequency.Text;
 
             // The flag is raised only around these two calls and cleared right after, so only they
             // see it set.
