@@ -178,7 +178,7 @@ namespace DorviVan
                 // back on.
                 if (ch2On == false && ch2IsTurnedOffAndOffset == false)
                 {
-                    calibrate.adjustCh1Offset(ch2Gain4CalAdjustmentAmount + 600);
+                    calibrate.adjustCh2Offset(ch2Gain4CalAdjustmentAmount + 600);
                     ch2IsTurnedOffAndOffset = true;
                 }
                 ch1IsTurnedOffAndOffset = false;

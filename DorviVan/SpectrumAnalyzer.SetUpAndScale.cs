@@ -69,7 +69,7 @@ namespace DorviVan
                 // applied again after ch2 is switched off.
                 if (!Oscilloscope.ch2On && !Oscilloscope.ch2IsTurnedOffAndOffset)
                 {
-                    calibrate.adjustCh1Offset(Oscilloscope.ch2Gain4CalAdjustmentAmount + 600);
+                    calibrate.adjustCh2Offset(Oscilloscope.ch2Gain4CalAdjustmentAmount + 600);
                     Oscilloscope.ch2IsTurnedOffAndOffset = true;
                 }
                 Oscilloscope.ch1IsTurnedOffAndOffset = false;
