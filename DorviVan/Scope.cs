@@ -79,6 +79,7 @@ namespace DorviVan
                     Oscilloscope.ch1VDivIndex = index;
                     Oscilloscope.getDllSetUp();
                     //this will make any change in the ch1 vertical settings to reflect the ch1 position offset
+                    previousch1Offset = double.NaN;
                     setCH1Offset(ch1Offset);
                     setTriggerThreshold(trigVoltage);//reset the trigger threshold accodingly
                 }
@@ -120,6 +121,7 @@ namespace DorviVan
                     Oscilloscope.ch2VDivIndex = index;
                     Oscilloscope.getDllSetUp();
                     //this will make any change in the ch2 vertical settings to reflect the ch2 position offset
+                    previousch2Offset = double.NaN;
                     setCH2Offset(ch2Offset);
                     setTriggerThreshold(trigVoltage);//reset the trigger threshold accodingly
                 }
