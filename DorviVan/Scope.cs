@@ -997,17 +997,16 @@ namespace DorviVan
 		}
 
         /// <summary>
-        /// These return previousCh1Offset and previousCh2Offset, which nothing here writes. The
-        /// offset actually applied is held in previousch1Offset and previousch2Offset.
+        /// These return the offset last set, in volts.
         /// </summary>
         public static double getCH1Offset()
         {
-            return Scope.previousCh1Offset;
+            return Scope.ch1Offset;
         }
 
         public static double getCH2Offset()
         {
-            return Scope.previousCh2Offset;
+            return Scope.ch2Offset;
         }
 
 		/// <summary>
