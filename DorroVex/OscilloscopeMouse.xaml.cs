@@ -1905,16 +1905,16 @@ namespace DorroVex
                     // placed for it.
                     if (Oscilloscope.trigIndex == 1)
                     {
-                        ch1TriggerVoltage = triggerVoltage;
-                        triggerVoltage = ch2TriggerVoltage;
+                        ch2TriggerVoltage = triggerVoltage;
+                        triggerVoltage = ch1TriggerVoltage;
                         getNewTriggerLevel();
                         updateTriggerThreshold();
                     }
 
                     if (Oscilloscope.trigIndex == 2)
                     {
-                        ch2TriggerVoltage = triggerVoltage;
-                        triggerVoltage = ch1TriggerVoltage;
+                        ch1TriggerVoltage = triggerVoltage;
+                        triggerVoltage = ch2TriggerVoltage;
                         getNewTriggerLevel();
                         updateTriggerThreshold();
                     }
