@@ -2212,12 +2212,12 @@ namespace DorroVex
             if (Oscilloscope.autoSetIsCalling)
             {
                 // Autoset places the label at its level above mid-screen, scaled for window size.
-                // The absolute row is passed as a step from the centre reference set just above.
+                // The row is passed as a step from the centre reference set just above.
                 triggerLevelPosition = midVertical - (int)(Oscilloscope.triglevelFromAutoset * Oscilloscope.amplitudeFactorDueToWindowResizing);
                 triggerLevellabelPreviousPosition = midVertical;
                 triggerLevellabelPreviousMousePosition = midVertical;
 
-                getTriggerLevelLabelPosition(triggerLevelPosition);
+                getTriggerLevelLabelPosition(triggerLevelPosition - midVertical);
                 previousTrigIndex = Oscilloscope.trigIndex;
             }
         }
@@ -2239,7 +2239,7 @@ namespace DorroVex
                 triggerLevellabelPreviousPositionA = midVertical;
                 triggerLevellabelPreviousMousePositionA = midVertical;
 
-                getTriggerLevelLabelPositionA(triggerLevelPosition);
+                getTriggerLevelLabelPositionA(triggerLevelPositionA - midVertical);
                 previousTrigIndex = Oscilloscope.trigIndex;
             }
         }
