@@ -79,6 +79,7 @@ namespace DorviVan
                     Oscilloscope.ch1VDivIndex = index;
                     Oscilloscope.getDllSetUp();
                     //this will make any change in the ch1 vertical settings to reflect the ch1 position offset
+                    previousch1Offset = double.NaN;
                     setCH1Offset(ch1Offset);
                     setTriggerThreshold(trigVoltage);//reset the trigger threshold accodingly
                 }
@@ -120,6 +121,7 @@ namespace DorviVan
                     Oscilloscope.ch2VDivIndex = index;
                     Oscilloscope.getDllSetUp();
                     //this will make any change in the ch2 vertical settings to reflect the ch2 position offset
+                    previousch2Offset = double.NaN;
                     setCH2Offset(ch2Offset);
                     setTriggerThreshold(trigVoltage);//reset the trigger threshold accodingly
                 }
@@ -995,17 +997,16 @@ namespace DorviVan
 		}
 
         /// <summary>
-        /// These return previousCh1Offset and previousCh2Offset, which nothing here writes. The
-        /// offset actually applied is held in previousch1Offset and previousch2Offset.
+        /// These return the offset last set, in volts.
         /// </summary>
         public static double getCH1Offset()
         {
-            return Scope.previousCh1Offset;
+            return Scope.ch1Offset;
         }
 
         public static double getCH2Offset()
         {
-            return Scope.previousCh2Offset;
+            return Scope.ch2Offset;
         }
 
 		/// <summary>
