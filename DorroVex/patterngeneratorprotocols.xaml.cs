@@ -2790,17 +2790,22 @@ namespace DorroVex
                         }
                         localIndex += 4;
                     }
-                    // Positions 9, 10 and 11 are written as 1 by fixed index. These positions
-                    // follow 8 data bits, so they are the stop/parity slots only when the frame
-                    // carries 8 data bits.
-                    bitMap[9] = true;
+                    // The stop bits follow the data bits and the parity bit, when there is one,
+                    // takes the last position. Odd parity (index 1) makes the count of ones in the
+                    // data and parity bits odd, even parity (index 2) makes it even.
+                    bitMap[PatternGenerator.numberOfBitsToDecode[groupIndex] + 1] = true;
                     if (numberOfStopBits == 2)
                     {
-                        bitMap[10] = true;
+                        bitMap[PatternGenerator.numberOfBitsToDecode[groupIndex] + 2] = true;
                     }
                     if (numberOfParityBits == 1)
                     {
-                        bitMap[11] = true;
+                        bool parityBit = PatternGenerator.RS232ParityIndex[groupIndex] == 1;
+                        for (int k = 1; k <= PatternGenerator.numberOfBitsToDecode[groupIndex]; k++)
+                        {
+                            if (bitMap[k]) parityBit = !parityBit;
+                        }
+                        bitMap[numberOfBits - 1] = parityBit;
                     }
 
                     // Every bitMap entry is held for divider consecutive samples. m is the index
