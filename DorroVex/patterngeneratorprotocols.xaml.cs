@@ -1469,8 +1469,9 @@ namespace DorroVex
                 clear();
                 if (listBoxAvailableGroups.SelectedIndex < 0) listBoxAvailableGroups.SelectedIndex = 0;
 
-                // The map must be current here. It is refreshed whenever rows are added through
-                // getGroupName or the fill methods.
+                // The map is refreshed before use, because groups may have been destroyed since
+                // the last refresh.
+                getTheIndexOfTheGroupsInTheAvailableGroupListBox();
                 int groupIndex = protocolsIndexInTheAvaiableGroupWindow[listBoxAvailableGroups.SelectedIndex];
                 textBoxGroupName.Text = PatternGenerator.groupNames[groupIndex];
                 protocolName = textBoxGroupName.Text;
