@@ -18,6 +18,7 @@ namespace DorroVex {
       private bool editMode;
 
       private bool distruct;
+      private int groupIndexToBeDistructed;
       private bool isTheNameTextBoxFilled;
       private int typeOfProtocol;
 
@@ -926,15 +927,14 @@ namespace DorroVex {
         }
 
         /// <summary>
-        /// This resets the selected slot to the same defaults as this dialog's initial fields,
+        /// This resets the stored slot to the same defaults as this dialog's initial fields,
         /// frees it, and removes its row from the available list.
         /// </summary>
         private void distructTheGroup() {
 
-            // This relies on protocolsIndexInTheAvaiableGroupWindow being refreshed for the
-            // current list contents, which buttonDeletegroup_Click does before calling
-            // deleteGroup.
-            int index = protocolsIndexInTheAvaiableGroupWindow[listBoxAvailableGroups.SelectedIndex];
+            // The slot is the one deleteGroup stored.
+            int index = groupIndexToBeDistructed;
+            listBoxAvailableGroups.Items.Remove(MSO.groupNames[index]);
 
             MSO.numberOfelementsInTheGroup[index] = 0;
             MSO.groupNames[index] = "";
@@ -976,7 +976,6 @@ namespace DorroVex {
             // numberOfBuiltGroups is kept in step with isTheGroupBuilt. create compares it with
             // the maximum before building.
             MSO.numberOfBuiltGroups--;
-            listBoxAvailableGroups.Items.RemoveAt(listBoxAvailableGroups.SelectedIndex);
         }
 
         /// <summary>
@@ -1179,6 +1178,7 @@ namespace DorroVex {
             }
             clear();
 
+            getTheIndexOfTheGroupsInTheAvailableGroupListBox();
             int index = protocolsIndexInTheAvaiableGroupWindow[listBoxAvailableGroups.SelectedIndex];
             textBoxGroupName.Text = MSO.groupNames[index];
 
@@ -1485,8 +1485,9 @@ namespace DorroVex {
                 MessageBox.Show("Please select a protocol.", this.Title);
                 return;
             }
-            // Destruction is deferred to the next timer tick in update, which reads the
-            // still-selected row of listBoxAvailableGroups.
+            // Destruction is deferred to the next timer tick in update, which frees the slot
+            // stored here.
+            groupIndexToBeDistructed = protocolsIndexInTheAvaiableGroupWindow[listBoxAvailableGroups.SelectedIndex];
             distruct = true;
             MSO.groupIsTakenOutOfTheListBoxes = true;
 
@@ -1543,9 +1544,7 @@ namespace DorroVex {
             }
 
             if (MSO.groupIsTakenOutOfTheListBoxes) {
-                // distructTheGroup resolves the slot from the current selection in
-                // listBoxAvailableGroups, so that selection must still point at the group marked
-                // in deleteGroup.
+                // distructTheGroup frees the slot deleteGroup stored, whatever is selected now.
                 if (distruct) {
                     distructTheGroup();
                     distruct = false;

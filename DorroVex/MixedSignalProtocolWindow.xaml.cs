@@ -22,6 +22,7 @@ namespace DorroVex
 
 
         bool distruct;
+        int groupIndexToBeDistructed;
         bool isTheNameTextBoxFilled;
         int typeOfProtocol;
         bool SPIchipSelectIsActiveHigh;
@@ -1076,7 +1077,8 @@ namespace DorroVex
         // reduces the group array
         private void distructTheGroup()
         {
-            int index = protocolsIndexInTheAvaiableGroupWindow[listBoxAvailableGroups.SelectedIndex];
+            int index = groupIndexToBeDistructed;
+            listBoxAvailableGroups.Items.Remove(mixedSignal.groupNames[index]);
             mixedSignal.numberOfelementsInTheGroup[index] = 0;
             mixedSignal.groupNames[index] = "";
             mixedSignal.isTheGroupBuilt[index] = false;
@@ -1111,7 +1113,6 @@ namespace DorroVex
             mixedSignal.oneWireDataTransferRateIsStandard[index] = true;
 
             mixedSignal.numberOfBuiltGroups--;
-            listBoxAvailableGroups.Items.RemoveAt(listBoxAvailableGroups.SelectedIndex);
 
         }
 
@@ -1383,6 +1384,7 @@ namespace DorroVex
 
             clear();
             // The slot is read before deleteGroup, while the list selection still refers to it.
+            getTheIndexOfTheGroupsInTheAvailableGroupListBox();
             int groupIndex = protocolsIndexInTheAvaiableGroupWindow[this.listBoxAvailableGroups.SelectedIndex];
             this.textBoxGroupName.Text = mixedSignal.groupNames[groupIndex];
 
@@ -1772,6 +1774,7 @@ namespace DorroVex
                 MessageBox.Show("Please select a protocol.", this.Title);
                 return;
             }
+            groupIndexToBeDistructed = protocolsIndexInTheAvaiableGroupWindow[listBoxAvailableGroups.SelectedIndex];
             distruct = true;
 
             mixedSignal.groupIsTakenOutOfTheListBoxes = true;
