@@ -1865,14 +1865,12 @@ namespace DorroVex
                     }
                 }
             }
-            int diff = 0;
+            int diff = this.memoryStartingPoint;
             int sameValue = 0;
             for (int i = 0; i < PatterngeneratorStateList.numberOfVisibleRows; i++)
             {
-                // The rows are sampled memorySpan/numberOfVisibleRows samples apart, starting at
-                // memoryOffset. The constructor sets memorySpan to the row count, which gives one
-                // sample per row.
-                int k = (int)(PatternGenerator.memoryOffset + i * PatternGenerator.memorySpan / PatterngeneratorStateList.numberOfVisibleRows);
+                // Row i maps to memoryStartingPoint + i, as in the other decoders.
+                int k = i + this.memoryStartingPoint;
             
                 decodedValues[i] = patternPlotter.decodedData[k];
                 // When two rows read the same code, the samples between them are searched for a
