@@ -3815,10 +3815,6 @@ namespace DorroVex
                             if (pairedParity || oddParity)
                             {
                                 Boolean tempBool = dataIn[i];
-                                if (!tempBool)
-                                {
-                                    aa = 1000006;  //P
-                                }
                                 if (pairedParity && !(tempBool ^ parity))
                                 {
                                     aa = 1000006;  //P

@@ -4386,11 +4386,6 @@ namespace DorroVex
                             if (hasEvenParity || hasOddParity)
                             {
                                 bool bit = Data[i];
-                                if (!bit)
-                                {
-                                    // something wrong
-                                    numberOfRefClocks = 1000000 + 6; // to indicate that some thing is wrong
-                                }
 
                                 if (hasEvenParity && bit == parityIsEven)
                                 {
