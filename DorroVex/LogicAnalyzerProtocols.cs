@@ -13,6 +13,7 @@ namespace DorroVex
         private int[] protocolsIndexInTheAddedGroupWindow;
         private bool editMode;
         private bool distruct;
+        private int groupIndexToBeDistructed;
         private bool isTheNameTextBoxFilled = false;
         private int typeOfProtocol;
         private bool SPIchipSelectIsActiveHigh;
@@ -967,9 +968,9 @@ namespace DorroVex
 
         private void distructTheGroup()
         {
-            // The slot index is read through SelectedIndex, so this must run before the list item
-            // is removed further down.
-            int indexInAllProtocols = protocolsIndexInTheAvaiableGroupWindow[listBoxAvailableGroups.SelectedIndex];
+            // The slot is the one deleteGroup stored.
+            int indexInAllProtocols = groupIndexToBeDistructed;
+            listBoxAvailableGroups.Items.Remove(LogicAnalyzer.groupNames[indexInAllProtocols]);
             LogicAnalyzer.numberOfelementsInTheGroup[indexInAllProtocols] = 0;
             LogicAnalyzer.groupNames[indexInAllProtocols] = "";
             LogicAnalyzer.isTheGroupBuilt[indexInAllProtocols] = false;
@@ -1005,9 +1006,6 @@ namespace DorroVex
             LogicAnalyzer.oneWireDataTransferRateIsStandard[indexInAllProtocols] = true;
             LogicAnalyzer.isProtocolCAN2A[indexInAllProtocols] = true;// Version 2.0
             LogicAnalyzer.numberOfBuiltGroups--;
-            // Removing the item clears the selection; every read of SelectedIndex above depends on
-            // it still being valid.
-            listBoxAvailableGroups.Items.RemoveAt(listBoxAvailableGroups.SelectedIndex);
             // Both arrays are indexed by channel for this group, so every channel is cleared, not
             // just numberOfelementsInTheGroup entries.
             for (int j = 0; j < LogicAnalyzer.maxNumberOfChannels; j++)
@@ -1221,6 +1219,7 @@ namespace DorroVex
                     getGroupName();
                 }
                 clear();
+                getTheIndexOfTheGroupsInTheAvailableGroupListBox();
                 int groupIndex = protocolsIndexInTheAvaiableGroupWindow[listBoxAvailableGroups.SelectedIndex];
                 textBoxGroupName.Text = LogicAnalyzer.groupNames[groupIndex];
                 // The edited group's channels, signals and options are copied into the window
@@ -1485,7 +1484,8 @@ namespace DorroVex
             {
                 // Destruction is deferred to the next timer tick in update, which runs
                 // distructTheGroup only when both this flag and groupIsTakenOutOfTheListBoxes are
-                // set.
+                // set. It frees the slot stored here.
+                groupIndexToBeDistructed = protocolsIndexInTheAvaiableGroupWindow[listBoxAvailableGroups.SelectedIndex];
                 distruct = true;
                 LogicAnalyzer.groupIsTakenOutOfTheListBoxes = true;
                 // If the group is also displayed, the flag goes back to false and the group is
