@@ -15,6 +15,7 @@ namespace DorroVex
         int[] groupIndexInTheAddedGroupWindow;
         bool editMode;
         bool distruct;
+        int groupIndexToBeDistructed;
 
         public logicAnalyzergroupWindow()
         {
@@ -719,6 +720,7 @@ namespace DorroVex
             clear();
             // The available-groups map must be current here, because a stale map would load the
             // wrong slot.
+            getTheIndexOfTheGroupsInTheAvailableGroupListBox();
             int index = groupIndexInTheAvaiableGroupWindow[listBoxAvailableGroups.SelectedIndex];            
             textBoxGroupName.Text = LogicAnalyzer.groupNames[index];
             for (int i = 0; i < LogicAnalyzer.numberOfelementsInTheGroup[index]; i++)
@@ -757,6 +759,7 @@ namespace DorroVex
                 MessageBox.Show("Please select a group.", Title);
                 return;
             }            
+            groupIndexToBeDistructed = groupIndexInTheAvaiableGroupWindow[listBoxAvailableGroups.SelectedIndex];
             distruct = true;
 
             LogicAnalyzer.groupIsTakenOutOfTheListBoxes = true;
@@ -781,8 +784,9 @@ namespace DorroVex
         /// </summary>
         void distructTheGroup()
         {
-            // Needs the same available-group row to be selected as when deletion was requested.
-            int index = groupIndexInTheAvaiableGroupWindow[listBoxAvailableGroups.SelectedIndex];
+            // The slot is the one deleteGroup stored.
+            int index = groupIndexToBeDistructed;
+            listBoxAvailableGroups.Items.Remove(LogicAnalyzer.groupNames[index]);
             LogicAnalyzer.numberOfelementsInTheGroup[index] = 0;
             LogicAnalyzer.groupNames[index] = "";
             LogicAnalyzer.isTheGroupBuilt[index] = false;           
@@ -796,7 +800,6 @@ namespace DorroVex
             LogicAnalyzer.isGroupDisplayedInBinaryFormat[index] = true;
             LogicAnalyzer.isMsbMsb[index] = true;
             LogicAnalyzer.numberOfBuiltGroups--;
-            listBoxAvailableGroups.Items.RemoveAt(listBoxAvailableGroups.SelectedIndex);
             for (int i = 0; i < LogicAnalyzer.maxNumberOfChannels; i++)
             {
                 LogicAnalyzer.groups[index, i] = 0;
