@@ -63,10 +63,11 @@ namespace DorroVex
         /// </summary>
         bool editMode = false;
         /// <summary>
-        /// Set by deleteGroup. The timer handler destroys the selected group only while this is
-        /// true.
+        /// Set by deleteGroup. The timer handler destroys the group in groupIndexToBeDistructed
+        /// only while this is true.
         /// </summary>
         bool distruct = false;
+        int groupIndexToBeDistructed;
         bool isTheNameTextBoxFilled = false;
         bool SPISynchedWithEnable = true;
         bool I2CSynckWithStart = true;
@@ -1127,13 +1128,12 @@ namespace DorroVex
         }
 
         /// <summary>
-        /// Returns the selected available group's slot to its defaults and removes its row. The
-        /// index map must be current, because the slot comes from
-        /// protocolsIndexInTheAvaiableGroupWindow.
+        /// Returns the slot that deleteGroup stored to its defaults and removes its row.
         /// </summary>
         private void distructTheGroup()
         {
-            int index = protocolsIndexInTheAvaiableGroupWindow[listBoxAvailableGroups.SelectedIndex];
+            int index = groupIndexToBeDistructed;
+            listBoxAvailableGroups.Items.Remove(PatternGenerator.groupNames[index]);
             PatternGenerator.numberOfelementsInTheGroup[index] = 0;
             PatternGenerator.groupNames[index] = "";
             PatternGenerator.isTheGroupBuilt[index] = false;
@@ -1177,7 +1177,6 @@ namespace DorroVex
             PatternGenerator.RS232ChIndexInProtocol[index] = 0;
  
             PatternGenerator.numberOfBuiltGroups--;
-            listBoxAvailableGroups.Items.RemoveAt(listBoxAvailableGroups.SelectedIndex);
 
             // Only a real Delete clears the stored addresses, data, channels and cycle count.
             // Modify skips this, so reopening the group still shows its data.
@@ -1713,6 +1712,7 @@ namespace DorroVex
             }
             else
             {
+                groupIndexToBeDistructed = protocolsIndexInTheAvaiableGroupWindow[listBoxAvailableGroups.SelectedIndex];
                 distruct = true;
                 PatternGenerator.groupIsTakenOutOfTheListBoxes = true;
                 for (int i = 0; i < listBoxAddedGroups.Items.Count; i++)
