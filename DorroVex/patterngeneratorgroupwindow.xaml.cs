@@ -16,6 +16,7 @@ namespace DorroVex
     int [] groupIndexInTheAddedGroupWindow;
     bool editMode;
     bool distruct;
+    int groupIndexToBeDistructed;
     bool isTheNameTextBoxFilled;
     bool theGroupIsGoingTobeDeleted;
 
@@ -698,6 +699,7 @@ namespace DorroVex
         MessageBox.Show("Please select a group.", this.Title);
         return;
       }
+      groupIndexToBeDistructed = groupIndexInTheAvaiableGroupWindow[listBoxAvailableGroups.SelectedIndex];
       distruct = true;
       PatternGenerator.groupIsTakenOutOfTheListBoxes = true;
 
@@ -715,13 +717,14 @@ namespace DorroVex
       }
     }
     /// <summary>
-    /// Resets the selected group's slot so it can be used again. The display format goes back to
+    /// Resets the slot deleteGroup stored so it can be used again. The display format goes back to
     /// binary and the bit order to MSB-first. A group deleted outright also loses its protocol data
     /// and channel table; a group being modified keeps them.
     /// </summary>
     private void distructTheGroup()
     {
-      int groupIndex = groupIndexInTheAvaiableGroupWindow[listBoxAvailableGroups.SelectedIndex];
+      int groupIndex = groupIndexToBeDistructed;
+      listBoxAvailableGroups.Items.Remove(PatternGenerator.groupNames[groupIndex]);
       PatternGenerator.numberOfelementsInTheGroup[groupIndex] = 0;
       PatternGenerator.groupNames[groupIndex] = "";
       PatternGenerator.isTheGroupBuilt[groupIndex] = false;
@@ -735,7 +738,6 @@ namespace DorroVex
       PatternGenerator.isGroupDisplayedInBinaryFormat[groupIndex] = true;
       PatternGenerator.isMsbMsb[groupIndex] = true;
       PatternGenerator.numberOfBuiltGroups--;
-      listBoxAvailableGroups.Items.RemoveAt(listBoxAvailableGroups.SelectedIndex);
 
       // The loop clears the first 1000 protocol entries, and the cycle count for the group ends at
       // 2.
