@@ -108,9 +108,7 @@ namespace DorroVex.Tests
             int[] s = new int[n];
             for (int i = 0; i < n; i++)
                 s[i] = 1000;
-            Type t = typeof(fourierTransform).Assembly.GetType("DorroVex.win");
-            t.GetMethod("Windows", BindingFlags.Public | BindingFlags.Static, null, new[] { typeof(int), typeof(int[]) }, null)
-                .Invoke(null, new object[] { 0, s });
+            win.Windows(0, s);
 
             Assert.Equal(0, s[n - 1]);
             Assert.Equal(1000, s[n / 2]);
