@@ -40,6 +40,7 @@ namespace DorroVex
         /// </summary>
         private int newX = arbSignalPlot.arbDataSize;
         private int newYPercent = 100;
+        private int resizeInitial, resizeFinal, resizedInitial = -1, resizedFinal = -1;
         /// <summary>
         /// This is sized to arbDataSize in the constructor and indexed by absolute memory position,
         /// not relative to the span.
@@ -517,14 +518,17 @@ namespace DorroVex
             // The output of newX samples is centred in memory. For example, with 16384 samples and
             // newX 1000, it fills 7692 to 8691.
             int half = newX / 2;
-            int len = finalMemoryPoint - initialMemoryPoint;
+            // While the markers still hold the block written by the last resize, the span read is
+            // the one chosen before it.
+            if (initialMemoryPoint != resizedInitial || finalMemoryPoint != resizedFinal) { resizeInitial = initialMemoryPoint; resizeFinal = finalMemoryPoint; }
+            int len = resizeFinal - resizeInitial;
             // This is the source step per output sample. A span of 2000 squeezed into 1000 samples
             // reads every 2nd sample; a value below 1 repeats samples.
             double speed = len * 1.0 / newX;
             for(int i=0; i<newX; i++)
             {
                 int fp = arbSignalPlot.arbDataSize / 2 - half + i;
-                int ip = initialMemoryPoint+(int)(i * speed);
+                int ip = resizeInitial+(int)(i * speed);
                 // The amplitude is scaled by newYPercent about mid-scale, using integer
                 // arithmetic, so it truncates towards zero.
                 mathResultingSignal[fp] = newYPercent * (arbSignalPlot.newSignal[ip] - arbSignalPlot.amplitudeResolution / 2) / 100 + arbSignalPlot.amplitudeResolution / 2;               
@@ -535,6 +539,8 @@ namespace DorroVex
             textBoxInitialMemoryPoint.Text = Convert.ToString(initialMemoryPoint);
             finalMemoryPoint = arbSignalPlot.arbDataSize / 2 + half - 1;
             textBoxFinalMemoryPoint.Text = Convert.ToString(finalMemoryPoint);
+            resizedInitial = initialMemoryPoint;
+            resizedFinal = finalMemoryPoint;
         }
 
         private void getExpandToFit()
