@@ -903,7 +903,7 @@ namespace DorroVex
         void getCalValuesForEachFrequecy(double frequency)
         {
             int index = Array.BinarySearch(calValueFrequency, frequency);
-            int offeset = calValueFrequency.Length - 2;
+            int offeset = calValueFrequency.Length - 1;
 
             if (index < 0)
             {
@@ -924,7 +924,7 @@ namespace DorroVex
             {
                 beforeIndex = 0;
             }
-            // The neighbour index is capped at Length-2 so index+1 lookups stay inside the arrays.
+            // The neighbour index is capped at Length-1 so index+1 lookups stay inside the arrays.
             if (afterIndex > offeset)
             {
                 afterIndex = offeset;

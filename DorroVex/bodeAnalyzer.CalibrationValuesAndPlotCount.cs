@@ -149,7 +149,7 @@ namespace DorroVex
         public static void getCalValuesForEachFrequecy(double frequency)
         {
             int index = Array.BinarySearch(calValueFrequency, frequency);
-            int cmpIndex = calValueFrequency.Length - 2;
+            int cmpIndex = calValueFrequency.Length - 1;
             // On a miss, ~index is the insertion point. The decrement below then moves index to
             // the table point at or below the frequency, or -1 if the frequency is below the first
             // point.
@@ -161,7 +161,7 @@ namespace DorroVex
             int dummyCmpIndex = index + 1;
             if (dummyCmpIndex > cmpIndex) dummyCmpIndex = cmpIndex;
             // The neighbour used for interpolation is whichever of index-1 and index+1 is nearer.
-            // Both candidates, and the result, are kept within 0 to Length-2.
+            // Both candidates, and the result, are kept within 0 to Length-1.
             if (Math.Abs(frequency - calValueFrequency[dummyCmpIndex]) < Math.Abs(frequency - calValueFrequency[dummyIndex])) leastCompareIndex = index + 1;
             if (leastCompareIndex > cmpIndex) leastCompareIndex = cmpIndex;
             if (leastCompareIndex < 0) leastCompareIndex = 0;
