@@ -824,7 +824,7 @@ namespace BrivoMex
             Oscilloscope.ch1VDivIndex = voltVals.Length - 1;//to default the voltage settings accordingly
             Oscilloscope.ch2VDivIndex = voltVals.Length - 1;
             // The thresholds are checked from largest to smallest, so the last one that holds
-            // wins: 2000 gives Length-3, 1000 gives Length-5. voltVals needs at least six entries.
+            // wins: 2000 gives Length-3, 1000 gives Length-4. voltVals needs at least six entries.
             if (vol1 < 7800)
             {
                 Oscilloscope.ch1VDivIndex = voltVals.Length - 2;
@@ -837,11 +837,11 @@ namespace BrivoMex
             {
                 Oscilloscope.ch1VDivIndex = voltVals.Length - 4;
             }
-            if (vol1 < 1500)
+            if (vol1 < 750)
             {
                 Oscilloscope.ch1VDivIndex = voltVals.Length - 5;
             }
-            if (vol1 < 750)
+            if (vol1 < 375)
             {
                 Oscilloscope.ch1VDivIndex = voltVals.Length - 6;
             }
@@ -859,11 +859,11 @@ namespace BrivoMex
             {
                 Oscilloscope.ch2VDivIndex = voltVals.Length - 4;
             }
-            if (vol2 < 1500)
+            if (vol2 < 750)
             {
                 Oscilloscope.ch2VDivIndex = voltVals.Length - 5;
             }
-            if (vol2 < 750)
+            if (vol2 < 375)
             {
                 Oscilloscope.ch2VDivIndex = voltVals.Length - 6;
             }

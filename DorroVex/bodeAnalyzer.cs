@@ -869,9 +869,9 @@ namespace DorroVex
                     Oscilloscope.ch1VDivIndex = voltVals.Length - 3;
                 if (modCh1Amp < 1500)
                     Oscilloscope.ch1VDivIndex = voltVals.Length - 4;
-                if (modCh1Amp < 1500)
-                    Oscilloscope.ch1VDivIndex = voltVals.Length - 5;
                 if (modCh1Amp < 750)
+                    Oscilloscope.ch1VDivIndex = voltVals.Length - 5;
+                if (modCh1Amp < 375)
                     Oscilloscope.ch1VDivIndex = voltVals.Length - 6;
 
                 if (modCh2Amp < 7800) // approx 3900*2
@@ -880,9 +880,9 @@ namespace DorroVex
                     Oscilloscope.ch2VDivIndex = voltVals.Length - 3;
                 if (modCh2Amp < 1500)
                     Oscilloscope.ch2VDivIndex = voltVals.Length - 4;
-                if (modCh2Amp < 1500)
-                    Oscilloscope.ch2VDivIndex = voltVals.Length - 5;
                 if (modCh2Amp < 750)
+                    Oscilloscope.ch2VDivIndex = voltVals.Length - 5;
+                if (modCh2Amp < 375)
                     Oscilloscope.ch2VDivIndex = voltVals.Length - 6;
             }
             // Gains are reprogrammed and recalibrated only when an index changes, since that step
