@@ -1117,6 +1117,9 @@ namespace DorroVex
                 centerFrequency = span / 2.00;
                 centFreq = centerFrequency;
                 NIndex = 0;
+                chNIndex = 0;
+                chNIndexMin = 0;
+                lowestSpanPossible = false;
                 previousNyquist = SignalGenerator.Nyquist;
                 getSetUp();
             }

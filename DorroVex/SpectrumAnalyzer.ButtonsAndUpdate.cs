@@ -707,6 +707,7 @@ namespace DorroVex
                 NIndex = 0;
                 chNIndex = 0;
                 chNIndexMin = 0;
+                lowestSpanPossible = false;
                 // getN must run after NIndex, chNIndex and chNIndexMin are reset, and before
                 // previousNyquist is stored, so that getSetUp sees a consistent state.
                 getN();

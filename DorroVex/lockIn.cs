@@ -1010,7 +1010,7 @@ namespace DorroVex
                 centerLowerLimit = centerFreqResolution * (SignalGenerator.numData * .5) + 300;
                 centerUpperLimit = SignalGenerator.Nyquist - centerFreqResolution * (SignalGenerator.numData * .5);
                 Lspan = (int)SignalGenerator.Nyquist;
-                centerFrequency = Lspan / 2; Lspan = (int)SignalGenerator.Nyquist;centerFrequency = Lspan / 2;centFreq = centerFrequency;NIndex = 0;
+                centerFrequency = Lspan / 2; Lspan = (int)SignalGenerator.Nyquist;centerFrequency = Lspan / 2;centFreq = centerFrequency;NIndex = 0; chNIndex = 0; chNIndexMin = 0; lowestSpanPossible = false;
                 previousNyquist = SignalGenerator.Nyquist;
                 getSetUp();
            }

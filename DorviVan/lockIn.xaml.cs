@@ -329,6 +329,9 @@ namespace DorviVan
                 centerFrequency = Lspan / 2.0;
                 centFreq = centerFrequency;
                 NIndex = 0;
+                chNIndex = 0;
+                chNIndexMin = 0;
+                lowestSpanPossible = false;
                 previousNyquist = SignalGenerator.Nyquist;
                 getSetUp();
             }
