@@ -1706,13 +1706,12 @@ namespace DorroVex
             centerFrequency = Lspan / 2; Lspan = (int)SignalGenerator.Nyquist; centerFrequency = Lspan / 2; centFreq = centerFrequency; NIndex = 0;
             previousNyquist = SignalGenerator.Nyquist;
             centerFrequencyfactor = 1;
-            // The measured frequency, at least 600 Hz, is written into both center boxes and
-            // submitted as if Enter were pressed. The box validation then applies the limits and
-            // messages.
-            textBoxCenterFrequency.Text = Convert.ToString(curSignal);
-            textBoxCenterFrequencyResizedWindow.Text = textBoxCenterFrequency.Text;
+            // The measured frequency, at least 600 Hz and kept inside the center limits, is
+            // written into both center boxes and submitted as if Enter were pressed.
             if (curSignal > centerUpperLimit) { curSignal = centerUpperLimit - 2; }
             if (curSignal < centerLowerLimit) { curSignal = centerLowerLimit + 2; }
+            textBoxCenterFrequency.Text = Convert.ToString(curSignal);
+            textBoxCenterFrequencyResizedWindow.Text = textBoxCenterFrequency.Text;
             centerFrequencyEnterIsPressed = true;
             getTextBoxCenterFrequency();
             getTextBoxCenterFrequencyResizedWindow();
