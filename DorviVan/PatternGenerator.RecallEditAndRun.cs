@@ -24,7 +24,8 @@ namespace DorviVan
         {
             try
             {
-                // Raised for the whole recall and cleared only at the end of the successful path.
+                // Raised for the whole recall and cleared by the finally, also when the dialog is
+                // cancelled or the load throws.
                 settingsAreRecalled = true;
                 Microsoft.Win32.OpenFileDialog dlg = new Microsoft.Win32.OpenFileDialog();
                 dlg.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\" + "PriveLia" + "\\";
@@ -480,6 +481,7 @@ namespace DorviVan
             {
                 MessageBox.Show(ex.Message, Title);
             }
+            finally { settingsAreRecalled = false; }
         }
         /// <summary>
         /// Clears all channel bits and the packed pattern memory, and for each group resets the
@@ -1154,6 +1156,7 @@ namespace DorviVan
             {
                 MessageBox.Show(ex.Message, Title);
             }
+            finally { settingsAreRecalled = false; }
         }
     }
 }
