@@ -4332,16 +4332,16 @@ namespace DorroVex
                             mf = LogicAnalyzer.numberOfBitsToDecode[groupIndex] - 1 - totalCount;
                         }
 
-                        // Only the first 8 positions add data weight; MSB-first order reverses the
+                        // Only the data positions add data weight; MSB-first order reverses the
                         // weights.
-                        if (quantity < 8 && Data[i])
+                        if (quantity < LogicAnalyzer.numberOfBitsToDecode[groupIndex] && Data[i])
                         {
                             numberOfRefClocks = (int)(numberOfRefClocks + Math.Pow(2, mf));
                         }
 
-                        // Positions 8 and 9 are checked as stop bits; a low level there marks SBE
-                        // (1000008).
-                        if (quantity == 8)
+                        // The positions after the data are checked as stop bits; a low level there
+                        // marks SBE (1000008).
+                        if (quantity == LogicAnalyzer.numberOfBitsToDecode[groupIndex])
                         {
                             bool stateOfStop = Data[i];
                             if (!stateOfStop)
@@ -4351,7 +4351,7 @@ namespace DorroVex
                             }
                         }
 
-                        if (quantity == 9 && numberOfBitsToStop == 2)
+                        if (quantity == LogicAnalyzer.numberOfBitsToDecode[groupIndex] + 1 && numberOfBitsToStop == 2)
                         {
                             bool stateOfStop = Data[i];
                             if (!stateOfStop)
@@ -4368,7 +4368,7 @@ namespace DorroVex
                             int numberOfSetBits = 0;
                             bool parityIsEven = false;
                             int a0 = 0;
-                            while (a0 < 8)
+                            while (a0 < LogicAnalyzer.numberOfBitsToDecode[groupIndex])
                             {
                                 if (((numberOfRefClocks >> a0) % 2) == 1)
                                 {
