@@ -3770,14 +3770,14 @@ namespace DorroVex
                         {
                             tempInt = LogicAnalyzer.numberOfBitsToDecode[groupIndex] - 1 - bitCount;
                         }
-                        if (bitCount < 8)
+                        if (bitCount < LogicAnalyzer.numberOfBitsToDecode[groupIndex])
                         {
                             if (dataIn[i])
                             {
                                 aa = aa + (int)Math.Pow(2, tempInt);
                             }
                         }
-                        if (bitCount == 8)
+                        if (bitCount == LogicAnalyzer.numberOfBitsToDecode[groupIndex])
                         {
                             Boolean stopIsDataIn = dataIn[i];
                             if (!stopIsDataIn)
@@ -3785,7 +3785,7 @@ namespace DorroVex
                                 aa = 1000008;  //SBE   //STOP bit error
                             }
                         }
-                        if (bitCount == 9)
+                        if (bitCount == LogicAnalyzer.numberOfBitsToDecode[groupIndex] + 1)
                         {
                             if (numberOfStopBits == 2)
                             {
@@ -3801,7 +3801,7 @@ namespace DorroVex
                         {
                             int k = 0;
                             Boolean parity = false;
-                            for (int l = 0; l < 8; l++)
+                            for (int l = 0; l < LogicAnalyzer.numberOfBitsToDecode[groupIndex]; l++)
                             {
                                 if (((aa >> l) % 2) == 1)
                                 {
