@@ -102,9 +102,9 @@ namespace DorroVex
                     }
                 }
 
-                // Word 0's high byte goes into dataOut[5] for the command transfer, before the
+                // Word 0's high byte goes into dataOut[3] for the command transfer, before the
                 // word loop overwrites the buffer.
-                USBDevice.dataOut[5] = (byte)(signalInThememoryForThePatternGenerator[0] >> 8);
+                USBDevice.dataOut[3] = (byte)(signalInThememoryForThePatternGenerator[0] >> 8);
                 USBDevice.dataOut[1] = 4;
                 USBDevice.send();
 

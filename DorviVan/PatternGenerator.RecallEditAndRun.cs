@@ -903,7 +903,7 @@ namespace DorviVan
                     }
                 }
                 // turn off the pattren generator; set clock; reset FIFO
-                USBDevice.dataOut[5] = (byte)(signalInThememoryForThePatternGenerator[0] >> 8);
+                USBDevice.dataOut[3] = (byte)(signalInThememoryForThePatternGenerator[0] >> 8);
                 // Same two-transfer order as the run and stop handlers: command 4 first, then the
                 // full pattern.
                 USBDevice.dataOut[1] = 4;
