@@ -1635,7 +1635,7 @@ namespace DorroVex
                     listBoxName.Items.Add("I/O");
                     break;
                 case 5:
-                    listBoxName.Items.Add("RX");
+                    listBoxName.Items.Add("TX");
                     break;
                 case 6:
                     listBoxName.Items.Add("CAN_Hi");
