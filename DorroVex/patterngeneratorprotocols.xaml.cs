@@ -1597,8 +1597,7 @@ namespace DorroVex
         }
 
         /// <summary>
-        /// Lists the type's signal names, then removes those already in the group. Code 6 lists two
-        /// names here, while getCAN lists one.
+        /// Lists the type's signal names, then removes those already in the group.
         /// </summary>
         private void getEditFill(int typeOfProtocol)
         {
@@ -1638,8 +1637,7 @@ namespace DorroVex
                     listBoxName.Items.Add("TX");
                     break;
                 case 6:
-                    listBoxName.Items.Add("CAN_Hi");
-                    listBoxName.Items.Add("CAN_Lo");
+                    listBoxName.Items.Add("CAN");
                     break;
                 default: break;
             }
