@@ -335,15 +335,11 @@ namespace DorviVan
 			}
 		}
 
-		/// <summary>
-		/// The risingTrig flag is written as false for a rising edge and true for a falling edge.
-		/// getTriggerPolarity reads it the other way round.
-		/// </summary>
 		public static void triggerOnRisingEdge()
 		{
 			if (InitializeTheInstrument.calibrationInProgress == false && Oscilloscope.risingTrig == false)//the instrument needs to be calibrated before doing this
             {//in high speed mode bits sent are always from firs word byte so no need to use the second
-                Oscilloscope.risingTrig = false; //signal rise at the trigger crossing point
+                Oscilloscope.risingTrig = true; //signal rise at the trigger crossing point
                 if (USBDevice.highSpeedTransferMode == true)
                 {
                     USBDevice.getThirdWordByteLSB(3, !Oscilloscope.risingTrig);
@@ -361,10 +357,10 @@ namespace DorviVan
 		{
 			if (InitializeTheInstrument.calibrationInProgress == false && Oscilloscope.risingTrig == true)//the instrument needs to be calibrated before doing this
             {//in high speed mode bits sent are always from firs word byte so no need to use the second
-                Oscilloscope.risingTrig = true;//signal falling at the trigger crossing point 
+                Oscilloscope.risingTrig = false;//signal falling at the trigger crossing point 
                 if (USBDevice.highSpeedTransferMode == true)
                 {
-                    USBDevice.getThirdWordByteLSB(3, Oscilloscope.risingTrig);
+                    USBDevice.getThirdWordByteLSB(3, !Oscilloscope.risingTrig);
                     USBDevice.setScope();
                 }
                 else
