@@ -368,7 +368,7 @@ namespace BrivoMex
 
                 if (USBDevice.highSpeedTransferMode)
                 {
-                    USBDevice.getFirstWordByteLSB(4, Oscilloscope.normalTrigger);
+                    USBDevice.getFirstWordByteLSB(3, Oscilloscope.normalTrigger);
                     USBDevice.setScope();
                     return;
                 }

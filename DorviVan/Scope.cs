@@ -381,7 +381,7 @@ namespace DorviVan
 
                 if (USBDevice.highSpeedTransferMode == true)
                 {
-                    USBDevice.getFirstWordByteLSB(4, Oscilloscope.normalTrigger);
+                    USBDevice.getFirstWordByteLSB(3, Oscilloscope.normalTrigger);
                     USBDevice.setScope();
                 }
                 else
