@@ -960,20 +960,19 @@ namespace DorviVan
 		}
 
 		/// <summary>
-		/// Returns the stored level for the trigger channel, and 1 for external or both-channel
-		/// triggering. The stored levels are never written here, so they stay at 0 unless set
-		/// elsewhere.
+		/// Returns the trigger voltage last set for the trigger channel, and 1 for external or
+		/// both-channel triggering.
 		/// </summary>
 		public static double getTriggerLevel()
 		{
 			if (Oscilloscope.trigIndex == 1)
 			{
-				double triggerLevelCH1 = ch1PreviousTriggerLevel;
+				double triggerLevelCH1 = trigVoltage;
 				return triggerLevelCH1;
 			}
 			else if (Oscilloscope.trigIndex == 2)
 			{
-				double triggerLevelCH2 = ch2PreviousTriggerLevel;
+				double triggerLevelCH2 = trigVoltage;
 				return triggerLevelCH2;
 			}
 			else
