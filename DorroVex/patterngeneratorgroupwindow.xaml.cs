@@ -682,7 +682,7 @@ namespace DorroVex
     }
     private void buttonDeletegroup_Click(object sender, RoutedEventArgs e)
     {
-      theGroupIsGoingTobeDeleted = true;
+      theGroupIsGoingTobeDeleted = listBoxAvailableGroups.SelectedIndex >= 0;
       getTheIndexOfTheGroupsInTheAvailableGroupListBox();
 
       deleteGroup();
