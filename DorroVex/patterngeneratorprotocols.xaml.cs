@@ -1692,7 +1692,7 @@ namespace DorroVex
 
             // Setting this before deleteGroup makes the later destruction also clear the group's
             // data.
-            theGroupIsGoingTobeDeleted = true;
+            theGroupIsGoingTobeDeleted = listBoxAvailableGroups.SelectedIndex >= 0;
             getTheIndexOfTheGroupsInTheAvailableGroupListBox();
             deleteGroup();
         }
