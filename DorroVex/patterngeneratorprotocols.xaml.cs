@@ -1560,6 +1560,7 @@ namespace DorroVex
                 SIMreportParityErrors = PatternGenerator.SIMReportParityErrors[groupIndex];
                 SIMGuardTimeIsOneBit = PatternGenerator.SIMGuardTimeIsOneBit[groupIndex];
                 SIMConventionIsDirect = PatternGenerator.SIMConventionIsDirect[groupIndex];
+                SIMRate = PatternGenerator.baudRate[groupIndex];
             }
             if (typeOfProtocol == 4)
             {
