@@ -2449,7 +2449,8 @@ namespace DorroVex
         /// <summary>
         /// Writes the bit pattern of a just-built group into PatternGenerator.dataBits, beginning
         /// at start. Channels are found by signal name in protocol[group, channel]. A name that is
-        /// not found leaves its index at 0, so channel 0 is driven.
+        /// not found leaves its index at 0, so channel 0 is driven. Only SPI, quad SPI, I2C and
+        /// RS232 groups have a pattern here; other types leave dataBits as it is.
         /// </summary>
         private void getData(int groupIndex)
         {
@@ -2457,8 +2458,6 @@ namespace DorroVex
             int q2chIndex = 0;
             int q3chIndex = 0;
             int q4chIndex = 0;
-            // SIM and 1-Wire set no channel indexes, so they take the SPI branch with every index
-            // at 0.
             int sScchIndex = 0;
             int clkChIndex = 0;
             
@@ -2834,7 +2833,7 @@ namespace DorroVex
 
                     
             }
-            else
+            else if (PatternGenerator.protocolCode[groupIndex] == 0 || PatternGenerator.protocolCode[groupIndex] == 1)
             {
 
                 // SPI and quad SPI data always begins at the first clock edge. The user's
