@@ -21,9 +21,8 @@ namespace DorroVex
         // ******************* Variables  ********************************   
         public static string protocolName = "";
         /// <summary>
-        /// Sample position in PatternGenerator.dataBits where the next generated frame begins.
-        /// getData advances it and never resets it, so protocols built one after another follow
-        /// each other in memory.
+        /// Sample position in PatternGenerator.dataBits where every generated protocol begins.
+        /// getData and the custom protocol window read it; neither changes it.
         /// </summary>
         public static int start = 100000;
         /// <summary>
@@ -2454,6 +2453,8 @@ namespace DorroVex
         /// </summary>
         private void getData(int groupIndex)
         {
+            // A local copy, advanced frame by frame, so each build begins at the same position.
+            int start = patternGeneratorProtocols.start;
             int chIndex = 0;
             int q2chIndex = 0;
             int q3chIndex = 0;
@@ -2592,8 +2593,7 @@ namespace DorroVex
                 }
 
                 // Each cycle is one transaction: start condition, the bytes, a gap, then the stop
-                // condition. start keeps growing across cycles and across calls, because it is a
-                // static field.
+                // condition. start keeps growing across cycles.
                 for (int i = 0; i < PatternGenerator.numberOfCyclesForThegroup[groupIndex]; i++)
                 {
                     // Start condition: SDA goes low for one sample while SCL is still high.
