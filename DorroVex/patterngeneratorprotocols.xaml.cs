@@ -21,9 +21,8 @@ namespace DorroVex
         // ******************* Variables  ********************************   
         public static string protocolName = "";
         /// <summary>
-        /// Sample position in PatternGenerator.dataBits where the next generated frame begins.
-        /// getData advances it and never resets it, so protocols built one after another follow
-        /// each other in memory.
+        /// Sample position in PatternGenerator.dataBits where every generated protocol begins.
+        /// getData and the custom protocol window read it; neither changes it.
         /// </summary>
         public static int start = 100000;
         /// <summary>
@@ -1560,6 +1559,7 @@ namespace DorroVex
                 SIMreportParityErrors = PatternGenerator.SIMReportParityErrors[groupIndex];
                 SIMGuardTimeIsOneBit = PatternGenerator.SIMGuardTimeIsOneBit[groupIndex];
                 SIMConventionIsDirect = PatternGenerator.SIMConventionIsDirect[groupIndex];
+                SIMRate = PatternGenerator.baudRate[groupIndex];
             }
             if (typeOfProtocol == 4)
             {
@@ -1692,7 +1692,7 @@ namespace DorroVex
 
             // Setting this before deleteGroup makes the later destruction also clear the group's
             // data.
-            theGroupIsGoingTobeDeleted = true;
+            theGroupIsGoingTobeDeleted = listBoxAvailableGroups.SelectedIndex >= 0;
             getTheIndexOfTheGroupsInTheAvailableGroupListBox();
             deleteGroup();
         }
@@ -2448,16 +2448,17 @@ namespace DorroVex
         /// <summary>
         /// Writes the bit pattern of a just-built group into PatternGenerator.dataBits, beginning
         /// at start. Channels are found by signal name in protocol[group, channel]. A name that is
-        /// not found leaves its index at 0, so channel 0 is driven.
+        /// not found leaves its index at 0, so channel 0 is driven. Only SPI, quad SPI, I2C and
+        /// RS232 groups have a pattern here; other types leave dataBits as it is.
         /// </summary>
         private void getData(int groupIndex)
         {
+            // A local copy, advanced frame by frame, so each build begins at the same position.
+            int start = patternGeneratorProtocols.start;
             int chIndex = 0;
             int q2chIndex = 0;
             int q3chIndex = 0;
             int q4chIndex = 0;
-            // SIM and 1-Wire set no channel indexes, so they take the SPI branch with every index
-            // at 0.
             int sScchIndex = 0;
             int clkChIndex = 0;
             
@@ -2592,8 +2593,7 @@ namespace DorroVex
                 }
 
                 // Each cycle is one transaction: start condition, the bytes, a gap, then the stop
-                // condition. start keeps growing across cycles and across calls, because it is a
-                // static field.
+                // condition. start keeps growing across cycles.
                 for (int i = 0; i < PatternGenerator.numberOfCyclesForThegroup[groupIndex]; i++)
                 {
                     // Start condition: SDA goes low for one sample while SCL is still high.
@@ -2833,7 +2833,7 @@ namespace DorroVex
 
                     
             }
-            else
+            else if (PatternGenerator.protocolCode[groupIndex] == 0 || PatternGenerator.protocolCode[groupIndex] == 1)
             {
 
                 // SPI and quad SPI data always begins at the first clock edge. The user's
