@@ -102,10 +102,10 @@ namespace DorroVex
                     {
                         // Each entry of inThisPositionIs encodes a row with stride
                         // maxNumberOfChannels + 1. A group header is group * stride +
-                        // maxNumberOfChannels. A channel inside a group is group * stride +
+                        // maxNumberOfChannels. A channel inside a group is (group + 1) * stride +
                         // channel. A loose channel is the bare channel number. For example, with
                         // maxNumberOfChannels = 16 the stride is 17: group 2's header is 50, and
-                        // channel 5 in group 2 is 39 (39 / 17 = 2, 39 % 17 = 5).
+                        // channel 5 in group 2 is 56 (56 / 17 = 3, 56 % 17 = 5).
                         if (listBoxSelectionIndex > -1 && inThisPositionIs[listBoxSelectionIndex] >= maxNumberOfChannels)
                         {
                             int gr = inThisPositionIs[listBoxSelectionIndex] / (maxNumberOfChannels + 1);
