@@ -920,13 +920,13 @@ namespace DorroVex
         }
 
         /// <summary>
-        /// Moves every source channel into the group in source order, always taking row 0. It runs
-        /// maxNumberOfChannels times, regardless of how many rows the source list holds.
+        /// Moves every source channel into the group in source order, always taking row 0, until
+        /// the source list is empty.
         /// </summary>
         private void buttonTransferAll_Click(object sender, RoutedEventArgs e)
         {
             clear();
-            for (int i = 0; i < LogicAnalyzer.maxNumberOfChannels; i++)
+            for (int i = 0; listBoxChannels.Items.Count > 0; i++)
             {
                 // Row 0 is reselected on each pass because removing the previous row clears the
                 // selection.
