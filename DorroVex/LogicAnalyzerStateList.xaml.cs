@@ -3698,6 +3698,7 @@ namespace DorroVex
             // times samplesPerPeriod is the minimum spacing between start edges.
             int numberOftotalBits = LogicAnalyzer.numberOfBitsToDecode[groupIndex] + numberOfStopBits + numberOfPArityBits;
             int numberOfSamplesInTenClocks = numberOftotalBits * samplesPerPeriod;
+            dataEndTime = -numberOfSamplesInTenClocks;
 
 
 

@@ -4269,6 +4269,7 @@ namespace DorroVex
             // length in samples is this times the bit length.
             int totalBitLength = LogicAnalyzer.numberOfBitsToDecode[groupIndex] + numberOfBitsToStop + parity;
             int quantity5 = totalBitLength * quantity3;
+            quantity4 = -quantity5;
             // A sample that differs from both neighbours takes its predecessor's value, removing
             // one-sample glitches.
             if (LogicAnalyzer.isRS232GlitchFiltered[groupIndex])
