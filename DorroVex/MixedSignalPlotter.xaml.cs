@@ -3406,6 +3406,7 @@ namespace DorroVex
             {
                 maxAsyncPacketSamples = 12 * baudPixelTransition;
             }
+            i2c_ctr1 = -maxAsyncPacketSamples;
 
             for (int i = 1; i < (mixedSignal.memory - 1); i++)
             {

@@ -3739,6 +3739,7 @@ namespace DorroVex
             {
                 quantity3 = 12 * quantity2;
             }
+            lastWhitespacePosition = -quantity3;
 
             // Without enable sync, decoding starts just after the reference line.
             int startOfTheMemoryNumber = LogicAnalyzer.memoryLocationOfRefLine + 1; // if its set then skip one therotically byte from the beginning of the memory
