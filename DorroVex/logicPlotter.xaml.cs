@@ -3739,6 +3739,7 @@ namespace DorroVex
             {
                 quantity3 = 12 * quantity2;
             }
+            lastWhitespacePosition = -quantity3;
 
             // Without enable sync, decoding starts just after the reference line.
             int startOfTheMemoryNumber = LogicAnalyzer.memoryLocationOfRefLine + 1; // if its set then skip one therotically byte from the beginning of the memory
@@ -4269,6 +4270,7 @@ namespace DorroVex
             // length in samples is this times the bit length.
             int totalBitLength = LogicAnalyzer.numberOfBitsToDecode[groupIndex] + numberOfBitsToStop + parity;
             int quantity5 = totalBitLength * quantity3;
+            quantity4 = -quantity5;
             // A sample that differs from both neighbours takes its predecessor's value, removing
             // one-sample glitches.
             if (LogicAnalyzer.isRS232GlitchFiltered[groupIndex])
