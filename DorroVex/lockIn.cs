@@ -1734,7 +1734,9 @@ namespace DorroVex
                     }
                     // The range index is stepped up while the samples go above 220 or below 30,
                     // until index 10. This puts the signal inside the ADC window.
-                    if (max > 220 || min < 30) { if (Oscilloscope.ch1VDivIndex < 10) { Oscilloscope.ch1VDivIndex++; continue; } }
+                    if (max > 220 || min < 30) { if (Oscilloscope.ch1VDivIndex < 10) { Oscilloscope.ch1VDivIndex++; getSetUp();
+                            SignalGenerator.getData(); SignalGenerator.generateData(); SignalGenerator.getData(); SignalGenerator.generateData();
+                            SignalGenerator.getData(); SignalGenerator.generateData(); SignalGenerator.getData(); SignalGenerator.generateData(); continue; } }
                     first = true;
                 }
                 checkIfCorrect = true;
