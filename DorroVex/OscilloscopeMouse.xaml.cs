@@ -2544,12 +2544,12 @@ namespace DorroVex
                 // Height, is scaled to halfNumData and lowered by 8. This is the form the device's
                 // threshold byte expects.
                 double thereshold = SignalGenerator.halfNumData * (((double)this.Height - (double)triggerLevelLabelPosition) / this.Height);
-                byte thresholdForDevice = (byte)(thereshold - 8);
+                double thresholdForDevice = thereshold - 8;
                 if (thresholdForDevice < 0)
                 {
                     thresholdForDevice = 0;
                 }
-                USBDevice.secondWordByteMSB = thresholdForDevice;
+                USBDevice.secondWordByteMSB = (byte)thresholdForDevice;
 
                 // The scope is reprogrammed over USB only when the threshold has actually changed.
                 // This keeps repeated calls from flooding the device.
