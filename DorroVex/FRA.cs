@@ -608,8 +608,7 @@ namespace DorroVex
             double[] fNum1;
             double[] fNum2;
             int MemorySize = fftLength;
-            // The fits below take bodeAnalyzer.fftLength samples, so the length chosen by
-            // setRelativeAccuracy is handed on to them.
+            // The length chosen by setRelativeAccuracy is handed on to bodeAnalyzer.
             bodeAnalyzer.fftLength = fftLength;
             // Below 10 Hz the fit uses the whole captured memory (SignalGenerator.memorySize)
             // instead of fftLength. Both lengths must fit within data1 and data2, or the loops

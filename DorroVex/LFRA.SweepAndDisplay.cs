@@ -3522,7 +3522,7 @@ namespace DorroVex
             int length = fftLength;
             // Below 10 Hz a longer FFT is used so the record spans enough cycles.
             if (ArbitraryGenerator.signalFrequency < 10)
-                length = fftLength;
+                length = SignalGenerator.memorySize;
 
             // This is the combined shunt admittance-to-impedance of the input network: 1/(G1 +
             // jωC1) paired with 1/(G2 + jωC2) and a further 3 pF, all treated as magnitudes only.
@@ -4022,6 +4022,7 @@ namespace DorroVex
         /// </summary>
         private void calculateAmplitudeAndPhaseForTheReferenceSignal(double[] signal)
         {
+            int fftLength = signal.Length;
             double halfSampleRate = SignalGenerator.samplingRate / 2.0;
             double ratio = ArbitraryGenerator.signalFrequency / halfSampleRate;
             int frequencyIndex;
@@ -4099,7 +4100,7 @@ namespace DorroVex
         /// </summary>
         private void calculateAmplitudeAndPhaseForTheComparingSignal(double[] signal)
         {
-            
+            int fftLength = signal.Length;
             double[] FFTData = new double[2 * fftLength];
 
             for (int i = 0; i < 2 * fftLength; i += 2)

@@ -129,8 +129,8 @@ namespace DorroVex
         private void getTransferFunction()
         {
             int length = fftLength;
-            // Below 10 Hz the whole memory is read, so the record spans enough cycles and is never
-            // shorter than the fftLength samples that the FFT below takes from it.
+            // Below 10 Hz the whole memory is read and transformed, so the record spans enough
+            // cycles.
             if (ArbitraryGenerator.signalFrequency < 10)
                 length = SignalGenerator.memorySize;
 
@@ -686,6 +686,7 @@ namespace DorroVex
         /// </summary>
         public static void calculateAmplitudeAndPhaseForTheReferenceSignal(double[] signal)
         {
+            int fftLength = signal.Length;
             double halfSampleRate = SignalGenerator.samplingRate / 2.0;
             double ratio = ArbitraryGenerator.signalFrequency / halfSampleRate;
             int frequencyIndex;
@@ -764,7 +765,7 @@ namespace DorroVex
         /// </summary>
         public static void calculateAmplitudeAndPhaseForTheComparingSignal(double[] signal)
         {
-            
+            int fftLength = signal.Length;
             double[] FFTData = new double[2 * fftLength];
 
             for (int i = 0; i < 2 * fftLength; i += 2)
