@@ -356,6 +356,8 @@ namespace DorroVex {
             frequency2CurrentAmplitude = result2.amp2;
             frequency2VoltagePhase = result2.phase1;
             frequency2CurrentPhase = result2.phase2 * currentFactor;
+            frequency1Power = frequency1VoltageAmplitude * frequency1CurrentAmplitude * Math.Cos((frequency1CurrentPhase - frequency1VoltagePhase) * Math.PI / 180);
+            frequency2Power = frequency2VoltageAmplitude * frequency2CurrentAmplitude * Math.Cos((frequency2CurrentPhase - frequency2VoltagePhase) * Math.PI / 180);
             fillPowerlabels();
         }
         private void doBurstTests() {
