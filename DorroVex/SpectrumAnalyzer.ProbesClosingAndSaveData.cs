@@ -622,7 +622,7 @@ namespace DorroVex
 
 
                             // The binary output has no header and no frequency column. It holds
-                            // amplitude samples only, one byte each, and both channels are
+                            // amplitude samples only, one 8-byte double each, and both channels are
                             // interleaved ch1, ch2 per bin when both are on.
                             if (saveBinary == true)
                             {
@@ -634,10 +634,8 @@ namespace DorroVex
                                     for (int i = 0; i < length; i++)
                                     {
 
-                                        // The cast to byte drops the fractional part, so only
-                                        // whole-number amplitudes survive in this format.
-                                        writer.Write((byte)bitmapSAPlotter.signal1Amplitude[i]);
-                                        writer.Write((byte)bitmapSAPlotter.signal2Amplitude[i]);
+                                        writer.Write(bitmapSAPlotter.signal1Amplitude[i]);
+                                        writer.Write(bitmapSAPlotter.signal2Amplitude[i]);
 
                                     }
                                 }
@@ -646,7 +644,7 @@ namespace DorroVex
                                     for (int i = 0; i < length; i++)
                                     {
 
-                                        writer.Write((byte)bitmapSAPlotter.signal1Amplitude[i]);
+                                        writer.Write(bitmapSAPlotter.signal1Amplitude[i]);
 
                                     }
                                 }
@@ -655,7 +653,7 @@ namespace DorroVex
                                     for (int i = 0; i < length; i++)
                                     {
 
-                                        writer.Write((byte)bitmapSAPlotter.signal2Amplitude[i]);
+                                        writer.Write(bitmapSAPlotter.signal2Amplitude[i]);
 
                                     }
                                 }
