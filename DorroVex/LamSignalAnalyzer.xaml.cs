@@ -356,6 +356,8 @@ namespace DorroVex {
             frequency2CurrentAmplitude = result2.amp2;
             frequency2VoltagePhase = result2.phase1;
             frequency2CurrentPhase = result2.phase2 * currentFactor;
+            frequency1Power = frequency1VoltageAmplitude * frequency1CurrentAmplitude * Math.Cos((frequency1CurrentPhase - frequency1VoltagePhase) * Math.PI / 180);
+            frequency2Power = frequency2VoltageAmplitude * frequency2CurrentAmplitude * Math.Cos((frequency2CurrentPhase - frequency2VoltagePhase) * Math.PI / 180);
             fillPowerlabels();
         }
         private void doBurstTests() {
@@ -1040,10 +1042,10 @@ namespace DorroVex {
             labelCh1Frequency2.Content = "";
             labelCh2Frequency1.Content = "";
             labelCh2Frequency2.Content = "";
-            labelCh1VoltageLabel1.Content = "";
-            labelCh1VoltageLabel2.Content = "";
-            labelCh2CurrentLabel1.Content = "";
-            labelCh2CurrentLabel2.Content = "";
+            labelCh1Voltage1.Content = "";
+            labelCh1Voltage2.Content = "";
+            labelCh2Current1.Content = "";
+            labelCh2Current2.Content = "";
             labelCh1Phase1.Content = "";
             labelCh1Phase2.Content = "";
             labelCh2Phase1.Content = "";
@@ -1069,10 +1071,10 @@ namespace DorroVex {
              labelCh1Frequency2.Content = String.Format("{0:0.00}", frequency2);
              labelCh2Frequency1.Content = String.Format("{0:0.00}", frequency1);
              labelCh2Frequency2.Content = String.Format("{0:0.00}", frequency2);
-             labelCh1VoltageLabel1.Content = String.Format("{0:0.00}", frequency1VoltageAmplitude);
-             labelCh1VoltageLabel2.Content = String.Format("{0:0.00}", frequency2VoltageAmplitude);
-             labelCh2CurrentLabel1.Content = String.Format("{0:0.00}", frequency1CurrentAmplitude);
-             labelCh2CurrentLabel2.Content = String.Format("{0:0.00}", frequency2CurrentAmplitude);
+             labelCh1Voltage1.Content = String.Format("{0:0.00}", frequency1VoltageAmplitude);
+             labelCh1Voltage2.Content = String.Format("{0:0.00}", frequency2VoltageAmplitude);
+             labelCh2Current1.Content = String.Format("{0:0.00}", frequency1CurrentAmplitude);
+             labelCh2Current2.Content = String.Format("{0:0.00}", frequency2CurrentAmplitude);
              labelCh1Phase1.Content = String.Format("{0:0.0}", frequency1VoltagePhase);
              labelCh1Phase2.Content = String.Format("{0:0.0}", frequency2VoltagePhase);
              labelCh2Phase1.Content = String.Format("{0:0.0}", frequency1CurrentPhase);
