@@ -436,8 +436,6 @@ namespace DorroVex
                     break;
                 case 2://ideal LPF
                     ArbitraryGenerator.filterBypass = false;
-                    loadIdealLPF();
-                    drawFilter();
                     textBoxAvgPoints.IsEnabled = false;
                     textBoxAvgPoints.Text = "";
                     labelSmoothingNumberOfPoints.IsEnabled = false;
@@ -447,6 +445,8 @@ namespace DorroVex
                     labelGain.IsEnabled = true;
                     textBoxGain.IsEnabled = true;
                     textBoxGain.Text = "1";  
+                    loadIdealLPF();
+                    drawFilter();
                     buttonCutPlus.IsEnabled = true;
                     buttonCutMinus.IsEnabled = true;
                     buttonNumAvgMinus.IsEnabled = false;
@@ -457,8 +457,6 @@ namespace DorroVex
                     break;
                 case 3://1st Order LPF
                     ArbitraryGenerator.filterBypass = false;
-                    loadFirstOrderLPF();
-                    drawFilter();
                     textBoxAvgPoints.IsEnabled = false;
                     textBoxAvgPoints.Text = "";
                     labelSmoothingNumberOfPoints.IsEnabled = false;
@@ -468,6 +466,8 @@ namespace DorroVex
                     labelGain.IsEnabled = true;
                     textBoxGain.IsEnabled = true;
                     textBoxGain.Text = "1";
+                    loadFirstOrderLPF();
+                    drawFilter();
                     buttonCutPlus.IsEnabled = true;
                     buttonCutMinus.IsEnabled = true;
                     buttonNumAvgMinus.IsEnabled = false;
