@@ -1442,8 +1442,9 @@ namespace DorviVan
         }
 
         /// <summary>
-        /// setTimePerDiv(500) is called first so that previousTime differs from the stored value.
-        /// The second call then passes the change check and resends the normal-mode time base.
+        /// setTimePerDiv is first called with 500, or 1000 when the stored value is 500, so that
+        /// previousTime differs from it. The second call then passes the change check and resends
+        /// the normal-mode time base.
         /// </summary>
         public static void deActivateHighSpeedDataTransfer()
         {
@@ -1452,7 +1453,7 @@ namespace DorviVan
             USBDevice.getSecondWordByteLSB(0, USBDevice.highSpeedTransferMode);
             USBDevice.setScope();
             double previousTimePerDiv = previousTime;
-            setTimePerDiv(500);
+            setTimePerDiv(previousTimePerDiv == 500 ? 1000 : 500);
             setTimePerDiv(previousTimePerDiv);
         }
 
